@@ -811,7 +811,7 @@ public class AutoComplete : System.Web.Services.WebService {
 
             d.ClearParams();
             d.NewParam("@parentId", jrecid);
-            ExType i2 = d.ExcQuery("getKlasorlerPID", SQLReturnType.RETURN_VALUE_INT, 1);
+            ExType i2 = d.ExcQuery("getKlasorlerPID", SQLReturnType.RETURN_VALUE_BIGINT, 1);
 
             if (!i2.NoError || i2.ReturnVal2 == null)
             {

@@ -841,7 +841,7 @@ public class ExEdysWebService : System.Web.Services.WebService
                 //try get scanner operator transaction user from approval consultant
                 if (_onayciKullanici != null && _onayciKullanici != "")
                     {
-                    StcCls.getIDs2(_onayciKullanici, out onayUsrID, out anaUsrID, -1, true);
+                    StcCls.getIDs2(_onayciKullanici, ref onayUsrID, ref anaUsrID, -1, true);
                     }
 
                 using (gdba Dba = new gdba())
@@ -1222,8 +1222,8 @@ public class ExEdysWebService : System.Web.Services.WebService
         object[] objs1 = new object[6];
         bool hasError = false;
 
-        StcCls.getIDs2(_Onayci, out to_usr_id, out usr_id2, -1, false);
-        StcCls.getIDs2(_KalemId, out vkluser, out anaKlseID, -1, false);
+        StcCls.getIDs2(_Onayci, ref to_usr_id, ref usr_id2, -1, false);
+        StcCls.getIDs2(_KalemId, ref vkluser, ref anaKlseID, -1, false);
 
         #region dosya tip kontrolleri
         if (_dosyalar == null || _dosyalar.Length == 0)
@@ -1920,7 +1920,7 @@ public class ExEdysWebService : System.Web.Services.WebService
         {
         ExWebservReturn r = new ExWebservReturn();
 
-        int subekalemID, vkluser = -1;
+        int subekalemID = -1, vkluser = -1;
         int usrid = -1;
         string usrPwd = "";
         if (ixfx.Str2SHA(_username + _userpassword + _KalemId + _konuId.ToString() + System.DateTime.Today.ToString("dd-MM-yy")) == obj1x)
@@ -1937,7 +1937,7 @@ public class ExEdysWebService : System.Web.Services.WebService
                 {
                 usrPwd = ixfx.Str2SHA(usrPwd + fscls.ixfx.usrPass);
 
-                StcCls.getIDs2(_KalemId, out subekalemID, out vkluser, -1, false);
+                StcCls.getIDs2(_KalemId, ref subekalemID, ref vkluser, -1, false);
                 if (subekalemID < 1 || vkluser == -1)
                     {
                     r.returnType = ExWebReturnType._Ex_Error;

@@ -636,6 +636,7 @@ public class createGiEvrak1 {
     /// it back encrypted to the same path.
     /// </summary>
     public void addAText2PdfFile(string ixFile) {
+        pdfBarcode.PdfFonts.Use();
         string epStr = nsStcCls.StcCls.getWebConfigValue("EDir") + ixFile;
         byte[] fbfr = System.IO.File.ReadAllBytes(epStr);
         fscls.ixfx.ixd(ref fbfr);
@@ -648,7 +649,7 @@ public class createGiEvrak1 {
                 // down by 60% of the text height. Example: on an 842-point page with text 14 high,
                 // y = 767 + 8.4 = 775.4.
                 double sayfaSonuY = (double)document.Pages[document.Pages.Count - 1].Height - 75;
-                PdfSharp.Drawing.XFont font = new PdfSharp.Drawing.XFont("Arial", 12, PdfSharp.Drawing.XFontStyle.Regular);
+                PdfSharp.Drawing.XFont font = new PdfSharp.Drawing.XFont("Arial", 12, PdfSharp.Drawing.XFontStyleEx.Regular);
                 using (PdfSharp.Drawing.XGraphics gfx = PdfSharp.Drawing.XGraphics.FromPdfPage(document.Pages[document.Pages.Count - 1])) {
                     PdfSharp.Drawing.XSize measure = gfx.MeasureString(txtAdd, font);
                     gfx.DrawString(txtAdd, font, PdfSharp.Drawing.XBrushes.Black, sayfaSonuX, sayfaSonuY + (measure.Height * 0.6), PdfSharp.Drawing.XStringFormats.Default);

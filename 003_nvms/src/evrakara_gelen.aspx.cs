@@ -1088,7 +1088,7 @@ public partial class evrakara_gelen : System.Web.UI.Page, System.Web.SessionStat
             Sdba.NewParam("@usrid", uinf.UserID, "");
             Sdba.NewParam("@formid", (_tblx == "" ? 1 : 2), "");
 
-            ExType Rtyp = Sdba.ExcQuery("sarama_sablonlari2", SQLReturnType.Object, 1);
+            ExType Rtyp = Sdba.ExcQuery("sarama_sablonlari2", SQLReturnType.RETURN_VALUE_XML_TEXT, 1);
             if (!Rtyp.NoError || Rtyp.ReturnVal2 == null || Rtyp.ReturnVal2 == System.DBNull.Value)
             {
                 formstatus.Value = "1";

@@ -333,7 +333,7 @@ public partial class gelenevrak_scan2havale : System.Web.UI.Page
             gdb.NewParam("@SVAL", txtRecipients.Value, "");
             // The typed source text is replaced with the canonical tree value when the lookup
             // succeeds; otherwise the typed text is kept.
-            ExType excT = gdb.ExcQuery("getTreeValFrmTxt", SQLReturnType.Scalar, 200);
+            ExType excT = gdb.ExcQuery("getTreeValFrmTxt", SQLReturnType.RETURN_VALUE_VARCHAR, 200);
             if (excT.NoError && excT.ReturnVal2 != null) txtRecipients.Value = excT.ReturnVal2.ToString();
             gdb.ClearParams();
 

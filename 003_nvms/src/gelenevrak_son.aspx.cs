@@ -149,7 +149,7 @@ public class gelenevrak_son : System.Web.UI.Page
                     }
 
                     alnovia.NewParam("@geEvrakID", this.geEvrakId);
-                    ext1 = alnovia.ExcQuery("getGelenEvrakTarBar", nsAlnovia.SQLReturnType.Object2String);
+                    ext1 = alnovia.ExcQuery("getGelenEvrakTarBar", nsAlnovia.SQLReturnType.Object2String, 255);
                     if (ext1.ReturnVal2 == null) { brmNo = ""; } else { brmNo = ext1.ReturnVal2.ToString(); }
                     if (brmNo != "")
                     {

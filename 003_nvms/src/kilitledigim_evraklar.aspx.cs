@@ -202,7 +202,7 @@ public partial class kilitledigim_evraklar :System.Web.UI.Page
     private void FillDBGrid(int iprm)
     {
         dvRecList.InnerHtml = "";
-        using (nsAlnovia.gdba gdba = new nsAlnovia.gdba("eva_bte"))
+        using (nsAlnovia.gdba gdba = new nsAlnovia.gdba())
         {
             DataTable dt = new DataTable();
             // The procedure name takes the type as a suffix, one procedure per type.

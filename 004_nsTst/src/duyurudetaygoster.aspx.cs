@@ -8,6 +8,7 @@ using nsConstans;
 using nsAlnovia;
 using nsStcCls;
 using nsUser;
+using fscls;
 
 
 

@@ -464,7 +464,7 @@ public partial class evrak_onayla_giden_toplu : System.Web.UI.Page
                                 // Fetches the main HTML file name for this document, so the
                                 // signature text can be added before igi2onay2x records the
                                 // approval.
-                                et = DBA.ExcQuery("getAnaDosyaHtm", SQLReturnType.Scalar, 70);
+                                et = DBA.ExcQuery("getAnaDosyaHtm", SQLReturnType.RETURN_VALUE_VARCHAR, 70);
                                 createGiEvrak1 stGiEvrak = new createGiEvrak1();
                                 stGiEvrak.addAText2PdfFile(et.ReturnVal2.ToString());
                                 // Collects the ids as "12,15,". The trailing comma is removed

@@ -155,7 +155,7 @@ public class gidenevrak_onizle_tmp : System.Web.UI.Page
                     udb.NewParam("@evrnogtr", true); //evrak numarası getirme seçeneği seçiliyse
                 }
 
-                udb.GetValues("sGidenEvrakOnizle", "namesurname, title, phone, mail, dosyaAdiMD5, namesurname2, title2, namesurname3, title3, evrakNo, shortnamesurname", out pps, nsAlnovia.SQLObjectType.SProcedure);
+                udb.GetValues("sGidenEvrakOnizle", "namesurname, title, phone, mail, dosyaAdiMD5, namesurname2, title2, namesurname3, title3, evrakNo, shortnamesurname", ref pps, nsAlnovia.SQLObjectType.SProcedure);
 
                 hf2.Value = hf2.Value.Trim();
 
@@ -170,7 +170,7 @@ public class gidenevrak_onizle_tmp : System.Web.UI.Page
                     udb.ClearParams();
                     udb.NewParam("@sdbID", Convert.ToInt32(vlItemVl.Substring(2)));
                     udb.NewParam("@rcType1", 1);
-                    udb.GetValues("ssDisiBirimDetay4", "alt_bilgi", out otmp2, nsAlnovia.SQLObjectType.SProcedure);
+                    udb.GetValues("ssDisiBirimDetay4", "alt_bilgi", ref otmp2, nsAlnovia.SQLObjectType.SProcedure);
                     if (otmp2 != null && otmp2.Length == 1 && otmp2[0] != null)
                     {
                         hf2.Value += otmp2[0].ToString();
@@ -181,7 +181,7 @@ public class gidenevrak_onizle_tmp : System.Web.UI.Page
                     udb.ClearParams();
                     udb.NewParam("@sdbID", Convert.ToInt32(vlItemVl.Substring(1)));
                     udb.NewParam("@rcType1", 2);
-                    udb.GetValues("ssDisiBirimDetay4", "alt_bilgi", out otmp2, nsAlnovia.SQLObjectType.SProcedure);
+                    udb.GetValues("ssDisiBirimDetay4", "alt_bilgi", ref otmp2, nsAlnovia.SQLObjectType.SProcedure);
                     if (otmp2 != null && otmp2.Length == 1 && otmp2[0] != null)
                     {
                         hf2.Value = otmp2[0].ToString();
@@ -192,7 +192,7 @@ public class gidenevrak_onizle_tmp : System.Web.UI.Page
                     udb.ClearParams();
                     udb.NewParam("@sdbID", Convert.ToInt32(vlItemVl.Substring(1)));
                     udb.NewParam("@rcType1", 3);
-                    udb.GetValues("ssDisiBirimDetay4", "alt_bilgi", out otmp2, nsAlnovia.SQLObjectType.SProcedure);
+                    udb.GetValues("ssDisiBirimDetay4", "alt_bilgi", ref otmp2, nsAlnovia.SQLObjectType.SProcedure);
                     if (otmp2 != null && otmp2.Length == 1 && otmp2[0] != null)
                     {
                         hf2.Value = otmp2[0].ToString();
@@ -274,7 +274,7 @@ public class gidenevrak_onizle_tmp : System.Web.UI.Page
                             {
                                 alnovia2.NewParam("@username1", username1fhtx);
                                 alnovia2.NewParam("@username2", username2fhtx);
-                                nsAlnovia.ExType et2 = alnovia2.ExcQuery("sUsers20", nsAlnovia.SQLReturnType.ExecScalar, 110);
+                                nsAlnovia.ExType et2 = alnovia2.ExcQuery("sUsers20", nsAlnovia.SQLReturnType.RETURN_VALUE_VARCHAR, 110);
                                 if (et2.NoError && et2.ReturnVal2!=null)
                                 {
                                     string[] wds = et2.ReturnVal2.ToString().Split(';');

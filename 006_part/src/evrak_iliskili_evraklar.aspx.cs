@@ -12,7 +12,6 @@ using System.Xml.Xsl;
 using System.Data;
 using System.Data.SqlClient;
 using nsUser;
-using System.Xml.Xsl.Runtime;
 
 public class evrak_iliskili_evraklar : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState
 {

@@ -194,7 +194,7 @@ public partial class gelenevrak_scan2gelen : System.Web.UI.Page
                     {
                         // The target page checks the hash of the id, session id and suffix, so
                         // each link is tied to this session and row.
-                        string linker = "gelenevrak_havale.aspx?@=" + drow[1].ToString() + "&@@=" + ixfx.Str2SHA(drow[1].ToString() + uinf.sesID + "<HAVALE_LINK_SALT>");
+                        string linker = "gelenevrak_scan2havale.aspx?@=" + drow[1].ToString() + "&@@=" + ixfx.Str2SHA(drow[1].ToString() + uinf.sesID + "Gs2E_90x");
                         // iEven alternates the two CSS classes so neighbouring rows get striped.
                         if (iEven == false)
                         {

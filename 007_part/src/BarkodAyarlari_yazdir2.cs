@@ -92,7 +92,7 @@ public class BarkodAyarlari_yazdir2 : System.Web.UI.Page, System.Web.SessionStat
                 // Each pass asks getNWBarcode for one new number. A failed or null result is
                 // skipped silently, so fewer than count numbers can come back.
                 for (int n = 0; n < count; n++) {
-                    nsAlnovia.ExType result = db.ExcQuery("getNWBarcode", nsAlnovia.SQLReturnType.Scalar, 15);
+                    nsAlnovia.ExType result = db.ExcQuery("getNWBarcode", nsAlnovia.SQLReturnType.RETURN_VALUE_VARCHAR, 15);
                     if (result.NoError && result.ReturnVal2 != null) {
                         for (int i = 0; i < copies; i++) {
                             barcodes.Add(result.ReturnVal2.ToString());

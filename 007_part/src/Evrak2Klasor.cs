@@ -199,7 +199,7 @@ public class Evrak2Klasor : System.Web.UI.Page, System.Web.SessionState.IRequire
                 nsAlnovia.ExType result;
                 using (nsAlnovia.gdba db = new nsAlnovia.gdba()) {
                     db.NewParam("@id", sKonuId, "");
-                    result = db.ExcQuery("sKlasor", nsAlnovia.SQLReturnType.Scalar, 200);
+                    result = db.ExcQuery("sKlasor", nsAlnovia.SQLReturnType.RETURN_VALUE_VARCHAR, 200);
                 }
                 // The caption is parked in ToolTip so hideObjx can put it back once the edit or
                 // delete panel is closed.

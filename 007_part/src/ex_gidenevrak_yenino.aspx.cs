@@ -50,7 +50,7 @@ public partial class ex_gidenevrak_yenino : System.Web.UI.Page
 
                 par1 = new NewSqlParam("@urid", SqlDbType.Int, (object)uinf.UserID);
                 NewSqlParam[] ary2 = new NewSqlParam[1] { par1 };
-                gd.FillObj<GridView>(ref GridView1, "sgiEvraknoRezerv", prm: ary2);
+                gd.FillObj<GridView>(ref GridView1, "sgiEvraknoRezerv", "", prm: ary2);
 
 
 
@@ -217,7 +217,7 @@ public partial class ex_gidenevrak_yenino : System.Web.UI.Page
             gd.NewParam("@kontrol", false, "");
             gd.NewParam("@rezervno", reno, "");
             gd.NewParam("@userIP", Request.UserHostAddress, "");
-            ExType ext = gd.ExcQuery("getgiEvraknoRezerv", SQLReturnType.RetValAndRetVal2, cmtp: 165);
+            ExType ext = gd.ExcQuery("getgiEvraknoRezerv", SQLReturnType.RetValAndRetVal2, SQLVCharLen: 165);
             if (!ext.NoError || ext.ReturnVal2 == null || ext.ReturnVal2 == DBNull.Value || ext.ReturnVal2.ToString() == "")
             {
                 txtEvrakNo.Text = "Evrak numarası alınamadı.";
@@ -255,7 +255,7 @@ public partial class ex_gidenevrak_yenino : System.Web.UI.Page
                 gd.NewParam("@rid", Convert.ToInt32(o), "");
                 gd.NewParam("@usrid", uinf.UserID, "");
                 gd.NewParam("@userIP", Request.UserHostAddress, "");
-                ExType ext = gd.ExcQuery("ugiEvraknoRezerv", SQLReturnType.RetVal, cmtp: 1);
+                ExType ext = gd.ExcQuery("ugiEvraknoRezerv", SQLReturnType.RetVal, SQLVCharLen: 1);
                 if (!ext.NoError || ext.ReturnVal == -1)
                 {
                     lblerr.Text = "Yenileme işlemi başarısız";
@@ -316,7 +316,7 @@ public partial class ex_gidenevrak_yenino : System.Web.UI.Page
             gd.NewParam("@rezervno", reno, "");
             gd.NewParam("@userIP", Request.UserHostAddress, "");
             gd.NewParam("@ibarkod", true, "");
-            ExType ext = gd.ExcQuery("getgiEvraknoRezerv", SQLReturnType.RetValAndRetVal2, cmtp: 165);
+            ExType ext = gd.ExcQuery("getgiEvraknoRezerv", SQLReturnType.RetValAndRetVal2, SQLVCharLen: 165);
             if (!ext.NoError || ext.ReturnVal2 == null || ext.ReturnVal2 == DBNull.Value || ext.ReturnVal2.ToString() == "")
             {
                 txtEvrakNo.Text = "Evrak numarası alınamadı.";

@@ -8,7 +8,7 @@ using System.Web.UI.HtmlControls;
 
 public partial class hizli_bul : System.Web.UI.Page
 {
-    protected void Page_Load(object sender, EventArgs e)
+    protected void Page_Load(object sender, EventArgs ea)
     {
         nsUser.UserInf uinf = nsUser.GetUserInf.GetUsrInf();
         if (uinf == null) { Response.Redirect("ivldusr.aspx"); }

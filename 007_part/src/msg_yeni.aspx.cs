@@ -124,7 +124,7 @@ public partial class msg_yeni : System.Web.UI.Page
         int newRefID = -1;
         bool errorExists = false;
         gd.ClearParams();
-        nsAlnovia.ExType ext = gd.ExcQuery("getRef_usrmsg", nsAlnovia.SQLReturnType.RetVal, cmtp: 1);
+        nsAlnovia.ExType ext = gd.ExcQuery("getRef_usrmsg", nsAlnovia.SQLReturnType.RetVal, SQLVCharLen: 1);
         if (!ext.NoError || ext.ReturnVal == -1)
         {
             formstatus.Value = "1";
@@ -143,7 +143,7 @@ public partial class msg_yeni : System.Web.UI.Page
             gd.NewParam("@yanitID", this.mrid, "");
         }
         gd.NewParam("@cmd_tp", 1, "");
-        ext = gd.ExcQuery("iusrmsg", nsAlnovia.SQLReturnType.nonRetVal, cmtp: 1);
+        ext = gd.ExcQuery("iusrmsg", nsAlnovia.SQLReturnType.nonRetVal, SQLVCharLen: 1);
         if (!ext.NoError || ext.ReturnVal == -1)
         {
             formstatus.Value = "1";
@@ -176,11 +176,11 @@ public partial class msg_yeni : System.Web.UI.Page
             if (sendToGroup)
             {
                 gd.NewParam("@iusrId", this.uinf.UserID, "");
-                gd.ExcQuery("imsg2usrGroup", nsAlnovia.SQLReturnType.nonRetVal, cmtp: 1);
+                gd.ExcQuery("imsg2usrGroup", nsAlnovia.SQLReturnType.nonRetVal, SQLVCharLen: 1);
             }
             else
             {
-                nsAlnovia.ExType ext2 = gd.ExcQuery("imsg2usr", nsAlnovia.SQLReturnType.nonRetVal, cmtp: 1);
+                nsAlnovia.ExType ext2 = gd.ExcQuery("imsg2usr", nsAlnovia.SQLReturnType.nonRetVal, SQLVCharLen: 1);
                 if (!ext2.NoError)
                 {
                     errorExists = true;

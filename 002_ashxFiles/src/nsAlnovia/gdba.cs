@@ -543,6 +543,14 @@ namespace nsAlnovia
         }
 
 
+        /// <summary>
+        /// FillObj without ID2: the parameters follow the default row (callers name them prm).
+        /// </summary>
+        public void FillObj<T>(ref T tobj, string SQuery, string dfRow, params NewSqlParam[] prm)
+        {
+            FillObj(ref tobj, SQuery, dfRow, false, prm);
+        }
+
         private static string AddValueParam(SqlCommand scom, object value, ref int index)
         {
             if (value == null || value == DBNull.Value)

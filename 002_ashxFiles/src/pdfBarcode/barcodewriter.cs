@@ -5,6 +5,7 @@ using System.Web;
 using BarcodeLib;
 using PdfSharp.Drawing.BarCodes;
 using PdfSharp.Drawing;
+using XFontStyle = PdfSharp.Drawing.XFontStyleEx;
 using PdfSharp.Pdf;
 using PdfSharp.Drawing.Layout;
 using System.IO;
@@ -143,6 +144,7 @@ namespace pdfBarcode
 
         public byte[] getPDFDocument()
         {
+            PdfFonts.Use();
             if (LoadPageSetting())
             {
                 // Zero rows or columns would make the auto-size division throw and would keep the
@@ -324,7 +326,7 @@ namespace pdfBarcode
                     {
                         // Debug outline: neighbouring labels are filled in alternating colours so
                         // the grid can be checked against the sheet.
-                        gfx.DrawRectangle((i + j) % 2 == 0 ? XBrushes.Red : XBrushes.Blue, new System.Drawing.Rectangle(x, y, etiketSizeX, etiketSizeY));
+                        gfx.DrawRectangle((i + j) % 2 == 0 ? XBrushes.Red : XBrushes.Blue, new XRect(x, y, etiketSizeX, etiketSizeY));
                     }
                 }
             }
@@ -365,7 +367,9 @@ namespace pdfBarcode
             // and resolution.
             Bitmap bmQr = qr.GetGraphic(2);
 
-            XImage xImg = XImage.FromGdiPlusImage(bmQr);
+            MemoryStream msQr = new MemoryStream();
+            bmQr.Save(msQr, System.Drawing.Imaging.ImageFormat.Png);
+            XImage xImg = XImage.FromStream(msQr);
 
             XGraphics gfx = XGraphics.FromPdfPage(page);
             gfx.DrawImage(xImg, barcodePositionX, barcodePositionY, xImg.PointWidth, xImg.PointHeight);

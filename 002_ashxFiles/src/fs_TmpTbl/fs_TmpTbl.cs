@@ -1,0 +1,4 @@
+// Namespace fs_TmpTbl: named by a using in gelenevrak_duzelt.aspx.cs; nothing is taken from it.
+namespace fs_TmpTbl
+{
+}

@@ -1,0 +1,4 @@
+// Namespace nsDocTrk: named by a using in dolapklasor_duzelt.aspx.cs; nothing is taken from it.
+namespace nsDocTrk
+{
+}

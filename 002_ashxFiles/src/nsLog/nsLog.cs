@@ -1,0 +1,4 @@
+// Pages import this namespace and take nothing from it.
+namespace nsLog
+{
+}

@@ -1,0 +1,4 @@
+// Namespace nsPageControl: named by a using in gelenevrak_duzelt.aspx.cs; nothing is taken from it.
+namespace nsPageControl
+{
+}

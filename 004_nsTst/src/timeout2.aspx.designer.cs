@@ -1,0 +1,4 @@
+public partial class timeout2
+{
+    protected global::System.Web.UI.WebControls.Label Label1;
+}

@@ -152,7 +152,7 @@ public partial class Sms_Cnf_edit : System.Web.UI.Page
                 }
                 if (bExit)
                 {
-                    Response.Redirect("time_out.aspx?@=8");
+                    Response.Redirect("timeout.aspx?@=8");
                 }
             }
             else

@@ -609,6 +609,6 @@ public partial class sube_ayarlari : global::System.Web.UI.Page, System.Web.Sess
     }
     
     protected void btnBack_Click(object sender, EventArgs e) {
-        Response.Redirect("sube_tanimlari_v2.aspx");
+        Response.Redirect("sube_ayarlari.aspx");
     }
 }

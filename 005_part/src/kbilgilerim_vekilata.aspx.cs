@@ -266,7 +266,7 @@ public partial class kbilgilerim_vekilata : System.Web.UI.Page
         }
 
         //---Logout---
-        Response.Redirect("logout2.aspx");
+        Response.Redirect("logout.aspx");
     }
     protected void btngeriyedon_Click(object sender, EventArgs e)
     {

@@ -251,7 +251,7 @@ public class Eml_Cnf_edit : global::System.Web.UI.Page, System.Web.SessionState.
                         btncnf2sb.Visible = true;
                         // The dialog link gets its own hash with a different salt, so it cannot be
                         // swapped with this page's link.
-                        string link = "Eml_Cnf2Sube.aspx?@=" + mrid.ToString() + "&@@=" + fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "<EMAIL_CNF2SUBE_LINK_SALT>");
+                        string link = "Sms_Cnf2Sube.aspx?@=" + mrid.ToString() + "&@@=" + fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "SMS_BRANCH_LINK_SALT");
                         btncnf2sb.OnClientClick = string.Format("privateDialog('{0}',{1},{2},'{3}','{4}'); return false;", "Şube Bağıntıları", "530", nsStcCls.StcCls.calculateHeight(Request.UserAgent, 400, false), link, "");
                     }
                     object[] values = new object[15];
@@ -286,9 +286,8 @@ public class Eml_Cnf_edit : global::System.Web.UI.Page, System.Web.SessionState.
                 }
             }
             // The redirect comes after the using block, so the database object is disposed first.
-            // This target is time_out.aspx, not timeout.aspx as on the other redirects.
             if (notFound) {
-                Response.Redirect("time_out.aspx?@=8");
+                Response.Redirect("timeout.aspx?@=8");
             }
         }
     }
@@ -415,7 +414,7 @@ public class Eml_Cnf_edit : global::System.Web.UI.Page, System.Web.SessionState.
                     txtEmluserpwd.Text = "**********";
                     if (cnf2sb) {
                         btncnf2sb.Visible = true;
-                        string link = "Eml_Cnf2Sube.aspx?@=" + mrid.ToString() + "&@@=" + fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "<EMAIL_CNF2SUBE_LINK_SALT>");
+                        string link = "Sms_Cnf2Sube.aspx?@=" + mrid.ToString() + "&@@=" + fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "SMS_BRANCH_LINK_SALT");
                         btncnf2sb.OnClientClick = string.Format("privateDialog('{0}',{1},{2},'{3}','{4}'); return false;", "Şube Bağıntıları", "530", nsStcCls.StcCls.calculateHeight(Request.UserAgent, 400, false), link, "");
                     }
                 }

@@ -315,7 +315,7 @@ public partial class kullanici_devir : System.Web.UI.Page, System.Web.SessionSta
                         Session["UserInf"] = null;
                         Session.Abandon();
                         Session.RemoveAll();
-                        Response.Redirect("logout2.aspx");
+                        Response.Redirect("logout.aspx");
                     }
                     else
                     {

@@ -63,7 +63,7 @@ public partial class BarkodAyarlari_edit : System.Web.UI.Page
             // and needs edit permission.
             if (rid == -1)
             {
-                if(!pp2u.idIns) Response.Redirect("time_out.aspx?@=4");
+                if(!pp2u.idIns) Response.Redirect("timeout.aspx?@=4");
 
                 // A new layout has no id yet, so the test print and the text-field panel stay
                 // hidden until the first save returns one.
@@ -87,7 +87,7 @@ public partial class BarkodAyarlari_edit : System.Web.UI.Page
             }
             else
             {
-                if (!pp2u.idEdt) Response.Redirect("time_out.aspx?@=4");
+                if (!pp2u.idEdt) Response.Redirect("timeout.aspx?@=4");
 
                 btnBarTest.Visible = true;
                 lttmp1.Visible = false;
@@ -153,7 +153,7 @@ public partial class BarkodAyarlari_edit : System.Web.UI.Page
 
                 if (objValues == null || objValues.Length != (short)22)
                 {
-                    Response.Redirect("time_out.aspx?@=8");
+                    Response.Redirect("timeout.aspx?@=8");
                     return;
                 }
                 objValues = null;

@@ -368,7 +368,7 @@ public partial class sube_bagintili_subeler : System.Web.UI.Page
 
     protected void btnBack_Click(object sender, EventArgs e)
     {
-        Response.Redirect("sube_tanimlari_v2.aspx");
+        Response.Redirect("sube_ayarlari.aspx");
     }
     protected void btnRefresh_Click(object sender, EventArgs e)
     {

@@ -68,19 +68,20 @@ namespace iTextSharp.text.pdf.parser
                 return null;
             string cmap = Encoding.ASCII.GetString(PdfReader.GetStreamBytes(stream));
             Dictionary<int, string> map = new Dictionary<int, string>();
-            foreach (Match block in Regex.Matches(cmap, @"beginbf(char|range)(.*?)endbf\1", RegexOptions.Singleline))
-            {
-                MatchCollection h = Regex.Matches(block.Groups[2].Value, @"<([0-9A-Fa-f]*)>");
-                int step = block.Groups[1].Value == "char" ? 2 : 3;
-                for (int i = 0; i + step <= h.Count; i += step)
+            foreach (Match block in Regex.Matches(cmap, @"beginbfchar(.*?)endbfchar", RegexOptions.Singleline))
+                foreach (Match e in Regex.Matches(block.Groups[1].Value, @"<([0-9A-Fa-f]+)>\s*<([0-9A-Fa-f]*)>"))
+                    map[Hex(e.Groups[1].Value)] = Utf16(e.Groups[2].Value, 0);
+            foreach (Match block in Regex.Matches(cmap, @"beginbfrange(.*?)endbfrange", RegexOptions.Singleline))
+                foreach (Match e in Regex.Matches(block.Groups[1].Value, @"<([0-9A-Fa-f]+)>\s*<([0-9A-Fa-f]+)>\s*(?:<([0-9A-Fa-f]*)>|\[([^\]]*)\])"))
                 {
-                    int from = Hex(h[i].Groups[1].Value);
-                    int to = step == 2 ? from : Hex(h[i + 1].Groups[1].Value);
-                    string dst = h[i + step - 1].Groups[1].Value;
+                    int from = Hex(e.Groups[1].Value), to = Hex(e.Groups[2].Value);
+                    MatchCollection list = Regex.Matches(e.Groups[4].Value, @"<([0-9A-Fa-f]*)>");
                     for (int c = from; c <= to; c++)
-                        map[c] = Utf16(dst, c - from);
+                        if (e.Groups[3].Success)
+                            map[c] = Utf16(e.Groups[3].Value, c - from);
+                        else if (c - from < list.Count)
+                            map[c] = Utf16(list[c - from].Groups[1].Value, 0);
                 }
-            }
             return map;
         }
 

@@ -31,7 +31,7 @@ namespace EdysServices {
         /// </summary>
         public xRecvPackage setCommand(ServiceName snm, CommandName cmdName) {
             xRecvPackage result = new xRecvPackage();
-            string cmd = cmdName.ToString() + " " + snm.ToString();
+            string cmd = declaredName(cmdName) + " " + declaredName(snm);
             try {
                 using (TcpClient tcpClient = new TcpClient()) {
                     tcpClient.Connect("localhost", Convert.ToInt32(nsStcCls.StcCls.getWebConfigValue("Port2")));
@@ -40,6 +40,13 @@ namespace EdysServices {
             } catch {
             }
             return result;
+        }
+        /// <summary>
+        /// The name declared first for the value: the pages also name some services and commands by
+        /// other names of the same value, and ToString may give any of them.
+        /// </summary>
+        static string declaredName(Enum e) {
+            return Array.Find(e.GetType().GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static), f => f.GetValue(null).Equals(e)).Name;
         }
         private xRecvPackage sendMessage(NetworkStream networkStream, xSendPackage xp) {
             Int32 data = 0;

@@ -1,0 +1,4 @@
+public partial class DeepZoomPage
+{
+    protected global::DeepZoom DeepZoom1;
+}

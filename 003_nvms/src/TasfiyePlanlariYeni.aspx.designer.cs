@@ -1,0 +1,9 @@
+public partial class TasfiyePlanlariYeni
+{
+    protected global::System.Web.UI.WebControls.Button btnkaydet;
+    protected global::System.Web.UI.WebControls.Button btnyeni;
+    protected global::System.Web.UI.WebControls.DropDownList drpBirim;
+    protected global::System.Web.UI.WebControls.HiddenField formstatus;
+    protected global::System.Web.UI.WebControls.Literal lblerrr;
+    protected global::System.Web.UI.WebControls.TextBox TextBox1;
+}

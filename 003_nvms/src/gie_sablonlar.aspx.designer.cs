@@ -1,0 +1,7 @@
+public partial class gie_sablonlar
+{
+    protected global::System.Web.UI.WebControls.DropDownList DropDownList1;
+    protected global::System.Web.UI.WebControls.HiddenField formstatus;
+    protected global::System.Web.UI.WebControls.GridView GridView1;
+    protected global::System.Web.UI.WebControls.Literal lblerrr;
+}

@@ -1,0 +1,10 @@
+namespace nvms
+{
+public partial class DosyaUzantilari
+{
+    protected global::System.Web.UI.WebControls.Button btnyeni;
+    protected global::System.Web.UI.WebControls.HiddenField formstatus;
+    protected global::System.Web.UI.WebControls.GridView GridView1;
+    protected global::System.Web.UI.WebControls.Literal lblerrr;
+}
+}

@@ -1,0 +1,4 @@
+public partial class duyurudetaygoster
+{
+    protected global::System.Web.UI.WebControls.Literal Literal1;
+}

@@ -1,0 +1,6 @@
+public partial class evrakGruplarim
+{
+    protected global::System.Web.UI.WebControls.HiddenField formstatus;
+    protected global::System.Web.UI.WebControls.GridView GridView1;
+    protected global::System.Web.UI.WebControls.Literal lblerrr;
+}

@@ -1,0 +1,4 @@
+public partial class evrak_hazirlaniyor
+{
+    protected global::System.Web.UI.WebControls.GridView grdListe;
+}

@@ -1,0 +1,14 @@
+public partial class gelenevrak_yeni_gelen2
+{
+    protected global::System.Web.UI.WebControls.ImageButton btnfirst;
+    protected global::System.Web.UI.WebControls.ImageButton btngo;
+    protected global::System.Web.UI.WebControls.ImageButton btnlast;
+    protected global::System.Web.UI.WebControls.ImageButton btnnext;
+    protected global::System.Web.UI.WebControls.ImageButton btnprior;
+    protected global::System.Web.UI.WebControls.DropDownList drpFilx;
+    protected global::System.Web.UI.WebControls.DropDownList drpGonderenler;
+    protected global::System.Web.UI.WebControls.DropDownList drpSubeSec6;
+    protected global::System.Web.UI.HtmlControls.HtmlGenericControl dvRecList;
+    protected global::System.Web.UI.WebControls.Literal status;
+    protected global::System.Web.UI.WebControls.TextBox txtGo;
+}

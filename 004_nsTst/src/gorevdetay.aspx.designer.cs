@@ -1,0 +1,20 @@
+public partial class gorevdetay
+{
+    protected global::System.Web.UI.WebControls.Button btnduzelt;
+    protected global::System.Web.UI.WebControls.Button btnsil;
+    protected global::System.Web.UI.WebControls.DropDownList drpIslemDrm;
+    protected global::System.Web.UI.WebControls.DropDownList drpOncelik;
+    protected global::System.Web.UI.WebControls.HiddenField formstatus;
+    protected global::System.Web.UI.WebControls.GridView GridView1;
+    protected global::System.Web.UI.WebControls.Label Label1;
+    protected global::System.Web.UI.WebControls.Label Label2;
+    protected global::System.Web.UI.WebControls.Label Label3;
+    protected global::System.Web.UI.WebControls.Literal lblerrr;
+    protected global::System.Web.UI.WebControls.TextBox TextBox1;
+    protected global::System.Web.UI.WebControls.TextBox TextBox2;
+    protected global::System.Web.UI.WebControls.TextBox TextBox3;
+    protected global::System.Web.UI.WebControls.TextBox TextBox4;
+    protected global::System.Web.UI.WebControls.TextBox TextBox5;
+    protected global::System.Web.UI.WebControls.TextBox TextBox6;
+    protected global::System.Web.UI.WebControls.TextBox TextBox7;
+}

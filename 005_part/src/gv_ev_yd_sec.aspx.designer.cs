@@ -1,0 +1,5 @@
+public partial class EvrakSaklamaBolumleri_Sec
+{
+    protected global::System.Web.UI.WebControls.DropDownList drpBirim;
+    protected global::System.Web.UI.WebControls.TreeView tw1;
+}

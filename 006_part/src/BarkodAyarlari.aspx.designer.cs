@@ -1,0 +1,8 @@
+public partial class BarkodAyarlari
+{
+    protected global::System.Web.UI.WebControls.Button btnYeni;
+    protected global::System.Web.UI.WebControls.DropDownList DropDownList1;
+    protected global::System.Web.UI.WebControls.HiddenField formstatus;
+    protected global::System.Web.UI.WebControls.GridView GridView1;
+    protected global::System.Web.UI.WebControls.Literal lblerrr;
+}

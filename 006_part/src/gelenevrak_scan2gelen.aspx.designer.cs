@@ -1,0 +1,13 @@
+public partial class gelenevrak_scan2gelen
+{
+    protected global::System.Web.UI.WebControls.ImageButton btnfirst;
+    protected global::System.Web.UI.WebControls.ImageButton btngo;
+    protected global::System.Web.UI.WebControls.ImageButton btnlast;
+    protected global::System.Web.UI.WebControls.ImageButton btnnext;
+    protected global::System.Web.UI.WebControls.ImageButton btnprior;
+    protected global::System.Web.UI.WebControls.DropDownList drpBirim;
+    protected global::System.Web.UI.HtmlControls.HtmlGenericControl dvRecList;
+    protected global::System.Web.UI.WebControls.HiddenField sfx;
+    protected global::System.Web.UI.WebControls.Literal status;
+    protected global::System.Web.UI.WebControls.TextBox txtGo;
+}

@@ -1,0 +1,4 @@
+public partial class kullanici_sablonlari
+{
+    protected global::System.Web.UI.WebControls.DropDownList drpEStil;
+}

@@ -1,0 +1,4 @@
+public partial class lisans_bilgileri
+{
+    protected global::System.Web.UI.WebControls.Label Label1;
+}

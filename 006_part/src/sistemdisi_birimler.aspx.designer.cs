@@ -1,0 +1,15 @@
+public partial class sistemdisi_birimler
+{
+    protected global::System.Web.UI.WebControls.ImageButton btnfirst;
+    protected global::System.Web.UI.WebControls.ImageButton btngo;
+    protected global::System.Web.UI.WebControls.ImageButton btnlast;
+    protected global::System.Web.UI.WebControls.ImageButton btnnext;
+    protected global::System.Web.UI.WebControls.ImageButton btnprior;
+    protected global::System.Web.UI.WebControls.Button btnyeni;
+    protected global::System.Web.UI.WebControls.DropDownList DropDownList1;
+    protected global::System.Web.UI.WebControls.DropDownList DropDownList2;
+    protected global::System.Web.UI.HtmlControls.HtmlGenericControl dvRecList;
+    protected global::System.Web.UI.WebControls.Literal status;
+    protected global::System.Web.UI.WebControls.TextBox txtBilgi;
+    protected global::System.Web.UI.WebControls.TextBox txtGo;
+}

@@ -1,0 +1,4 @@
+public partial class fck_images
+{
+    protected global::System.Web.UI.WebControls.GridView GridView1;
+}

@@ -1,0 +1,7 @@
+public partial class kullanici_gruplari
+{
+    protected global::System.Web.UI.WebControls.Button btnyeni;
+    protected global::System.Web.UI.WebControls.HiddenField formstatus;
+    protected global::System.Web.UI.WebControls.GridView GridView1;
+    protected global::System.Web.UI.WebControls.Literal lblerrr;
+}

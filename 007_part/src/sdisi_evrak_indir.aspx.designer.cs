@@ -1,0 +1,4 @@
+public partial class sdisi_evrak_indir
+{
+    protected global::System.Web.UI.WebControls.Label lbl1;
+}

@@ -339,7 +339,7 @@ public partial class evrak_iptal : System.Web.UI.Page
                     }
                     else if (dr[2].ToString() == "1")
                     {
-                        imH = "gidenevrak_detay.aspx?@=" + dr[1].ToString() + "&@@=" + fscls.ixfx.Str2SHA(dr[1].ToString() + uinf.sesID + "GIDEN_SALT_PLACEHOLDER");
+                        imH = "gidenevrak_detay.aspx?@=" + dr[1].ToString() + "&@@=" + fscls.ixfx.Str2SHA(dr[1].ToString() + uinf.sesID + "Gi_9@0x1");
                     }
 
                     if (stb == false)

@@ -544,7 +544,7 @@ public class evrak_onayla_giden_detay : System.Web.UI.Page
                 Response.Redirect("gidenevrak_duzelt.aspx?@=" + mrid.ToString() + "&@@=" + fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "DUZELT_SALT_PLACEHOLDER"));
 
             else if(sablonID < -999)
-                Response.Redirect("gidenevrak_yeni_form.aspx?p=2&@=" + mrid.ToString() + "&@@=" + Math.Abs(sablonID).ToString() + "&@@@=" + fscls.ixfx.Str2SHA(mrid.ToString() + Math.Abs(sablonID).ToString() + uinf.sesID + "YENI_FORM_SALT_PLACEHOLDER"));
+                Response.Redirect("gidenevrak_yeni_form.aspx?p=2&@=" + mrid.ToString() + "&@@=" + Math.Abs(sablonID).ToString() + "&@@@=" + fscls.ixfx.Str2SHA(mrid.ToString() + Math.Abs(sablonID).ToString() + uinf.sesID + "dF*m_9+"));
 
         }
     }

@@ -83,7 +83,7 @@ public partial class gelenevrak_havale_iptal : System.Web.UI.Page
             // The key is a hash over kalemId, gehid2, the session id and a fixed suffix, so a link
             // works only in the session that built it and only for those two ids.
             int gkod = kalemId;
-            if (ixfx.Str2SHA(gkod.ToString() + gehid2.ToString() + uinf.sesID + "<HAVALE_IPTAL_SALT>") != skey)
+            if (ixfx.Str2SHA(gkod.ToString() + gehid2.ToString() + uinf.sesID + "Gx*s2B?") != skey)
                 Response.Redirect("timeout.aspx?@=5");
 
 

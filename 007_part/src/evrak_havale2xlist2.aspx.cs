@@ -55,7 +55,7 @@ public class evrak_havale2xlist2 : Page, IRequiresSessionState
     string str = this.Request.QueryString["@@"].ToString();
     if (str == "")
       this.Response.Redirect("timeout.aspx?@=6");
-    if (fscls.ixfx.Str2SHA(this.mrid.ToString() + this.uinf.sesID + "HASH_SALT_PLACEHOLDER") != str)
+    if (fscls.ixfx.Str2SHA(this.mrid.ToString() + this.uinf.sesID + "h_8*G") != str)
       this.Response.Redirect("timeout.aspx?@=5");
     using (gdba gdba = new gdba())
     {

@@ -93,7 +93,7 @@ public partial class hizli_bul : System.Web.UI.Page
 
                 if (e.ReturnVal == -2) { lblerr.Text = "Evrak kaydı bulunamadı !"; return; }
 
-                Hidden1.Value = "gidenevrak_detay.aspx?@=" + e.ReturnVal.ToString() + "&@@=" + fscls.ixfx.Str2SHA(e.ReturnVal.ToString() + uinf.sesID + "SALT_OUTGOING_DOCUMENT");
+                Hidden1.Value = "gidenevrak_detay.aspx?@=" + e.ReturnVal.ToString() + "&@@=" + fscls.ixfx.Str2SHA(e.ReturnVal.ToString() + uinf.sesID + "Gi_9@0x1");
                 Hidden2.Value = "giEvrak";
 
 

@@ -270,7 +270,7 @@ public class skullandigim_evraklar : System.Web.UI.Page
                 {
                     foreach (DataRow dr in dt.Rows)
                     {
-                        string link = "gidenevrak_detay.aspx?@=" + dr[1].ToString() + "&@@=" + fscls.ixfx.Str2SHA(dr[1].ToString() + uinf.sesID + "OUTGOING_LINK_SALT") + "&@@@=2"; ;
+                        string link = "gidenevrak_detay.aspx?@=" + dr[1].ToString() + "&@@=" + fscls.ixfx.Str2SHA(dr[1].ToString() + uinf.sesID + "Gi_9@0x1") + "&@@@=2"; ;
                         if (!secRow)
                         {
                             dvRecList.InnerHtml = dvRecList.InnerHtml + "<span class=\"srowLeftMenu1\" onclick=\"GoIFrame(this,'" + link + "');\">" + StcCls.prepareDate(dr[2]) + "&nbsp;" + HttpUtility.HtmlEncode(dr[3].ToString()) + "&nbsp;&nbsp;&nbsp;" + StcCls._prepareGyer(dr[5].ToString()) + "<br />&nbsp;&nbsp;" + HttpUtility.HtmlEncode(dr[4].ToString()) + "</span>";

@@ -47,7 +47,7 @@ namespace ashxFiles
                 return;
             }
 
-            string __ownHash = fscls.ixfx.Str2SHA(repXk.ToString() + reqXxd.ToString() + _usrInf.sesID + "<request-mac-secret>");
+            string __ownHash = fscls.ixfx.Str2SHA(repXk.ToString() + reqXxd.ToString() + _usrInf.sesID + "?G*r@=7*");
 
             if (__ownHash != reqMacXk)
             {

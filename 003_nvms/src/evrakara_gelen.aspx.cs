@@ -917,7 +917,7 @@ public partial class evrakara_gelen : System.Web.UI.Page, System.Web.SessionStat
             {
                 /*==================== detay gösterim değerlendirmesi ======*/
                 
-                flItem.Attributes.Add("onclick", "javascript:OpenPageGeEvrak('gelenevrak_detay" + _tblx + ".aspx?@=" + EvrakID.ToString() + "&@@=" + ixfx.Str2SHA(EvrakID.ToString() + uinf.sesID + "DETAIL_LINK_SALT" + _tblx) + "')");
+                flItem.Attributes.Add("onclick", "javascript:OpenPageGeEvrak('gelenevrak_detay" + _tblx + ".aspx?@=" + EvrakID.ToString() + "&@@=" + ixfx.Str2SHA(EvrakID.ToString() + uinf.sesID + "Ge@9_x01" + _tblx) + "')");
             }
         }
     }

@@ -188,7 +188,7 @@ public partial class evrakara_giden_dosya : System.Web.UI.Page
                 dba.NewParam("@usrId", uinf.UserID);
                 // The result is read further down to decide whether a user of type above 4 may see
                 // the "Giden Evraklar" option.
-                onaycimi = dba.ExcQuery("cOnaycimi").ReturnVal;
+                onaycimi = dba.ExcQuery("cOnaycimi", SQLReturnType.RETURN_VALUE_INT).ReturnVal;
 
                 dba.ClearParams();
                 dba.FillObj<DropDownList>(ref drpBirim, "sEvrakCikisKalemi",

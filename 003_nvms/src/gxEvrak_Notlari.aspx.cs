@@ -30,7 +30,7 @@ public partial class gxEvrak_Notlari : System.Web.UI.Page {
                 vkey = Request.QueryString["@@@"].ToString();
             } catch { Response.Redirect("timeout.aspx?@=7"); }
             if (eturu == 0) {
-                if (fscls.ixfx.Str2SHA(gxid + eturu.ToString() + uinf.sesID + "SALT_PLACEHOLDER_A") != vkey) { Response.Redirect("timeout.aspx?@=5"); }
+                if (fscls.ixfx.Str2SHA(gxid + eturu.ToString() + uinf.sesID + "f;GeN?_x+*") != vkey) { Response.Redirect("timeout.aspx?@=5"); }
             } else if (eturu == 3) {
                 if (fscls.ixfx.Str2SHA(gxid + eturu.ToString() + uinf.sesID + "SALT_PLACEHOLDER_B") != vkey) { Response.Redirect("timeout.aspx?@=5"); }
             } else { Response.Redirect("timeout.aspx?@=7"); }

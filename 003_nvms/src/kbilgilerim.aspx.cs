@@ -226,10 +226,10 @@ public partial class kbilgilerim : System.Web.UI.Page
     }
     protected void lnkizinli_Click(object sender, EventArgs e)
     {
-        Response.Redirect("kbilgilerim_vekilata.aspx?@=" + uinf.UserID.ToString() + "&@@=" + ixfx.Str2SHA(uinf.UserID.ToString() + uinf.sesID + "<VEKALET_LINK_SALT>"));
+        Response.Redirect("kbilgilerim_vekilata.aspx?@=" + uinf.UserID.ToString() + "&@@=" + ixfx.Str2SHA(uinf.UserID.ToString() + uinf.sesID + "C=j-x1"));
     }
     protected void btnDevir_Click(object sender, EventArgs e)
     {
-        Response.Redirect("kullanici_devir.aspx?@@@=0&@=" + uinf.UserID.ToString() + "&@@=" + ixfx.Str2SHA("0" + uinf.UserID.ToString() + uinf.sesID + "<DEVIR_LINK_SALT>"));
+        Response.Redirect("kullanici_devir.aspx?@@@=0&@=" + uinf.UserID.ToString() + "&@@=" + ixfx.Str2SHA("0" + uinf.UserID.ToString() + uinf.sesID + "Ux_D?=w*1"));
     }
 }

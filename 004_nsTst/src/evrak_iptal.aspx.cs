@@ -335,7 +335,7 @@ public partial class evrak_iptal : System.Web.UI.Page
                         // The @@ value is a hash of the record ID, session ID and a per-type
                         // constant. The detail page can compare it against @, so a link only
                         // matches within the same session.
-                        imH = "gelenevrak_detay.aspx?@="+dr[1].ToString() + "&@@=" + fscls.ixfx.Str2SHA(dr[1].ToString() + uinf.sesID + "GELEN_SALT_PLACEHOLDER");
+                        imH = "gelenevrak_detay.aspx?@="+dr[1].ToString() + "&@@=" + fscls.ixfx.Str2SHA(dr[1].ToString() + uinf.sesID + "Ge@9_x01");
                     }
                     else if (dr[2].ToString() == "1")
                     {

@@ -754,7 +754,7 @@ public partial class evrak_onayla_giden_toplu : System.Web.UI.Page
                     // The last parameter hashes the same "3" values, id list and session as the
                     // URL. A changed id list therefore fails the check on the signing page.
                     sescommand_0 = "signxFiles.aspx?@=" + esigndGiID + "&@@=3&@@@=3&@@@@=" +
-                        fscls.ixfx.Str2SHA("3" + esigndGiID + "3" + uinf.sesID + "<SIGN_URL_SALT>");
+                        fscls.ixfx.Str2SHA("3" + esigndGiID + "3" + uinf.sesID + ";G*8;sX@_1");
                     // Without popups the browser is sent straight to the signing page. Otherwise
                     // the URL goes into a hidden field for the client to open.
                     if (!uinf.digiSignPopupOn)

@@ -143,7 +143,7 @@ public partial class gelenevrak_yeni : System.Web.UI.Page
             // The file group id is reserved on the first load and kept in ViewState. Uploads,
             // scans and the later itmp2real step all use this same group. When it cannot be
             // obtained, the page is left.
-            et = cnn.ExcQuery("getRef_gxGrupID");
+            et = cnn.ExcQuery("getRef_gxGrupID", SQLReturnType.RETURN_VALUE_INT);
             FileGrpID = et.ReturnVal;
 
             if (!et.NoError || et.ReturnVal == -1)
@@ -428,7 +428,7 @@ public partial class gelenevrak_yeni : System.Web.UI.Page
         cnn.NewParam("@kalemId", birimID);
         // Duplicate check on sender, subject, number, date and unit. -1 means the check failed and
         // a positive value means the record already exists. Only 0 lets the save go on.
-        et = cnn.ExcQuery("cGelenEvrak");
+        et = cnn.ExcQuery("cGelenEvrak", SQLReturnType.RETURN_VALUE_INT);
         if (!et.NoError || et.ReturnVal == -1)
         {
             formstatus.Value = "1";
@@ -448,7 +448,7 @@ public partial class gelenevrak_yeni : System.Web.UI.Page
             else
             {
                 cnn.ClearParams();
-                et = cnn.ExcQuery("getRef_GelenEvrak");
+                et = cnn.ExcQuery("getRef_GelenEvrak", SQLReturnType.RETURN_VALUE_INT);
                 if (!et.NoError || et.ReturnVal == -1)
                 {
                     cnn.Dispose();
@@ -511,7 +511,7 @@ public partial class gelenevrak_yeni : System.Web.UI.Page
                     cnn.NewParam("@tekifHaklariKanunu", chktekifHaklariKanunu.Checked);
                     cnn.NewParam("@gEvrakKonusu_Ex", txtkonusu_ex.Text);
 
-                    et = cnn.ExcQuery("iGelenEvrak");
+                    et = cnn.ExcQuery("iGelenEvrak", SQLReturnType.RETURN_VALUE_INT);
                     if (!et.NoError || et.ReturnVal == -1)
                     {
                         formstatus.Value = "1";
@@ -572,7 +572,7 @@ public partial class gelenevrak_yeni : System.Web.UI.Page
                             // The routing header is created once. Its returned id is kept in et,
                             // which each recipient row below reads as @gehid1, so et must not be
                             // reassigned inside the loop.
-                            et = cnn.ExcQuery("igeHavale");
+                            et = cnn.ExcQuery("igeHavale", SQLReturnType.RETURN_VALUE_INT);
                             if (!et.NoError || et.ReturnVal == -1)
                             {
                                 formstatus.Value = "1";

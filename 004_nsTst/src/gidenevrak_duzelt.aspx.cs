@@ -170,7 +170,7 @@ public partial class gidenevrak_duzelt : System.Web.UI.Page
 
         // The link is valid only for this session: the hash covers the record ID and the session
         // ID, so a copied URL fails for another user.
-        if (fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "EDIT_LINK_SALT") != linkHash)
+        if (fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "g*I_1?") != linkHash)
             Response.Redirect("timeout.aspx?@=5");
 
         nsAlnovia.gdba db = new nsAlnovia.gdba();
@@ -422,9 +422,9 @@ public partial class gidenevrak_duzelt : System.Web.UI.Page
             // Each child page gets its own hash suffix, so a link made for one page does not
             // validate on another.
             tmpFile.Attributes["src"] = "multifileTmp.aspx?@=" + mrid.ToString() + "&@@="
-                + fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "TMP_FILE_SALT") + "&@@@=3";
+                + fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "1_Fx*") + "&@@@=3";
             btnekle.OnClientClick = "javascript:OPageWJvz('multifileUpload.aspx?@=" + mrid.ToString() + "&@@="
-                + fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "UPLOAD_SALT") + "&@@@=3'); return false;";
+                + fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "D9-1x") + "&@@@=3'); return false;";
         }
 
         db.Dispose();
@@ -1179,7 +1179,7 @@ public partial class gidenevrak_duzelt : System.Web.UI.Page
             // The signing link hash covers the same "1", mrid and "3" values as its query
             // parameters, plus the session ID.
             string signUrl = "signxFiles.aspx?@=" + mrid.ToString() + "&@@=3&@@@=1&@@@@="
-                + fscls.ixfx.Str2SHA("1" + mrid.ToString() + "3" + uinf.sesID + "SIGN_LINK_SALT");
+                + fscls.ixfx.Str2SHA("1" + mrid.ToString() + "3" + uinf.sesID + ";G*8;sX@_1");
             Response.Redirect(signUrl);
             return;
         }
@@ -1187,7 +1187,7 @@ public partial class gidenevrak_duzelt : System.Web.UI.Page
         string fileRef = htmlRefID == -1 ? htmlRefID.ToString() : htmlFileID.ToString();
         Response.Redirect("gidenevrak_son.aspx?@=" + kayitTuru.ToString() + "&@@=" + mrid.ToString()
             + "&@@@=" + fileRef + "&@@@@="
-            + fscls.ixfx.Str2SHA(kayitTuru.ToString() + mrid.ToString() + fileRef + uinf.sesID + "RESULT_LINK_SALT")
+            + fscls.ixfx.Str2SHA(kayitTuru.ToString() + mrid.ToString() + fileRef + uinf.sesID + "G8;sX@_1")
             + "&tt1=" + elapsed.ToString());
     }
 

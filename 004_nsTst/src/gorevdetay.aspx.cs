@@ -78,7 +78,7 @@ public partial class gorevdetay : System.Web.UI.Page
                 {
                     Response.Redirect("timeout.aspx?@=6");
                 }
-                if (ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "<GOREV_LINK_SALT>") != gtgoh)
+                if (ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "*g?=1") != gtgoh)
                 {
                     Response.Redirect("timeout.aspx?@=5");
                 }

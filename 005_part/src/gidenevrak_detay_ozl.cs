@@ -43,7 +43,7 @@ public class gidenevrak_detay_ozl : System.Web.UI.Page, System.Web.SessionState.
 		}
 		// The token binds both ids to this session, so a link copied from another session or with
 		// an edited id fails the comparison.
-		if (fscls.ixfx.Str2SHA(gisbID.ToString() + msgID.ToString() + uinf.sesID + "DOC_DETAIL_SALT") != hash) {
+		if (fscls.ixfx.Str2SHA(gisbID.ToString() + msgID.ToString() + uinf.sesID + "gI*1_@9.") != hash) {
 			Response.Redirect("timeout.aspx?@=5");
 		}
 		
@@ -91,7 +91,7 @@ public class gidenevrak_detay_ozl : System.Web.UI.Page, System.Web.SessionState.
 		// The preview handler needs its own hash built over type 8, document id, gisbID and
 		// session, in that order.
 		frmonizle.Attributes["src"] = "prepareFile.ashx?@=8&@@=" + evrakID.ToString() + "&@@@=" + gisbID.ToString() + "&@@@@="
-			+ fscls.ixfx.Str2SHA("8" + evrakID.ToString() + gisbID.ToString() + uinf.sesID + "FILE_LINK_SALT");
+			+ fscls.ixfx.Str2SHA("8" + evrakID.ToString() + gisbID.ToString() + uinf.sesID + "fl#*dl1g_");
 	}
 	
 	public gidenevrak_detay_ozl() {

@@ -247,7 +247,7 @@ public class evrak_onayla_giden_detay : System.Web.UI.Page
             // The "@@" value must equal the SHA of the record id, the session id and this page's
             // salt, so a link works only for the session it was built for; changing the salt or
             // the concatenation order breaks every link that other pages build to this one.
-            string tsh = mrid.ToString() + uinf.sesID + "DETAIL_SALT_PLACEHOLDER";
+            string tsh = mrid.ToString() + uinf.sesID + "gI_Ox@=0?6";
             if (fscls.ixfx.Str2SHA(tsh) != cs) {
                 Response.Redirect("timeout.aspx?@=5");
                 return;
@@ -494,12 +494,12 @@ public class evrak_onayla_giden_detay : System.Web.UI.Page
 
             // Every linked page gets its own salt in its hash; the target page must rebuild the
             // same string, for example mrid 42 becomes "42" + session id + its salt.
-            btnKayitHareket.OnClientClick = "javascript:OpenPageX('x_evrak_hareket.aspx?@=" + mrid + "&@@=" + fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "HAREKET_SALT_PLACEHOLDER") + "&@@@=1','x_evrak_hareket',400,950); return false;";
-            btnOnayBlg.OnClientClick = "javascript:WOnayHareket('" + mrid.ToString() + "&@@=" + fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "ONAY_HAREKET_SALT_PLACEHOLDER") + "'); return false;";
-            btnbaglievr.OnClientClick = "javascript:OpenPageX('evrak_iliskili_evraklar.aspx?@=" + mrid.ToString() + "&@@=3&@@@=" + fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "ILISKILI_SALT_PLACEHOLDER") + "','iliskilievr',600,700); return false;";
+            btnKayitHareket.OnClientClick = "javascript:OpenPageX('x_evrak_hareket.aspx?@=" + mrid + "&@@=" + fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "1a;_Px91") + "&@@@=1','x_evrak_hareket',400,950); return false;";
+            btnOnayBlg.OnClientClick = "javascript:WOnayHareket('" + mrid.ToString() + "&@@=" + fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "c?Q8") + "'); return false;";
+            btnbaglievr.OnClientClick = "javascript:OpenPageX('evrak_iliskili_evraklar.aspx?@=" + mrid.ToString() + "&@@=3&@@@=" + fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "g*E,7?") + "','iliskilievr',600,700); return false;";
 
-            frmonizle.Attributes["src"] = "gidenevrak_onizle.aspx?@=" + mrid.ToString() + "&@@=" + fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "ONIZLE_SALT_PLACEHOLDER");
-            btnOnizle.OnClientClick = "OpenPageGiEvrak('gidenevrak_onizle.aspx?@=" + mrid.ToString() + "&@@=" + fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "ONIZLE_SALT_PLACEHOLDER") + "'); return false;";
+            frmonizle.Attributes["src"] = "gidenevrak_onizle.aspx?@=" + mrid.ToString() + "&@@=" + fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "e=O1_");
+            btnOnizle.OnClientClick = "OpenPageGiEvrak('gidenevrak_onizle.aspx?@=" + mrid.ToString() + "&@@=" + fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "e=O1_") + "'); return false;";
 
             dba.Dispose();
 
@@ -537,11 +537,11 @@ public class evrak_onayla_giden_detay : System.Web.UI.Page
     {
         if (btnDuzelt.Visible)
         {
-            // A positive template id opens the normal edit page. Ids below -999 mark form-based
+            // A template id of 0 (none) or more opens the normal edit page. Ids below -999 mark form-based
             // documents, whose form number is the absolute value that is passed on and hashed
             // together with mrid.
-            if (sablonID > 0)
-                Response.Redirect("gidenevrak_duzelt.aspx?@=" + mrid.ToString() + "&@@=" + fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "DUZELT_SALT_PLACEHOLDER"));
+            if (sablonID > -1)
+                Response.Redirect("gidenevrak_duzelt.aspx?@=" + mrid.ToString() + "&@@=" + fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "g*I_1?"));
 
             else if(sablonID < -999)
                 Response.Redirect("gidenevrak_yeni_form.aspx?p=2&@=" + mrid.ToString() + "&@@=" + Math.Abs(sablonID).ToString() + "&@@@=" + fscls.ixfx.Str2SHA(mrid.ToString() + Math.Abs(sablonID).ToString() + uinf.sesID + "dF*m_9+"));
@@ -790,9 +790,9 @@ public class evrak_onayla_giden_detay : System.Web.UI.Page
                 // original record otherwise; "2" and "3" are the type and mode numbers for
                 // outgoing documents and are part of the hash.
                 if (newrc_ID > 0)
-                    _signxRef = "signxFiles.aspx?@=" + newrc_ID + "&@@=3&@@@=2&@@@@=" + fscls.ixfx.Str2SHA("2" + newrc_ID + "3" + uinf.sesID + "SIGNX_SALT_PLACEHOLDER"); //3 ve 2-> nolar TipNoMod olarak giden evrak için gönderiliyor
+                    _signxRef = "signxFiles.aspx?@=" + newrc_ID + "&@@=3&@@@=2&@@@@=" + fscls.ixfx.Str2SHA("2" + newrc_ID + "3" + uinf.sesID + ";G*8;sX@_1"); //3 ve 2-> nolar TipNoMod olarak giden evrak için gönderiliyor
                 else
-                    _signxRef = "signxFiles.aspx?@=" + mrid + "&@@=3&@@@=2&@@@@=" + fscls.ixfx.Str2SHA("2" + mrid + "3" + uinf.sesID + "SIGNX_SALT_PLACEHOLDER"); //3 ve 2-> nolar TipNoMod olarak giden evrak için gönderiliyor
+                    _signxRef = "signxFiles.aspx?@=" + mrid + "&@@=3&@@@=2&@@@@=" + fscls.ixfx.Str2SHA("2" + mrid + "3" + uinf.sesID + ";G*8;sX@_1"); //3 ve 2-> nolar TipNoMod olarak giden evrak için gönderiliyor
 
                 // Without the popup setting the browser is redirected, otherwise the link is left
                 // in a hidden field for the client script to open.
@@ -1092,9 +1092,9 @@ public class evrak_onayla_giden_detay : System.Web.UI.Page
                     // imzalanacak evrak için bilgiler ÜST YAZI LARDA gönderiliyor.
                     string _signxRef = "";
                     if (newrc_ID > 0)
-                        _signxRef = "signxFiles.aspx?@=" + newrc_ID + "&@@=3&@@@=2&@@@@=" + fscls.ixfx.Str2SHA("2" + newrc_ID + "3" + uinf.sesID + "SIGNX_SALT_PLACEHOLDER"); //3 ve 2-> nolar TipNoMod olarak giden evrak için gönderiliyor
+                        _signxRef = "signxFiles.aspx?@=" + newrc_ID + "&@@=3&@@@=2&@@@@=" + fscls.ixfx.Str2SHA("2" + newrc_ID + "3" + uinf.sesID + ";G*8;sX@_1"); //3 ve 2-> nolar TipNoMod olarak giden evrak için gönderiliyor
                     else
-                        _signxRef = "signxFiles.aspx?@=" + mrid + "&@@=3&@@@=2&@@@@=" + fscls.ixfx.Str2SHA("2" + mrid + "3" + uinf.sesID + "SIGNX_SALT_PLACEHOLDER"); //3 ve 2-> nolar TipNoMod olarak giden evrak için gönderiliyor
+                        _signxRef = "signxFiles.aspx?@=" + mrid + "&@@=3&@@@=2&@@@@=" + fscls.ixfx.Str2SHA("2" + mrid + "3" + uinf.sesID + ";G*8;sX@_1"); //3 ve 2-> nolar TipNoMod olarak giden evrak için gönderiliyor
 
                     if (!uinf.digiSignPopupOn)
                     {

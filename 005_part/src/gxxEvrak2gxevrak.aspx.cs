@@ -33,7 +33,7 @@ using System.Web.UI.WebControls;
                     }
                     if (etp == 0)
                     {
-                        if (fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "INCOMING_LINK_SALT") != qs_spx) { Response.Redirect("timeout.aspx?@=5"); }
+                        if (fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "@W?*1_") != qs_spx) { Response.Redirect("timeout.aspx?@=5"); }
                         Label4.Text = "Gelen Evrak Bilgileri";
                     }
                     else if (etp == 3)//Giden Evrak
@@ -99,12 +99,12 @@ using System.Web.UI.WebControls;
 
             if ((sender as Button).ID == "btnCopy1")
             {
-                string anaq = string.Format("gidenevrak_yeni.aspx?pt=1&@={0}&@@={1}&@@@={2}", mrid,nq, fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + nq + "COPY_LINK_SALT"));
+                string anaq = string.Format("gidenevrak_yeni.aspx?pt=1&@={0}&@@={1}&@@@={2}", mrid,nq, fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + nq + "6Z-p0"));
                 hf1.Value = anaq;
             }
             else
             {
-                string anaq = string.Format("gelenevrak_yeni.aspx?pt=1&@={0}&@@={1}&@@@={2}", mrid, nq, fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + nq + "COPY_LINK_SALT"));
+                string anaq = string.Format("gelenevrak_yeni.aspx?pt=1&@={0}&@@={1}&@@@={2}", mrid, nq, fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + nq + "6Z-p0"));
                 hf1.Value = anaq;
             }
         }

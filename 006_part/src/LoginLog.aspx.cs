@@ -419,7 +419,7 @@ public partial class LoginLog : System.Web.UI.Page
 
       if (usrID != 0)
       {
-        Response.Redirect("kullanici_parola_sifirla.aspx?@=" + usrID.ToString() + "&@@=" + fscls.ixfx.Str2SHA(usrID.ToString() + uinf.sesID + "<RESET_LINK_SALT>"));
+        Response.Redirect("kullanici_parola_sifirla.aspx?@=" + usrID.ToString() + "&@@=" + fscls.ixfx.Str2SHA(usrID.ToString() + uinf.sesID + "p_R1*"));
       }
     }
   }

@@ -161,7 +161,7 @@ public class dosya_eki_olustur : global::System.Web.UI.Page, System.Web.SessionS
                 }
                 sbID = kalemId;
                 drpBirim.Value = birimKey;
-                if (fscls.ixfx.Str2SHA(FileGrpID.ToString() + uinf.sesID + "<ATTACHMENT_LINK_SALT>") != hash) {
+                if (fscls.ixfx.Str2SHA(FileGrpID.ToString() + uinf.sesID + "6;Z?-p0") != hash) {
                     Response.Redirect("timeout.aspx?@=5");
                 }
                 using (nsAlnovia.gdba db = new nsAlnovia.gdba()) {

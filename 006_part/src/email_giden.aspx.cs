@@ -88,7 +88,7 @@ public partial class email_giden : System.Web.UI.Page
             using (gdba g = new gdba())
             {
                 g.NewParam("@sbId", uinf.sb_ID, "");
-                ExType ext = g.ExcQuery("cSmsEmailCnf2");
+                ExType ext = g.ExcQuery("cSmsEmailCnf2", SQLReturnType.RETURN_VALUE_INT);
                 cnfId = ext.ReturnVal;
             }
         }
@@ -109,7 +109,7 @@ public partial class email_giden : System.Web.UI.Page
             g.NewParam("@emlOk", true, "");
             g.NewParam("@cnfId", cnfId, "");
 
-            ExType ext = g.ExcQuery("rcSmsEmail2Email");
+            ExType ext = g.ExcQuery("rcSmsEmail2Email", SQLReturnType.RETURN_VALUE_INT);
             max = ext.ReturnVal;
         }
 

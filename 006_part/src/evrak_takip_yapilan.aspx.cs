@@ -69,7 +69,7 @@ public partial class evrak_takip_yapilan : System.Web.UI.Page
                 Response.Redirect("timeout.aspx?@=6");
             }
 
-            if (ixfx.Str2SHA(geEvrakId.ToString() + uinf.sesID + "<EVRAK_TAKIP_SALT>") != skey)
+            if (ixfx.Str2SHA(geEvrakId.ToString() + uinf.sesID + "p1C=") != skey)
                 Response.Redirect("timeout.aspx?@=5");
 
             // Not in a using block; the finally below disposes it on every path.
@@ -143,7 +143,7 @@ public partial class evrak_takip_yapilan : System.Web.UI.Page
     private void prepareShareDetail()
     {
         string ocmd = "javascript:privateDialog('Paylaşım Detayları',400,300,'" +
-                      "evrak_takip_paylasim_detay.aspx?@=" + mrid + "&@@=" + ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "<PAYLASIM_DETAY_SALT>") + "',''); return false;";
+                      "evrak_takip_paylasim_detay.aspx?@=" + mrid + "&@@=" + ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "t2+UsR=@?") + "',''); return false;";
         btnPaylasimDetay.OnClientClick = ocmd;
     }
 
@@ -182,7 +182,7 @@ public partial class evrak_takip_yapilan : System.Web.UI.Page
         // @toUsers is sent only when a real user is selected; the -1 placeholder means no sharing.
         if (drpUsr1.SelectedValue != "-1")
             gda.NewParam("@toUsers", Users);
-        ExType rslt = gda.ExcQuery("iTakipEttigimEvr");
+        ExType rslt = gda.ExcQuery("iTakipEttigimEvr", SQLReturnType.Integer);
         // Negative return values are status codes from the procedure; any other value is the id of
         // the saved record.
         if (rslt.NoError == false || rslt.ReturnVal == -1)

@@ -154,7 +154,7 @@ public partial class gelenevrak_scan2gelen : System.Web.UI.Page
             gda.NewParam("@ChkRec", rcListeTuru);
             gda.NewParam("@IdxType", IdxType);
             gda.NewParam("@userId", uinf.UserID);
-            ExType rslt = gda.ExcQuery("rcScan2GelenEvrak1");
+            ExType rslt = gda.ExcQuery("rcScan2GelenEvrak1", SQLReturnType.RETURN_VALUE_INT);
             max = rslt.ReturnVal;
         }
         FillDBGrid(0);
@@ -211,7 +211,7 @@ public partial class gelenevrak_scan2gelen : System.Web.UI.Page
                     }
                     else
                     {
-                        string linker = "gelenevrak_scan2havale.aspx?@=" + drow[1].ToString() + "&@@=" + ixfx.Str2SHA(drow[1].ToString() + uinf.sesID + "<SCAN2HAVALE_LINK_SALT>");
+                        string linker = "gelenevrak_scan2havale.aspx?@=" + drow[1].ToString() + "&@@=" + ixfx.Str2SHA(drow[1].ToString() + uinf.sesID + "Gs2E_90x");
                         string yk = "";
                         // The extra line is shown only when column 7 or 8 has text; in both
                         // branches the span is closed inside yk.

@@ -55,7 +55,7 @@ public partial class kullanici_gruplariyeni : System.Web.UI.Page
 
                 // The id is accepted only if its hash, bound to this session's id, matches, so a
                 // link copied from another session or with an altered id is rejected.
-                if (ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "QS_SALT_PLACEHOLDER_GROUP") != gSha)
+                if (ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "*@r_t?x.") != gSha)
                     Response.Redirect("timeout.aspx?@=5");
 
                 gdba gd = new gdba();

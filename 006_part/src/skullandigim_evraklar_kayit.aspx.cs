@@ -68,19 +68,19 @@ public partial class skullandigim_evraklar_kayit : System.Web.UI.Page
              if (eturu == 0)
              {
                  Int32 _rid = this.gxid;
-                 if (ixfx.Str2SHA(_rid.ToString() + eturu.ToString() + uinf.sesID + "QS_SALT_PLACEHOLDER_TYPE0") != hSha)
+                 if (ixfx.Str2SHA(_rid.ToString() + eturu.ToString() + uinf.sesID + "fGE?_x*") != hSha)
                      Response.Redirect("timeout.aspx?@=5");
              }
              else if (eturu == 1)
              {
                  Int32 _rid = this.gxid;
-                 if (ixfx.Str2SHA(_rid.ToString() + eturu.ToString() + uinf.sesID + "QS_SALT_PLACEHOLDER_TYPE1") != hSha)
+                 if (ixfx.Str2SHA(_rid.ToString() + eturu.ToString() + uinf.sesID + "+@fgI,_?x*") != hSha)
                      Response.Redirect("timeout.aspx?@=5");
              }
              else if (eturu == 2)
              {
                  Int32 _rid = this.gxid;
-                 if (ixfx.Str2SHA(_rid.ToString() + eturu.ToString() + uinf.sesID + "QS_SALT_PLACEHOLDER_TYPE2") != hSha)
+                 if (ixfx.Str2SHA(_rid.ToString() + eturu.ToString() + uinf.sesID + "*@TgI=?x*") != hSha)
                      Response.Redirect("timeout.aspx?@=5");
              }
              else if (eturu == 3)

@@ -152,7 +152,7 @@ public partial class GelenFax : System.Web.UI.Page
             tmp.ClearParams();
             tmp.NewParam("@ChkFax", faxListeTuru);
             tmp.NewParam("@FaxUsrId", uinf.UserID);
-            ExType res = tmp.ExcQuery("rcFaxInbox");
+            ExType res = tmp.ExcQuery("rcFaxInbox", SQLReturnType.RETURN_VALUE_INT);
             max = res.ReturnVal;
         }
         FillDBGrid(0);
@@ -194,7 +194,7 @@ public partial class GelenFax : System.Web.UI.Page
                         tmp.ClearParams();
                         tmp.NewParam("@recID", Convert.ToInt32(dr[1].ToString()));
                         tmp.NewParam("@usrid", uinf.UserID);
-                        ExType ch = tmp.ExcQuery("sgeEvrIDFrmFax");
+                        ExType ch = tmp.ExcQuery("sgeEvrIDFrmFax", SQLReturnType.RETURN_VALUE_INT);
                         // Both a failed query and a ReturnVal of -1 show the plain icon that links
                         // nowhere; any other value links to the matching incoming-document detail
                         // page.

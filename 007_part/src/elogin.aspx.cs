@@ -421,7 +421,7 @@ public partial class elogin : System.Web.UI.Page
         else if (et.ReturnVal == 0)
         {
             hf1.Value = kullaniciadi.Text;
-            hf2.Value = fscls.ixfx.Str2SHA(kullaniciadi.Text + System.DateTime.Now.ToString("dd.MM.yy HH") + "HF2_SALT_PLACEHOLDER");
+            hf2.Value = fscls.ixfx.Str2SHA(kullaniciadi.Text + System.DateTime.Now.ToString("dd.MM.yy HH") + "*f_L1?)Ix");
             hfx.Value = "1";
             return;
         }

@@ -82,7 +82,7 @@ public class evrak_onaybekleyenler_duzelt : System.Web.UI.Page
             if (ssec == "") Response.Redirect("timeout.aspx?@=6");
             // The id must match the hash of id, session id and this page's salt. Links therefore
             // only work in the session that built them.
-            if (fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "APPROVAL_EDIT_LINK_SALT") != ssec) Response.Redirect("timeout.aspx?@=5");
+            if (fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "eO?1_*v+") != ssec) Response.Redirect("timeout.aspx?@=5");
 
             using (gdba gw = new gdba())
             {

@@ -159,7 +159,7 @@ public class gelenevrak_eposta2havale : System.Web.UI.Page, System.Web.SessionSt
         // The link is accepted only when its "@@" value equals the SHA of the mail id, the current
         // session id and a fixed suffix, so a link built for one session fails in another and a
         // changed id fails the check.
-        if (ixfx.Str2SHA(this.Eml2GelenId.ToString() + uinf.sesID + "URL_SIGNING_SALT_PLACEHOLDER") != evrKey)
+        if (ixfx.Str2SHA(this.Eml2GelenId.ToString() + uinf.sesID + "_eW1E?90*") != evrKey)
             Response.Redirect("timeout.aspx?@=5");
 #endregion
             gdba gd = new gdba();

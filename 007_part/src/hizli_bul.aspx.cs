@@ -36,13 +36,13 @@ public partial class hizli_bul : System.Web.UI.Page
         if (tiptx == "0")
         {
             string v = "@=1&@@=" + evrakno + "&@@@=" + yil + "&@@@@=";
-            Response.Redirect("evrakara_gelen.aspx?" + v + fscls.ixfx.Str2SHA(v + uinf.sesID + "SALT_DOCUMENT_SEARCH"));
+            Response.Redirect("evrakara_gelen.aspx?" + v + fscls.ixfx.Str2SHA(v + uinf.sesID + "QR_CHECKSUM_SALT"));
             return;
         }
         else if (tiptx == "1")
         {
             string v = "@=2&@@=" + evrakno + "&@@@=" + yil + "&@@@@=";
-            Response.Redirect("evrakara_giden.aspx?" + v + fscls.ixfx.Str2SHA(v + uinf.sesID + "SALT_DOCUMENT_SEARCH"));
+            Response.Redirect("evrakara_giden.aspx?" + v + fscls.ixfx.Str2SHA(v + uinf.sesID + "gie@q(?)1_"));
             return;
         }
         else if (tiptx == "2" && evrakno.Length > 4)
@@ -59,7 +59,7 @@ public partial class hizli_bul : System.Web.UI.Page
 
             if (e.ReturnVal == 0) { lblerr.Text = "Evrak bulunamadı."; return; }
 
-            Hidden1.Value = "gelenevrak_detay.aspx?@=" + e.ReturnVal.ToString() + "&@@=" + fscls.ixfx.Str2SHA(e.ReturnVal.ToString() + uinf.sesID + "SALT_INCOMING_DOCUMENT");
+            Hidden1.Value = "gelenevrak_detay.aspx?@=" + e.ReturnVal.ToString() + "&@@=" + fscls.ixfx.Str2SHA(e.ReturnVal.ToString() + uinf.sesID + "Ge@9_x01");
             Hidden2.Value = "geEvrak";
             return;
         }

@@ -215,7 +215,7 @@ public class skullandigim_evraklar : System.Web.UI.Page
                         // per-page salt. The detail page must recompute it with the same salt, as
                         // the edit page does with its own salt. Changing a salt here breaks every
                         // link to that page.
-                        string link = "gelenevrak_detay.aspx?@=" + dr[1].ToString() + "&@@=" + fscls.ixfx.Str2SHA(dr[1].ToString() + uinf.sesID + "INCOMING_LINK_SALT");
+                        string link = "gelenevrak_detay.aspx?@=" + dr[1].ToString() + "&@@=" + fscls.ixfx.Str2SHA(dr[1].ToString() + uinf.sesID + "Ge@9_x01");
                         // Rows alternate between the two CSS classes, starting with srowLeftMenu1.
                         if (!secRow)
                         {
@@ -233,7 +233,7 @@ public class skullandigim_evraklar : System.Web.UI.Page
                 {
                     foreach (DataRow dr in dt.Rows)
                     {
-                        string link = "gelenevrak_detay_a.aspx?@=" + dr[1].ToString() + "&@@=" + fscls.ixfx.Str2SHA(dr[1].ToString() + uinf.sesID + "INCOMING_ARCHIVE_LINK_SALT");
+                        string link = "gelenevrak_detay_a.aspx?@=" + dr[1].ToString() + "&@@=" + fscls.ixfx.Str2SHA(dr[1].ToString() + uinf.sesID + "Ge@9_x01_a");
                         if (!secRow)
                         {
                             dvRecList.InnerHtml = dvRecList.InnerHtml + "<span class=\"srowLeftMenu1\" onclick=\"GoIFrame(this,'" + link + "');\">" + StcCls.prepareDate(dr[2]) + "&nbsp;" + HttpUtility.HtmlEncode(dr[3].ToString()) + "&nbsp;&nbsp;&nbsp;" + StcCls._prepareGyer(dr[5].ToString()) + "<br />&nbsp;&nbsp;" + HttpUtility.HtmlEncode(dr[4].ToString()) + "</span>";
@@ -252,7 +252,7 @@ public class skullandigim_evraklar : System.Web.UI.Page
                     foreach (DataRow dr in dt.Rows)
                     {
                         // Unlike the incoming links, both outgoing links also pass @@@=2.
-                        string link = "gidenevrak_detay_a.aspx?@=" + dr[1].ToString() + "&@@=" + fscls.ixfx.Str2SHA(dr[1].ToString() + uinf.sesID + "OUTGOING_ARCHIVE_LINK_SALT")+"&@@@=2"; ;
+                        string link = "gidenevrak_detay_a.aspx?@=" + dr[1].ToString() + "&@@=" + fscls.ixfx.Str2SHA(dr[1].ToString() + uinf.sesID + "Gi_9@0x1_a")+"&@@@=2"; ;
                         if (!secRow)
                         {
                             dvRecList.InnerHtml = dvRecList.InnerHtml + "<span class=\"srowLeftMenu1\" onclick=\"GoIFrame(this,'" + link + "');\">" + StcCls.prepareDate(dr[2]) + "&nbsp;" + HttpUtility.HtmlEncode(dr[3].ToString()) + "&nbsp;&nbsp;&nbsp;" + StcCls._prepareGyer(dr[5].ToString()) + "<br />&nbsp;&nbsp;" + HttpUtility.HtmlEncode(dr[4].ToString()) + "</span>";

@@ -82,7 +82,7 @@ public partial class yetki_sablonlari : System.Web.UI.Page
 
             if (rid != null && m2 != null)
             {
-                m2.Attributes.Add("onclick", "javascript:egrup2('?@=" + rid.ToString() + "&@@=" + fscls.ixfx.Str2SHA(rid.ToString() + uinf.sesID + "SALT_TEMPLATE_DETAIL") + "')");
+                m2.Attributes.Add("onclick", "javascript:egrup2('?@=" + rid.ToString() + "&@@=" + fscls.ixfx.Str2SHA(rid.ToString() + uinf.sesID + "_@r_t?x") + "')");
             }
             else { m2.Disabled = true; }
         }

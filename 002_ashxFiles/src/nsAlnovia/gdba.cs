@@ -456,11 +456,13 @@ namespace nsAlnovia
             {
                 if (tobj is GridView)
                 {
-                    // The grid binds directly to the open reader, so DataBind must finish before
-                    // the finally block disposes the reader and closes the connection.
+                    // The rows are loaded into a table before binding: Mono's GridView generates
+                    // no columns from an open reader.
                     tmpDr = scomfill.ExecuteReader();
                     GridView gv = tobj as GridView;
-                    gv.DataSource = tmpDr;
+                    DataTable gvt = new DataTable();
+                    gvt.Load(tmpDr);
+                    gv.DataSource = gvt;
                     gv.DataBind();
                 }
                 else if (tobj is DropDownList || tobj is ListBox)

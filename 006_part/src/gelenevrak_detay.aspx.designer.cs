@@ -17,7 +17,7 @@ public partial class gelenevrak_detay
     protected global::System.Web.UI.WebControls.Button btnUndo;
     protected global::System.Web.UI.WebControls.Button btnYanitla;
     protected global::System.Web.UI.WebControls.Label dynamicDiv1;
-    protected global::System.Web.UI.HtmlControls.HtmlIframe fimgx;
+    protected global::System.Web.UI.HtmlControls.HtmlImage fimgx;
     protected global::System.Web.UI.HtmlControls.HtmlGenericControl frmonizle;
     protected global::System.Web.UI.WebControls.Literal ge_dosya_ekleri;
     protected global::System.Web.UI.WebControls.Label lblaciklama;

@@ -65,7 +65,7 @@ public partial class dolapklasor_duzelt : System.Web.UI.Page
             }
 
             if (hkey == "") Response.Redirect("timeout.aspx?@=6");
-            if (ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "<KLASOR_LINK_SALT>") != hkey)
+            if (ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "EDIT_LINK_SALT") != hkey)
             {
                 Response.Redirect("timeout.aspx?@=5");
             }

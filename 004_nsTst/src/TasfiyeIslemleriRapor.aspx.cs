@@ -59,7 +59,7 @@ public partial class TasfiyeIslemleriRapor : System.Web.UI.Page
                                     tasId.ToString() +
                                     sbId.ToString() +
                                     uinf.sesID +
-                                    "<TASFIYE_LINK_SALT>") != vSHA)
+                                    "?+i*H1=0x") != vSHA)
             {
                 Response.Redirect("timeout.aspx?@=5");
             }

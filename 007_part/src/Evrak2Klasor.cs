@@ -123,7 +123,7 @@ public class Evrak2Klasor : System.Web.UI.Page, System.Web.SessionState.IRequire
             // The hash ties the id to this user's session through a per-direction salt. A link
             // copied into another session fails here with code 5.
             if (gxType == 0 || gxType == 1) {
-                if (fscls.ixfx.Str2SHA(gxeID.ToString() + uinf.sesID + "INCOMING_LINK_SALT") != hash) {
+                if (fscls.ixfx.Str2SHA(gxeID.ToString() + uinf.sesID + "G?r=7*+") != hash) {
                     Response.Redirect("timeout.aspx?@=5");
                 }
                 if (gxType == 0) {
@@ -347,7 +347,7 @@ public class Evrak2Klasor : System.Web.UI.Page, System.Web.SessionState.IRequire
             historyType = 1;
         }
         string url = "x_evrak_hareket.aspx?@=" + gxeID.ToString()
-            + "&@@=" + fscls.ixfx.Str2SHA(gxeID.ToString() + uinf.sesID + "HISTORY_LINK_SALT")
+            + "&@@=" + fscls.ixfx.Str2SHA(gxeID.ToString() + uinf.sesID + "1a;_Px9" + historyType.ToString())
             + "&@@@@=1&@@@=" + historyType.ToString();
         Response.Redirect(url);
     }

@@ -1,0 +1,261 @@
+using System.Net;
+using System.Text.RegularExpressions;
+
+// Outgoing documents and their approval (issue 11): compose, continue in preparation, approve one by one and
+// in bulk, follow and take back, browse and view the letter PDF, reserve numbers, through the running site.
+public class OutgoingTests
+{
+    static string Uniq(string p) => p + Guid.NewGuid().ToString("N")[..8];
+
+    static Site Admin() => new Site().SignIn("admin", "admin123");
+
+    static Site Click(Site s, string button, params (string, string)[] values) =>
+        s.Post("_", values.Append((button, "x")).ToArray());
+
+    static string Text(Site s) => WebUtility.HtmlDecode(s.Html);
+
+    // A link the page wrote for a target page, e.g. 'gidenevrak_detay.aspx?@=5&@@=...'; with near, the last one before that text.
+    static string Link(Site s, string page, string near = null)
+    {
+        string h = WebUtility.HtmlDecode(s.Html);
+        var all = Regex.Matches(near == null ? h : h.Substring(0, h.IndexOf(near)), Regex.Escape(page) + @"\?[^'""]*");
+        return near == null ? all.First().Value : all.Last().Value;
+    }
+
+    static HttpClient Http(Site s) =>
+        (HttpClient)typeof(Site).GetField("http", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(s);
+
+    // The id of the first file-plan subject the subject picker offers.
+    static string Subject(Site s)
+    {
+        var r = Http(s).PostAsync("AutoComplete.asmx/sKlasorler", new FormUrlEncodedContent(new Dictionary<string, string>
+            { ["jrecid"] = "-1", ["jprmt"] = "2", ["jprmt2"] = "" })).Result;
+        string x = WebUtility.HtmlDecode(r.Content.ReadAsStringAsync().Result);
+        var m = Regex.Match(x, @"rcins2\((\d+),this,1,2,0\);""");
+        Assert.True(m.Success, x);
+        return m.Groups[1].Value;
+    }
+
+    // Writes a letter from the registry unit (2) to the unit Bilgi İşlem (3); approver "1;0" approves it himself.
+    static Site Compose(Site s, string subject, string approver = "1;0", string recipients = "Bilgi İşlem {G} ; ")
+    {
+        string konu = Subject(s);
+        s.Get("gidenevrak_yeni.aspx");
+        return Click(s, "btnkaydet", ("txtRecipients", recipients), ("idRecipients", recipients == "" ? "" : "+3;"), ("txtkonusu", "Genel Yazışmalar"),
+            ("idkonusu", konu), ("txtkonusu_ex", subject), ("drpBirim", "2;0"), ("drpOnayci", approver), ("FCKeditor1", "<p>Metin " + subject + "</p>"));
+    }
+
+    // The approval page of a letter waiting for the signed-in user, from his list.
+    static Site OpenForApproval(Site o, string subject)
+    {
+        string h = Text(o.Get("evrak_onaylayacaklarim.aspx"));
+        Assert.Contains(subject, h);
+        return o.Get(Regex.Matches(h.Substring(0, h.IndexOf(subject)), @"evrak_onayla_giden_detay\.aspx\?[^']*").Last().Value);
+    }
+
+    static Site Raise(Site s, string target, string argument, params (string, string)[] values) =>
+        s.Post("_", values.Append(("__EVENTTARGET", target)).Append(("__EVENTARGUMENT", argument)).ToArray());
+
+    // A second person made through the program: a user of branch 1 (with a group and its template), member of the
+    // registry unit, who has set his own password; of type 4 with the outgoing-document rights of his type, or of type 5.
+    static (string user, string pwd, string id) Approver(Site s, bool rights = true)
+    {
+        string t = Uniq("Sablon "), g = Uniq("Grup "), user = Uniq("o");
+        Click(s.Get("yetki_sablonlari_yeni.aspx"), "btnkaydet", ("TextBox1", t), ("TextBox2", "test"), ("CheckBox1", "on"));
+        string tid = Regex.Matches(s.Get("yetki_sablonlari.aspx").Html, @"egrup\(&#39;\?@=(\d+)").Select(m => int.Parse(m.Groups[1].Value)).Max().ToString();
+        Click(s.Get("kullanici_gruplariyeni.aspx"), "btnkaydet", ("TextBox1", g), ("TextBox2", "test"), ("CheckBox1", "on"), ("CheckBox2", "on"), ("drpPerms", tid));
+        var r = Http(s).PostAsync("AutoComplete.asmx/getSubeList2", new FormUrlEncodedContent(new Dictionary<string, string> { ["searchText"] = "" })).Result;
+        string h = Regex.Match(WebUtility.HtmlDecode(r.Content.ReadAsStringAsync().Result), @"rcins13\(this,""([0-9a-f]+_1)""").Groups[1].Value;
+        s.Get("kullanici_yeni.aspx").Post("btnSubeRefresh", ("idSube01", h));
+        var box = Regex.Match(s.Html, @"name=""(CheckBoxList1\$\d+)""[^>]*value=""([^""]*)""[^>]*/><label[^>]*>" + Regex.Escape(g) + "<");
+        (string, string) pick = (box.Groups[1].Value, box.Groups[2].Value);   // Mono's check box list posts the item's value
+        Raise(s, pick.Item1, "", ("idSube01", h), pick);
+        Click(s, "btnguncelle", ("idSube01", h), pick, ("permsIds", tid), ("DropDownList1", rights ? "4" : "5"),
+            ("TextBox1", "Onaycı " + user), ("TextBox2", "Müdür"), ("TextBox6", user), ("CheckBox6", "on"));
+        string tmp = Regex.Match(Text(s), @"geçici parolası: (\d+)").Groups[1].Value, pwd = "yeni" + tmp;
+        Assert.True(tmp != "", s.Html);
+        if (rights) Click(s.Get("kullanicilar_topluyetki.aspx"), "btnSave", ("drpSube", "1"), ("drpGrup", "4"), ("drpSayfa", "gidenevrak.aspx"),
+            ("chkEnter", "on"), ("chkDetail", "on"), ("chkIns", "on"), ("chkEdt", "on"));
+        Click(s.Get("kullanicilar.aspx"), "btFind", ("TextBox1", user));
+        Raise(s, "gw1", "Select$0", ("TextBox1", user));
+        Click(s, "btnAta", ("TextBox1", user));
+        string id = Regex.Match(s.Url.Query, @"@=(\d+)").Groups[1].Value;
+        if (rights)
+        {
+            Raise(s, "tw1", Regex.Match(s.Html, @"__doPostBack\(&#39;tw1&#39;,&#39;([^&]*)&#39;\)""[^>]*>[^<]*Genel Evrak").Groups[1].Value);
+            Click(s, "LinkButton2");
+            Assert.Contains("Genel Evrak", Regex.Match(s.Html, @"id=""sUsers2Dep""[\s\S]*?</table>").Value);
+        }
+        using (var u = new Site().SignIn(user, tmp))
+        {
+            u.Get("elogin_first_login.aspx?@=" + Uri.EscapeDataString(Site.Attr(u.Tag("hf1"), "value")) + "&@@=" + Site.Attr(u.Tag("hf2"), "value"));
+            u.Post("Button1", ("oldpassword", tmp), ("newpassword", pwd), ("newpassword2", pwd));
+        }
+        return (user, pwd, id);
+    }
+
+    [Fact]
+    public void SelfApprovedLetterIsNumberedAndItsPdfServed()
+    {
+        using var s = Admin();
+        string subject = Uniq("Giden ");
+        Compose(s, subject);
+        Assert.Equal("/gidenevrak_son.aspx", s.Path);
+        Assert.Contains("Onaylandı", Text(s));
+        var pdf = Http(s).GetAsync(Link(s, "gidenevrak_onizle.aspx")).Result.Content.ReadAsByteArrayAsync().Result;
+        Assert.Equal("%PDF", System.Text.Encoding.ASCII.GetString(pdf, 0, 4));
+        Assert.Contains(subject, Text(s.Get("gidenevrak.aspx")));
+    }
+
+    [Fact]
+    public void ListedLetterOpensWithItsDestinationCopy()
+    {
+        using var s = Admin();
+        string subject = Uniq("Detay ");
+        Compose(s, subject);
+        s.Get(Link(s.Get("gidenevrak.aspx"), "gidenevrak_detay.aspx", subject));
+        Assert.Equal("/gidenevrak_detay.aspx", s.Path);
+        Assert.Contains(subject, Text(s));
+        Assert.Contains("Bilgi İşlem", Text(s));
+        var links = Regex.Matches(Text(s), @"gidenevrak_onizle\.aspx\?[^'""]*").Select(m => m.Value).ToList();
+        Assert.Equal(2, links.Count);   // the letter and the destination's copy
+        foreach (string l in links)
+        {
+            var pdf = Http(s).GetAsync(l).Result.Content.ReadAsByteArrayAsync().Result;
+            Assert.Equal("%PDF", System.Text.Encoding.ASCII.GetString(pdf, 0, 4));
+        }
+    }
+
+    [Fact]
+    public void LetterWithoutDestinationIsRefused()
+    {
+        using var s = Admin();
+        Compose(s, Uniq("Yersiz "), recipients: "");
+        Assert.Equal("/gidenevrak_yeni.aspx", s.Path);
+        Assert.Contains("Evrağın gideceği yer belirtilmemiş", Text(s));
+    }
+
+    [Fact]
+    public void LinksWithAnotherSignatureAreRefused()
+    {
+        using var s = Admin();
+        foreach (var page in new[] { "gidenevrak_duzelt.aspx?@=1&@@=0", "evrak_onayla_giden_detay.aspx?@=1&@@=0", "evrak_onaybekleyenler_duzelt.aspx?@=1&@@=0" })
+        {
+            s.Get(page);
+            Assert.Equal("/timeout.aspx", s.Path);
+        }
+    }
+
+    [Fact]
+    public void ApproverApprovesAndTheWriterSeesTheHistory()
+    {
+        using var s = Admin();
+        var (user, pwd, id) = Approver(s);
+        string subject = Uniq("Onay ");
+        Compose(s, subject, approver: id + ";0");
+        Assert.Contains("Onay Bekliyor", Text(s));
+
+        using var o = new Site().SignIn(user, pwd);
+        Click(OpenForApproval(o, subject), "btnTamam", ("onay_tipi", "2"), ("drpOnayci", id + ";0"), ("onay_aciklama", "uygundur"));
+        Assert.Contains("NoMessage2", o.Path);
+        Assert.DoesNotContain(subject, Text(o.Get("evrak_onaylayacaklarim.aspx")));
+
+        s.Get(Link(s.Get("gidenevrak.aspx"), "gidenevrak_detay.aspx", subject));
+        s.Get("evrak_onayhareket_giden.aspx?@=" + Regex.Match(Text(s), @"WOnayHareket\('([^']*)'").Groups[1].Value);
+        Assert.Contains("Onaylayan", Text(s));
+        Assert.Contains("Onaycı " + user, Text(s));
+    }
+
+    [Fact]
+    public void LetterSentBackIsEditedAndSentAgain()
+    {
+        using var s = Admin();
+        var (user, pwd, id) = Approver(s);
+        string subject = Uniq("Iade ");
+        Compose(s, subject, approver: id + ";0");
+        using var o = new Site().SignIn(user, pwd);
+        Raise(OpenForApproval(o, subject), "onay_tipi", "", ("onay_tipi", "4"));
+        Click(o, "btnTamam", ("onay_tipi", "4"), ("drpOnayci", "1"), ("onay_aciklama", "düzeltiniz"));
+        Assert.Contains("NoMessage2", o.Path);
+
+        s.Get("evrak_hazirlaniyor.aspx");
+        s.Post("_", ("__EVENTTARGET", Regex.Match(s.Html, @"__doPostBack\(&#39;(grdListe\$ctl\d+\$ctl\d+)&#39;").Groups[1].Value), ("__EVENTARGUMENT", ""));
+        Assert.Equal("/gidenevrak_duzelt.aspx", s.Path);
+        Assert.Equal(subject, Site.Attr(s.Tag("txtkonusu_ex"), "value"));
+        Click(s, "btnkaydet", ("txtkonusu_ex", subject + " düz"), ("drpOnayci", id + ";0"));
+        Assert.Equal("/gidenevrak_son.aspx", s.Path);
+        OpenForApproval(o, subject + " düz");
+    }
+
+    [Fact]
+    public void BulkApprovalNumbersEveryTickedLetter()
+    {
+        using var s = Admin();
+        var (user, pwd, id) = Approver(s);
+        string a = Uniq("Toplu "), b = Uniq("Toplu ");
+        Compose(s, a, approver: id + ";0");
+        Compose(s, b, approver: id + ";0");
+
+        using var o = new Site().SignIn(user, pwd);
+        var ids = Regex.Matches(Text(o.Get("evrak_onaylayacaklarim.aspx")), @"<tr>(?:(?!</tr>)[\s\S])*</tr>").Select(m => m.Value)
+            .Where(r => r.Contains(a) || r.Contains(b)).Select(r => Regex.Match(r, @"rcChk\('(\d+),'\)").Groups[1].Value).ToList();
+        Assert.Equal(2, ids.Count);
+        o.Get("evrak_onayla_giden_toplu.aspx?@=" + string.Join(",", ids) + ",");
+        Click(o, "btnTamam", ("chkOk", "on"), ("drpOnayci", id + ";0"));
+        Assert.Contains("NoMessage2", o.Path);
+        Assert.DoesNotContain(a, Text(o.Get("evrak_onaylayacaklarim.aspx")));
+        s.Get("gidenevrak.aspx");
+        Assert.Contains(a, Text(s));
+        Assert.Contains(b, Text(s));
+    }
+
+    [Fact]
+    public void BulkApprovalOfLettersNotWaitingForTheUserIsRefused()
+    {
+        using var s = Admin();
+        s.Get("evrak_onayla_giden_toplu.aspx?@=999999,");
+        Assert.Equal("/timeout2.aspx", s.Path);
+    }
+
+    [Fact]
+    public void WriterCancelsALetterInApproval()
+    {
+        using var s = Admin();
+        var (user, pwd, id) = Approver(s);
+        string subject = Uniq("Geri ");
+        Compose(s, subject, approver: id + ";0");
+        string h = Text(s.Get("evrak_onaybekleyenler.aspx?@=2"));
+        Assert.Contains(subject, h);
+        s.Get("evrak_onaybekleyenler_duzelt.aspx?@=" + Regex.Matches(h.Substring(0, h.IndexOf(subject)), @"fxChkx\('([^']*)'\)").Last().Groups[1].Value);
+        Click(s, "btntamam", ("onaylayanlar", "0"), ("onay_aciklama", "vazgeçildi"));
+        Assert.Contains("İşlem tamamlandı", Text(s));
+        Assert.DoesNotContain(subject, Text(s.Get("evrak_onaybekleyenler.aspx?@=2")));
+        using var o = new Site().SignIn(user, pwd);
+        Assert.DoesNotContain(subject, Text(o.Get("evrak_onaylayacaklarim.aspx")));
+    }
+
+    [Fact]
+    public void ReservedNumberIsTakenAndGivenBack()
+    {
+        using var s = Admin();
+        Click(s.Get("ex_gidenevrak_yenino.aspx?@=1"), "btn3", ("drpBirim", "2;0"));
+        var no = Regex.Match(Site.Attr(s.Tag("txtEvrakNo"), "value") ?? "", @"^O\d\d2 (\d+)$");
+        Assert.True(no.Success, s.Html);
+
+        Click(s.Get("rezer_numaralari.aspx"), "btnSon");
+        Assert.Contains("Sıradaki Giden Evrak Numarası : <b>" + (int.Parse(no.Groups[1].Value) + 1), s.Html);
+        int rows = Regex.Matches(s.Html, @"__doPostBack\(&#39;GridView1\$").Count;
+        s.Post("_", ("__EVENTTARGET", Regex.Match(s.Html, @"__doPostBack\(&#39;(GridView1\$ctl\d+\$ctl\d+)&#39;").Groups[1].Value), ("__EVENTARGUMENT", ""));
+        Assert.Equal(rows - 1, Regex.Matches(s.Html, @"__doPostBack\(&#39;GridView1\$").Count);
+    }
+
+    [Fact]
+    public void UserWithoutOutgoingRightCannotWrite()
+    {
+        using var s = Admin();
+        var (user, pwd, _) = Approver(s, rights: false);
+        using var o = new Site().SignIn(user, pwd);
+        o.Get("gidenevrak_yeni.aspx");
+        Assert.Equal("/timeout.aspx", o.Path);
+    }
+}

@@ -1,0 +1,347 @@
+using System.Diagnostics;
+using System.Net;
+using System.Text.RegularExpressions;
+
+// Drafts, quick and detailed search, search in attachments, and the document actions (issue 12): share, lock,
+// e-mail, notes, related documents, copy, cancel, history, barcode labels; through the running site.
+public class SearchActionsTests
+{
+    static string Uniq(string p) => p + Guid.NewGuid().ToString("N")[..8];
+    static Site Admin() => new Site().SignIn("admin", "admin123");
+    static string Msg(Site s) => WebUtility.HtmlDecode(s.Html);
+
+    // The selected option of each <select> (the helper posts only <input> fields).
+    static (string, string)[] Selects(Site s) =>
+        Regex.Matches(s.Html, @"<select\b[^>]*\bname=""([^""]+)""[^>]*>(.*?)</select>", RegexOptions.Singleline)
+            .Select(m => (m.Groups[1].Value, Regex.Match(m.Groups[2].Value, @"<option[^>]*selected=""selected""[^>]*value=""([^""]*)""") is var o && o.Success
+                ? o.Groups[1].Value : Regex.Match(m.Groups[2].Value, @"<option[^>]*value=""([^""]*)""").Groups[1].Value))
+            .Where(x => x.Item2 != "").Select(x => (x.Item1, WebUtility.HtmlDecode(x.Item2))).ToArray();
+
+    // Clicks an asp:Button with the form, its selects and the given values (given ones win).
+    static Site Click(Site s, string button, params (string, string)[] values) =>
+        s.Post("_", Selects(s).Concat(values).Append((button, "x")).ToArray());
+
+    // A signed link the page writes into a button, e.g. 'evrak_paylas.aspx?@=5&@@=...&@@@=0'.
+    static string Link(Site s, string page) =>
+        Regex.Match(Msg(s), Regex.Escape(page) + @"\?[^'""\s]*").Value;
+
+    static string Sql(string sql)
+    {
+        var p = new ProcessStartInfo("psql", "-h 127.0.0.1 -p 5433 -U edys -d edys -v ON_ERROR_STOP=1 -tAq")
+        { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+        p.Environment["PGPASSWORD"] = "edys";
+        using var pr = Process.Start(p);
+        pr.StandardInput.Write("SET search_path = dbo, public;\n" + sql);
+        pr.StandardInput.Close();
+        string o = pr.StandardOutput.ReadToEnd(), e = pr.StandardError.ReadToEnd();
+        pr.WaitForExit();
+        Assert.True(pr.ExitCode == 0, e);
+        return o.Trim();
+    }
+
+    // An incoming document of the administrator's registry unit (registered on its own page in use): id, kayıt no, barcode.
+    static (string id, string no, string bar) Doc(string subject)
+    {
+        string bar = "9" + Random.Shared.Next(10000000, 99999999);
+        var r = Sql($@"INSERT INTO GelenEvrak (sube_ID, EvrakKayitNo, gEvrakNo, gEvrakTarihi, gYer, gEvrakKonusu, gEvrakKonusu_Ex, ekleyenKullaniciID, pibar)
+            SELECT 2, coalesce(max(EvrakKayitNo), 0) + 1, 'T-1', now(), 'Test Kurumu', '{subject}', '{subject}', 1, '{bar}' FROM GelenEvrak
+            RETURNING geEvrakID || ';' || EvrakKayitNo;").Split(';');
+        return (r[0], r[1], bar);
+    }
+
+    // The document's detail page, reached as from the quick find box (barcode search).
+    static Site Detail(Site s, string bar)
+    {
+        s.Get("hizli_bul.aspx?@=" + bar + "&@@=&@@@=2");
+        string url = Site.Attr(s.Tag("Hidden1"), "value");
+        Assert.StartsWith("gelenevrak_detay.aspx?", url);
+        s.Get(url);
+        Assert.Equal("/gelenevrak_detay.aspx", s.Path);
+        return s;
+    }
+
+    // A user of the first branch with no page rights, or with the given ones (made by the user pages in use).
+    static string User(params string[] pages)
+    {
+        string u = Uniq("t");
+        Sql($@"INSERT INTO Users (sb_ID, USRType, namesurname, title, username, userpassword, pwdChange, mail)
+            VALUES (1, 5, 'Deneme {u}', 'Memur', '{u}', encode(sha256(convert_to('p4ss' || 'local-usrpass-1', 'UTF8')), 'hex'), false, '{u}@example.com');
+            INSERT INTO Users2Department (u_rid, department_id) SELECT urid, 2 FROM Users WHERE username = '{u}';
+            INSERT INTO UserPerms (urid, PageName, idEnter, idDetail, idSearch, idIns)
+            SELECT x.urid, p.PageName, true, true, true, true FROM Users x, Pages p WHERE x.username = '{u}' AND p.PageName IN ('{string.Join("','", pages)}');");
+        return u;
+    }
+    static string UserId(string u) => Sql($"SELECT urid FROM Users WHERE username = '{u}';");
+
+    // ---------- J42 drafts ----------
+
+    [Fact]
+    public void DraftIsSavedListedAndItsHistoryShown()
+    {
+        using var s = Admin();
+        string acik = Uniq("Taslak ");
+        s.Get("taslak_evrak_yeni.aspx");
+        Click(s, "btnkaydet", ("txtAciklama", ""), ("FCKeditor1", "<p>metin</p>"), ("idkonusu", "1"), ("txtkonusu", "Konu"));
+        Assert.Contains("Taslak evrak için açıklama giriniz", Msg(s));
+        Click(s, "btnkaydet", ("txtAciklama", acik), ("FCKeditor1", "<p>taslak metni</p>"), ("idkonusu", "1"), ("txtkonusu", "Konu"),
+            ("txtkonusu_ex", acik));
+        string hist = Link(s, "x_evrak_hareket.aspx");
+        Assert.True(hist != "", Msg(s));
+        // the newest draft heads the list; its row opens it again in the editor
+        s.Get("taslak_evrak.aspx").Post("_", ("__EVENTTARGET", "gw1$ctl02$ctl00"), ("__EVENTARGUMENT", ""));
+        Assert.Equal("/taslak_evrak_yeni.aspx", s.Path);
+        Assert.Matches(@"id=""txtAciklama"">\s*" + Regex.Escape(acik) + "</textarea>", s.Html);
+        // J53: the draft's history, all movement types
+        s.Get(hist).Post("_", ("__EVENTTARGET", "drpHTuru"), ("__EVENTARGUMENT", ""), ("drpHTuru", "-1"));
+        Assert.Contains("Taslak evrak kaydı", Msg(s));
+    }
+
+    // ---------- J43 quick find ----------
+
+    [Fact]
+    public void QuickFindOpensDetailAndSearch()
+    {
+        string subject = Uniq("Hızlı ");
+        var d = Doc(subject);
+        using var s = Admin();
+        Detail(s, d.bar);
+        Assert.Contains(subject, Msg(s));
+        s.Get("hizli_bul.aspx?@=" + d.no + "&@@=" + DateTime.Today.Year + "&@@@=0");
+        Assert.Equal("/evrakara_gelen.aspx", s.Path);
+        Assert.Contains(subject, Msg(s));
+        s.Get("hizli_bul.aspx?@=00000000&@@=&@@@=2");
+        Assert.Contains("Evrak bulunamadı.", Msg(s));
+        s.Get("hizli_bul.aspx?@=5&@@=1900&@@@=0");
+        Assert.Contains("Yıl 1980-2100 aralığında olmalı!", Msg(s));
+        s.Get("hizli_bul.aspx?@=&@@=&@@@=0");
+        Assert.Contains("Evrak no belirtilmemiş!", Msg(s));
+    }
+
+    // ---------- J44 detailed search, saved search forms ----------
+
+    [Fact]
+    public void DetailedSearchFindsDocumentAndSavesTemplate()
+    {
+        string subject = Uniq("Ayrıntılı ");
+        Doc(subject);
+        using var s = Admin();
+        s.Get("evrakara_gelen.aspx");
+        Click(s, "yenikl", ("txtKonusu_Ex", subject), ("drpBirim", "2"), ("txtEvrakKayitTrhBsl", ""), ("txtEvrakKayitTrhBts", ""));
+        Assert.Contains(subject, Msg(s));
+        string name = Uniq("Arama ");
+        s.Post("btnInsert", Selects(s).Append(("txtKonusu_Ex", subject)).Append(("txtTemplateName", name)).ToArray());
+        Assert.Contains("Şablon kaydı tamamlandı", Msg(s));
+        Assert.Contains(name, Msg(s));
+        s.Post("btnInsert", Selects(s).Append(("txtKonusu_Ex", subject)).Append(("txtTemplateName", name)).ToArray());
+        Assert.Contains("Şablon tanımlı", Msg(s));
+        Click(s, "yenikl", ("txtKonusu_Ex", Uniq("yok ")), ("drpBirim", "2"));
+        Assert.Contains("Belirlediğiniz kriterlere uyan kayıt bulunamadı!", Msg(s));
+    }
+
+    [Fact]
+    public void OutgoingSearchFindsFinishedDocument()
+    {
+        string subject = Uniq("Giden ara ");
+        Sql($@"WITH g AS (INSERT INTO GidenEvrak (sube_ID, usr_id, ekleyenKullaniciID, gEvrakNo, gEvrakKonusu, gEvrakKonusu_Ex, ebitti, onay_tip_id)
+            VALUES (2, 1, 1, 1, '{subject}', '{subject}', 1, 2) RETURNING giEvrakID) INSERT INTO Giden2Sube (giEvrakID, gYer) SELECT giEvrakID, 'Bakanlık' FROM g;");
+        using var s = Admin();
+        s.Get("evrakara_giden.aspx");
+        Click(s, "yenikl", ("txtKonusu_Ex", subject), ("drpBirim", "2"), ("txtEvrakKayitTrhBsl", ""), ("txtEvrakKayitTrhBts", ""));
+        Assert.Contains(subject, Msg(s));
+        Assert.Contains("Bakanlık", Msg(s));
+    }
+
+    // ---------- J45 search inside attachments ----------
+
+    [Fact]
+    public void AttachmentSearchFindsIndexedWord()
+    {
+        string word = Uniq("kelime");
+        var d = Doc(Uniq("Dosyalı "));
+        Sql($"INSERT INTO gxDosyaEkleri (gxEvrakID, rc_type, dosyaAdi, dosyaAciklama, index_val) VALUES ({d.id}, 0, 'ek_{word}.pdf', 'ek', 'metin {word} metin');");
+        using var s = Admin();
+        s.Get("evrakara_gelen_dosya.aspx?@=1");
+        Click(s, "btnara", ("txtAranan", word), ("drpBirim", "2"), ("drpAramaKonumu", "0"), ("txtbaslangic", ""), ("txtbitis", ""));
+        Assert.Contains("ek_" + word + ".pdf", Msg(s));
+        Click(s, "btnara", ("txtAranan", word), ("drpBirim", "-1"));
+        Assert.Contains("Arama yapılacak birim seçiniz!", Msg(s));
+        Click(s, "btnara", ("txtAranan", new string('x', 60)), ("drpBirim", "2"));
+        Assert.Contains("3-50 karakter", Msg(s));
+    }
+
+    // ---------- J46 share ----------
+
+    [Fact]
+    public void SharedDocumentReachesTheOtherUsersList()
+    {
+        string subject = Uniq("Paylaş ");
+        var d = Doc(subject);
+        string u = User("evrak_paylasim_liste.aspx");
+        using var s = Admin();
+        s.Get(Link(Detail(s, d.bar), "evrak_paylas.aspx"));
+        Assert.Equal("/evrak_paylas.aspx", s.Path);
+        Click(s, "btnkaydet", ("idtxtusers", ""), ("txtusers", ""));
+        Assert.Contains("Değer belirtilmemiş!", Msg(s));
+        Click(s, "btnkaydet", ("idtxtusers", "1;"), ("txtusers", "Yönetici;"));
+        Assert.Contains("Evrağı kendinizle paylaşamazsınız!", Msg(s));
+        Click(s, "btnkaydet", ("idtxtusers", UserId(u) + ";"), ("txtusers", "Deneme;"), ("txttarih", ""));
+        Assert.Contains("Deneme " + u, Msg(s));
+        using var o = new Site().SignIn(u, "p4ss");
+        o.Get("evrak_paylasim_liste.aspx");
+        Assert.Contains(subject, Msg(o));
+    }
+
+    // ---------- J47 lock ----------
+
+    [Fact]
+    public void LockedDocumentIsListedAndReleased()
+    {
+        string subject = Uniq("Kilit ");
+        var d = Doc(subject);
+        using var s = Admin();
+        string lockPage = Link(Detail(s, d.bar), "kilitledigim_evraklar_kayit.aspx");
+        string hist = Link(s, "x_evrak_hareket.aspx");
+        s.Get(lockPage);
+        Click(s, "btnEkle", ("txtaciklama", "inceleme"));
+        Assert.Contains("btnCikart", s.Html);
+        s.Get("kilitledigim_evraklar.aspx");
+        Assert.Contains(subject, Msg(s));
+        // J53: the lock is in the document's movement history
+        s.Get(hist);
+        Assert.Contains("Evrak kilitlendi: inceleme", Msg(s));
+        s.Get(lockPage);
+        Click(s, "btnCikart");
+        Assert.Contains("Kiliti Evrak serbest bırakıldı.", Msg(s));
+        s.Get("kilitledigim_evraklar_kayit.aspx?@=" + d.id + "&@@=0&@@@=x");
+        Assert.Equal("/timeout.aspx", s.Path);
+    }
+
+    // ---------- J48 e-mail ----------
+
+    [Fact]
+    public void DocumentIsQueuedForMailAndListedInEarlierSends()
+    {
+        var d = Doc(Uniq("Posta "));
+        using var s = Admin();
+        s.Get(Link(Detail(s, d.bar), "gxevrak2email.aspx"));
+        Assert.Equal("/gxevrak2email.aspx", s.Path);
+        Click(s, "btnGonder", ("idRecipients", ""), ("txtRecipients", ""));
+        Assert.Contains("Gönderi yapılacak kayıt bulunamadı !", Msg(s));
+        string mail = Uniq("alici") + "@example.com";
+        Click(s, "btnGonder", ("idRecipients", "-1;"), ("txtRecipients", "Alıcı [" + mail + "];"));
+        Assert.Contains("1 E-Posta Gönderildi", Msg(s));
+        s.Get(Link(Detail(s, d.bar), "gxevrak2email.aspx"));
+        Click(s, "btnOthers");
+        Assert.Equal("/gxevrak2email2.aspx", s.Path);
+        Assert.Contains(mail, Msg(s));
+    }
+
+    // ---------- J49 notes ----------
+
+    [Fact]
+    public void PrivateNoteIsShownToItsWriter()
+    {
+        var d = Doc(Uniq("Not "));
+        using var s = Admin();
+        string page = Link(Detail(s, d.bar), "gxEvrak_Notlari.aspx");
+        s.Get(page);
+        string note = Uniq("notum ");
+        Click(s, "btnEkle", ("txtNotes", note), ("chkP", "on"));
+        Assert.Contains(note, Msg(s));
+        s.Get(page.Replace("&@@@=", "&@@@=0"));
+        Assert.Equal("/timeout.aspx", s.Path);
+    }
+
+    // ---------- J50 related documents ----------
+
+    [Fact]
+    public void RelatedDocumentIsAddedAndListed()
+    {
+        var a = Doc(Uniq("Ana "));
+        var b = Doc(Uniq("Bağlı "));
+        using var s = Admin();
+        s.Get(Link(Detail(s, a.bar), "evrak_iliskili_evraklar.aspx"));
+        Click(s, "btnTamam", ("TextBox3", "abc"));
+        Assert.Contains("Referans no sayısal değer içermeli !", Msg(s));
+        Click(s, "btnTamam", ("TextBox3", "987654321"), ("DropDownList1", "0"));
+        Assert.Contains("Detay kayıt bulunamadı !", Msg(s));
+        Click(s, "btnTamam", ("TextBox3", b.id), ("DropDownList1", "0"));
+        Assert.Contains("Gelen Evrak No: " + b.no, Msg(s));
+        Click(s, "btnTamam", ("TextBox3", b.id), ("DropDownList1", "0"));
+        Assert.Contains("daha önce aktif evrak kaydına bağlanmış", Msg(s));
+    }
+
+    // ---------- J51 copy into a new record ----------
+
+    [Fact]
+    public void CopyPageOffersTheDocumentAndLinksToNewRecord()
+    {
+        var d = Doc(Uniq("Kopya "));
+        using var s = Admin();
+        Detail(s, d.bar);
+        Click(s, "btnCopy");
+        Assert.Equal("/gxEvrak2GxEvrak.aspx", s.Path);
+        Assert.Contains(d.no, Msg(s));
+        Click(s, "btnCopy1");
+        string url = Site.Attr(s.Tag("hf1"), "value");
+        Assert.StartsWith("gidenevrak_yeni.aspx?pt=1", url);
+        s.Get(url);
+        Assert.Equal("/gidenevrak_yeni.aspx", s.Path);
+    }
+
+    // ---------- J52 cancel ----------
+
+    [Fact]
+    public void CancelledDocumentIsListedAndCannotBeCancelledTwice()
+    {
+        string subject = Uniq("İptal ");
+        var d = Doc(subject);
+        using var s = Admin();
+        s.Get("evrak_iptal.aspx");
+        Click(s, "btnTamam", ("drpEvrakTuru1", "-1"), ("txtGxID", d.id), ("txtAciklama", "yanlış kayıt"));
+        Assert.Contains("Evrak türü seçiniz.", Msg(s));
+        Click(s, "btnTamam", ("drpEvrakTuru1", "2"), ("txtGxID", "987654321"), ("txtAciklama", "yanlış kayıt"));
+        Assert.Contains("Evrak bulunamadı !", Msg(s));
+        Click(s, "btnTamam", ("drpEvrakTuru1", "2"), ("txtGxID", d.id), ("txtAciklama", "yanlış kayıt"));
+        Click(s, "btnTamam", ("drpEvrakTuru1", "2"), ("txtGxID", d.id), ("txtAciklama", "yanlış kayıt"));
+        Assert.Contains("Evrak önceden iptal edilmiş !", Msg(s));
+        Assert.Equal("1", Sql($"SELECT eiptal FROM GelenEvrak WHERE geEvrakID = {d.id};"));
+    }
+
+    // ---------- J54 barcode labels ----------
+
+    [Fact]
+    public void BarcodeLabelIsPrintedAsPdf()
+    {
+        using var s = Admin();
+        s.Get("BarkodAyarlari_yazdir3.aspx?bar=" + Uniq("B"));
+        Click(s, "btnYazdir");
+        string cmd = Site.Attr(s.Tag("barprnCmd"), "value");
+        string url = Regex.Match(cmd ?? "", @"BarkodAyarlari_yazdir\.aspx\?[^'""\s]*").Value;
+        Assert.True(url != "", s.Html);
+        s.Get(url);
+        Assert.StartsWith("%PDF", s.Html);
+        s.Get(url.Replace("&@@@=", "&@@@=x"));
+        Assert.Equal("/timeout.aspx", s.Path);
+        // a series of new numbers on the layout chosen on the series page
+        s.Get("BarkodAyarlari_seri.aspx");
+        string cnf = Regex.Match(s.Html, @"name=""drpBars""[\s\S]*?<option[^>]*value=""(\d+)""").Groups[1].Value;
+        s.Get("BarkodAyarlari_yazdir2.aspx").Post("_", ("hfx", "1"), ("drpBars", cnf), ("drpType", "0"), ("txtNumber", "3"), ("txtCopy", "1"), ("txtEmty", "0"));
+        Assert.StartsWith("%PDF", s.Html);
+    }
+
+    // ---------- rights ----------
+
+    [Fact]
+    public void PagesRefuseAUserWithoutPermission()
+    {
+        string u = User();
+        using var o = new Site().SignIn(u, "p4ss");
+        foreach (var page in new[] { "taslak_evrak.aspx", "taslak_evrak_yeni.aspx", "evrakara_gelen.aspx", "evrakara_giden.aspx?@=1",
+                     "evrakara_gelen_dosya.aspx?@=1", "evrak_paylasim_liste.aspx", "kilitledigim_evraklar.aspx", "evrak_iptal.aspx", "email_giden.aspx" })
+        {
+            o.Get(page);
+            Assert.True(o.Path == "/timeout.aspx", page + " -> " + o.Url);
+        }
+    }
+}

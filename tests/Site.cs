@@ -1,0 +1,62 @@
+using System.Net;
+using System.Text.RegularExpressions;
+
+// A browser stand-in for the tests: keeps cookies, follows redirects, posts a page's form back.
+public class Site : IDisposable
+{
+    public static readonly Uri Root = new Uri("http://127.0.0.1:8080/");
+    readonly HttpClient http;
+
+    public Uri Url { get; private set; }
+    public string Html { get; private set; } = "";
+    public string Path => Url.AbsolutePath;
+
+    public Site()
+    {
+        http = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = true })
+        { BaseAddress = Root, Timeout = TimeSpan.FromMinutes(3) };
+    }
+
+    public Site Get(string page) => Read(http.GetAsync(page).Result);
+
+    // Posts the form of the current page with its fields (__VIEWSTATE, __EVENTVALIDATION, inputs)
+    // and the given values; an ImageButton click is given as its name and posts name.x/name.y.
+    public Site Post(string imageButton, params (string name, string value)[] values)
+    {
+        var fields = new Dictionary<string, string>();
+        foreach (Match input in Regex.Matches(Html, @"<input\b[^>]*>", RegexOptions.IgnoreCase))
+        {
+            string name = Attr(input.Value, "name"), type = (Attr(input.Value, "type") ?? "text").ToLowerInvariant();
+            if (name == null || type == "submit" || type == "image" || type == "button") continue;
+            if ((type == "checkbox" || type == "radio") && !Regex.IsMatch(input.Value, @"\bchecked\b")) continue;
+            fields[name] = Attr(input.Value, "value") ?? (type == "checkbox" ? "on" : "");
+        }
+        foreach (var (name, value) in values) fields[name] = value;
+        fields[imageButton + ".x"] = "5";
+        fields[imageButton + ".y"] = "5";
+        string action = WebUtility.HtmlDecode(Regex.Match(Html, @"<form\b[^>]*\baction=""([^""]*)""").Groups[1].Value);
+        return Read(http.PostAsync(new Uri(Url, action), new FormUrlEncodedContent(fields)).Result);
+    }
+
+    public static string Attr(string tag, string name)
+    {
+        var m = Regex.Match(tag, @"\b" + Regex.Escape(name) + @"=""([^""]*)""", RegexOptions.IgnoreCase);
+        return m.Success ? WebUtility.HtmlDecode(m.Groups[1].Value) : null;
+    }
+
+    // The tag of the element with the given id.
+    public string Tag(string id) => Regex.Match(Html, @"<[a-z]+\b[^>]*\bid=""" + Regex.Escape(id) + @"""[^>]*>", RegexOptions.IgnoreCase).Value;
+
+    Site Read(HttpResponseMessage response)
+    {
+        Url = response.RequestMessage.RequestUri;
+        Html = response.Content.ReadAsStringAsync().Result;
+        Assert.True(response.IsSuccessStatusCode, $"{(int)response.StatusCode} at {Url}:\n{Html}");
+        return this;
+    }
+
+    public Site SignIn(string user, string password) =>
+        Get("elogin.aspx").Post("btnLogin", ("kullaniciadi", user), ("kullanicisifresi", password));
+
+    public void Dispose() => http.Dispose();
+}

@@ -1,0 +1,23 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="DosyaUzantilariYeni" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title></title>
+    <link rel="stylesheet" type="text/css" href="src/edys.css" />
+    <script type="text/javascript" src="js/edys.js"></script>
+</head>
+<body>
+<form id="form1" runat="server">
+    <asp:Literal ID="lblerrr" runat="server" />
+    <asp:TextBox ID="TextBox1" runat="server" />
+    <asp:TextBox ID="TextBox2" runat="server" />
+    <asp:TextBox ID="TextBox3" runat="server" />
+    <asp:TextBox ID="TextBox4" runat="server" />
+    <asp:TextBox ID="TextBox5" runat="server" />
+    <asp:TextBox ID="TextBox6" runat="server" />
+    <asp:Button ID="btnyeni" runat="server" Text="Yeni" OnClick="btnyeni_Click" />
+    <asp:Button ID="btnkaydet" runat="server" Text="Kaydet" OnClick="btnkaydet_Click" />
+    <asp:HiddenField ID="formstatus" runat="server" />
+</form>
+</body>
+</html>

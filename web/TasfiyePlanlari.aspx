@@ -1,0 +1,21 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="TasfiyePlanlari" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title></title>
+    <link rel="stylesheet" type="text/css" href="src/edys.css" />
+    <script type="text/javascript" src="js/edys.js"></script>
+</head>
+<body>
+<form id="form1" runat="server">
+    <asp:Literal ID="lblerrr" runat="server" />
+    <asp:DropDownList ID="drpBirim" runat="server" OnSelectedIndexChanged="drpBirim_SelectedIndexChanged" AutoPostBack="true" />
+    <asp:Button ID="btnyeni" runat="server" Text="Yeni" />
+    <asp:Button ID="btnyenile" runat="server" Text="Yenile" OnClick="btnyenile_Click" />
+    <asp:Button ID="btnPrivate" runat="server" Text="btnPrivate" OnClick="btnPrivate_Click" />
+    <asp:Button ID="btnTasfiye" runat="server" Text="btnTasfiye" OnClick="btnTasfiye_Click" />
+    <asp:GridView ID="GridView1" runat="server" OnRowCommand="GridView1_RowCommand" OnRowDataBound="GridView1_RowDataBound" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><img id="btndetail" runat="server" alt="" src="images/e.png" /></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><img id="btndetail2" runat="server" alt="" src="images/e.png" /></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><img id="btnReport" runat="server" alt="" src="images/e.png" /></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:ImageButton ID="lnkDel" runat="server" CommandName="dlt" CommandArgument='<%# Eval("tasfiyeID") %>' ImageUrl="images/e.png" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
+    <asp:HiddenField ID="formstatus" runat="server" />
+</form>
+</body>
+</html>

@@ -1,0 +1,23 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="duyuru_yeni" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title></title>
+    <link rel="stylesheet" type="text/css" href="src/edys.css" />
+    <script type="text/javascript" src="js/edys.js"></script>
+</head>
+<body>
+<form id="form1" runat="server">
+    <asp:Literal ID="lblerrr" runat="server" />
+    <asp:TextBox ID="htmlEditor1" runat="server" TextMode="MultiLine" />
+    <asp:TextBox ID="TextBox1" runat="server" />
+    <input type="text" id="txtusers" runat="server" />
+    <asp:Button ID="btnkaydet" runat="server" Text="Kaydet" OnClick="btnkaydet_Click" />
+    <asp:Button ID="btnkaydetyeni" runat="server" Text="Kaydet ve Yeni" OnClick="btnkaydetyeni_Click" />
+    <asp:HiddenField ID="formstatus" runat="server" />
+    <asp:HiddenField ID="idSube01" runat="server" />
+    <asp:HiddenField ID="idtxtusers" runat="server" />
+    <asp:HiddenField ID="txtSube01" runat="server" />
+</form>
+</body>
+</html>

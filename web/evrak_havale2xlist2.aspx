@@ -1,0 +1,17 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="evrak_havale2xlist2" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title></title>
+    <link rel="stylesheet" type="text/css" href="src/edys.css" />
+    <script type="text/javascript" src="js/edys.js"></script>
+</head>
+<body>
+<form id="form1" runat="server">
+    <asp:Literal ID="lblerrr" runat="server" />
+    <asp:Button ID="btnClose" runat="server" Text="btnClose" />
+    <asp:GridView ID="gw1" runat="server" AutoGenerateColumns="true" />
+    <asp:HiddenField ID="formstatus" runat="server" />
+</form>
+</body>
+</html>

@@ -1,0 +1,24 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="evrak_onaybekleyenler" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title></title>
+    <link rel="stylesheet" type="text/css" href="src/edys.css" />
+    <script type="text/javascript" src="js/edys.js"></script>
+</head>
+<body>
+<form id="form1" runat="server">
+    <asp:DropDownList ID="onay_tipi" runat="server" OnSelectedIndexChanged="onay_tipi_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="1">Onay bekleyenler</asp:ListItem><asp:ListItem Value="2">Onaylananlar</asp:ListItem><asp:ListItem Value="3">İptal edilenler</asp:ListItem><asp:ListItem Value="4">Geri gönderilenler</asp:ListItem></asp:DropDownList>
+    <asp:ImageButton ID="btnRefresh" runat="server" ImageUrl="images/e.png" AlternateText="Yenile" OnClick="btnRefresh_Click" />
+    <asp:ImageButton ID="btnRefresn2" runat="server" ImageUrl="images/e.png" AlternateText="btnRefresn2" OnClick="btnRefresn2_Click" />
+    <div id="dvRecList" runat="server"></div>
+    <asp:ImageButton ID="btnfirst" runat="server" ImageUrl="images/sol_ok.png" AlternateText="|&lt;" OnClick="btnfirst_Click" />
+    <asp:ImageButton ID="btnprior" runat="server" ImageUrl="images/sol_ok.png" AlternateText="&lt;" OnClick="btnprior_Click" />
+    <asp:Literal ID="status" runat="server" />
+    <asp:ImageButton ID="btnnext" runat="server" ImageUrl="images/sag_ok.png" AlternateText="&gt;" OnClick="btnnext_Click" />
+    <asp:ImageButton ID="btnlast" runat="server" ImageUrl="images/sag_ok.png" AlternateText="&gt;|" OnClick="btnlast_Click" />
+    <asp:TextBox ID="txtGo" runat="server" />
+    <asp:ImageButton ID="btngo" runat="server" ImageUrl="images/goo.png" AlternateText="Git" OnClick="btngo_Click" />
+</form>
+</body>
+</html>

@@ -1,0 +1,15 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="fck_images" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title></title>
+    <link rel="stylesheet" type="text/css" href="src/edys.css" />
+    <script type="text/javascript" src="js/edys.js"></script>
+</head>
+<body>
+<form id="form1" runat="server">
+    <asp:ImageButton ID="ImageButton1" runat="server" ImageUrl="images/e.png" AlternateText="ImageButton1" OnClick="ImageButton1_Click" />
+    <asp:GridView ID="GridView1" runat="server" AutoGenerateColumns="true" />
+</form>
+</body>
+</html>

@@ -1,0 +1,38 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="gelenevrak_detay_a" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title></title>
+    <link rel="stylesheet" type="text/css" href="src/edys.css" />
+    <script type="text/javascript" src="js/edys.js"></script>
+</head>
+<body>
+<form id="form1" runat="server">
+    <asp:Literal ID="ge_dosya_ekleri" runat="server" />
+    <asp:Label ID="lblaciklama" runat="server" />
+    <asp:Label ID="lblbarno" runat="server" />
+    <asp:Label ID="lbldigerblg" runat="server" />
+    <asp:Label ID="lblevrakturu" runat="server" />
+    <asp:Label ID="lblgeldigiyer" runat="server" />
+    <asp:Label ID="lblgelissekli" runat="server" />
+    <asp:Label ID="lblImha" runat="server" />
+    <asp:Label ID="lblkayitbrm" runat="server" />
+    <asp:Label ID="lblkayitdrm" runat="server" />
+    <asp:Label ID="lblkayiterisimno" runat="server" />
+    <asp:Label ID="lblkayitNo" runat="server" />
+    <asp:Label ID="lblkayitsaat" runat="server" />
+    <asp:Label ID="lblkayitTar" runat="server" />
+    <asp:Label ID="lblkayitusr" runat="server" />
+    <asp:Label ID="lblkonu" runat="server" />
+    <asp:Label ID="lblRefno" runat="server" />
+    <asp:Button ID="btnfvr" runat="server" Text="btnfvr" />
+    <asp:Button ID="btnHareket" runat="server" Text="btnHareket" />
+    <asp:Button ID="btnLock" runat="server" Text="btnLock" />
+    <asp:Button ID="btnPaylas" runat="server" Text="Paylaş" />
+    <asp:Button ID="btnPrintAll" runat="server" Text="Yazdır" />
+    <asp:Button ID="btnsaklamakonumu" runat="server" Text="btnsaklamakonumu" />
+    <asp:Button ID="btnsndeml" runat="server" Text="btnsndeml" />
+    <iframe id="frmonizle" runat="server"></iframe>
+</form>
+</body>
+</html>

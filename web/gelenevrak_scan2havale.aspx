@@ -1,0 +1,52 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="gelenevrak_scan2havale" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title></title>
+    <link rel="stylesheet" type="text/css" href="src/edys.css" />
+    <script type="text/javascript" src="js/edys.js"></script>
+</head>
+<body>
+<form id="form1" runat="server">
+    <asp:ScriptManager ID="ScriptManager1" runat="server" />
+    <asp:Literal ID="lblerrr" runat="server" />
+    <asp:DropDownList ID="drpBirim" runat="server" OnSelectedIndexChanged="drpBirim_SelectedIndexChanged" AutoPostBack="true" />
+    <asp:DropDownList ID="drpOnayci" runat="server" />
+    <input type="text" id="txtusers" runat="server" />
+    <input type="text" id="txtRecipients" runat="server" />
+    <input type="text" id="txtkonusu" runat="server" />
+    <asp:TextBox ID="txtkonusu_ex" runat="server" />
+    <asp:TextBox ID="txtilgi" runat="server" />
+    <asp:TextBox ID="txtsbno" runat="server" />
+    <asp:TextBox ID="txtevrakno" runat="server" />
+    <asp:TextBox ID="txttarih" runat="server" />
+    <asp:DropDownList ID="txtgelissekli" runat="server"><asp:ListItem Value="0">Şekil 0</asp:ListItem><asp:ListItem Value="1">Şekil 1</asp:ListItem><asp:ListItem Value="2">Şekil 2</asp:ListItem><asp:ListItem Value="3">Şekil 3</asp:ListItem><asp:ListItem Value="4">Şekil 4</asp:ListItem><asp:ListItem Value="5">Şekil 5</asp:ListItem></asp:DropDownList>
+    <asp:DropDownList ID="txtturu" runat="server"><asp:ListItem Value="0">Tür 0</asp:ListItem><asp:ListItem Value="1">Tür 1</asp:ListItem><asp:ListItem Value="2">Tür 2</asp:ListItem><asp:ListItem Value="3">Tür 3</asp:ListItem><asp:ListItem Value="4">Tür 4</asp:ListItem><asp:ListItem Value="5">Tür 5</asp:ListItem></asp:DropDownList>
+    <input type="text" id="txtPiBarx" runat="server" />
+    <asp:TextBox ID="txtKayiterisimno" runat="server" />
+    <asp:TextBox ID="txtekler" runat="server" />
+    <asp:TextBox ID="txtaciklama" runat="server" TextMode="MultiLine" />
+    <asp:TextBox ID="txthavaleaciklama" runat="server" TextMode="MultiLine" />
+    <asp:DropDownList ID="drpbilgiEdinme" runat="server"><asp:ListItem Value="0">Hayır</asp:ListItem><asp:ListItem Value="1">Evet</asp:ListItem></asp:DropDownList>
+    <asp:TextBox ID="txtguvenlikKdGecerlilik" runat="server" />
+    <asp:DropDownList ID="drpLanguages" runat="server" />
+    <asp:DropDownList ID="drparsivFormati" runat="server"><asp:ListItem Value="0">Format 0</asp:ListItem><asp:ListItem Value="1">Format 1</asp:ListItem><asp:ListItem Value="2">Format 2</asp:ListItem></asp:DropDownList>
+    <asp:CheckBox ID="chkKurumsal" runat="server" />
+    <asp:CheckBox ID="chktekifHaklariKanunu" runat="server" />
+    <asp:Button ID="btnxfocus" runat="server" Text="btnxfocus" />
+    <asp:Button ID="btnOnizle" runat="server" Text="Önizle" />
+    <asp:Button ID="btnkaydet" runat="server" Text="Kaydet" OnClick="btnkaydet_Click" />
+    <asp:Button ID="btniptal" runat="server" Text="İptal" OnClick="btniptal_Click" />
+    <asp:Button ID="btnVazgec" runat="server" Text="Vazgeç" />
+    <iframe id="frmonizle" runat="server"></iframe>
+    <asp:HiddenField ID="idStatus" runat="server" />
+    <asp:HiddenField ID="idRemove" runat="server" />
+    <asp:HiddenField ID="idRemovekonu" runat="server" />
+    <asp:HiddenField ID="idRemoveusr" runat="server" />
+    <asp:HiddenField ID="idtxtusers" runat="server" />
+    <asp:HiddenField ID="idRecipients" runat="server" />
+    <asp:HiddenField ID="idkonusu" runat="server" />
+    <asp:HiddenField ID="formstatus" runat="server" />
+</form>
+</body>
+</html>

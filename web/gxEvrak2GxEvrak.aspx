@@ -1,0 +1,22 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="gxEvrak2GxEvrak" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title></title>
+    <link rel="stylesheet" type="text/css" href="src/edys.css" />
+    <script type="text/javascript" src="js/edys.js"></script>
+</head>
+<body>
+<form id="form1" runat="server">
+    <asp:CheckBox ID="CheckBox1" runat="server" />
+    <asp:CheckBoxList ID="CheckBoxList1" runat="server" />
+    <asp:DropDownList ID="DropDownList1" runat="server" />
+    <asp:Label ID="Label1" runat="server" />
+    <asp:Label ID="Label2" runat="server" />
+    <asp:Label ID="Label3" runat="server" />
+    <asp:Label ID="Label4" runat="server" />
+    <asp:Button ID="btnCopy1" runat="server" Text="Kopyala" OnClick="btnCopy1_Click" />
+    <asp:HiddenField ID="hf1" runat="server" />
+</form>
+</body>
+</html>

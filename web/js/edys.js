@@ -1,0 +1,518 @@
+/* edys.js: the client functions the pages' code-behind emits (dialogs, popups, previews, pickers,
+   pins, list helpers). Plain ES5 + DOM + XMLHttpRequest; may be loaded in the head of any page.
+   Pickers call AutoComplete.asmx (ScriptService: POST JSON, answer {"d": ...}). */
+
+/* ---------- helpers ---------- */
+function edysEl(id, doc) { return (doc || document).getElementById(id); }
+
+function edysTxt(el) { return (el.textContent !== undefined ? el.textContent : el.innerText) || ''; }
+
+function edysCall(method, args, done, fail) {
+    var x = new XMLHttpRequest();
+    x.open('POST', 'AutoComplete.asmx/' + method, true);
+    x.setRequestHeader('Content-Type', 'application/json; charset=utf-8');
+    x.onreadystatechange = function () {
+        if (x.readyState !== 4) return;
+        var o = null;
+        try { o = JSON.parse(x.responseText); } catch (e) { }
+        if (x.status === 200 && o) { if (done) done(o.d); }
+        else {
+            var m = (o && o.Message) ? o.Message : ('Hata: ' + x.status);
+            if (fail) fail(m); else alert(m);
+        }
+    };
+    x.send(JSON.stringify(args || {}));
+}
+
+function edysForm() { return document.forms.length ? document.forms[0] : null; }
+
+function edysRefreshBtn(win, id) {
+    var d = win.document, ids = id ? [id] : ['btnyenile', 'btnYenile', 'btnRefresh'];
+    for (var i = 0; i < ids.length; i++) { var b = d.getElementById(ids[i]); if (b) { b.click(); return; } }
+}
+
+/* ---------- modal iframe dialogs ---------- */
+function edysDialog(win, title, w, h, url, onclose) {
+    var d = win.document;
+    w = parseInt(w, 10) || 600; h = parseInt(h, 10) || 400;
+    var ov = d.createElement('div');
+    ov.style.cssText = 'position:fixed;left:0;top:0;right:0;bottom:0;background:#000;opacity:0.3;filter:alpha(opacity=30);z-index:9000;';
+    var bx = d.createElement('div');
+    bx.style.cssText = 'position:fixed;left:50%;top:50%;width:' + w + 'px;height:' + (h + 26) + 'px;margin-left:-' + Math.round(w / 2) +
+        'px;margin-top:-' + Math.round((h + 26) / 2) + 'px;background:#fff;border:1px solid #666;z-index:9001;';
+    var hd = d.createElement('div');
+    hd.style.cssText = 'height:24px;line-height:24px;padding:0 6px;background:#dde;font:bold 12px Arial;border-bottom:1px solid #999;';
+    var cl = d.createElement('span');
+    cl.style.cssText = 'float:right;cursor:pointer;';
+    cl.innerHTML = '&#10006;';
+    hd.appendChild(cl);
+    hd.appendChild(d.createTextNode(title || ''));
+    var fr = d.createElement('iframe');
+    fr.setAttribute('frameBorder', '0');
+    fr.style.cssText = 'width:100%;height:' + h + 'px;border:0;';
+    fr.src = url;
+    bx.appendChild(hd); bx.appendChild(fr);
+    d.body.appendChild(ov); d.body.appendChild(bx);
+    if (!win.edysDialogs) win.edysDialogs = [];
+    var dlg = { ov: ov, bx: bx, onclose: onclose };
+    win.edysDialogs.push(dlg);
+    cl.onclick = function () { edysCloseDialog(win, dlg); };
+    return dlg;
+}
+
+function edysCloseDialog(win, dlg) {
+    win = win || window;
+    var a = win.edysDialogs || [];
+    if (!dlg) dlg = a[a.length - 1];
+    if (!dlg) return;
+    for (var i = 0; i < a.length; i++) if (a[i] === dlg) { a.splice(i, 1); break; }
+    if (dlg.bx.parentNode) dlg.bx.parentNode.removeChild(dlg.bx);
+    if (dlg.ov.parentNode) dlg.ov.parentNode.removeChild(dlg.ov);
+    if (dlg.onclose) dlg.onclose();
+}
+
+/* a page shown inside a dialog may call closeDialog() to close it */
+function closeDialog() {
+    var p = window.parent;
+    if (p && p !== window && p.edysCloseDialog) p.edysCloseDialog(p);
+    else if (window.top && window.top.edysCloseDialog) window.top.edysCloseDialog(window.top);
+    else window.close();
+}
+
+function privateDialog(title, w, h, url, refreshBtn) {
+    edysDialog(window, title, w, h, url, function () { if (refreshBtn) edysRefreshBtn(window, refreshBtn); });
+    return false;
+}
+
+function privateDialogTop(title, w, h, url, refreshBtn) {
+    var me = window, t = window.top || window;
+    if (!t.edysDialog) t = window;
+    edysDialog(t, title, w, h, url, function () { if (refreshBtn) edysRefreshBtn(me, refreshBtn); });
+    return false;
+}
+
+function eDialog(title, w, h, url) { return privateDialog(title, w, h, url, ''); }
+
+/* upload / attachment dialogs: the page's attachment list (iframe tmpFile) is reloaded on close */
+function edysReloadTmp() {
+    var f = edysEl('tmpFile');
+    if (f) { try { f.contentWindow.location.reload(); } catch (e) { f.src = f.src; } }
+}
+function OPageWJx(url) { edysDialog(window, 'Dosya Ekle', 620, 420, url, function () { edysReloadTmp(); edysRefreshBtn(window); }); return false; }
+function OPageWJvz(url) { edysDialog(window, 'Dosya Ekle', 620, 420, url, edysReloadTmp); return false; }
+function OPageWJx2(url) { edysDialog(window, 'Dosya Ekle', 620, 420, url, edysReloadTmp); return false; }
+function _NewDoc(url) { edysDialog(window, 'Dosya Eki Oluştur', 900, 560, url, edysReloadTmp); return false; }
+function openScannerDialog(url) { edysDialog(window, 'Tarayıcı', 760, 540, url, edysReloadTmp); return false; }
+function openNewFormDialog(url) { edysDialog(window, 'Form Seçiniz', 560, 480, url, null); return false; }
+
+/* shows an in-page div (e.g. divx2) as a small popup below the element */
+function openDialog(el, divId, h, w) {
+    var dv = edysEl(divId);
+    if (!dv) return false;
+    if (dv.style.display === 'block') { dv.style.display = 'none'; return false; }
+    var r = el.getBoundingClientRect();
+    dv.style.position = 'absolute';
+    dv.style.left = (r.left + (window.pageXOffset || 0)) + 'px';
+    dv.style.top = (r.bottom + (window.pageYOffset || 0)) + 'px';
+    dv.style.height = h + 'px'; dv.style.width = w + 'px';
+    dv.style.overflow = 'auto'; dv.style.zIndex = 8000; dv.style.background = '#fff';
+    dv.style.display = 'block';
+    return false;
+}
+
+/* ---------- popups ---------- */
+function OpenPageX(url, name, h, w) {
+    var o = window.open(url, name || '_blank', 'height=' + (h || 600) + ',width=' + (w || 800) + ',resizable=yes,scrollbars=yes,status=no,toolbar=no');
+    if (o) o.focus();
+    return false;
+}
+function OpenPageGeEvrak(url) { return OpenPageX(url, 'geEvrak', 750, 900); }
+function OpenPageGiEvrak(url) { return OpenPageX(url, 'giEvrak', 750, 900); }
+function WEvrakDetay(url) { return OpenPageX(url, 'geEvrak', 750, 900); }
+function opnorjevr(url) { return OpenPageX(url, 'orjEvrak', 750, 900); }
+function opnnwEvr(k, qs) {
+    var p = ['gelenevrak_detay.aspx', 'gelenevrak_detay_a.aspx', 'gidenevrak_detay_a.aspx', 'gidenevrak_detay.aspx'][k];
+    return OpenPageX(p + '?' + qs, 'evr' + k, 750, 900);
+}
+/* msg_bul passes the msg_detay query, msg_giden a whole URL */
+function ppForm(s) { return OpenPageX(s.indexOf('.aspx') > 0 ? s : 'msg_detay.aspx?' + s, 'msgdetay', 600, 800); }
+
+/* ---------- preview iframe ---------- */
+var edysSelRow = null;
+function edysPreviewFrame() {
+    var ids = ['ifrmPreview', 'frmonizle', 'frmPreview', 'ifrm1', 'iframe1'];
+    for (var i = 0; i < ids.length; i++) { var f = edysEl(ids[i]); if (f) return f; }
+    var a = document.getElementsByTagName('iframe');
+    for (var j = 0; j < a.length; j++) if (a[j].id !== 'tmpFile') return a[j];
+    return null;
+}
+function GoIFrame(el, url) {
+    if (edysSelRow && edysSelRow.style) edysSelRow.style.backgroundColor = '';
+    if (el && el.style) { el.style.backgroundColor = '#ffe9a8'; edysSelRow = el; }
+    var f = edysPreviewFrame();
+    if (f) f.src = url; else OpenPageX(url, 'onizle', 700, 900);
+    return false;
+}
+function GoIFrame_v2(el, url) { return GoIFrame(el, url); }
+function GoIFrame2(el, url) { return GoIFrame(el, url); }
+function previewFl(url) { return GoIFrame(null, url); }
+
+/* ---------- lists ---------- */
+/* toggles one "id," / "id." item in the hidden field srcx */
+function rcChk(v) {
+    var h = edysEl('srcx');
+    if (!h) return;
+    var s = h.value, i = s.indexOf(v);
+    while (i > 0 && s.charAt(i - 1) !== ',' && s.charAt(i - 1) !== '.') i = s.indexOf(v, i + 1);
+    h.value = (i >= 0) ? s.substring(0, i) + s.substring(i + v.length) : s + v;
+}
+function rdit(el) { if (el && el.style) el.style.fontWeight = 'normal'; }
+
+function edysExpand(el, rcid, nxt) {
+    var dv = edysEl(el.id + 'x'), lb = edysEl(el.id + 'y');
+    if (!dv) return;
+    if (dv.style.display === 'block') { dv.style.display = 'none'; if (lb) lb.innerHTML = '<b>+</b>'; return; }
+    dv.style.display = 'block';
+    if (lb) lb.innerHTML = '<b>-</b>';
+    dv.innerHTML = '...';
+    edysCall('getGeTakipEvrakDetay', { rcid: rcid, _next: nxt }, function (r) { dv.innerHTML = r; }, function (m) { dv.innerHTML = m; });
+}
+function expandDetail(el, rcid) { edysExpand(el, rcid, true); }
+function expandDetailx(el, rcid) { edysExpand(el, rcid, false); }
+
+function edysPostHidden(id, v) {
+    if (!confirm('Kayıt silinecek. Emin misiniz?')) return false;
+    var h = edysEl(id);
+    if (h) { h.value = v; var f = edysForm(); if (f) f.submit(); }
+    return false;
+}
+function dltrow(v) { return edysPostHidden('hf01x', v); }
+function dltgroup(v) { return edysPostHidden('hf02x', v); }
+
+/* branch relation checkboxes: keep the ins/del lists ("md5_id;...") in the hidden fields */
+function edysTreeChk(chk, kod, sfx) {
+    var ins = edysEl('rcIns_' + sfx), del = edysEl('rcDel_' + sfx);
+    function rm(h) { if (h) h.value = h.value.split(kod + ';').join(''); }
+    rm(ins); rm(del);
+    var t = chk.checked ? ins : del;
+    if (t) t.value += kod + ';';
+}
+function tree2OnClick_h(chk, kod) { edysTreeChk(chk, kod, 'h'); }
+function tree2OnClick_g(chk, kod) { edysTreeChk(chk, kod, 'g'); }
+
+/* storage-section tree ("id#name"): the pick goes to the page (or the page that opened it in a dialog) */
+function tree2OnClick(v) {
+    var i = v.indexOf('#'), id = v.substring(0, i), nm = v.substring(i + 1);
+    var w = (window.parent && window.parent !== window) ? window.parent : window;
+    var a = w.document.getElementById('idsec'), b = w.document.getElementById('txtsec');
+    if (a) a.value = id;
+    if (b) b.value = nm;
+    if (w !== window) closeDialog();
+    return false;
+}
+
+function showTitle(s) { alert(s); return false; }
+function jAlert1(s) { alert(s); return false; }
+function visibleToolbar() {
+    var t = edysEl('toolbar') || edysEl('divToolbar');
+    if (t) t.style.display = (t.style.display === 'none') ? '' : 'none';
+}
+/* a form was chosen in gie_formlar_liste (shown in a dialog): the letter page moves on to it */
+function chooseForm(url) {
+    var w = (window.parent && window.parent !== window) ? window.parent : window;
+    w.location.href = url;
+}
+/* evrak_analiz: open the value list page for one criterion field */
+function _openXPage(fieldId, page) {
+    return OpenPageX(page + (page.indexOf('?') < 0 ? '?' : '&') + 'fld=' + encodeURIComponent(fieldId), 'xlist', 500, 600);
+}
+
+/* ---------- page-specific openers ---------- */
+function edysDlgPage(title, w, h, url) { return privateDialog(title, w, h, url, ''); }
+function edysDlgRefresh(title, w, h, url) {
+    edysDialog(window, title, w, h, url, function () { edysRefreshBtn(window); });
+    return false;
+}
+function usrtype(qs) { return edysDlgRefresh('Kullanıcı Tipi', 600, 320, 'kullanicitipleri_yeni.aspx' + qs); }
+function egrup(qs) {
+    var p = location.pathname.toLowerCase().indexOf('yetki_sablonlari') >= 0 ? 'yetki_sablonlari_yeni.aspx' : 'evrakGruplarimYeni.aspx';
+    return edysDlgRefresh('Kayıt', 600, 320, p + qs);
+}
+function egrup2(qs) { return edysDlgRefresh('Yetki Şablonu Detay', 900, 560, 'yetki_sablonlari_detay.aspx' + qs); }
+function tsfd1(qs) { return edysDlgRefresh('Tasfiye Planı', 700, 420, 'TasfiyePlanlariYeni.aspx' + qs); }
+function tsfd2(qs) { return edysDlgRefresh('Tasfiye Planı Detay', 900, 560, 'TasfiyePlanlariDetay.aspx' + qs); }
+function tsfd3(qs) { return OpenPageX('TasfiyePlanlari_Rapor.aspx' + qs, 'tsfRapor', 500, 700); }
+function fileEx(qs) { return edysDlgRefresh('Dosya Uzantısı', 600, 320, 'DosyaUzantilariYeni.aspx' + qs); }
+function editRecord(qs) { return edysDlgRefresh('Dosya Planı Düzelt', 760, 520, 'dolapklasor_duzelt.aspx?' + qs); }
+function WHavaleDty(qs) {
+    var p = location.pathname.toLowerCase().indexOf('gelenevrak_havale_edilen') >= 0 ? 'evrak_havale2xlist2.aspx' : 'evrak_havale2xlist.aspx';
+    return edysDlgPage('Havale Hareketleri', 850, 450, p + '?@=' + qs);
+}
+function WOnayHareket(qs) { return edysDlgPage('Onay Hareketleri', 850, 450, 'evrak_onayhareket_giden.aspx?@=' + qs); }
+function fxChkx(qs) { return edysDlgRefresh('Onay Bekleyen Evrak', 800, 500, 'evrak_onaybekleyenler_duzelt.aspx?@=' + qs); }
+
+/* ---------- pins ---------- */
+var edysPin = { img: null, key: '' };
+function edysShowPin(img, key, top) {
+    edysPin.img = img; edysPin.key = key || '';
+    var dv = edysEl('pinDialog');
+    if (!dv) return false;
+    var r = img.getBoundingClientRect();
+    dv.style.position = top ? 'fixed' : 'absolute';
+    dv.style.left = (r.left + (top ? 0 : (window.pageXOffset || 0))) + 'px';
+    dv.style.top = (r.bottom + (top ? 0 : (window.pageYOffset || 0))) + 'px';
+    dv.style.display = 'block';
+    return false;
+}
+function showflagChangerDlg(img, key) { return edysShowPin(img, key, false); }
+function showflagChangerDlgTop(img, key) { return edysShowPin(img, key, true); }
+function hideflagChangerDlg() { var dv = edysEl('pinDialog'); if (dv) dv.style.display = 'none'; return false; }
+/* a document's pin (AutoComplete.changeGxEvrakFlag); without a document key it is the search filter sPinID */
+function changeGxflag(n) {
+    hideflagChangerDlg();
+    var img = edysPin.img;
+    if (!edysPin.key) {
+        var h = edysEl('sPinID');
+        if (h) h.value = n;
+        if (img) img.src = 'images/pin' + n + '.png';
+        return false;
+    }
+    edysCall('changeGxEvrakFlag', { param1: edysPin.key, flagId: n }, function (r) {
+        if (r && r.charAt(0) === '#') alert(r.substring(1));
+        else if (img) img.src = 'images/pin' + r + '.png';
+    });
+    return false;
+}
+/* evrak_gelen2gelen: the pin is kept for the save (flagClickedParamTMP) */
+function changeGxflagTMP(n) {
+    hideflagChangerDlg();
+    var h = edysEl('flagClickedParamTMP');
+    if (h) h.value = n;
+    if (edysPin.img) edysPin.img.src = 'images/pin' + n + '.png';
+    return false;
+}
+
+/* ---------- pickers ----------
+   sPicker(mode, el, tobjy, xpr, x, tobjn): el is the text field; the ids go to the hidden field
+   "id"+el.id or el.id with "txt" replaced by "id" (txtkonusu/idkonusu, txtRecipients/idRecipients,
+   txtusers/idtxtusers).
+   Modes: 2,10 one file-plan subject; 0,9 several subjects; 3 the sender of an incoming document (one);
+   1 destinations of an outgoing letter (several); 6 forward to users/units (several); 7 person to person.
+   Several picks are kept as "tok1;tok2;" and "text1 ; text2 ; ". Tokens: subject id; unit "+id";
+   external unit "+-id" (its id is sent negative); free text "+0"; destination group "#id"; user "id"
+   (forwarding) or "?id" (outgoing destination). Marks added at the end of the text (read by
+   StcCls.gidenevrakGidisTuru / SmsEposta): " {G}", " {B}", " {GB}" (sending type of a destination),
+   " {SMS}", " {EPOSTA}" (notify). */
+var edysP = null;
+
+function edysIdField(el) {
+    var a = edysEl('id' + el.id);
+    if (a) return a;
+    var i = el.id.lastIndexOf('txt');
+    return i >= 0 ? edysEl(el.id.substring(0, i) + 'id' + el.id.substring(i + 3)) : null;
+}
+
+var edysModes = {
+    0: { kind: 'konu', multi: true }, 9: { kind: 'konu', multi: true },
+    2: { kind: 'konu' }, 10: { kind: 'konu' },
+    3: { kind: 'yer', xpr: false, tabs: [['Birimler', 1], ['Kurum Dışı', 2], ['Sistem İçi', 5], ['Tanımsız', 3]] },
+    1: { kind: 'yer', multi: true, xpr: true, tabs: [['Birimler', 1], ['Kurum Dışı', 2], ['Sistem İçi', 5], ['Yer Grupları', 6], ['Kullanıcılar', 8], ['Tanımsız', 4]] },
+    6: { kind: 'usr', multi: true, tabs: [['Kullanıcılar', 3], ['Birimler', 'sb']] },
+    7: { kind: 'usr', multi: true, tabs: [['Kullanıcılar', 3]] }
+};
+
+function sPicker(mode, el, tobjy, xpr, x, tobjn) {
+    var m = edysModes[mode];
+    if (!m || !el) return false;
+    edysClosePicker();
+    edysP = { mode: mode, m: m, el: el, id: edysIdField(el), tobjy: tobjy || '', tobjn: tobjn || '', xpr: m.kind === 'yer' ? !!m.xpr : !!xpr, tab: null, last: null };
+    var d = document.createElement('div');
+    d.id = 'edysPicker';
+    var r = el.getBoundingClientRect();
+    d.style.cssText = 'position:absolute;z-index:8500;background:#fff;border:1px solid #668;padding:4px;width:460px;font:12px Arial;' +
+        'left:' + (r.left + (window.pageXOffset || 0)) + 'px;top:' + (r.bottom + (window.pageYOffset || 0)) + 'px;';
+    var h = '<div><input type="text" id="edysPkTxt" style="width:250px" />&nbsp;<input type="button" value="Ara" id="edysPkAra" />' +
+        '&nbsp;<input type="button" value="Temizle" id="edysPkClr" />&nbsp;<input type="button" value="Kapat" id="edysPkKpt" /></div>';
+    if (m.tabs) {
+        h += '<div style="margin-top:3px">';
+        for (var i = 0; i < m.tabs.length; i++)
+            h += '<input type="button" id="edysPkTab' + i + '" value="' + m.tabs[i][0] + '" onclick="edysPickTab(' + i + ');" />';
+        h += '</div>';
+    }
+    if (mode === 1)
+        h += '<div style="margin-top:3px">Gönderim: <select id="edysPkGt"><option value="G">Gereği için</option><option value="B">Bilgi için</option><option value="GB">Gereği ve bilgi için</option></select></div>';
+    h += '<div id="edysPkRes" style="margin-top:4px;height:260px;overflow:auto;border-top:1px solid #ccc"></div>';
+    d.innerHTML = h;
+    document.body.appendChild(d);
+    var t = edysEl('edysPkTxt');
+    edysEl('edysPkAra').onclick = function () { edysPickSearch(); };
+    edysEl('edysPkClr').onclick = function () { el.value = ''; if (edysP.id) edysP.id.value = ''; };
+    edysEl('edysPkKpt').onclick = edysClosePicker;
+    t.onkeydown = function (e) { e = e || window.event; if (e.keyCode === 13) { edysPickSearch(); return false; } };
+    if (m.kind === 'konu') edysKonu(-1, 0); else edysPickTab(0);
+    t.focus();
+    return false;
+}
+
+function edysClosePicker() {
+    var d = edysEl('edysPicker');
+    if (d) d.parentNode.removeChild(d);
+    return false;
+}
+
+function edysShow(html) {
+    var r = edysEl('edysPkRes');
+    if (!r) return;
+    if (html && html.charAt && html.charAt(0) === '#') html = html.substring(1);
+    r.innerHTML = html || '<i>Kayıt bulunamadı.</i>';
+}
+function edysFail(m) { edysShow('<i>' + m + '</i>'); }
+
+function edysSearchText() { var t = edysEl('edysPkTxt'); return t ? t.value : ''; }
+
+function edysPickSearch() {
+    var P = edysP;
+    if (!P) return;
+    if (P.m.kind === 'konu') {
+        var s = edysSearchText();
+        if (s === '') { edysKonu(-1, 0); return; }
+        edysCall('sKlasorler2', { prefixText: s, prmt: P.m.multi ? 3 : 2 }, function (r) {
+            if (r && r.indexOf(':::1') === 0) { var v = r.substring(4).split(';'); edysPick(v[0], v.slice(1).join(';')); }
+            else edysShow(r);
+        }, edysFail);
+    } else edysPickTab(P.tab === null ? 0 : P.tab, edysSearchText());
+}
+
+/* file plan browsing: jprmt 2 = single pick, 0 = several (see sKlasorler) */
+function edysKonu(recid, x) {
+    var P = edysP;
+    P.last = function () { edysKonu(recid, x); };
+    edysCall('sKlasorler', { jrecid: recid, jprmt: P.m.multi ? 0 : 2, jprmt2: P.xpr ? '1' : '' }, edysShow, edysFail);
+}
+
+/* rcins2(id, el, kind, prmt, x): kind 0 = back, 3 = open folder, 1 = pick the subject */
+function rcins2(id, el, kind, prmt, x) {
+    if (kind === 1) edysPick(String(id), edysTxt(el).replace(/^\[[^\]]*\]\s*/, ''));
+    else edysKonu(id, x);
+}
+/* a folder taken as a whole with Ctrl+click (search pages) */
+function rcins_grp3(ev, el, tok) {
+    ev = ev || window.event;
+    if (ev && ev.ctrlKey) edysPick(tok.replace('#', ''), edysTxt(el).replace(/^\[[^\]]*\]\s*/, ''));
+}
+
+function edysPickTab(i, s) {
+    var P = edysP;
+    if (!P || !P.m.tabs) return;
+    P.tab = i;
+    s = s || '';
+    for (var k = 0; k < P.m.tabs.length; k++) { var b = edysEl('edysPkTab' + k); if (b) b.style.fontWeight = (k === i ? 'bold' : 'normal'); }
+    var j = P.m.tabs[i][1];
+    P.last = function () { edysPickTab(i, ''); };
+    if (P.m.kind === 'usr') {
+        if (j === 'sb') edysCall('getSubeList', { searchText: s, tobjy: P.tobjy }, edysShow, edysFail);
+        else edysUsers(s, j);
+    } else if (j === 8) edysCall('pvtSearch2', { searchText: s, jprmt: 8, tobjy: P.tobjy }, edysShow, edysFail);
+    else edysCall('pvtSearch', { searchText: s, jprmt: j, xpr: P.xpr, tobjy: P.tobjy, tobjn: P.tobjn }, edysShow, edysFail);
+}
+
+function edysUsers(s, lt) {
+    var P = edysP;
+    edysCall('getUserList2', { sText: s, listtype: lt, tobjy: P.tobjy, insChkBox: P.mode === 6, tobjn: P.tobjn }, edysShow, edysFail);
+}
+
+/* "Geriye Dön" in the lists: back to the list shown before */
+function btnList2_onclick(n) { if (edysP && edysP.last) edysP.last(); }
+
+function edysMarks(idx) {
+    var s = '', a = edysEl('chkSms' + idx), b = edysEl('chkeml' + idx);
+    if (a && a.checked) s += ' {SMS}';
+    if (b && b.checked) s += ' {EPOSTA}';
+    return s;
+}
+function edysGt() { var g = edysEl('edysPkGt'); return g ? ' {' + g.value + '}' : ''; }
+
+/* puts one pick into the page's fields */
+function edysPick(tok, text) {
+    var P = edysP;
+    if (!P) return;
+    text = text.replace(/;/g, ',').replace(/^\s+|\s+$/g, '');
+    if (P.m.multi) {
+        var ids = P.id ? P.id.value : '';
+        if ((';' + ids).indexOf(';' + tok + ';') >= 0) return;
+        if (P.id) P.id.value = ids + tok + ';';
+        P.el.value = P.el.value + text + ' ; ';
+    } else {
+        if (P.id) P.id.value = tok;
+        P.el.value = text;
+        edysClosePicker();
+    }
+}
+
+/* handlers inside the HTML that AutoComplete returns */
+function rcins(tok, el, x) { edysPick(tok, edysTxt(el) + edysGt()); }                       /* unit "+id" (destinations) */
+function rcins3(el, id) { edysPick(String(id), edysTxt(el)); }                              /* sender of an incoming document */
+function rcins7(tok, el, idx) { edysPick(tok, edysTxt(el) + edysGt() + edysMarks(idx)); }  /* external unit with notify boxes */
+function rcins9(gid, el) { var P = edysP; P.last = function () { edysPickTab(P.tab, ''); }; edysCall('pvtSearch', { searchText: String(gid), jprmt: 7, xpr: true, tobjy: P.tobjy, tobjn: P.tobjn }, edysShow, edysFail); }
+function rcins9x(gid, el) { var P = edysP; P.last = function () { edysPickTab(P.tab, ''); }; edysCall('pvtSearch', { searchText: String(gid), jprmt: 7, xpr: false, tobjy: P.tobjy, tobjn: P.tobjn }, edysShow, edysFail); }
+function rcins10(gid, el) { var P = edysP; edysCall('pvtSearch2', { searchText: String(gid), jprmt: 22, tobjy: P.tobjy }, edysShow, edysFail); }
+function rcins11(tok, el) { edysPick(tok, edysTxt(el) + edysGt()); }                       /* user "?id" or external unit */
+function rcins_grp(ev, tok, el, x, h) { edysPick(tok, edysTxt(el) + edysGt()); }            /* destination group "#id" */
+function rcins_grp2(ev, tok, el, x, h) { edysPick(tok, edysTxt(el) + edysGt()); }
+function rcins4x(id, j) {
+    var P = edysP;
+    var a = j === 7 ? { searchText: String(id), jprmt: 88 } : { searchText: '', jprmt: j === 5 ? 5 : 8 };
+    a.tobjy = P.tobjy;
+    edysCall('pvtSearch2', a, edysShow, edysFail);
+}
+/* users: rcins4 plain row, rcins8 row with notify boxes; len = length of the name part */
+function rcins4(id, el, len, x, y) { edysPick(String(id).replace('?', ''), edysTxt(el).substring(0, len)); }
+function rcins8(tok, el, len, idx) { edysPick(String(tok).replace('?', ''), edysTxt(el).substring(0, len) + edysMarks(idx)); }
+function rcins6(id, el, x) { edysPick(String(id), edysTxt(el).replace(/^\(!\)\s*/, '')); }   /* approver */
+function rcins5(tok, el) { edysPick(tok, edysTxt(el)); }                                    /* unit "+id" of the branch */
+/* list switches of getUserList2 */
+function rcins4i(lt, c) { edysUsers('', lt); }
+function rcins4y(lt, c) { edysUsers('', lt); }
+function rcins4m(lt, c) { edysUsers('', lt); }
+function rcins4q(id, lt, c) { edysUsers(String(id), 4); }
+function rcins4z(id, lt, c) { edysUsers(String(id), 8); }
+function rcins4n(ev, tok, el) { edysUsers(String(tok).replace('#', ''), 4); }
+/* a branch unit (getSubeList2): its details go to the picked fields */
+function rcins13(el, key) {
+    edysCall('getSubeBirimDetayBilgi', { recId1: key }, function (r) {
+        var v = (r || '').split('|');
+        edysPick(v.length > 3 ? v[3] : key, v[0] || edysTxt(el));
+    }, edysFail);
+}
+
+/* personal templates of the letter editor (getUserTemplates HTML): the text goes into the editor,
+   the page style it was saved with into drpEStil */
+function loadFile(id, sablonID) {
+    edysCall('save2usertemplate', { p1: '-1', p2: String(id), p3: '' }, function (r) {
+        if (r && r.charAt(0) === '#') { alert(r.substring(1)); return; }
+        if (window.CKEDITOR) { for (var k in CKEDITOR.instances) { CKEDITOR.instances[k].insertHtml(r); break; } }
+        else { var t = edysEl('FCKeditor1') || document.getElementsByTagName('textarea')[0]; if (t) t.value += r; }
+        var st = edysEl('drpEStil');
+        if (st && sablonID > 0) st.value = String(sablonID);
+    });
+}
+function deleteStyle1(id) {
+    if (!confirm('Şablon silinecek. Emin misiniz?')) return;
+    edysCall('removeUserTemplates', { recId: id }, function () {
+        var a = document.getElementsByTagName('img');
+        for (var i = 0; i < a.length; i++)
+            if ((a[i].getAttribute('onclick') || '').indexOf('deleteStyle1(' + id + ')') === 0) {
+                var tr = a[i].parentNode.parentNode;
+                tr.parentNode.removeChild(tr);
+                break;
+            }
+    });
+}
+
+/* clicks outside close the pin dialog */
+if (document.addEventListener) document.addEventListener('mousedown', function (e) {
+    var dv = document.getElementById('pinDialog'), t = e.target;
+    if (!dv || dv.style.display !== 'block') return;
+    while (t) { if (t === dv) return; t = t.parentNode; }
+    if (e.target !== edysPin.img) dv.style.display = 'none';
+}, false);

@@ -1,0 +1,18 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="kullanici2Sube" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title></title>
+    <link rel="stylesheet" type="text/css" href="src/edys.css" />
+    <script type="text/javascript" src="js/edys.js"></script>
+</head>
+<body>
+<form id="form1" runat="server">
+    <asp:Label ID="lblinfo" runat="server" />
+    <asp:ListBox ID="ListBox1" runat="server" OnSelectedIndexChanged="ListBox1_SelectedIndexChanged" AutoPostBack="true" />
+    <asp:ListBox ID="ListBox2" runat="server" />
+    <asp:Button ID="Button1" runat="server" Text="Button1" OnClick="Button1_Click" />
+    <asp:Button ID="Button2" runat="server" Text="Button2" OnClick="Button2_Click" />
+</form>
+</body>
+</html>

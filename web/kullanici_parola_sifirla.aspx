@@ -1,0 +1,20 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="kullanici_parola_sifirla" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title></title>
+    <link rel="stylesheet" type="text/css" href="src/edys.css" />
+    <script type="text/javascript" src="js/edys.js"></script>
+</head>
+<body>
+<form id="form1" runat="server">
+    <asp:Literal ID="lblerrr" runat="server" />
+    <asp:DropDownList ID="DropDownList1" runat="server" />
+    <asp:Label ID="Label2" runat="server" />
+    <asp:Label ID="Label3" runat="server" />
+    <asp:Label ID="Label4" runat="server" />
+    <asp:Button ID="btnSifirla" runat="server" Text="btnSifirla" OnClick="btnSifirla_Click" />
+    <asp:HiddenField ID="formstatus" runat="server" />
+</form>
+</body>
+</html>

@@ -1,0 +1,9 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="logout" %>
+<!DOCTYPE html>
+<html>
+<head><title>EDYS</title></head>
+<body>
+    <form id="form1" runat="server">
+    </form>
+</body>
+</html>

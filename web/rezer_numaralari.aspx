@@ -1,0 +1,18 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="rezer_numaralari" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title></title>
+    <link rel="stylesheet" type="text/css" href="src/edys.css" />
+    <script type="text/javascript" src="js/edys.js"></script>
+</head>
+<body>
+<form id="form1" runat="server">
+    <asp:Literal ID="lblerrr" runat="server" />
+    <asp:Button ID="btnYenile" runat="server" Text="Yenile" OnClick="btnYenile_Click" />
+    <asp:Button ID="btnSon" runat="server" Text="btnSon" OnClick="btnSon_Click" />
+    <asp:GridView ID="GridView1" runat="server" OnRowCommand="GridView1_RowCommand" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="renew" CommandArgument='<%# Eval("[0]") %>' Text="renew" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
+    <asp:HiddenField ID="formstatus" runat="server" />
+</form>
+</body>
+</html>

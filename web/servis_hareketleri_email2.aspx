@@ -1,0 +1,27 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="servis_hareketleri_email2" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title></title>
+    <link rel="stylesheet" type="text/css" href="src/edys.css" />
+    <script type="text/javascript" src="js/edys.js"></script>
+</head>
+<body>
+<form id="form1" runat="server">
+    <asp:Literal ID="lblerrr" runat="server" />
+    <asp:DropDownList ID="drpEpostalar" runat="server" OnSelectedIndexChanged="drpEpostalar_SelectedIndexChanged" AutoPostBack="true" />
+    <asp:DropDownList ID="drpListeTuru" runat="server" OnSelectedIndexChanged="drpListeTuru_SelectedIndexChanged" AutoPostBack="true" />
+    <asp:Label ID="lblStatus" runat="server" />
+    <asp:Button ID="btnFiltre" runat="server" Text="btnFiltre" />
+    <asp:Button ID="btnyenile" runat="server" Text="Yenile" OnClick="btnyenile_Click" />
+    <asp:GridView ID="GridView1" runat="server" AutoGenerateColumns="true" />
+    <asp:GridView ID="GridView2" runat="server" AutoGenerateColumns="true" />
+    <asp:ImageButton ID="btnfirst" runat="server" ImageUrl="images/sol_ok.png" AlternateText="|&lt;" OnClick="btnfirst_Click" />
+    <asp:ImageButton ID="btnprior" runat="server" ImageUrl="images/sol_ok.png" AlternateText="&lt;" OnClick="btnprior_Click" />
+    <asp:ImageButton ID="btnnext" runat="server" ImageUrl="images/sag_ok.png" AlternateText="&gt;" OnClick="btnnext_Click" />
+    <asp:ImageButton ID="btnlast" runat="server" ImageUrl="images/sag_ok.png" AlternateText="&gt;|" OnClick="btnlast_Click" />
+    <asp:TextBox ID="txtGo" runat="server" />
+    <asp:ImageButton ID="btngo" runat="server" ImageUrl="images/goo.png" AlternateText="Git" OnClick="btngo_Click" />
+</form>
+</body>
+</html>

@@ -1,0 +1,31 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="skullandigim_evraklar" %>
+<%@ Register Assembly="TSplitter" Namespace="TSplitter" TagPrefix="TSplitter" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title></title>
+    <link rel="stylesheet" type="text/css" href="src/edys.css" />
+    <script type="text/javascript" src="js/edys.js"></script>
+</head>
+<body>
+<form id="form1" runat="server">
+    <asp:DropDownList ID="drpEvrakTuru" runat="server" OnSelectedIndexChanged="drpEvrakTuru_SelectedIndexChanged" AutoPostBack="true" />
+    <asp:DropDownList ID="drpGroup" runat="server" OnSelectedIndexChanged="drpGroup_SelectedIndexChanged" AutoPostBack="true" />
+    <asp:ImageButton ID="btnRefresh2" runat="server" ImageUrl="images/e.png" AlternateText="Yenile" />
+    <asp:ImageButton ID="btnRefresh" runat="server" ImageUrl="images/e.png" AlternateText="Yenile" OnClick="btnRefresh_Click" />
+    <div id="dvToolBar" runat="server"></div>
+    <div id="dvRecx" runat="server"></div>
+    <div id="dvRecList" runat="server"></div>
+    <div id="dvRecPager" runat="server"></div>
+    <iframe id="ifrmPreview" runat="server"></iframe>
+    <TSplitter:SplitterBar ID="sbFilelist" runat="server" />
+    <asp:ImageButton ID="btnfirst" runat="server" ImageUrl="images/sol_ok.png" AlternateText="|&lt;" OnClick="btnfirst_Click" />
+    <asp:ImageButton ID="btnprior" runat="server" ImageUrl="images/sol_ok.png" AlternateText="&lt;" OnClick="btnprior_Click" />
+    <asp:Literal ID="status" runat="server" />
+    <asp:ImageButton ID="btnnext" runat="server" ImageUrl="images/sag_ok.png" AlternateText="&gt;" OnClick="btnnext_Click" />
+    <asp:ImageButton ID="btnlast" runat="server" ImageUrl="images/sag_ok.png" AlternateText="&gt;|" OnClick="btnlast_Click" />
+    <asp:TextBox ID="txtGo" runat="server" />
+    <asp:ImageButton ID="btngo" runat="server" ImageUrl="images/goo.png" AlternateText="Git" OnClick="btngo_Click" />
+</form>
+</body>
+</html>

@@ -1,0 +1,37 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="topicperms" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title></title>
+    <link rel="stylesheet" type="text/css" href="src/edys.css" />
+    <script type="text/javascript" src="js/edys.js"></script>
+</head>
+<body>
+<form id="form1" runat="server">
+    <asp:Literal ID="lblerrr" runat="server" />
+    <asp:DropDownList ID="drpCondom" runat="server"><asp:ListItem Value="0">Hepsi</asp:ListItem><asp:ListItem Value="1">Seçilenler</asp:ListItem><asp:ListItem Value="2">Seçilenler dışındakiler</asp:ListItem></asp:DropDownList>
+    <asp:DropDownList ID="drpEvrakCesiti" runat="server"><asp:ListItem Value="0">Gelen evrak</asp:ListItem><asp:ListItem Value="1">Giden evrak</asp:ListItem><asp:ListItem Value="2">Gelen evrak (arşiv)</asp:ListItem><asp:ListItem Value="3">Giden evrak (arşiv)</asp:ListItem></asp:DropDownList>
+    <asp:DropDownList ID="drpl2" runat="server"><asp:ListItem Value="0">Görmez</asp:ListItem><asp:ListItem Value="1">Görür</asp:ListItem><asp:ListItem Value="2">Görür ve işlem yapar</asp:ListItem></asp:DropDownList>
+    <asp:Label ID="Label1" runat="server" />
+    <asp:Label ID="Label2" runat="server" />
+    <asp:Label ID="Label3" runat="server" />
+    <asp:Label ID="Label4" runat="server" />
+    <asp:Label ID="lbl1" runat="server" />
+    <asp:ListBox ID="ListBox1" runat="server" />
+    <asp:ListBox ID="ListBox2" runat="server" OnSelectedIndexChanged="ListBox2_SelectedIndexChanged" AutoPostBack="true" />
+    <input type="text" id="txtkonusu" runat="server" />
+    <asp:DropDownList ID="DropDownList1" runat="server" OnSelectedIndexChanged="DropDownList1_SelectedIndexChanged" AutoPostBack="true" />
+    <asp:Button ID="btnduzenle" runat="server" Text="btnduzenle" OnClick="btnduzenle_Click" />
+    <asp:Button ID="btnkaydet" runat="server" Text="Kaydet" OnClick="btnkaydet_Click" />
+    <asp:LinkButton ID="btnvazgec" runat="server" Text="Vazgeç" OnClick="btnvazgec_Click" />
+    <asp:Button ID="ImageButton3" runat="server" Text="ImageButton3" OnClick="ImageButton3_Click" />
+    <asp:Button ID="ImageButton4" runat="server" Text="ImageButton4" OnClick="ImageButton4_Click" />
+    <asp:Button ID="Button3" runat="server" Text="Button3" OnClick="Button3_Click" />
+    <asp:Button ID="Button1" runat="server" Text="Button1" OnClick="Button1_Click" />
+    <asp:Button ID="Button2" runat="server" Text="Button2" OnClick="Button2_Click" />
+    <asp:GridView ID="sKonular" runat="server" OnRowCommand="sKonular_RowCommand" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="sec" CommandArgument='<%# Eval("[0]") %>' Text="sec" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
+    <asp:HiddenField ID="formstatus" runat="server" />
+    <asp:HiddenField ID="idkonusu" runat="server" />
+</form>
+</body>
+</html>

@@ -25,15 +25,21 @@ public class OutgoingTests
     static HttpClient Http(Site s) =>
         (HttpClient)typeof(Site).GetField("http", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(s);
 
-    // The id of the first file-plan subject the subject picker offers.
+    // The id of the first file-plan subject the subject picker offers (opening the first section until one shows).
     static string Subject(Site s)
     {
-        var r = Http(s).PostAsync("AutoComplete.asmx/sKlasorler", new FormUrlEncodedContent(new Dictionary<string, string>
-            { ["jrecid"] = "-1", ["jprmt"] = "2", ["jprmt2"] = "" })).Result;
-        string x = WebUtility.HtmlDecode(r.Content.ReadAsStringAsync().Result);
-        var m = Regex.Match(x, @"rcins2\((\d+),this,1,2,0\);""");
-        Assert.True(m.Success, x);
-        return m.Groups[1].Value;
+        string id = "-1", x = "";
+        for (int depth = 0; depth < 4; depth++)
+        {
+            var r = Http(s).PostAsync("AutoComplete.asmx/sKlasorler", new FormUrlEncodedContent(new Dictionary<string, string>
+                { ["jrecid"] = id, ["jprmt"] = "2", ["jprmt2"] = "" })).Result;
+            x = WebUtility.HtmlDecode(r.Content.ReadAsStringAsync().Result);
+            var leaf = Regex.Match(x, @"rcins2\((\d+),this,1,2,0\);");
+            if (leaf.Success) return leaf.Groups[1].Value;
+            id = Regex.Match(x, @"rcins2\((\d+),this,3,2,0\);").Groups[1].Value;
+        }
+        Assert.Fail(x);
+        return null;
     }
 
     // Writes a letter from the registry unit (2) to the unit Bilgi İşlem (3); approver "1;0" approves it himself.

@@ -6,6 +6,8 @@ using System.Text.RegularExpressions;
 // disposal plans, disposal runs and their approval, documents kept out of disposal; through the running site.
 public class RecordsTests
 {
+    // The reports are written in windows-1254.
+    static RecordsTests() => System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
     static string Uniq(string p) => p + Guid.NewGuid().ToString("N")[..6];
     static Site Admin() => new Site().SignIn("admin", "admin123");
     static string Msg(Site s) => WebUtility.HtmlDecode(s.Html);
@@ -206,7 +208,7 @@ public class RecordsTests
         s.Get("TasfiyePlanlari.aspx");
         Assert.Contains(name, Msg(s));
         string pid = Sql($"SELECT tasfiyeID FROM TasfiyePlanlari WHERE tasfiyeAciklama = '{name}';");
-        s.Get(Regex.Match(Msg(s), @"tsfd2\('\?(@=" + pid + @"&[^']+)'").Groups[1].Value is var q && q != "" ? "TasfiyePlanlariDetay.aspx?" + q : "");
+        s.Get("TasfiyePlanlariDetay.aspx?" + Regex.Match(Msg(s), @"tsfd2\('\?(@=" + pid + @"&[^']+)'").Groups[1].Value);
         Assert.Equal("/TasfiyePlanlariDetay.aspx", s.Path);
         Node(s, "tw1", "[" + subjectCode + "]");
         Click(s, "btnana");
@@ -245,7 +247,8 @@ public class RecordsTests
     public void RunIsPreviewedStartedApprovedByTheApproverAndLogged()
     {
         var (konu, code) = Subject();
-        string name = Uniq("Tasfiye ");
+        string name = Uniq("Tasfiye "), approver = User("TasfiyePlanlari.aspx");
+        string aid = Sql($"SELECT urid FROM Users WHERE username = '{approver}';");
         using var s = Admin();
         Detail(s, konu, out _);
         Plan(s, name, code);
@@ -259,10 +262,8 @@ public class RecordsTests
         Click(s, "btnTasfiye", ("drpBirim", "1"), ("drpTasfiyeler", pid), ("drpAksiyon", "1"), ("drpEturu", "0"));
         Assert.Contains("Toplam Evrak Sayısı</td><td class=\"prvt2\">1<", s.Html);
         string rep = Link(s, "TasfiyeIslemleriRapor.aspx");
-        var ops = Regex.Match(Msg(s), @"(\d+) \* (\d+)");
         Click(s, "btnReport1");
-        string approver = User("TasfiyePlanlari.aspx");
-        string aid = Sql($"SELECT urid FROM Users WHERE username = '{approver}';");
+        var ops = Regex.Match(Msg(s), @"(\d+) \* (\d+)");
         Click(s, "btnTasfiye2", ("txtAciklama", "süresi dolan evraklar"), ("drpOnaycilar", aid + ";0"), ("TextBox1", "1"));
         Assert.Contains("Sayısal doğrulamayı kontrol ediniz", Msg(s));
         Click(s, "btnTasfiye2", ("txtAciklama", "süresi dolan evraklar"), ("drpOnaycilar", aid + ";0"),
@@ -278,13 +279,13 @@ public class RecordsTests
             Assert.Contains(name, Msg(a));
             Click(a, "btnOkay", ("TextBox1", "uygun görülmüştür"), ("drpOnaycilar", aid + ";0"));
         }
-        Assert.Equal("1;t", Sql($"SELECT durum || ';' || recOk FROM TasfiyePlanlariProgram WHERE tasfiyeID = {pid};"));
+        Assert.Equal("1;true", Sql($"SELECT durum || ';' || recOk FROM TasfiyePlanlariProgram WHERE tasfiyeID = {pid};"));
 
-        // The run log; the service controller is not reachable here, which the status label says.
+        // The run log, with the disposal service's state from the service controller ("#Bağlantı Hatası" when it is down).
         s.Get("servis_hareketleri_tasfiye.aspx");
         Assert.Contains(name, Msg(s));
         Assert.Contains("Programlandı", Msg(s));
-        Assert.Contains("#Bağlantı Hatası", Msg(s));
+        Assert.Matches(@"id=""lblStatus"">(Çalışmıyor|Çalışıyor|#Bağlantı Hatası)<", Msg(s));
         s.Get(Link(s, "TasfiyeIslemleriOnayKullanicilar.aspx"));
         Assert.Contains("uygun görülmüştür", Msg(s));
 
@@ -292,8 +293,8 @@ public class RecordsTests
         s.Get("TasfiyeIslemleri.aspx");
         Raise(s, "drpBirim", "", ("drpBirim", "1"));
         Click(s, "btnTasfiye", ("drpBirim", "1"), ("drpTasfiyeler", pid), ("drpAksiyon", "1"), ("drpEturu", "0"));
-        ops = Regex.Match(Msg(s), @"(\d+) \* (\d+)");
         Click(s, "btnReport1");
+        ops = Regex.Match(Msg(s), @"(\d+) \* (\d+)");
         Click(s, "btnTasfiye2", ("txtAciklama", "ikinci deneme işlemi"), ("drpOnaycilar", "1;0"),
             ("TextBox1", (int.Parse(ops.Groups[1].Value) * int.Parse(ops.Groups[2].Value)).ToString()));
         Assert.Contains("tamamlanmamış işlem var", Msg(s));
@@ -318,21 +319,22 @@ public class RecordsTests
         var (konu, _) = Subject();
         using var s = Admin();
         Detail(s, konu, out string id);
-        string subject = Regex.Match(Msg(s), @"Belge \d+").Value;
-        s.Get(Link(s, "gxTasfiyeAyar.aspx"));
+        string subject = Regex.Match(Msg(s), @"Belge \d+").Value, ayar = Link(s, "gxTasfiyeAyar.aspx");
+        s.Get(ayar);
         Click(s, "btnEkle", ("txtaciklama", "dava süresince saklanacak"));
         Assert.Contains("Evrak Tasfiye dışı bırakıldı", Msg(s));
-        Click(s, "btnEkle", ("txtaciklama", "yine"));
-        Assert.Contains("Kayıt tanımlı", Msg(s));
 
         s.Get("TasfiyeDisiEvraklar.aspx");
         Assert.Contains(subject, Msg(s));
         Assert.Contains("dava süresince saklanacak", Msg(s));
 
-        Detail(s, konu, out _);
+        s.Get(ayar);
+        Assert.Contains("dava süresince saklanacak", Msg(s));
+        Click(s, "btnCikart");
+        Assert.Contains("istisna listesinden çıkartıldı", Msg(s));
+        Assert.Equal("0", Sql($"SELECT count(*) FROM TasfiyeDisiEvraklar WHERE gxEvrakID = {id} AND rc_type = 0;"));
+
         s.Get($"gxTasfiyeAyar.aspx?@@=0&@={id}&@@@=abc");
         Assert.Equal("/timeout.aspx", s.Path);
-        Assert.Equal("1", Sql($"SELECT count(*) FROM TasfiyeDisiEvraklar WHERE gxEvrakID = {id} AND rc_type = 0;"));
-        Sql($"SELECT 1;");
     }
 }

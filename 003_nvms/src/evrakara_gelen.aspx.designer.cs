@@ -9,7 +9,7 @@ public partial class evrakara_gelen
     protected global::System.Web.UI.WebControls.ImageButton btnprior;
     protected global::System.Web.UI.WebControls.Button btnRapx;
     protected global::System.Web.UI.WebControls.Button btnRapy;
-    protected global::System.Web.UI.WebControls.Button btnUpdate;
+    protected global::System.Web.UI.WebControls.ImageButton btnUpdate;
     protected global::System.Web.UI.WebControls.DropDownList drpBirim;
     protected global::System.Web.UI.WebControls.DropDownList drpBoyut;
     protected global::System.Web.UI.WebControls.DropDownList drpEvrakTuru;

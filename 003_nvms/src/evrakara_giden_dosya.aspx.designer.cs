@@ -5,7 +5,7 @@ public partial class evrakara_giden_dosya
     protected global::System.Web.UI.WebControls.Button btnNewn;
     protected global::System.Web.UI.WebControls.ImageButton btnnext;
     protected global::System.Web.UI.WebControls.ImageButton btnprior;
-    protected global::System.Web.UI.WebControls.Button btnUpdate;
+    protected global::System.Web.UI.WebControls.ImageButton btnUpdate;
     protected global::System.Web.UI.WebControls.CheckBox chkSearchAll;
     protected global::System.Web.UI.WebControls.DropDownList drpAramaKonumu;
     protected global::System.Web.UI.WebControls.DropDownList drpBirim;

@@ -118,7 +118,7 @@ public partial class Sms_Cnf_edit : System.Web.UI.Page
                         {
                             btncnf2sb.Visible = true;
                             string tmpScript = "privateDialog('{0}',{1},{2},'{3}','{4}'); return false;";
-                            string nUrl = "Sms_Cnf2Sube.aspx?@=" + mrid.ToString() + "&@@=" + ((mrid).ToString() + uinf.sesID + "*@r#_t9?x.").Str2SHA();
+                            string nUrl = "Sms_Cnf2Sube.aspx?@=" + mrid.ToString() + "&@@=" + ((mrid).ToString() + uinf.sesID + "SMS_BRANCH_LINK_SALT").Str2SHA();
                             btncnf2sb.OnClientClick = String.Format(tmpScript, "Şube Bağıntıları", 530, StcCls.calculateHeight(Request.UserAgent, 400, false), nUrl, "");
                         }
                         Object[] OutPar = new Object[10];
@@ -272,7 +272,7 @@ public partial class Sms_Cnf_edit : System.Web.UI.Page
                         {
                             btncnf2sb.Visible = true;
                             string tmpScript = "privateDialog('{0}',{1},{2},'{3}','{4}'); return false;";
-                            string nUrl = "Sms_Cnf2Sube.aspx?@=" + mrid.ToString() + "&@@=" + ((mrid).ToString() + uinf.sesID + "*@r#_t9?x.").Str2SHA();
+                            string nUrl = "Sms_Cnf2Sube.aspx?@=" + mrid.ToString() + "&@@=" + ((mrid).ToString() + uinf.sesID + "SMS_BRANCH_LINK_SALT").Str2SHA();
                             btncnf2sb.OnClientClick = String.Format(tmpScript, "Şube Bağıntıları", 530, StcCls.calculateHeight(Request.UserAgent, 400, false), nUrl, "");
                         }
                     }

@@ -25,9 +25,9 @@ public partial class gxEvrakAraSys : System.Web.UI.Page
         string ss = "";
         string sv = (value ?? "").Replace("'", "''");
         if (useLike) {
-            if ((value != "")) { ss = "(" + field + " LIKE '%" + sv + "%') "; }
+            if ((value != "")) { ss = "(" + field + " LIKE '%" + sv + "%') AND "; }
         } else {
-            if ((value != "")) { ss = "(" + field + " = '" + sv + "') "; }
+            if ((value != "")) { ss = "(" + field + " = '" + sv + "') AND "; }
         }
         return ss;
     }
@@ -52,10 +52,10 @@ public partial class gxEvrakAraSys : System.Web.UI.Page
 
             ss += prepareSs(txtGelenEvrakId0.Text, "geEvrakID"); ss += prepareSs(txtEvrakNo0.Text, "gEvrakNo"); ss += prepareSs(txtEvrakKayitNo0.Text, "EvrakKayitNo");
             ss += prepareSs(txtGeldigiYer0.Text, "gYer", true); ss += prepareSs(txtKonusu0.Text, "gEvrakKonusu_Ex", true);
-            if (txtEvrakTarihiba0.Text != "") { ss += "(gEvrakTarihi BETWEEN '" + txtEvrakTarihiba0.Text + "' AND '" + txtEvrakTarihibi0.Text + "') "; }
-            if (txtEvrakKayitTarba0.Text != "") { ss += "(EvrakKayitTarihi BETWEEN '" + txtEvrakKayitTarba0.Text + "' AND '" + txtEvrakKayitTarbi0.Text + "') "; }
+            if (txtEvrakTarihiba0.Text != "") { ss += "(gEvrakTarihi BETWEEN '" + txtEvrakTarihiba0.Text + "' AND '" + txtEvrakTarihibi0.Text + "') AND "; }
+            if (txtEvrakKayitTarba0.Text != "") { ss += "(EvrakKayitTarihi BETWEEN '" + txtEvrakKayitTarba0.Text + "' AND '" + txtEvrakKayitTarbi0.Text + "') AND "; }
 
-            if (ss.Trim() == "") { return; }
+            if (ss.Trim() == "") { return; } ss = ss.Substring(0, ss.Length - 5);
             using (nsAlnovia.gdba dba = new nsAlnovia.gdba())
             { dba.FillObj(ref grd0, "sGelenEvrakSys", "", false, new nsAlnovia.NewSqlParam("@SCondom", System.Data.SqlDbType.NVarChar, ss), new nsAlnovia.NewSqlParam("@usrid", System.Data.SqlDbType.Int, uinf.UserID)); }
         }
@@ -72,9 +72,9 @@ public partial class gxEvrakAraSys : System.Web.UI.Page
             ss += prepareSs(txtGelenEvrakId3.Text, "GidenEvrak.giEvrakID");
             ss += prepareSs(txtEvrakKayitNo3.Text, "GidenEvrak.gEvrakNo");
             ss += prepareSs(txtKonusu3.Text, "GidenEvrak.gEvrakKonusu_Ex", useLike: true);
-            if (txtEvrakTarihiba3.Text != "") { ss += "(GidenEvrak.gEvrakTarihi BETWEEN '" + txtEvrakTarihiba3.Text + "' AND '" + txtEvrakTarihibi3.Text + "') "; }
+            if (txtEvrakTarihiba3.Text != "") { ss += "(GidenEvrak.gEvrakTarihi BETWEEN '" + txtEvrakTarihiba3.Text + "' AND '" + txtEvrakTarihibi3.Text + "') AND "; }
 
-            if (ss.Trim() == "") { return; }
+            if (ss.Trim() == "") { return; } ss = ss.Substring(0, ss.Length - 5);
             using (nsAlnovia.gdba dba = new nsAlnovia.gdba())
             { dba.FillObj(ref grd3, "sGidenEvrakSys", "", false, new nsAlnovia.NewSqlParam("@SCondom", System.Data.SqlDbType.NVarChar, ss), new nsAlnovia.NewSqlParam("@usrid", System.Data.SqlDbType.Int, uinf.UserID)); }
         }

@@ -81,7 +81,7 @@ public class Eml_Filter_edit : System.Web.UI.Page, System.Web.SessionState.IRequ
 			}
 			// The hash ties the account id to the session, so editing @ in the link leads to the
 			// timeout page.
-			if (fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "MAIL_RULE_SALT") != hash) {
+			if (fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "+W?1*0x") != hash) {
 				Response.Redirect("timeout.aspx?@=5");
 			}
 			using (nsAlnovia.gdba db = new nsAlnovia.gdba()) {

@@ -69,7 +69,7 @@ public partial class BarkodAyarlari : System.Web.UI.Page
 
             // The edit page gets the record id (-1 for a new record) and a hash of id, session id
             // and a fixed salt. Such a link works only within this session.
-            string pad = "BarkodAyarlari_edit.aspx?@=-1&@@=" + fscls.ixfx.Str2SHA("-1" + uinf.sesID + "<URL_SIGNING_SALT>");
+            string pad = "BarkodAyarlari_edit.aspx?@=-1&@@=" + fscls.ixfx.Str2SHA("-1" + uinf.sesID + "+i?H1*0x");
             btnYeni.OnClientClick = string.Format(
                 _pgpr,
                 "Yeni Tanım",
@@ -145,7 +145,7 @@ public partial class BarkodAyarlari : System.Web.UI.Page
             HtmlImage lnkEdit = e.Row.Cells[1].FindControl("lnkEdit") as HtmlImage;
             if (lnkEdit != null)
             {
-                string pad = "BarkodAyarlari_edit.aspx?@=" + o.ToString() + "&@@=" + fscls.ixfx.Str2SHA(o.ToString() + uinf.sesID + "<URL_SIGNING_SALT>");
+                string pad = "BarkodAyarlari_edit.aspx?@=" + o.ToString() + "&@@=" + fscls.ixfx.Str2SHA(o.ToString() + uinf.sesID + "+i?H1*0x");
                 lnkEdit.Attributes.Add("onclick", string.Format(
                     _pgpr,
                     "Barkod Ayar Düzelt",

@@ -126,7 +126,7 @@ public class DosyaUzantilariYeni : global::System.Web.UI.Page, System.Web.Sessio
                 }
                 // The link hash binds the record key to the current session, so a link copied from
                 // another session or with an edited key fails here and redirects.
-                if (fscls.ixfx.Str2SHA(mrid + uinf.sesID + "<FILE_EXTENSION_LINK_SALT>") != hash) {
+                if (fscls.ixfx.Str2SHA(mrid + uinf.sesID + "+@W_M*x") != hash) {
                     Response.Redirect("timeout.aspx?@=5");
                 }
                 using (nsAlnovia.gdba db = new nsAlnovia.gdba()) {

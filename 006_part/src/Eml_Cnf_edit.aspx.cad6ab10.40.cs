@@ -228,7 +228,7 @@ public class Eml_Cnf_edit : global::System.Web.UI.Page, System.Web.SessionState.
             } catch {
                 Response.Redirect("timeout.aspx?@=7");
             }
-            if (fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "<EMAIL_CNF_LINK_SALT>") != hash) {
+            if (fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + ";i?1@0x") != hash) {
                 Response.Redirect("timeout.aspx?@=5");
             }
             nsTmpTbl.PagePermission2User branchPermissions = new nsUser.PgScrt().getPagePermissions("sube_tanimlari.aspx", uinf.UserID, uinf.usrGropPermsId);

@@ -232,7 +232,7 @@ public partial class sistemdisi_birimler : System.Web.UI.Page
                     // Detay bağlantısı kayıt kimliğini ve kimlik, oturum kimliği ile sabit bir
                     // metinden üretilen bir özeti taşır; bağlantı yalnızca aynı oturumda geçerli
                     // olur.
-                    gLink = "sistemdisi_yenibirim.aspx?@=" + dr[1].ToString() + "&@@=" + fscls.ixfx.Str2SHA(dr[1].ToString() + uinf.sesID + "LINK_SALT_PLACEHOLDER");
+                    gLink = "sistemdisi_yenibirim.aspx?@=" + dr[1].ToString() + "&@@=" + fscls.ixfx.Str2SHA(dr[1].ToString() + uinf.sesID + "g0x_Y?*1");
 
                     // Satırlar sırayla iki ayrı CSS sınıfı alarak zebra görünümü oluşturur.
                     if (!altRnkFlg)

@@ -67,6 +67,8 @@ build() {
 
 make_folders() {
   local conf="$RUN/folders.config" name
+  # The database is made anew at each start, so the files stored for the old one go too.
+  rm -rf "$RUN/files"
   mkdir -p "$RUN/files"
   # Absolute folder values for this checkout; web/web.config reads them through appSettings file=.
   {

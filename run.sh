@@ -47,6 +47,7 @@ do_stop() {
   kill_pidfile "$RUN/fastcgi.pid"
   kill_pidfile "$RUN/sqlserver.pid"
   kill_pidfile "$RUN/smsgateway.pid"
+  kill_pidfile "$RUN/servicecontroller.pid"
   if [ -n "$PGBIN" ] && [ -f "$RUN/pg/postmaster.pid" ]; then
     as_postgres "$PGBIN/pg_ctl" -D "$(readlink -f "$RUN/pg")" -m fast -w stop >/dev/null 2>&1 || true
   fi
@@ -63,6 +64,9 @@ build() {
   log "building stubs/SmsGateway"
   (dotnet build stubs/SmsGateway -nologo -v q -clp:ErrorsOnly) > "$LOGS/build-smsgateway.log" 2>&1 \
     || { cat "$LOGS/build-smsgateway.log"; die "build of stubs/SmsGateway failed"; }
+  log "building stubs/ServiceController"
+  (dotnet build stubs/ServiceController -nologo -v q -clp:ErrorsOnly) > "$LOGS/build-servicecontroller.log" 2>&1 \
+    || { cat "$LOGS/build-servicecontroller.log"; die "build of stubs/ServiceController failed"; }
 }
 
 make_folders() {
@@ -133,6 +137,14 @@ start_smsgateway() {
     > "$LOGS/smsgateway.log" 2>&1 < /dev/null &
   echo $! > "$RUN/smsgateway.pid"
   wait_port "$SMS_PORT" 60 "SMS gateway stand-in"
+}
+
+start_servicecontroller() {
+  log "starting the service controller stand-in on 127.0.0.1:9102"
+  setsid dotnet stubs/ServiceController/bin/ServiceController.dll --config web/web.config --log "$LOGS/services.log" \
+    > "$LOGS/servicecontroller.log" 2>&1 < /dev/null &
+  echo $! > "$RUN/servicecontroller.pid"
+  wait_port 9102 60 "service controller stand-in"
 }
 
 start_fastcgi() {
@@ -211,6 +223,7 @@ do_start() {
   start_db
   start_sqlserver
   start_smsgateway
+  start_servicecontroller
   start_fastcgi
   start_nginx
   wait_site

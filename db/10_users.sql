@@ -188,13 +188,13 @@ RETURNS void LANGUAGE sql AS $$
           coalesce(exCode, 0), exMsg, exDetail, coalesce(recordType, 1));
 $$;
 
--- Start-panel notices: what waits for the user (text, page). onay_tip_id: 0 waiting for approval, 1 approved.
+-- Start-panel notices: what waits for the user (text, page). onay_tip_id of a forwarding: 1 waiting for approval, 2 approved.
 CREATE FUNCTION dbo.getUyarilar(u_rid integer, utp integer DEFAULT 0) RETURNS TABLE(uyari varchar, sayfa varchar) LANGUAGE sql STABLE AS $$
   SELECT (n || ' ' || t)::varchar, p::varchar FROM (
     SELECT 1 o, (SELECT count(*) FROM dbo.geHavaleUsr x JOIN dbo.geHavale h ON h.gehid1 = x.gehid1
-                 WHERE x.HavaleUsr AND x.havaleID = $1 AND NOT x.okundu AND NOT x.iptal AND NOT h.iptal AND h.onay_tip_id = 1) n,
+                 WHERE x.HavaleUsr AND x.havaleID = $1 AND NOT x.okundu AND NOT x.iptal AND NOT h.iptal AND h.onay_tip_id = 2) n,
            'adet size havale edilmiş okunmamış evrak var.' t, 'gelenevrak_havale_gelen.aspx?@=1' p
-    UNION ALL SELECT 2, (SELECT count(*) FROM dbo.geHavale h WHERE h.OnayUsrID = $1 AND h.onay_tip_id = 0 AND NOT h.iptal),
+    UNION ALL SELECT 2, (SELECT count(*) FROM dbo.geHavale h WHERE h.OnayUsrID = $1 AND h.onay_tip_id = 1 AND NOT h.iptal),
            'adet onayınızı bekleyen havale var.', 'evrak_havale_onayla.aspx'
     UNION ALL SELECT 3, (SELECT count(*) FROM dbo.gi2usr2onay2 a JOIN dbo.GidenEvrak g ON g.giEvrakID = a.giEvrakID
                  WHERE a.usr_id = $1 AND a.onay_tip_id = 0 AND g.eiptal = 0 AND g.ebitti = 0),
@@ -205,6 +205,9 @@ CREATE FUNCTION dbo.getUyarilar(u_rid integer, utp integer DEFAULT 0) RETURNS TA
            'adet sizinle paylaşılmış okunmamış evrak var.', 'evrak_paylasim_liste.aspx'
     UNION ALL SELECT 6, (SELECT count(*) FROM dbo.Taslak2User t WHERE t.u_rid = $1 AND NOT t.Okundu),
            'adet sizinle paylaşılmış okunmamış taslak var.', 'taslak_evrak.aspx'
+    UNION ALL SELECT 7, (SELECT count(*) FROM dbo.tmpGiden2Gelen t WHERE t.ggEvrakID IS NULL AND ((t.tousr AND t.tosbid = $1)
+                 OR (NOT t.tousr AND t.tosbid IN (SELECT d.department_id FROM dbo.Users2Department d WHERE d.u_rid = $1)))),
+           'adet sistem içi gelen, kaydı bekleyen evrak var.', 'gelenevrak_yeni_gelen.aspx?@=0'
   ) s WHERE n > 0 ORDER BY o;
 $$;
 

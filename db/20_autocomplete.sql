@@ -358,15 +358,15 @@ CREATE OR REPLACE FUNCTION dbo.getRef_gxDosyaEkleri() RETURNS integer LANGUAGE s
   SELECT nextval(pg_get_serial_sequence('dbo.gxdosyaekleri', 'ekid'))::integer;
 $$;
 
--- Records a stored file. svtp 1/2: a file of an upload group not yet tied to a document (gxEvrakID is
--- the group; moved later by itmp2real), 3: a file of an outgoing document (oldFileID: the main text it
--- replaces), 4: a file of an incoming document.
+-- Records a stored file. svtp 1: a file of an upload group not yet tied to a document (gxEvrakID is
+-- the group; moved later by itmp2real), 2: a file of an incoming document (rc_type 0), 3: of an outgoing
+-- document (rc_type 3; oldFileID: the main text it replaces), 4: of a draft (rc_type 4).
 CREATE OR REPLACE FUNCTION dbo.igxDosyaEkleri(svtp integer, ekID integer, gxEvrakID integer, dosyaAdi varchar, dosyaAciklama varchar,
   dosyaUzanti varchar, dosyaBoyut bigint, dosyaAdiMD5 varchar, dosyaHtml boolean, usrID integer, userIP varchar DEFAULT '',
   oldFileID integer DEFAULT NULL, usrName varchar DEFAULT NULL)
 RETURNS void LANGUAGE plpgsql AS $$
 BEGIN
-  IF svtp IN (1, 2) THEN
+  IF svtp = 1 THEN
     INSERT INTO dbo.gxDosyaEkleriTmp (ekID, gxEvrakID, rc_type, grpID, dosyaAdi, dosyaAciklama, dosyaUzanti, dosyaBoyut, dosyaAdiMD5,
       dosyaHtml, ekleyenUsrID, usrName)
     VALUES (igxDosyaEkleri.ekID, igxDosyaEkleri.gxEvrakID, 0, igxDosyaEkleri.gxEvrakID, igxDosyaEkleri.dosyaAdi, coalesce(igxDosyaEkleri.dosyaAciklama, ''),
@@ -378,7 +378,7 @@ BEGIN
     END IF;
     INSERT INTO dbo.gxDosyaEkleri (ekID, gxEvrakID, rc_type, grpID, anaDosya, dosyaAdi, dosyaAciklama, dosyaUzanti, dosyaBoyut, dosyaAdiMD5,
       dosyaHtml, oldFileID, ekleyenUsrID, usrName)
-    VALUES (igxDosyaEkleri.ekID, igxDosyaEkleri.gxEvrakID, CASE WHEN svtp = 4 THEN 0 ELSE 3 END, NULL,
+    VALUES (igxDosyaEkleri.ekID, igxDosyaEkleri.gxEvrakID, CASE WHEN svtp = 2 THEN 0 ELSE svtp END, NULL,
       oldFileID IS NOT NULL, igxDosyaEkleri.dosyaAdi, coalesce(igxDosyaEkleri.dosyaAciklama, ''), igxDosyaEkleri.dosyaUzanti,
       igxDosyaEkleri.dosyaBoyut, igxDosyaEkleri.dosyaAdiMD5, igxDosyaEkleri.dosyaHtml, igxDosyaEkleri.oldFileID,
       igxDosyaEkleri.usrID, igxDosyaEkleri.usrName);

@@ -7,7 +7,7 @@
 -- group (gxDosyaEkleriTmp, gxEvrakID = the group), 2 a file of an incoming document (gxDosyaEkleri rc_type 0),
 -- 3 of an outgoing document (rc_type 3), 4 of a draft (rc_type 4), 5 a scan (Scan2GelenEvrak), 6/7 archive
 -- incoming/outgoing (rc_type 1/2), 8 the file sent to a destination (Giden2Sube), 9 an e-mail attachment.
--- Forwarding (geHavale): onay_tip_id 1 once approved (the adder is the approver), 0 while it waits.
+-- Forwarding (geHavale): onay_tip_id 2 once approved (the adder is the approver), 1 while it waits.
 SET search_path = dbo, public;
 
 -- The mail service stores the body PDF of a mail as one of its attachment rows.
@@ -202,7 +202,7 @@ BEGIN
   IF NOT EXISTS (SELECT 1 FROM dbo.GelenEvrak g WHERE g.geEvrakID = igeHavale.geEvrakID) THEN RETURN -1; END IF;
   INSERT INTO dbo.geHavale (geEvrakID, BrmID, EkleyenUsrID, OnayUsrID, vklusr, onay_tip_id, aciklama, onayTarihi, userIP)
   VALUES (igeHavale.geEvrakID, nullif(igeHavale.BrmID, -1), igeHavale.EkleyenUsrID, igeHavale.OnayUsrID, nullif(igeHavale.vklusr, 0),
-          CASE WHEN igeHavale.OnayUsrID = igeHavale.EkleyenUsrID THEN 1 ELSE 0 END, coalesce(igeHavale.aciklama, ''),
+          CASE WHEN igeHavale.OnayUsrID = igeHavale.EkleyenUsrID THEN 2 ELSE 1 END, coalesce(igeHavale.aciklama, ''),
           CASE WHEN igeHavale.OnayUsrID = igeHavale.EkleyenUsrID THEN now() END, left(coalesce(igeHavale.userIP, ''), 40))
   RETURNING gehid1 INTO v_id;
   RETURN v_id;
@@ -223,7 +223,7 @@ BEGIN
           coalesce(igeHavaleUsr.sndSms, '') <> '', coalesce(igeHavaleUsr.sndEml, '') <> '', coalesce(igeHavaleUsr.EkleyenUsrID, -1),
           coalesce(igeHavaleUsr.otp, 0), coalesce(igeHavaleUsr.rccheck, false))
   RETURNING gehid2 INTO v_id;
-  IF v_onay = 1 AND NOT coalesce(igeHavaleUsr.HavaleUsr, true) THEN
+  IF v_onay = 2 AND NOT coalesce(igeHavaleUsr.HavaleUsr, true) THEN
     INSERT INTO dbo.Kalem2User (u_rid, geEvrakID, kalemID)
     SELECT DISTINCT d.u_rid, igeHavaleUsr.geEvrakID, igeHavaleUsr.havaleID FROM dbo.Users2Department d JOIN dbo.Users u ON u.urid = d.u_rid
     WHERE d.department_id = igeHavaleUsr.havaleID AND u.useron AND NOT u.silindi
@@ -242,10 +242,10 @@ BEGIN
   v_to := coalesce(CASE WHEN csbyetkili.onyUsrId > 0 THEN csbyetkili.onyUsrId END,
                    (SELECT c.yoneticiID FROM dbo.sbcnf c WHERE c.sbID = csbyetkili.sb_ID AND c.yoneticiID > 0), csbyetkili.usrid);
   INSERT INTO dbo.geHavale (geEvrakID, BrmID, EkleyenUsrID, OnayUsrID, vklusr, onay_tip_id, onayTarihi)
-  SELECT g.geEvrakID, g.sube_ID, csbyetkili.usrid, v_to, nullif(csbyetkili.vklusr, 0), 1, now() FROM dbo.GelenEvrak g
+  SELECT g.geEvrakID, g.sube_ID, csbyetkili.usrid, v_to, nullif(csbyetkili.vklusr, 0), 2, now() FROM dbo.GelenEvrak g
   WHERE g.geEvrakID = csbyetkili.geEvrakID RETURNING gehid1 INTO v_h;
   INSERT INTO dbo.geHavaleUsr (gehid1, geEvrakID, havaleID, HavaleUsr, EkleyenUsrID, otp)
-  VALUES (v_h, csbyetkili.geEvrakID, v_to, true, csbyetkili.usrid, CASE WHEN v_to = csbyetkili.usrid THEN 2 ELSE 0 END);
+  VALUES (v_h, csbyetkili.geEvrakID, v_to, true, csbyetkili.usrid, 2);
   RETURN v_h;
 END $$;
 

@@ -11,6 +11,9 @@ ALTER TABLE dbo.a_GidenEvrak ADD COLUMN IF NOT EXISTS related_user_id integer;
 -- A reservation released by its owner (the number is not given again).
 ALTER TABLE dbo.gievraknorezerv ADD COLUMN IF NOT EXISTS iptal boolean NOT NULL DEFAULT false;
 ALTER TABLE dbo.gievraknorezerv ADD COLUMN IF NOT EXISTS userIP varchar(40) NOT NULL DEFAULT '';
+-- A form-based letter keeps -FormId as its template id (below -999 a form, -1 none): form ids start at 1000.
+ALTER TABLE dbo.DocumentForms ALTER COLUMN FormId SET START WITH 1000;
+SELECT setval(pg_get_serial_sequence('dbo.documentforms', 'formid'), greatest(1000, (SELECT max(FormId) + 1 FROM dbo.DocumentForms)), false);
 
 -- ---------- helpers ----------
 
@@ -1125,7 +1128,7 @@ BEGIN
     insUsrID = uTaslakEvrak2.insUsrID WHERE t.ekID = uTaslakEvrak2.ekID;
   IF NOT FOUND THEN RETURN -1; END IF;
   INSERT INTO dbo.TabloHareketleri (HareketTabloId, HareketTuru, DetailID, HareketKullaniciID, aciklama, userIP)
-  VALUES (4, 2, uTaslakEvrak2.ekID, uTaslakEvrak2.insUsrID, left(coalesce(uTaslakEvrak2.aciklama, ''), 2000), left(coalesce(uTaslakEvrak2.userIP, ''), 40));
+  VALUES (3, 2, uTaslakEvrak2.ekID, uTaslakEvrak2.insUsrID, left(coalesce(uTaslakEvrak2.aciklama, ''), 2000), left(coalesce(uTaslakEvrak2.userIP, ''), 40));
   RETURN 1;
 END $$;
 

@@ -81,8 +81,11 @@ INSERT INTO UserPerms (urid, PageName, idEnter, idDetail, idReport, idIns, idEdt
 SELECT 1, PageName, true, true, true, true, true, true, true, true FROM Pages;
 
 -- Identity sequences continue after the rows seeded with explicit ids.
+-- The administrator manages branch 1 (its settings page lists the branches the user manages).
+INSERT INTO sbcnf (sbID, yoneticiID) VALUES (1, 1) ON CONFLICT (sbID) DO UPDATE SET yoneticiID = 1;
+
 DO $$ DECLARE r record; BEGIN
   FOR r IN SELECT table_name t, column_name c FROM information_schema.columns WHERE table_schema = 'dbo' AND is_identity = 'YES' LOOP
-    EXECUTE format('SELECT setval(pg_get_serial_sequence(%L, %L), coalesce(max(%I), 0) + 1, false) FROM dbo.%I', 'dbo.' || r.t, r.c, r.c, r.t);
+    EXECUTE format('SELECT setval(pg_get_serial_sequence(%1$L, %2$L), greatest(coalesce(max(%3$I), 0) + 1, (SELECT seqstart FROM pg_sequence WHERE seqrelid = pg_get_serial_sequence(%1$L, %2$L)::regclass)), false) FROM dbo.%4$I', 'dbo.' || r.t, r.c, r.c, r.t);
   END LOOP;
 END $$;

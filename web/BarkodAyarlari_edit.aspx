@@ -48,7 +48,7 @@
     <asp:LinkButton ID="btnSave" runat="server" Text="Kaydet" OnClick="btnInsert_Click" />
     <asp:Button ID="btnKaydet" runat="server" Text="Kaydet" OnClick="btnKaydet_Click" />
     <asp:Panel ID="pnl1" runat="server" />
-    <asp:GridView ID="gw1" runat="server" OnSelectedIndexChanged="gw1_SelectedIndexChanged" OnRowCommand="gw1_RowCommand" AutoGenerateColumns="true" DataKeyNames="ID"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="dlt" CommandArgument='<%# Eval("[0]") %>' Text="dlt" /></ItemTemplate></asp:TemplateField><asp:CommandField ShowSelectButton="true" /></Columns></asp:GridView>
+    <asp:GridView ID="gw1" runat="server" OnSelectedIndexChanged="gw1_SelectedIndexChanged" OnRowCommand="gw1_RowCommand" AutoGenerateColumns="true" DataKeyNames="ID"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="dlt" CommandArgument='<%# Eval("ID") %>' Text="dlt" /></ItemTemplate></asp:TemplateField><asp:CommandField ShowSelectButton="true" /></Columns></asp:GridView>
     <asp:HiddenField ID="formstatus" runat="server" />
 </form>
 </body>

@@ -11,7 +11,7 @@
     <asp:Literal ID="lblerrr" runat="server" />
     <asp:Button ID="btnyeni" runat="server" Text="Yeni" />
     <asp:Button ID="btnYenile" runat="server" Text="Yenile" OnClick="btnYenile_Click" />
-    <asp:GridView ID="grd1" runat="server" OnRowCommand="grd1_RowCommand" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="cncl" CommandArgument='<%# Eval("[0]") %>' Text="cncl" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
+    <asp:GridView ID="grd1" runat="server" OnRowCommand="grd1_RowCommand" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="cncl" CommandArgument='<%# Eval("rid") %>' Text="cncl" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
     <asp:HiddenField ID="formstatus" runat="server" />
 </form>
 </body>

@@ -17,7 +17,7 @@
     <asp:Button ID="btnRapy" runat="server" Text="PDF" OnClick="btnRapx_Click" />
     <asp:Button ID="LinkButton1" runat="server" Text="LinkButton1" OnClick="LinkButton1_Click" />
     <asp:Button ID="Button3x" runat="server" Text="Button3x" OnClick="Button3x_Click" />
-    <asp:GridView ID="grdDetay" runat="server" OnRowCommand="grdDetay_RowCommand" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="sec" CommandArgument='<%# Eval("[0]") %>' Text="sec" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
+    <asp:GridView ID="grdDetay" runat="server" OnRowCommand="grdDetay_RowCommand" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="sec" CommandArgument='<%# Eval("userID") %>' Text="sec" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
     <asp:ImageButton ID="btnfirst" runat="server" ImageUrl="images/sol_ok.png" AlternateText="|&lt;" OnClick="btnfirst_Click" />
     <asp:ImageButton ID="btnprior" runat="server" ImageUrl="images/sol_ok.png" AlternateText="&lt;" OnClick="btnprior_Click" />
     <asp:Literal ID="status" runat="server" />

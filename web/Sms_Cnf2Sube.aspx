@@ -8,8 +8,8 @@
 </head>
 <body>
 <form id="form1" runat="server">
-    <asp:ListBox ID="ListBox1" runat="server" />
-    <asp:ListBox ID="ListBox2" runat="server" />
+    <asp:ListBox ID="ListBox1" runat="server" SelectionMode="Multiple" />
+    <asp:ListBox ID="ListBox2" runat="server" SelectionMode="Multiple" />
     <asp:Button ID="Button1" runat="server" Text="Button1" OnClick="Button1_Click" />
     <asp:Button ID="Button2" runat="server" Text="Button2" OnClick="Button2_Click" />
 </form>

@@ -14,7 +14,7 @@
     <asp:TextBox ID="txt2x0" runat="server" />
     <asp:TextBox ID="txt2x1" runat="server" />
     <asp:Label ID="Label1" runat="server" />
-    <asp:TreeView ID="tw1" runat="server" OnTreeNodeCheckChanged="tw1_TreeNodeCheckChanged" OnSelectedNodeChanged="tw1_SelectedNodeChanged" />
+    <asp:TreeView ID="tw1" runat="server" OnTreeNodeCheckChanged="tw1_TreeNodeCheckChanged" OnSelectedNodeChanged="tw1_SelectedNodeChanged" ShowCheckBoxes="All" />
     <asp:TreeView ID="tw2" runat="server" OnSelectedNodeChanged="tw2_SelectedNodeChanged" />
     <asp:Button ID="btnana" runat="server" Text="btnana" OnClick="btnana_Click" />
     <asp:Button ID="btn2" runat="server" Text="btn2" />

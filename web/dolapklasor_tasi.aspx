@@ -13,7 +13,7 @@
     <asp:TextBox ID="txtlog1" runat="server" />
     <asp:TextBox ID="txtlog2" runat="server" />
     <asp:DropDownList ID="drpAction" runat="server"><asp:ListItem Value="0">İşlem 0</asp:ListItem><asp:ListItem Value="1">İşlem 1</asp:ListItem></asp:DropDownList>
-    <asp:TreeView ID="tw1" runat="server" OnTreeNodeCheckChanged="tw1_TreeNodeCheckChanged" OnSelectedNodeChanged="tw1_SelectedNodeChanged" />
+    <asp:TreeView ID="tw1" runat="server" OnTreeNodeCheckChanged="tw1_TreeNodeCheckChanged" OnSelectedNodeChanged="tw1_SelectedNodeChanged" ShowCheckBoxes="All" />
     <asp:TreeView ID="tw2" runat="server" OnSelectedNodeChanged="tw2_SelectedNodeChanged" />
     <asp:Button ID="btnana" runat="server" Text="btnana" OnClick="btnana_Click" />
     <asp:Button ID="btn2" runat="server" Text="btn2" />

@@ -9,7 +9,7 @@
 <body>
 <form id="form1" runat="server">
     <asp:Label ID="lblerr" runat="server" />
-    <asp:GridView ID="GridView1" runat="server" OnRowCommand="GridView1_RowCommand" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="sec" CommandArgument='<%# Eval("[0]") %>' Text="sec" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
+    <asp:GridView ID="GridView1" runat="server" OnRowCommand="GridView1_RowCommand" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="sec" CommandArgument='<%# Eval("rid") %>' Text="sec" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
     <asp:Button ID="btnfirst" runat="server" Text="|&lt;" OnClick="btnfirst_Click" />
     <asp:Button ID="btnprior" runat="server" Text="&lt;" OnClick="btnprior_Click" />
     <asp:Literal ID="status" runat="server" />

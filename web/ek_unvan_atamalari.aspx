@@ -13,7 +13,7 @@
     <input type="text" id="txtusers" runat="server" />
     <asp:ImageButton ID="btnInsert" runat="server" ImageUrl="images/e.png" AlternateText="Ekle" OnClick="btnInsert_Click" />
     <asp:Button ID="btnyenile" runat="server" Text="Yenile" OnClick="btnyenile_Click" />
-    <asp:GridView ID="GridView1" runat="server" OnRowCommand="GridView1_RowCommand" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="sil" CommandArgument='<%# Eval("[0]") %>' Text="sil" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
+    <asp:GridView ID="GridView1" runat="server" OnRowCommand="GridView1_RowCommand" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="sil" CommandArgument='<%# Eval("Users2A_ID") %>' Text="sil" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
     <asp:HiddenField ID="idtxtusers" runat="server" />
 </form>
 </body>

@@ -12,7 +12,7 @@
     <asp:DropDownList ID="drpBirim" runat="server" OnSelectedIndexChanged="drpBirim_SelectedIndexChanged" AutoPostBack="true" />
     <asp:Button ID="btnYenile" runat="server" Text="Yenile" OnClick="btnYenile_Click" />
     <asp:Button ID="btnClose" runat="server" Text="btnClose" />
-    <asp:GridView ID="gw1" runat="server" OnRowCommand="gw1_RowCommand" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="dlt" CommandArgument='<%# Eval("[0]") %>' Text="dlt" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
+    <asp:GridView ID="gw1" runat="server" OnRowCommand="gw1_RowCommand" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="dlt" CommandArgument='<%# Eval("gehid2") %>' Text="dlt" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
     <asp:HiddenField ID="formstatus" runat="server" />
 </form>
 </body>

@@ -20,7 +20,7 @@
     <asp:Button ID="btnOnizle" runat="server" Text="Önizle" />
     <asp:ImageButton ID="ImageButton1" runat="server" ImageUrl="images/e.png" AlternateText="ImageButton1" OnClick="ImageButton1_Click" />
     <asp:Button ID="btnIptal" runat="server" Text="İptal" OnClick="btnkaydet_Click" />
-    <asp:GridView ID="grdKurum" runat="server" OnRowCommand="grdKurum_RowCommand" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="sec" CommandArgument='<%# Eval("[0]") %>' Text="sec" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
+    <asp:GridView ID="grdKurum" runat="server" OnRowCommand="grdKurum_RowCommand" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="sec" CommandArgument='<%# Eval("gehid2") %>' Text="sec" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
     <asp:HiddenField ID="formstatus" runat="server" />
     <asp:HiddenField ID="idtxtusers" runat="server" />
 </form>

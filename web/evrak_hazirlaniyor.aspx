@@ -9,7 +9,7 @@
 <body>
 <form id="form1" runat="server">
     <asp:Button ID="btnyenile" runat="server" Text="Yenile" OnClick="btnyenile_Click" />
-    <asp:GridView ID="grdListe" runat="server" OnRowCommand="grdListe_RowCommand" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="detay" CommandArgument='<%# Eval("[0]") %>' Text="detay" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
+    <asp:GridView ID="grdListe" runat="server" OnRowCommand="grdListe_RowCommand" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="detay" CommandArgument='<%# Eval("cmdArg") %>' Text="detay" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
 </form>
 </body>
 </html>

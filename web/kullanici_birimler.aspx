@@ -15,7 +15,7 @@
     <asp:DropDownList ID="drpUsr" runat="server" OnSelectedIndexChanged="drpUsr_SelectedIndexChanged" AutoPostBack="true" />
     <asp:TextBox ID="txtusrInfo" runat="server" />
     <asp:ImageButton ID="btnFind2" runat="server" ImageUrl="images/e.png" AlternateText="Bul" OnClick="btnFind2_Click" />
-    <asp:GridView ID="sDep2Users" runat="server" OnRowCommand="sDep2Users_RowCommand" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="sec" CommandArgument='<%# Eval("[0]") %>' Text="sec" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
+    <asp:GridView ID="sDep2Users" runat="server" OnRowCommand="sDep2Users_RowCommand" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="sec" CommandArgument='<%# Eval("urid") %>' Text="sec" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
     <asp:ImageButton ID="btnfirst" runat="server" ImageUrl="images/sol_ok.png" AlternateText="|&lt;" OnClick="btnfirst_Click" />
     <asp:ImageButton ID="btnprior" runat="server" ImageUrl="images/sol_ok.png" AlternateText="&lt;" OnClick="btnprior_Click" />
     <asp:Literal ID="status" runat="server" />

@@ -12,8 +12,8 @@
     <asp:CheckBox ID="CheckBox1" runat="server" />
     <asp:CheckBox ID="CheckBox2" runat="server" />
     <asp:DropDownList ID="drpPerms" runat="server" />
-    <asp:ListBox ID="ListBox1" runat="server" />
-    <asp:ListBox ID="ListBox2" runat="server" />
+    <asp:ListBox ID="ListBox1" runat="server" SelectionMode="Multiple" />
+    <asp:ListBox ID="ListBox2" runat="server" SelectionMode="Multiple" />
     <asp:TextBox ID="TextBox1" runat="server" />
     <asp:TextBox ID="TextBox2" runat="server" />
     <asp:TextBox ID="TextBox3" runat="server" />

@@ -11,7 +11,7 @@
     <asp:DropDownList ID="DropDownList1" runat="server" />
     <asp:Button ID="btnRefresh" runat="server" Text="Yenile" OnClick="btnRefresh_Click" />
     <asp:Button ID="btnInsert" runat="server" Text="Ekle" OnClick="btnInsert_Click" />
-    <asp:GridView ID="GridView1" runat="server" OnRowCommand="GridView1_RowCommand" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="dlt" CommandArgument='<%# Eval("[0]") %>' Text="dlt" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
+    <asp:GridView ID="GridView1" runat="server" OnRowCommand="GridView1_RowCommand" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="dlt" CommandArgument='<%# Eval("PageName") %>' Text="dlt" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
 </form>
 </body>
 </html>

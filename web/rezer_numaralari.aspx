@@ -11,7 +11,7 @@
     <asp:Literal ID="lblerrr" runat="server" />
     <asp:Button ID="btnYenile" runat="server" Text="Yenile" OnClick="btnYenile_Click" />
     <asp:Button ID="btnSon" runat="server" Text="btnSon" OnClick="btnSon_Click" />
-    <asp:GridView ID="GridView1" runat="server" OnRowCommand="GridView1_RowCommand" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="renew" CommandArgument='<%# Eval("[0]") %>' Text="renew" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
+    <asp:GridView ID="GridView1" runat="server" OnRowCommand="GridView1_RowCommand" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="renew" CommandArgument='<%# Eval("rid") %>' Text="renew" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
     <asp:HiddenField ID="formstatus" runat="server" />
 </form>
 </body>

@@ -12,7 +12,7 @@
     <asp:Button ID="btnYenile" runat="server" Text="Yenile" OnClick="btnYenile_Click" />
     <asp:Button ID="btnSon" runat="server" Text="btnSon" OnClick="btnSon_Click" />
     <asp:Button ID="btnYeniNo" runat="server" Text="Yeni" OnClick="btnYeniNo_Click" />
-    <asp:GridView ID="GridView1" runat="server" OnRowCommand="GridView1_RowCommand" OnRowDataBound="GridView1_RowDataBound" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><img id="btnBar1" runat="server" alt="" src="images/e.png" /></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="renew" CommandArgument='<%# Eval("yil") %>' Text="renew" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
+    <asp:GridView ID="GridView1" runat="server" OnRowCommand="GridView1_RowCommand" OnRowDataBound="GridView1_RowDataBound" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><img id="btnBar1" runat="server" alt="" src="images/e.png" /></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="renew" CommandArgument='<%# Eval("rid") %>' Text="renew" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
     <asp:HiddenField ID="formstatus" runat="server" />
 </form>
 </body>

@@ -12,7 +12,7 @@
     <asp:DropDownList ID="drpListeTuru" runat="server" OnSelectedIndexChanged="drpListeTuru_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="0">Bekleyenler</asp:ListItem><asp:ListItem Value="1">Hatalılar</asp:ListItem><asp:ListItem Value="2">Gönderilenler</asp:ListItem></asp:DropDownList>
     <asp:Label ID="lblStatus" runat="server" />
     <asp:Button ID="btnyenile" runat="server" Text="Yenile" OnClick="btnyenile_Click" />
-    <asp:GridView ID="GridView1" runat="server" OnRowCommand="GridView1_RowCommand" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="reNew" CommandArgument='<%# Eval("[0]") %>' Text="reNew" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
+    <asp:GridView ID="GridView1" runat="server" OnRowCommand="GridView1_RowCommand" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="reNew" CommandArgument='<%# Eval("kayit") %>' Text="reNew" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
     <asp:ImageButton ID="btnfirst" runat="server" ImageUrl="images/sol_ok.png" AlternateText="|&lt;" OnClick="btnfirst_Click" />
     <asp:ImageButton ID="btnprior" runat="server" ImageUrl="images/sol_ok.png" AlternateText="&lt;" OnClick="btnprior_Click" />
     <asp:ImageButton ID="btnnext" runat="server" ImageUrl="images/sag_ok.png" AlternateText="&gt;" OnClick="btnnext_Click" />

@@ -17,7 +17,7 @@
     <asp:Button ID="btnsil" runat="server" Text="Sil" OnClick="btnsil_Click" />
     <asp:Button ID="btnyeni" runat="server" Text="Yeni" OnClick="btnyeni_Click" />
     <asp:Button ID="btnRefresh" runat="server" Text="Yenile" OnClick="btnRefresh_Click" />
-    <asp:GridView ID="gw1" runat="server" OnSelectedIndexChanged="gw1_SelectedIndexChanged" AutoGenerateColumns="true" DataKeyNames="grupId"><Columns><asp:CommandField ShowSelectButton="true" /></Columns></asp:GridView>
+    <asp:GridView ID="gw1" runat="server" OnSelectedIndexChanged="gw1_SelectedIndexChanged" AutoGenerateColumns="false" DataKeyNames="grupId"><Columns><asp:CommandField ShowSelectButton="true" SelectText="Seç" /><asp:BoundField DataField="GrupAdi" HeaderText="Grup" /></Columns></asp:GridView>
     <asp:HiddenField ID="formstatus" runat="server" />
 </form>
 </body>

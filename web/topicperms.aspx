@@ -17,8 +17,8 @@
     <asp:Label ID="Label3" runat="server" />
     <asp:Label ID="Label4" runat="server" />
     <asp:Label ID="lbl1" runat="server" />
-    <asp:ListBox ID="ListBox1" runat="server" />
-    <asp:ListBox ID="ListBox2" runat="server" OnSelectedIndexChanged="ListBox2_SelectedIndexChanged" AutoPostBack="true" />
+    <asp:ListBox ID="ListBox1" runat="server" SelectionMode="Multiple" />
+    <asp:ListBox ID="ListBox2" runat="server" OnSelectedIndexChanged="ListBox2_SelectedIndexChanged" AutoPostBack="true" SelectionMode="Multiple" />
     <input type="text" id="txtkonusu" runat="server" />
     <asp:DropDownList ID="DropDownList1" runat="server" OnSelectedIndexChanged="DropDownList1_SelectedIndexChanged" AutoPostBack="true" />
     <asp:Button ID="btnduzenle" runat="server" Text="btnduzenle" OnClick="btnduzenle_Click" />
@@ -29,7 +29,7 @@
     <asp:Button ID="Button3" runat="server" Text="Button3" OnClick="Button3_Click" />
     <asp:Button ID="Button1" runat="server" Text="Button1" OnClick="Button1_Click" />
     <asp:Button ID="Button2" runat="server" Text="Button2" OnClick="Button2_Click" />
-    <asp:GridView ID="sKonular" runat="server" OnRowCommand="sKonular_RowCommand" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="sec" CommandArgument='<%# Eval("[0]") %>' Text="sec" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
+    <asp:GridView ID="sKonular" runat="server" OnRowCommand="sKonular_RowCommand" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="sec" CommandArgument='<%# Eval("konuID") %>' Text="sec" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
     <asp:HiddenField ID="formstatus" runat="server" />
     <asp:HiddenField ID="idkonusu" runat="server" />
 </form>

@@ -182,8 +182,8 @@ public class AutoComplete : System.Web.Services.WebService {
 
             using (gdba d1 = new gdba())
             {
-                //@svtp 1:anayazı 2:ek 3:anayazı (html)
-                d1.NewParam("@svtp", 1);
+                //@svtp 3: giden evrak dosyası (form pdf)
+                d1.NewParam("@svtp", 3);
                 d1.NewParam("@ekID", _dosyaEkID);
                 d1.NewParam("@gxEvrakID", par2);
                 d1.NewParam("@dosyaAdi", o[0].ToString().Trim() + ".pdf");

@@ -369,7 +369,7 @@ public partial class evrakara_giden_dosya : System.Web.UI.Page
             using (gdba tdba = new gdba())
             {
                 tdba.NewParam("@id", Convert.ToInt32(StcCls.ReplaceExSQL(this.idkonusu.Value)));
-                ExType xt = tdba.ExcQuery("cKlasorlerIsDiger");
+                ExType xt = tdba.ExcQuery("cKlasorlerIsDiger", SQLReturnType.RETURN_VALUE_INT);
                 if (xt.NoError && xt.ReturnVal == 1)
                     isSearchDeep = true;
             }
@@ -569,9 +569,9 @@ public partial class evrakara_giden_dosya : System.Web.UI.Page
             dba.NewParam("@konu_ex", _konu_ex);
 
             if (this._tblx == "")
-                xt = dba.ExcQuery("rcGidenEvrakDosyaAra");
+                xt = dba.ExcQuery("rcGidenEvrakDosyaAra", SQLReturnType.RETURN_VALUE_INT);
             else
-                xt = dba.ExcQuery("rcGidenEvrakDosyaAra_a");
+                xt = dba.ExcQuery("rcGidenEvrakDosyaAra_a", SQLReturnType.RETURN_VALUE_INT);
             if (!xt.NoError || xt.ReturnVal == -1)
             {
                 lblerr.Text = "Kayıt sayısı alınmadı. Hata oluştu !";
@@ -794,9 +794,9 @@ public partial class evrakara_giden_dosya : System.Web.UI.Page
 
             ExType xt;
             if (tID == -1)
-                xt = dba.ExcQuery("iarama_sablonlari");
+                xt = dba.ExcQuery("iarama_sablonlari", SQLReturnType.RETURN_VALUE_INT);
             else
-                xt = dba.ExcQuery("uarama_sablonlari");
+                xt = dba.ExcQuery("uarama_sablonlari", SQLReturnType.RETURN_VALUE_INT);
 
             // Return codes: -1 is a failure, 0 means the form was not found, -2 means the name is
             // already defined, and any other value is a success that refreshes the list.
@@ -916,7 +916,7 @@ public partial class evrakara_giden_dosya : System.Web.UI.Page
             dba.NewParam("@rcid", _tID);
             dba.NewParam("@usrid", uinf.UserID);
             dba.NewParam("@formid", _tblx == "" ? 7 : 8);
-            ExType xt = dba.ExcQuery("darama_sablonlari");
+            ExType xt = dba.ExcQuery("darama_sablonlari", SQLReturnType.RETURN_VALUE_INT);
 
             // Only -1 or an execution error counts as a failure. On any other result the list is
             // reloaded and the editing controls are reset.

@@ -61,7 +61,7 @@ public partial class sdisi_evrak_onizle : System.Web.UI.Page
                     g.NewParam("@userIP", Request.UserHostAddress, "");
                     g.NewParam("@rc_type", 0, "");
 
-                    ExType ext = g.ExcQuery("cTopicPerms");
+                    ExType ext = g.ExcQuery("cTopicPerms", SQLReturnType.RETURN_VALUE_INT);
                     if (!ext.NoError || ext.ReturnVal == -1)
                     {
                         g.Dispose();

@@ -1,0 +1,75 @@
+using System.Net;
+using System.Text;
+using System.Text.Json;
+using System.Text.RegularExpressions;
+
+// Pickers (issue 5): the AutoComplete service answers a search as sPicker (web/js/edys.js) asks it,
+// and the ids and texts a pick puts into a page's fields are what the page saves.
+public class PickerTests
+{
+    static HttpClient Http(Site s) => (HttpClient)typeof(Site).GetField("http", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(s);
+
+    // POSTs JSON to AutoComplete.asmx/<method> as edysCall does and returns the answer's "d".
+    static string Call(HttpClient http, string method, object args)
+    {
+        var r = http.PostAsync("AutoComplete.asmx/" + method, new StringContent(JsonSerializer.Serialize(args), Encoding.UTF8, "application/json")).Result;
+        string body = r.Content.ReadAsStringAsync().Result;
+        Assert.True(r.IsSuccessStatusCode, $"{(int)r.StatusCode} {method}: {body}");
+        return JsonDocument.Parse(body).RootElement.GetProperty("d").GetString();
+    }
+
+    // The selected (else the first) value of a drop-down list.
+    static string Sel(Site s, string id)
+    {
+        string select = Regex.Match(s.Html, @"<select[^>]*\bid=""" + id + @"""[^>]*>[\s\S]*?</select>").Value;
+        var o = Regex.Match(select, @"<option selected=""selected"" value=""([^""]*)""");
+        return WebUtility.HtmlDecode((o.Success ? o : Regex.Match(select, @"<option[^>]*value=""([^""]*)""")).Groups[1].Value);
+    }
+
+    [Fact]
+    public void SearchReturnsSeededUnitAndUserOnlyWithSession()
+    {
+        using var s = new Site().SignIn("admin", "admin123");
+        string units = Call(Http(s), "pvtSearch", new { searchText = "Bilgi", jprmt = 1, xpr = false, tobjy = "", tobjn = "" });
+        Assert.Matches(@"rcins3\(this,3\);"">Bilgi İşlem", units);
+        string users = Call(Http(s), "getUserList2", new { sText = "Sistem", listtype = 3, tobjy = "", insChkBox = false, tobjn = "" });
+        Assert.Matches(@"rcins4\(""1"",this,\d+,0,0\);'>Sistem Yöneticisi", users);
+
+        using var anon = new HttpClient { BaseAddress = Site.Root };
+        Assert.Equal("", Call(anon, "pvtSearch", new { searchText = "Bilgi", jprmt = 1, xpr = false, tobjy = "", tobjn = "" }));
+    }
+
+    [Fact]
+    public void PickedSenderSubjectAndUserAreSavedByNewIncomingDocument()
+    {
+        string code = "P" + Guid.NewGuid().ToString("N")[..7], no = "PK-" + code;
+        using var s = new Site().SignIn("admin", "admin123");
+        s.Get("dolapklasor.aspx").Post("_", ("btnana", "x"), ("txt1", code), ("txt2", "Konu " + code), ("txt2x", "10"));
+        var http = Http(s);
+
+        s.Get("gelenevrak_yeni.aspx");
+        // sPicker(3,...) with the page's own tobjy/tobjn, tab "Birimler"; rcins3(this,id) puts id and text in.
+        var args = Regex.Match(Site.Attr(s.Tag("txtRecipients"), "onclick") ?? "", @"sPicker\(3,this,'([^']*)',null,null,'([^']*)'\)");
+        var sender = Regex.Match(Call(http, "pvtSearch", new { searchText = "Bilgi", jprmt = 1, xpr = false, tobjy = args.Groups[1].Value, tobjn = args.Groups[2].Value }),
+            @"rcins3\(this,(\d+)\);"">([^<]*)<");
+        Assert.True(sender.Success, "no unit to pick as sender");
+        // a single subject (sKlasorler2, prmt 2); rcins2 puts its id and its name without "[code] ".
+        var konu = Regex.Match(Call(http, "sKlasorler2", new { prefixText = code, prmt = 2 }), @"rcins2\((\d+),this,1,2,0\);"">\[[^\]]*\] ([^<]*)<");
+        Assert.True(konu.Success, "subject not found");
+        // sPicker(6,...) forward to users; rcins8 keeps "id;" and "text ; ".
+        var user = Regex.Match(Call(http, "getUserList2", new { sText = "Sistem", listtype = 3, tobjy = "", insChkBox = true, tobjn = "" }),
+            @"rcins8\(""\??(\d+)"",this,(\d+),\d+\);'>([^<]*)<");
+        Assert.True(user.Success, "no user to pick");
+        string userText = WebUtility.HtmlDecode(user.Groups[3].Value)[..int.Parse(user.Groups[2].Value)];
+
+        s.Post("_", ("btnkaydet", "x"), ("idRecipients", sender.Groups[1].Value), ("txtRecipients", WebUtility.HtmlDecode(sender.Groups[2].Value)),
+            ("idkonusu", konu.Groups[1].Value), ("txtkonusu", WebUtility.HtmlDecode(konu.Groups[2].Value)),
+            ("idtxtusers", user.Groups[1].Value + ";"), ("txtusers", userText + " ; "),
+            ("txtevrakno", no), ("txttarih", DateTime.Today.ToString("dd.MM.yyyy")), ("txtgelissekli", "1"), ("txtturu", "0"),
+            ("drpbilgiEdinme", "0"), ("drparsivFormati", "0"), ("drpLanguages", "0"), ("drpBirim", Sel(s, "drpBirim")), ("drpOnayci", "1;0"));
+
+        Assert.True(s.Path == "/gelenevrak_son.aspx", WebUtility.HtmlDecode(s.Html));
+        Assert.Contains(">" + no + "<", s.Html);
+        Assert.Contains(">" + code + "<", s.Html);
+    }
+}

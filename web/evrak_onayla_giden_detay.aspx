@@ -38,7 +38,7 @@
     <asp:Button ID="btnbaglievr" runat="server" Text="btnbaglievr" />
     <asp:Button ID="btnOnizle" runat="server" Text="Önizle" />
     <asp:Panel ID="Panel1" runat="server" />
-    <iframe id="frmonizle" runat="server"></iframe>
+    <iframe id="frmonizle" runat="server" style="width:100%;height:480px;border:0"></iframe>
     <asp:HiddenField ID="formstatus" runat="server" />
     <asp:HiddenField ID="SignatureOn" runat="server" />
     <asp:HiddenField ID="windowHref1" runat="server" />

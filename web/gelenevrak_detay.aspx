@@ -48,7 +48,7 @@
     <asp:LinkButton ID="lnkOnizle" runat="server" Text="Önizle" />
     <asp:Button ID="btnCopy" runat="server" Text="Kopyala" OnClick="btnCopy_Click" />
     <img id="fimgx" runat="server" alt="" />
-    <iframe id="frmonizle" runat="server"></iframe>
+    <iframe id="frmonizle" runat="server" style="width:100%;height:480px;border:0"></iframe>
 </form>
 </body>
 </html>

@@ -32,7 +32,7 @@
     <asp:Button ID="btnPrintAll" runat="server" Text="Yazdır" />
     <asp:Button ID="btnsaklamakonumu" runat="server" Text="btnsaklamakonumu" />
     <asp:Button ID="btnsndeml" runat="server" Text="btnsndeml" />
-    <iframe id="frmonizle" runat="server"></iframe>
+    <iframe id="frmonizle" runat="server" style="width:100%;height:480px;border:0"></iframe>
 </form>
 </body>
 </html>

@@ -26,7 +26,7 @@
     <asp:DropDownList ID="txtturu" runat="server"><asp:ListItem Value="0">Tür 0</asp:ListItem><asp:ListItem Value="1">Tür 1</asp:ListItem><asp:ListItem Value="2">Tür 2</asp:ListItem><asp:ListItem Value="3">Tür 3</asp:ListItem><asp:ListItem Value="4">Tür 4</asp:ListItem><asp:ListItem Value="5">Tür 5</asp:ListItem></asp:DropDownList>
     <asp:Button ID="btnekle" runat="server" Text="Ekle" />
     <asp:Button ID="btnkaydet" runat="server" Text="Kaydet" OnClick="btnkaydet_Click" />
-    <iframe id="tmpFile" runat="server"></iframe>
+    <iframe id="tmpFile" runat="server" style="width:100%;height:480px;border:0"></iframe>
     <asp:HiddenField ID="formstatus" runat="server" />
 </form>
 </body>

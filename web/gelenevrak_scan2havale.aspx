@@ -38,7 +38,7 @@
     <asp:Button ID="btnkaydet" runat="server" Text="Kaydet" OnClick="btnkaydet_Click" />
     <asp:Button ID="btniptal" runat="server" Text="İptal" OnClick="btniptal_Click" />
     <asp:Button ID="btnVazgec" runat="server" Text="Vazgeç" />
-    <iframe id="frmonizle" runat="server"></iframe>
+    <iframe id="frmonizle" runat="server" style="width:100%;height:480px;border:0"></iframe>
     <asp:HiddenField ID="idStatus" runat="server" />
     <asp:HiddenField ID="idRemove" runat="server" />
     <asp:HiddenField ID="idRemovekonu" runat="server" />

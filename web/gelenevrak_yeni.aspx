@@ -38,7 +38,7 @@
     <asp:Button ID="btnekle" runat="server" Text="Ekle" />
     <asp:Button ID="btnekle2" runat="server" Text="Ekle" />
     <asp:Button ID="btnVazgec" runat="server" Text="Vazgeç" OnClick="btnVazgec_Click" />
-    <iframe id="tmpFile" runat="server"></iframe>
+    <iframe id="tmpFile" runat="server" style="width:100%;height:480px;border:0"></iframe>
     <asp:HiddenField ID="idRemove" runat="server" />
     <asp:HiddenField ID="idRemovekonu" runat="server" />
     <asp:HiddenField ID="idRemoveusr" runat="server" />

@@ -13,7 +13,7 @@
     <asp:Button ID="btnTumunuSec" runat="server" Text="btnTumunuSec" />
     <asp:ImageButton ID="btnRefresh" runat="server" ImageUrl="images/e.png" AlternateText="Yenile" OnClick="btnRefresh_Click" />
     <div id="dvRecList" runat="server"></div>
-    <iframe id="ifrmPreview" runat="server"></iframe>
+    <iframe id="ifrmPreview" runat="server" style="width:100%;height:480px;border:0"></iframe>
     <asp:ImageButton ID="btnfirst" runat="server" ImageUrl="images/sol_ok.png" AlternateText="|&lt;" OnClick="btnfirst_Click" />
     <asp:ImageButton ID="btnprior" runat="server" ImageUrl="images/sol_ok.png" AlternateText="&lt;" OnClick="btnprior_Click" />
     <asp:Literal ID="status" runat="server" />

@@ -33,7 +33,7 @@
     <asp:Button ID="btnPaylas" runat="server" Text="Paylaş" />
     <asp:Button ID="btnsaklamakonumu" runat="server" Text="btnsaklamakonumu" />
     <asp:Button ID="btnsndeml" runat="server" Text="btnsndeml" />
-    <iframe id="frmonizle" runat="server"></iframe>
+    <iframe id="frmonizle" runat="server" style="width:100%;height:480px;border:0"></iframe>
 </form>
 </body>
 </html>

@@ -9,7 +9,7 @@
 <body>
 <form id="form1" runat="server">
     <asp:Literal ID="ge_dosya_ekleri" runat="server" />
-    <iframe id="frmonizle" runat="server"></iframe>
+    <iframe id="frmonizle" runat="server" style="width:100%;height:480px;border:0"></iframe>
 </form>
 </body>
 </html>

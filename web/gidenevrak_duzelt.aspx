@@ -47,7 +47,7 @@
     <asp:Button ID="btnekle" runat="server" Text="Ekle" />
     <asp:Button ID="btnKayitBlg" runat="server" Text="btnKayitBlg" />
     <table id="onayBlg" runat="server"><tr><td></td></tr></table>
-    <iframe id="tmpFile" runat="server"></iframe>
+    <iframe id="tmpFile" runat="server" style="width:100%;height:480px;border:0"></iframe>
     <asp:HiddenField ID="hffx" runat="server" />
     <asp:HiddenField ID="idRemove" runat="server" />
     <asp:HiddenField ID="idRemovekonu" runat="server" />

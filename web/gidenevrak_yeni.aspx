@@ -41,7 +41,7 @@
     <asp:Button ID="btnekle2x" runat="server" Text="Ekle" />
     <asp:Button ID="btnekle2" runat="server" Text="Ekle" />
     <asp:Button ID="btnekle2y" runat="server" Text="Ekle" />
-    <iframe id="tmpFile" runat="server"></iframe>
+    <iframe id="tmpFile" runat="server" style="width:100%;height:480px;border:0"></iframe>
     <asp:HiddenField ID="hffx" runat="server" />
     <asp:HiddenField ID="idRemove" runat="server" />
     <asp:HiddenField ID="idRemovekonu" runat="server" />

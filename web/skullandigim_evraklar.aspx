@@ -17,7 +17,7 @@
     <div id="dvRecx" runat="server"></div>
     <div id="dvRecList" runat="server"></div>
     <div id="dvRecPager" runat="server"></div>
-    <iframe id="ifrmPreview" runat="server"></iframe>
+    <iframe id="ifrmPreview" runat="server" style="width:100%;height:480px;border:0"></iframe>
     <TSplitter:SplitterBar ID="sbFilelist" runat="server" />
     <asp:ImageButton ID="btnfirst" runat="server" ImageUrl="images/sol_ok.png" AlternateText="|&lt;" OnClick="btnfirst_Click" />
     <asp:ImageButton ID="btnprior" runat="server" ImageUrl="images/sol_ok.png" AlternateText="&lt;" OnClick="btnprior_Click" />

@@ -28,7 +28,7 @@
     <asp:Button ID="btnReletedRec" runat="server" Text="btnReletedRec" OnClick="btnReletedRec_Click" />
     <asp:Button ID="btnShare" runat="server" Text="Paylaş" OnClick="btnShare_Click" />
     <asp:Button ID="btnShare2" runat="server" Text="Paylaş" />
-    <iframe id="tmpFile" runat="server"></iframe>
+    <iframe id="tmpFile" runat="server" style="width:100%;height:480px;border:0"></iframe>
     <asp:HiddenField ID="formstatus" runat="server" />
     <asp:HiddenField ID="idkonusu" runat="server" />
 </form>

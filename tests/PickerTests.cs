@@ -3,13 +3,13 @@ using System.Text;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 
-// Pickers (issue 5): the AutoComplete service answers a search as sPicker (web/js/edys.js) asks it,
+// Pickers (issue 5): the AutoComplete service answers a search as sPicker (web/js/common.js) asks it,
 // and the ids and texts a pick puts into a page's fields are what the page saves.
 public class PickerTests
 {
     static HttpClient Http(Site s) => (HttpClient)typeof(Site).GetField("http", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(s);
 
-    // POSTs JSON to AutoComplete.asmx/<method> as edysCall does and returns the answer's "d".
+    // POSTs JSON to AutoComplete.asmx/<method> as siteCall does and returns the answer's "d".
     static string Call(HttpClient http, string method, object args)
     {
         var r = http.PostAsync("AutoComplete.asmx/" + method, new StringContent(JsonSerializer.Serialize(args), Encoding.UTF8, "application/json")).Result;

@@ -3,8 +3,8 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
     <title></title>
-    <link rel="stylesheet" type="text/css" href="src/edys.css" />
-    <script type="text/javascript" src="js/edys.js"></script>
+    <link rel="stylesheet" type="text/css" href="src/site.css" />
+    <script type="text/javascript" src="js/common.js"></script>
 </head>
 <body>
 <form id="form1" runat="server">
@@ -26,7 +26,7 @@
     <asp:Button ID="btnCancel" runat="server" Text="İptal" OnClick="btnCancel_Click" />
     <asp:ImageButton ID="btnUp2" runat="server" ImageUrl="images/e.png" AlternateText="btnUp2" OnClick="btnUp2_Click" />
     <asp:Button ID="btnDelete2" runat="server" Text="Sil" OnClick="btnDelete2_Click" />
-    <asp:Button ID="btnCancel0" runat="server" Text="İptal" />
+    <asp:Button ID="btnCancel0" runat="server" Text="İptal" OnClick="btnCancel_Click" />
     <asp:GridView ID="GridView1" runat="server" OnRowCommand="GridView1_RowCommand" OnRowDataBound="GridView1_RowDataBound" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:ImageButton ID="btnRemove" runat="server" CommandArgument='<%# Eval("masterRecord") %>' ImageUrl="images/e.png" /><asp:ImageButton ID="btnEdit" runat="server" CommandArgument='<%# Eval("masterRecord") %>' ImageUrl="images/e.png" /></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="dlt" CommandArgument='<%# Eval("masterRecord") %>' Text="dlt" /></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="edt" CommandArgument='<%# Eval("masterRecord") %>' Text="edt" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
     <asp:HiddenField ID="hfsKonuId" runat="server" />
     <asp:HiddenField ID="hfResult" runat="server" />

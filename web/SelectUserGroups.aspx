@@ -2,8 +2,8 @@
 <!DOCTYPE html>
 <html>
 <head runat="server">
-    <title>EDYS - Grup Seçimi</title>
-    <link rel="stylesheet" type="text/css" href="src/edys.css" />
+    <title>Grup Seçimi</title>
+    <link rel="stylesheet" type="text/css" href="src/site.css" />
 </head>
 <body>
     <form id="form1" runat="server">

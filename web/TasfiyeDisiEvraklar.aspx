@@ -3,16 +3,16 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
     <title></title>
-    <link rel="stylesheet" type="text/css" href="src/edys.css" />
-    <script type="text/javascript" src="js/edys.js"></script>
+    <link rel="stylesheet" type="text/css" href="src/site.css" />
+    <script type="text/javascript" src="js/common.js"></script>
 </head>
 <body>
 <form id="form1" runat="server">
     <asp:DropDownList ID="drpEvrakTuru" runat="server" OnSelectedIndexChanged="drpEvrakTuru_SelectedIndexChanged" AutoPostBack="true" />
     <asp:DropDownList ID="drpGroup" runat="server" OnSelectedIndexChanged="drpGroup_SelectedIndexChanged" AutoPostBack="true" />
     <asp:ImageButton ID="btnRefresh" runat="server" ImageUrl="images/e.png" AlternateText="Yenile" OnClick="btnRefresh_Click" />
-    <asp:ImageButton ID="btnReport1" runat="server" ImageUrl="images/e.png" AlternateText="Rapor" OnClick="btnReport1_Click" />
-    <asp:ImageButton ID="btnReport2" runat="server" ImageUrl="images/e.png" AlternateText="Rapor" OnClick="btnReport1_Click" />
+    <asp:ImageButton ID="btnReport1" runat="server" ImageUrl="images/e.png" AlternateText="Rapor 1" OnClick="btnReport1_Click" />
+    <asp:ImageButton ID="btnReport2" runat="server" ImageUrl="images/e.png" AlternateText="Rapor 2" OnClick="btnReport1_Click" />
     <div id="dvRecList" runat="server"></div>
     <asp:ImageButton ID="btnfirst" runat="server" ImageUrl="images/sol_ok.png" AlternateText="|&lt;" OnClick="btnfirst_Click" />
     <asp:ImageButton ID="btnprior" runat="server" ImageUrl="images/sol_ok.png" AlternateText="&lt;" OnClick="btnprior_Click" />

@@ -3,15 +3,15 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
     <title></title>
-    <link rel="stylesheet" type="text/css" href="src/edys.css" />
-    <script type="text/javascript" src="js/edys.js"></script>
+    <link rel="stylesheet" type="text/css" href="src/site.css" />
+    <script type="text/javascript" src="js/common.js"></script>
 </head>
 <body>
 <form id="form1" runat="server">
     <asp:Literal ID="lblerrr" runat="server" />
     <asp:Button ID="btnBack" runat="server" Text="Geri" OnClick="btnBack_Click" />
-    <asp:Button ID="btnReport1" runat="server" Text="Rapor" OnClick="btnReport1_Click" />
-    <asp:Button ID="btnReport2" runat="server" Text="Rapor" />
+    <asp:Button ID="btnReport1" runat="server" Text="Rapor 1" OnClick="btnReport1_Click" />
+    <asp:Button ID="btnReport2" runat="server" Text="Rapor 2" />
     <asp:Button ID="btnTasfiye" runat="server" Text="btnTasfiye" OnClick="btnTasfiye_Click" />
     <asp:Button ID="btnTasfiye2" runat="server" Text="btnTasfiye2" OnClick="btnTasfiye2_Click" />
     <asp:MultiView ID="MultiView1" runat="server" ActiveViewIndex="0"><asp:View ID="MultiView1_View0" runat="server">

@@ -3,8 +3,8 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
     <title></title>
-    <link rel="stylesheet" type="text/css" href="src/edys.css" />
-    <script type="text/javascript" src="js/edys.js"></script>
+    <link rel="stylesheet" type="text/css" href="src/site.css" />
+    <script type="text/javascript" src="js/common.js"></script>
 </head>
 <body>
 <form id="form1" runat="server">
@@ -15,8 +15,8 @@
     <asp:Literal ID="Literal1" runat="server" />
     <asp:Button ID="btnOkay" runat="server" Text="Tamam" OnClick="btnOkay_Click" />
     <asp:Button ID="btnCancel" runat="server" Text="İptal" />
-    <asp:Button ID="btnReport1" runat="server" Text="Rapor" />
-    <asp:Button ID="btnReport2" runat="server" Text="Rapor" />
+    <asp:Button ID="btnReport1" runat="server" Text="Rapor 1" />
+    <asp:Button ID="btnReport2" runat="server" Text="Rapor 2" />
     <div id="divToolbarMessage" runat="server"></div>
     <asp:GridView ID="GridView1" runat="server" AutoGenerateColumns="true" />
     <asp:HiddenField ID="formstatus" runat="server" />

@@ -3,8 +3,8 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
     <title></title>
-    <link rel="stylesheet" type="text/css" href="src/edys.css" />
-    <script type="text/javascript" src="js/edys.js"></script>
+    <link rel="stylesheet" type="text/css" href="src/site.css" />
+    <script type="text/javascript" src="js/common.js"></script>
 </head>
 <body>
 <form id="form1" runat="server">
@@ -34,7 +34,7 @@
     <asp:Button ID="btnduzelt" runat="server" Text="Düzelt" />
     <asp:Button ID="btnsil" runat="server" Text="Sil" OnClick="btnsil_Click" />
     <asp:Button ID="btntasi" runat="server" Text="btntasi" OnClick="btntasi_Click" />
-    <asp:Button ID="btnRapx" runat="server" Text="Excel" OnClick="btnRapx_Click" />
+    <asp:Button ID="btnRapx" runat="server" Text="Rapor (PDF)" OnClick="btnRapx_Click" />
     <asp:Button ID="Button1" runat="server" Text="Button1" OnClick="Button1_Click" />
     <asp:Button ID="btn1" runat="server" Text="btn1" />
     <asp:Button ID="btn2" runat="server" Text="btn2" />

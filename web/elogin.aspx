@@ -2,8 +2,8 @@
 <!DOCTYPE html>
 <html>
 <head runat="server">
-    <title>EDYS</title>
-    <link rel="stylesheet" type="text/css" href="src/edys.css" />
+    <title></title>
+    <link rel="stylesheet" type="text/css" href="src/site.css" />
 </head>
 <body>
     <form id="form1" runat="server" defaultbutton="btnLogin">

@@ -2,9 +2,9 @@
 <!DOCTYPE html>
 <html>
 <head runat="server">
-    <title>EDYS</title>
+    <title></title>
     <link id="cssobj" runat="server" rel="stylesheet" type="text/css" href="src/skin-modern.css" />
-    <script type="text/javascript" src="js/edys.js"></script>
+    <script type="text/javascript" src="js/common.js"></script>
 </head>
 <body>
     <form id="form1" runat="server">

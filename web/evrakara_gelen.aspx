@@ -3,8 +3,8 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
     <title></title>
-    <link rel="stylesheet" type="text/css" href="src/edys.css" />
-    <script type="text/javascript" src="js/edys.js"></script>
+    <link rel="stylesheet" type="text/css" href="src/site.css" />
+    <script type="text/javascript" src="js/common.js"></script>
 </head>
 <body>
 <form id="form1" runat="server">
@@ -34,8 +34,8 @@
     <asp:TextBox ID="txtTemplateName" runat="server" />
     <asp:ImageButton ID="btnDelete" runat="server" ImageUrl="images/e.png" AlternateText="Sil" OnClick="btnDelete_Click" />
     <asp:Button ID="btnHelp1" runat="server" Text="btnHelp1" />
-    <asp:Button ID="btnRapx" runat="server" Text="Excel" OnClick="btnRapx_Click" />
-    <asp:Button ID="btnRapy" runat="server" Text="PDF" OnClick="btnRapx_Click" />
+    <asp:Button ID="btnRapx" runat="server" Text="Rapor (PDF)" OnClick="btnRapx_Click" />
+    <asp:Button ID="btnRapy" runat="server" Text="Rapor (Excel)" OnClick="btnRapx_Click" />
     <asp:ImageButton ID="btnUpdate" runat="server" ImageUrl="images/e.png" AlternateText="Güncelle" OnClick="btnInsert_Click" />
     <asp:Button ID="yenikl" runat="server" Text="Yeni" OnClick="yenikl_Click" />
     <asp:Button ID="yenidl" runat="server" Text="Yeni" OnClick="yenidl_Click" />

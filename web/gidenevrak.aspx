@@ -3,8 +3,8 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
     <title></title>
-    <link rel="stylesheet" type="text/css" href="src/edys.css" />
-    <script type="text/javascript" src="js/edys.js"></script>
+    <link rel="stylesheet" type="text/css" href="src/site.css" />
+    <script type="text/javascript" src="js/common.js"></script>
 </head>
 <body>
 <form id="form1" runat="server">
@@ -12,7 +12,7 @@
     <asp:DropDownList ID="drpYil" runat="server" OnSelectedIndexChanged="drpYil_SelectedIndexChanged" AutoPostBack="true" />
     <asp:Label ID="dynamicDiv1" runat="server" />
     <input type="text" id="txtkonusu" runat="server" />
-    <asp:ImageButton ID="btnRefresh2" runat="server" ImageUrl="images/e.png" AlternateText="Yenile" />
+    <asp:ImageButton ID="btnRefresh2" runat="server" ImageUrl="images/e.png" AlternateText="Yenile" OnClick="btnRefresh_Click" />
     <asp:ImageButton ID="btnRefresh" runat="server" ImageUrl="images/e.png" AlternateText="Yenile" OnClick="btnRefresh_Click" />
     <div id="dvRecList" runat="server"></div>
     <asp:ImageButton ID="btnfirst" runat="server" ImageUrl="images/sol_ok.png" AlternateText="|&lt;" OnClick="btnfirst_Click" />

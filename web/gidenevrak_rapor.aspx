@@ -3,8 +3,8 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
     <title></title>
-    <link rel="stylesheet" type="text/css" href="src/edys.css" />
-    <script type="text/javascript" src="js/edys.js"></script>
+    <link rel="stylesheet" type="text/css" href="src/site.css" />
+    <script type="text/javascript" src="js/common.js"></script>
 </head>
 <body>
 <form id="form1" runat="server">
@@ -22,7 +22,8 @@
     <asp:TextBox ID="txtKonusu_Ex" runat="server" />
     <asp:Button ID="yenidl" runat="server" Text="Yeni" OnClick="yenidl_Click" />
     <asp:Button ID="yenikl" runat="server" Text="Yeni" OnClick="yenikl_Click" />
-    <asp:Button ID="btnReport1" runat="server" Text="Rapor" OnClick="yenikl_Click" />
+    <asp:Button ID="btnReport1" runat="server" Text="Rapor 1" OnClick="yenikl_Click" />
+    <asp:Button ID="btnReport2" runat="server" Text="Rapor 2" OnClick="yenikl_Click" />
     <asp:HiddenField ID="formstatus" runat="server" />
 </form>
 </body>

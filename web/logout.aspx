@@ -1,7 +1,7 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="logout" %>
 <!DOCTYPE html>
 <html>
-<head><title>EDYS</title></head>
+<head><title></title></head>
 <body>
     <form id="form1" runat="server">
     </form>

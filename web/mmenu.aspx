@@ -2,9 +2,9 @@
 <!DOCTYPE html>
 <html>
 <head runat="server">
-    <title>EDYS</title>
-    <link rel="stylesheet" type="text/css" href="src/edys.css" />
-    <script type="text/javascript" src="js/edys.js"></script>
+    <title></title>
+    <link rel="stylesheet" type="text/css" href="src/site.css" />
+    <script type="text/javascript" src="js/common.js"></script>
 </head>
 <body>
     <form id="form1" runat="server">

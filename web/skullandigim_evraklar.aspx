@@ -4,14 +4,14 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
     <title></title>
-    <link rel="stylesheet" type="text/css" href="src/edys.css" />
-    <script type="text/javascript" src="js/edys.js"></script>
+    <link rel="stylesheet" type="text/css" href="src/site.css" />
+    <script type="text/javascript" src="js/common.js"></script>
 </head>
 <body>
 <form id="form1" runat="server">
     <asp:DropDownList ID="drpEvrakTuru" runat="server" OnSelectedIndexChanged="drpEvrakTuru_SelectedIndexChanged" AutoPostBack="true" />
     <asp:DropDownList ID="drpGroup" runat="server" OnSelectedIndexChanged="drpGroup_SelectedIndexChanged" AutoPostBack="true" />
-    <asp:ImageButton ID="btnRefresh2" runat="server" ImageUrl="images/e.png" AlternateText="Yenile" />
+    <asp:ImageButton ID="btnRefresh2" runat="server" ImageUrl="images/e.png" AlternateText="Yenile" OnClick="btnRefresh_Click" />
     <asp:ImageButton ID="btnRefresh" runat="server" ImageUrl="images/e.png" AlternateText="Yenile" OnClick="btnRefresh_Click" />
     <div id="dvToolBar" runat="server"></div>
     <div id="dvRecx" runat="server"></div>

@@ -3,16 +3,15 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
     <title></title>
-    <link rel="stylesheet" type="text/css" href="src/edys.css" />
-    <script type="text/javascript" src="js/edys.js"></script>
+    <link rel="stylesheet" type="text/css" href="src/site.css" />
+    <script type="text/javascript" src="js/common.js"></script>
 </head>
 <body>
 <form id="form1" runat="server">
     <asp:Literal ID="lblerrr" runat="server" />
     <asp:Label ID="dynamicContent1" runat="server" />
     <asp:TextBox ID="txtsb" runat="server" />
-    <asp:Button ID="btnSave" runat="server" Text="Kaydet" />
-    <asp:Button ID="btnkaydet" runat="server" Text="Kaydet" OnClick="btnkaydet_Click" />
+    <asp:Button ID="btnSave" runat="server" Text="Kaydet" OnClick="btnkaydet_Click" />
     <asp:Button ID="btnBack" runat="server" Text="Geri" OnClick="btnBack_Click" />
     <asp:Button ID="btnRefresh" runat="server" Text="Yenile" OnClick="btnRefresh_Click" />
     <asp:HiddenField ID="formstatus" runat="server" />

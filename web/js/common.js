@@ -1,13 +1,13 @@
-/* edys.js: the client functions the pages' code-behind emits (dialogs, popups, previews, pickers,
+/* common.js: the client functions the pages' code-behind emits (dialogs, popups, previews, pickers,
    pins, list helpers). Plain ES5 + DOM + XMLHttpRequest; may be loaded in the head of any page.
    Pickers call AutoComplete.asmx (ScriptService: POST JSON, answer {"d": ...}). */
 
 /* ---------- helpers ---------- */
-function edysEl(id, doc) { return (doc || document).getElementById(id); }
+function siteEl(id, doc) { return (doc || document).getElementById(id); }
 
-function edysTxt(el) { return (el.textContent !== undefined ? el.textContent : el.innerText) || ''; }
+function siteTxt(el) { return (el.textContent !== undefined ? el.textContent : el.innerText) || ''; }
 
-function edysCall(method, args, done, fail) {
+function siteCall(method, args, done, fail) {
     var x = new XMLHttpRequest();
     x.open('POST', 'AutoComplete.asmx/' + method, true);
     x.setRequestHeader('Content-Type', 'application/json; charset=utf-8');
@@ -24,15 +24,15 @@ function edysCall(method, args, done, fail) {
     x.send(JSON.stringify(args || {}));
 }
 
-function edysForm() { return document.forms.length ? document.forms[0] : null; }
+function siteForm() { return document.forms.length ? document.forms[0] : null; }
 
-function edysRefreshBtn(win, id) {
+function siteRefreshBtn(win, id) {
     var d = win.document, ids = id ? [id] : ['btnyenile', 'btnYenile', 'btnRefresh'];
     for (var i = 0; i < ids.length; i++) { var b = d.getElementById(ids[i]); if (b) { b.click(); return; } }
 }
 
 /* ---------- modal iframe dialogs ---------- */
-function edysDialog(win, title, w, h, url, onclose) {
+function siteDialog(win, title, w, h, url, onclose) {
     var d = win.document;
     w = parseInt(w, 10) || 600; h = parseInt(h, 10) || 400;
     var ov = d.createElement('div');
@@ -53,16 +53,16 @@ function edysDialog(win, title, w, h, url, onclose) {
     fr.src = url;
     bx.appendChild(hd); bx.appendChild(fr);
     d.body.appendChild(ov); d.body.appendChild(bx);
-    if (!win.edysDialogs) win.edysDialogs = [];
+    if (!win.siteDialogs) win.siteDialogs = [];
     var dlg = { ov: ov, bx: bx, onclose: onclose };
-    win.edysDialogs.push(dlg);
-    cl.onclick = function () { edysCloseDialog(win, dlg); };
+    win.siteDialogs.push(dlg);
+    cl.onclick = function () { siteCloseDialog(win, dlg); };
     return dlg;
 }
 
-function edysCloseDialog(win, dlg) {
+function siteCloseDialog(win, dlg) {
     win = win || window;
-    var a = win.edysDialogs || [];
+    var a = win.siteDialogs || [];
     if (!dlg) dlg = a[a.length - 1];
     if (!dlg) return;
     for (var i = 0; i < a.length; i++) if (a[i] === dlg) { a.splice(i, 1); break; }
@@ -74,40 +74,40 @@ function edysCloseDialog(win, dlg) {
 /* a page shown inside a dialog may call closeDialog() to close it */
 function closeDialog() {
     var p = window.parent;
-    if (p && p !== window && p.edysCloseDialog) p.edysCloseDialog(p);
-    else if (window.top && window.top.edysCloseDialog) window.top.edysCloseDialog(window.top);
+    if (p && p !== window && p.siteCloseDialog) p.siteCloseDialog(p);
+    else if (window.top && window.top.siteCloseDialog) window.top.siteCloseDialog(window.top);
     else window.close();
 }
 
 function privateDialog(title, w, h, url, refreshBtn) {
-    edysDialog(window, title, w, h, url, function () { if (refreshBtn) edysRefreshBtn(window, refreshBtn); });
+    siteDialog(window, title, w, h, url, function () { if (refreshBtn) siteRefreshBtn(window, refreshBtn); });
     return false;
 }
 
 function privateDialogTop(title, w, h, url, refreshBtn) {
     var me = window, t = window.top || window;
-    if (!t.edysDialog) t = window;
-    edysDialog(t, title, w, h, url, function () { if (refreshBtn) edysRefreshBtn(me, refreshBtn); });
+    if (!t.siteDialog) t = window;
+    siteDialog(t, title, w, h, url, function () { if (refreshBtn) siteRefreshBtn(me, refreshBtn); });
     return false;
 }
 
 function eDialog(title, w, h, url) { return privateDialog(title, w, h, url, ''); }
 
 /* upload / attachment dialogs: the page's attachment list (iframe tmpFile) is reloaded on close */
-function edysReloadTmp() {
-    var f = edysEl('tmpFile');
+function siteReloadTmp() {
+    var f = siteEl('tmpFile');
     if (f) { try { f.contentWindow.location.reload(); } catch (e) { f.src = f.src; } }
 }
-function OPageWJx(url) { edysDialog(window, 'Dosya Ekle', 620, 420, url, function () { edysReloadTmp(); edysRefreshBtn(window); }); return false; }
-function OPageWJvz(url) { edysDialog(window, 'Dosya Ekle', 620, 420, url, edysReloadTmp); return false; }
-function OPageWJx2(url) { edysDialog(window, 'Dosya Ekle', 620, 420, url, edysReloadTmp); return false; }
-function _NewDoc(url) { edysDialog(window, 'Dosya Eki Oluştur', 900, 560, url, edysReloadTmp); return false; }
-function openScannerDialog(url) { edysDialog(window, 'Tarayıcı', 760, 540, url, edysReloadTmp); return false; }
-function openNewFormDialog(url) { edysDialog(window, 'Form Seçiniz', 560, 480, url, null); return false; }
+function OPageWJx(url) { siteDialog(window, 'Dosya Ekle', 620, 420, url, function () { siteReloadTmp(); siteRefreshBtn(window); }); return false; }
+function OPageWJvz(url) { siteDialog(window, 'Dosya Ekle', 620, 420, url, siteReloadTmp); return false; }
+function OPageWJx2(url) { siteDialog(window, 'Dosya Ekle', 620, 420, url, siteReloadTmp); return false; }
+function _NewDoc(url) { siteDialog(window, 'Dosya Eki Oluştur', 900, 560, url, siteReloadTmp); return false; }
+function openScannerDialog(url) { siteDialog(window, 'Tarayıcı', 760, 540, url, siteReloadTmp); return false; }
+function openNewFormDialog(url) { siteDialog(window, 'Form Seçiniz', 560, 480, url, null); return false; }
 
 /* shows an in-page div (e.g. divx2) as a small popup below the element */
 function openDialog(el, divId, h, w) {
-    var dv = edysEl(divId);
+    var dv = siteEl(divId);
     if (!dv) return false;
     if (dv.style.display === 'block') { dv.style.display = 'none'; return false; }
     var r = el.getBoundingClientRect();
@@ -138,18 +138,18 @@ function opnnwEvr(k, qs) {
 function ppForm(s) { return OpenPageX(s.indexOf('.aspx') > 0 ? s : 'msg_detay.aspx?' + s, 'msgdetay', 600, 800); }
 
 /* ---------- preview iframe ---------- */
-var edysSelRow = null;
-function edysPreviewFrame() {
+var siteSelRow = null;
+function sitePreviewFrame() {
     var ids = ['ifrmPreview', 'frmonizle', 'frmPreview', 'ifrm1', 'iframe1'];
-    for (var i = 0; i < ids.length; i++) { var f = edysEl(ids[i]); if (f) return f; }
+    for (var i = 0; i < ids.length; i++) { var f = siteEl(ids[i]); if (f) return f; }
     var a = document.getElementsByTagName('iframe');
     for (var j = 0; j < a.length; j++) if (a[j].id !== 'tmpFile') return a[j];
     return null;
 }
 function GoIFrame(el, url) {
-    if (edysSelRow && edysSelRow.style) edysSelRow.style.backgroundColor = '';
-    if (el && el.style) { el.style.backgroundColor = '#ffe9a8'; edysSelRow = el; }
-    var f = edysPreviewFrame();
+    if (siteSelRow && siteSelRow.style) siteSelRow.style.backgroundColor = '';
+    if (el && el.style) { el.style.backgroundColor = '#ffe9a8'; siteSelRow = el; }
+    var f = sitePreviewFrame();
     if (f) f.src = url; else OpenPageX(url, 'onizle', 700, 900);
     return false;
 }
@@ -160,7 +160,7 @@ function previewFl(url) { return GoIFrame(null, url); }
 /* ---------- lists ---------- */
 /* toggles one "id," / "id." item in the hidden field srcx */
 function rcChk(v) {
-    var h = edysEl('srcx');
+    var h = siteEl('srcx');
     if (!h) return;
     var s = h.value, i = s.indexOf(v);
     while (i > 0 && s.charAt(i - 1) !== ',' && s.charAt(i - 1) !== '.') i = s.indexOf(v, i + 1);
@@ -168,37 +168,37 @@ function rcChk(v) {
 }
 function rdit(el) { if (el && el.style) el.style.fontWeight = 'normal'; }
 
-function edysExpand(el, rcid, nxt) {
-    var dv = edysEl(el.id + 'x'), lb = edysEl(el.id + 'y');
+function siteExpand(el, rcid, nxt) {
+    var dv = siteEl(el.id + 'x'), lb = siteEl(el.id + 'y');
     if (!dv) return;
     if (dv.style.display === 'block') { dv.style.display = 'none'; if (lb) lb.innerHTML = '<b>+</b>'; return; }
     dv.style.display = 'block';
     if (lb) lb.innerHTML = '<b>-</b>';
     dv.innerHTML = '...';
-    edysCall('getGeTakipEvrakDetay', { rcid: rcid, _next: nxt }, function (r) { dv.innerHTML = r; }, function (m) { dv.innerHTML = m; });
+    siteCall('getGeTakipEvrakDetay', { rcid: rcid, _next: nxt }, function (r) { dv.innerHTML = r; }, function (m) { dv.innerHTML = m; });
 }
-function expandDetail(el, rcid) { edysExpand(el, rcid, true); }
-function expandDetailx(el, rcid) { edysExpand(el, rcid, false); }
+function expandDetail(el, rcid) { siteExpand(el, rcid, true); }
+function expandDetailx(el, rcid) { siteExpand(el, rcid, false); }
 
-function edysPostHidden(id, v) {
+function sitePostHidden(id, v) {
     if (!confirm('Kayıt silinecek. Emin misiniz?')) return false;
-    var h = edysEl(id);
-    if (h) { h.value = v; var f = edysForm(); if (f) f.submit(); }
+    var h = siteEl(id);
+    if (h) { h.value = v; var f = siteForm(); if (f) f.submit(); }
     return false;
 }
-function dltrow(v) { return edysPostHidden('hf01x', v); }
-function dltgroup(v) { return edysPostHidden('hf02x', v); }
+function dltrow(v) { return sitePostHidden('hf01x', v); }
+function dltgroup(v) { return sitePostHidden('hf02x', v); }
 
 /* branch relation checkboxes: keep the ins/del lists ("md5_id;...") in the hidden fields */
-function edysTreeChk(chk, kod, sfx) {
-    var ins = edysEl('rcIns_' + sfx), del = edysEl('rcDel_' + sfx);
+function siteTreeChk(chk, kod, sfx) {
+    var ins = siteEl('rcIns_' + sfx), del = siteEl('rcDel_' + sfx);
     function rm(h) { if (h) h.value = h.value.split(kod + ';').join(''); }
     rm(ins); rm(del);
     var t = chk.checked ? ins : del;
     if (t) t.value += kod + ';';
 }
-function tree2OnClick_h(chk, kod) { edysTreeChk(chk, kod, 'h'); }
-function tree2OnClick_g(chk, kod) { edysTreeChk(chk, kod, 'g'); }
+function tree2OnClick_h(chk, kod) { siteTreeChk(chk, kod, 'h'); }
+function tree2OnClick_g(chk, kod) { siteTreeChk(chk, kod, 'g'); }
 
 /* storage-section tree ("id#name"): the pick goes to the page (or the page that opened it in a dialog) */
 function tree2OnClick(v) {
@@ -214,7 +214,7 @@ function tree2OnClick(v) {
 function showTitle(s) { alert(s); return false; }
 function jAlert1(s) { alert(s); return false; }
 function visibleToolbar() {
-    var t = edysEl('toolbar') || edysEl('divToolbar');
+    var t = siteEl('toolbar') || siteEl('divToolbar');
     if (t) t.style.display = (t.style.display === 'none') ? '' : 'none';
 }
 /* a form was chosen in gie_formlar_liste (shown in a dialog): the letter page moves on to it */
@@ -228,34 +228,34 @@ function _openXPage(fieldId, page) {
 }
 
 /* ---------- page-specific openers ---------- */
-function edysDlgPage(title, w, h, url) { return privateDialog(title, w, h, url, ''); }
-function edysDlgRefresh(title, w, h, url) {
-    edysDialog(window, title, w, h, url, function () { edysRefreshBtn(window); });
+function siteDlgPage(title, w, h, url) { return privateDialog(title, w, h, url, ''); }
+function siteDlgRefresh(title, w, h, url) {
+    siteDialog(window, title, w, h, url, function () { siteRefreshBtn(window); });
     return false;
 }
-function usrtype(qs) { return edysDlgRefresh('Kullanıcı Tipi', 600, 320, 'kullanicitipleri_yeni.aspx' + qs); }
+function usrtype(qs) { return siteDlgRefresh('Kullanıcı Tipi', 600, 320, 'kullanicitipleri_yeni.aspx' + qs); }
 function egrup(qs) {
     var p = location.pathname.toLowerCase().indexOf('yetki_sablonlari') >= 0 ? 'yetki_sablonlari_yeni.aspx' : 'evrakGruplarimYeni.aspx';
-    return edysDlgRefresh('Kayıt', 600, 320, p + qs);
+    return siteDlgRefresh('Kayıt', 600, 320, p + qs);
 }
-function egrup2(qs) { return edysDlgRefresh('Yetki Şablonu Detay', 900, 560, 'yetki_sablonlari_detay.aspx' + qs); }
-function tsfd1(qs) { return edysDlgRefresh('Tasfiye Planı', 700, 420, 'TasfiyePlanlariYeni.aspx' + qs); }
-function tsfd2(qs) { return edysDlgRefresh('Tasfiye Planı Detay', 900, 560, 'TasfiyePlanlariDetay.aspx' + qs); }
+function egrup2(qs) { return siteDlgRefresh('Yetki Şablonu Detay', 900, 560, 'yetki_sablonlari_detay.aspx' + qs); }
+function tsfd1(qs) { return siteDlgRefresh('Tasfiye Planı', 700, 420, 'TasfiyePlanlariYeni.aspx' + qs); }
+function tsfd2(qs) { return siteDlgRefresh('Tasfiye Planı Detay', 900, 560, 'TasfiyePlanlariDetay.aspx' + qs); }
 function tsfd3(qs) { return OpenPageX('TasfiyePlanlari_Rapor.aspx' + qs, 'tsfRapor', 500, 700); }
-function fileEx(qs) { return edysDlgRefresh('Dosya Uzantısı', 600, 320, 'DosyaUzantilariYeni.aspx' + qs); }
-function editRecord(qs) { return edysDlgRefresh('Dosya Planı Düzelt', 760, 520, 'dolapklasor_duzelt.aspx?' + qs); }
+function fileEx(qs) { return siteDlgRefresh('Dosya Uzantısı', 600, 320, 'DosyaUzantilariYeni.aspx' + qs); }
+function editRecord(qs) { return siteDlgRefresh('Dosya Planı Düzelt', 760, 520, 'dolapklasor_duzelt.aspx?' + qs); }
 function WHavaleDty(qs) {
     var p = location.pathname.toLowerCase().indexOf('gelenevrak_havale_edilen') >= 0 ? 'evrak_havale2xlist2.aspx' : 'evrak_havale2xlist.aspx';
-    return edysDlgPage('Havale Hareketleri', 850, 450, p + '?@=' + qs);
+    return siteDlgPage('Havale Hareketleri', 850, 450, p + '?@=' + qs);
 }
-function WOnayHareket(qs) { return edysDlgPage('Onay Hareketleri', 850, 450, 'evrak_onayhareket_giden.aspx?@=' + qs); }
-function fxChkx(qs) { return edysDlgRefresh('Onay Bekleyen Evrak', 800, 500, 'evrak_onaybekleyenler_duzelt.aspx?@=' + qs); }
+function WOnayHareket(qs) { return siteDlgPage('Onay Hareketleri', 850, 450, 'evrak_onayhareket_giden.aspx?@=' + qs); }
+function fxChkx(qs) { return siteDlgRefresh('Onay Bekleyen Evrak', 800, 500, 'evrak_onaybekleyenler_duzelt.aspx?@=' + qs); }
 
 /* ---------- pins ---------- */
-var edysPin = { img: null, key: '' };
-function edysShowPin(img, key, top) {
-    edysPin.img = img; edysPin.key = key || '';
-    var dv = edysEl('pinDialog');
+var sitePin = { img: null, key: '' };
+function siteShowPin(img, key, top) {
+    sitePin.img = img; sitePin.key = key || '';
+    var dv = siteEl('pinDialog');
     if (!dv) return false;
     var r = img.getBoundingClientRect();
     dv.style.position = top ? 'fixed' : 'absolute';
@@ -264,20 +264,20 @@ function edysShowPin(img, key, top) {
     dv.style.display = 'block';
     return false;
 }
-function showflagChangerDlg(img, key) { return edysShowPin(img, key, false); }
-function showflagChangerDlgTop(img, key) { return edysShowPin(img, key, true); }
-function hideflagChangerDlg() { var dv = edysEl('pinDialog'); if (dv) dv.style.display = 'none'; return false; }
+function showflagChangerDlg(img, key) { return siteShowPin(img, key, false); }
+function showflagChangerDlgTop(img, key) { return siteShowPin(img, key, true); }
+function hideflagChangerDlg() { var dv = siteEl('pinDialog'); if (dv) dv.style.display = 'none'; return false; }
 /* a document's pin (AutoComplete.changeGxEvrakFlag); without a document key it is the search filter sPinID */
 function changeGxflag(n) {
     hideflagChangerDlg();
-    var img = edysPin.img;
-    if (!edysPin.key) {
-        var h = edysEl('sPinID');
+    var img = sitePin.img;
+    if (!sitePin.key) {
+        var h = siteEl('sPinID');
         if (h) h.value = n;
         if (img) img.src = 'images/pin' + n + '.png';
         return false;
     }
-    edysCall('changeGxEvrakFlag', { param1: edysPin.key, flagId: n }, function (r) {
+    siteCall('changeGxEvrakFlag', { param1: sitePin.key, flagId: n }, function (r) {
         if (r && r.charAt(0) === '#') alert(r.substring(1));
         else if (img) img.src = 'images/pin' + r + '.png';
     });
@@ -286,9 +286,9 @@ function changeGxflag(n) {
 /* evrak_gelen2gelen: the pin is kept for the save (flagClickedParamTMP) */
 function changeGxflagTMP(n) {
     hideflagChangerDlg();
-    var h = edysEl('flagClickedParamTMP');
+    var h = siteEl('flagClickedParamTMP');
     if (h) h.value = n;
-    if (edysPin.img) edysPin.img.src = 'images/pin' + n + '.png';
+    if (sitePin.img) sitePin.img.src = 'images/pin' + n + '.png';
     return false;
 }
 
@@ -303,16 +303,16 @@ function changeGxflagTMP(n) {
    (forwarding) or "?id" (outgoing destination). Marks added at the end of the text (read by
    StcCls.gidenevrakGidisTuru / SmsEposta): " {G}", " {B}", " {GB}" (sending type of a destination),
    " {SMS}", " {EPOSTA}" (notify). */
-var edysP = null;
+var siteP = null;
 
-function edysIdField(el) {
-    var a = edysEl('id' + el.id);
+function siteIdField(el) {
+    var a = siteEl('id' + el.id);
     if (a) return a;
     var i = el.id.lastIndexOf('txt');
-    return i >= 0 ? edysEl(el.id.substring(0, i) + 'id' + el.id.substring(i + 3)) : null;
+    return i >= 0 ? siteEl(el.id.substring(0, i) + 'id' + el.id.substring(i + 3)) : null;
 }
 
-var edysModes = {
+var siteModes = {
     0: { kind: 'konu', multi: true }, 9: { kind: 'konu', multi: true },
     2: { kind: 'konu' }, 10: { kind: 'konu' },
     3: { kind: 'yer', xpr: false, tabs: [['Birimler', 1], ['Kurum Dışı', 2], ['Sistem İçi', 5], ['Tanımsız', 3]] },
@@ -322,119 +322,119 @@ var edysModes = {
 };
 
 function sPicker(mode, el, tobjy, xpr, x, tobjn) {
-    var m = edysModes[mode];
+    var m = siteModes[mode];
     if (!m || !el) return false;
-    edysClosePicker();
-    edysP = { mode: mode, m: m, el: el, id: edysIdField(el), tobjy: tobjy || '', tobjn: tobjn || '', xpr: m.kind === 'yer' ? !!m.xpr : !!xpr, tab: null, last: null };
+    siteClosePicker();
+    siteP = { mode: mode, m: m, el: el, id: siteIdField(el), tobjy: tobjy || '', tobjn: tobjn || '', xpr: m.kind === 'yer' ? !!m.xpr : !!xpr, tab: null, last: null };
     var d = document.createElement('div');
-    d.id = 'edysPicker';
+    d.id = 'sitePicker';
     var r = el.getBoundingClientRect();
     d.style.cssText = 'position:absolute;z-index:8500;background:#fff;border:1px solid #668;padding:4px;width:460px;font:12px Arial;' +
         'left:' + (r.left + (window.pageXOffset || 0)) + 'px;top:' + (r.bottom + (window.pageYOffset || 0)) + 'px;';
-    var h = '<div><input type="text" id="edysPkTxt" style="width:250px" />&nbsp;<input type="button" value="Ara" id="edysPkAra" />' +
-        '&nbsp;<input type="button" value="Temizle" id="edysPkClr" />&nbsp;<input type="button" value="Kapat" id="edysPkKpt" /></div>';
+    var h = '<div><input type="text" id="sitePkTxt" style="width:250px" />&nbsp;<input type="button" value="Ara" id="sitePkAra" />' +
+        '&nbsp;<input type="button" value="Temizle" id="sitePkClr" />&nbsp;<input type="button" value="Kapat" id="sitePkKpt" /></div>';
     if (m.tabs) {
         h += '<div style="margin-top:3px">';
         for (var i = 0; i < m.tabs.length; i++)
-            h += '<input type="button" id="edysPkTab' + i + '" value="' + m.tabs[i][0] + '" onclick="edysPickTab(' + i + ');" />';
+            h += '<input type="button" id="sitePkTab' + i + '" value="' + m.tabs[i][0] + '" onclick="sitePickTab(' + i + ');" />';
         h += '</div>';
     }
     if (mode === 1)
-        h += '<div style="margin-top:3px">Gönderim: <select id="edysPkGt"><option value="G">Gereği için</option><option value="B">Bilgi için</option><option value="GB">Gereği ve bilgi için</option></select></div>';
-    h += '<div id="edysPkRes" style="margin-top:4px;height:260px;overflow:auto;border-top:1px solid #ccc"></div>';
+        h += '<div style="margin-top:3px">Gönderim: <select id="sitePkGt"><option value="G">Gereği için</option><option value="B">Bilgi için</option><option value="GB">Gereği ve bilgi için</option></select></div>';
+    h += '<div id="sitePkRes" style="margin-top:4px;height:260px;overflow:auto;border-top:1px solid #ccc"></div>';
     d.innerHTML = h;
     document.body.appendChild(d);
-    var t = edysEl('edysPkTxt');
-    edysEl('edysPkAra').onclick = function () { edysPickSearch(); };
-    edysEl('edysPkClr').onclick = function () { el.value = ''; if (edysP.id) edysP.id.value = ''; };
-    edysEl('edysPkKpt').onclick = edysClosePicker;
-    t.onkeydown = function (e) { e = e || window.event; if (e.keyCode === 13) { edysPickSearch(); return false; } };
-    if (m.kind === 'konu') edysKonu(-1, 0); else edysPickTab(0);
+    var t = siteEl('sitePkTxt');
+    siteEl('sitePkAra').onclick = function () { sitePickSearch(); };
+    siteEl('sitePkClr').onclick = function () { el.value = ''; if (siteP.id) siteP.id.value = ''; };
+    siteEl('sitePkKpt').onclick = siteClosePicker;
+    t.onkeydown = function (e) { e = e || window.event; if (e.keyCode === 13) { sitePickSearch(); return false; } };
+    if (m.kind === 'konu') siteKonu(-1, 0); else sitePickTab(0);
     t.focus();
     return false;
 }
 
-function edysClosePicker() {
-    var d = edysEl('edysPicker');
+function siteClosePicker() {
+    var d = siteEl('sitePicker');
     if (d) d.parentNode.removeChild(d);
     return false;
 }
 
-function edysShow(html) {
-    var r = edysEl('edysPkRes');
+function siteShow(html) {
+    var r = siteEl('sitePkRes');
     if (!r) return;
     if (html && html.charAt && html.charAt(0) === '#') html = html.substring(1);
     r.innerHTML = html || '<i>Kayıt bulunamadı.</i>';
 }
-function edysFail(m) { edysShow('<i>' + m + '</i>'); }
+function siteFail(m) { siteShow('<i>' + m + '</i>'); }
 
-function edysSearchText() { var t = edysEl('edysPkTxt'); return t ? t.value : ''; }
+function siteSearchText() { var t = siteEl('sitePkTxt'); return t ? t.value : ''; }
 
-function edysPickSearch() {
-    var P = edysP;
+function sitePickSearch() {
+    var P = siteP;
     if (!P) return;
     if (P.m.kind === 'konu') {
-        var s = edysSearchText();
-        if (s === '') { edysKonu(-1, 0); return; }
-        edysCall('sKlasorler2', { prefixText: s, prmt: P.m.multi ? 3 : 2 }, function (r) {
-            if (r && r.indexOf(':::1') === 0) { var v = r.substring(4).split(';'); edysPick(v[0], v.slice(1).join(';')); }
-            else edysShow(r);
-        }, edysFail);
-    } else edysPickTab(P.tab === null ? 0 : P.tab, edysSearchText());
+        var s = siteSearchText();
+        if (s === '') { siteKonu(-1, 0); return; }
+        siteCall('sKlasorler2', { prefixText: s, prmt: P.m.multi ? 3 : 2 }, function (r) {
+            if (r && r.indexOf(':::1') === 0) { var v = r.substring(4).split(';'); sitePick(v[0], v.slice(1).join(';')); }
+            else siteShow(r);
+        }, siteFail);
+    } else sitePickTab(P.tab === null ? 0 : P.tab, siteSearchText());
 }
 
 /* file plan browsing: jprmt 2 = single pick, 0 = several (see sKlasorler) */
-function edysKonu(recid, x) {
-    var P = edysP;
-    P.last = function () { edysKonu(recid, x); };
-    edysCall('sKlasorler', { jrecid: recid, jprmt: P.m.multi ? 0 : 2, jprmt2: P.xpr ? '1' : '' }, edysShow, edysFail);
+function siteKonu(recid, x) {
+    var P = siteP;
+    P.last = function () { siteKonu(recid, x); };
+    siteCall('sKlasorler', { jrecid: recid, jprmt: P.m.multi ? 0 : 2, jprmt2: P.xpr ? '1' : '' }, siteShow, siteFail);
 }
 
 /* rcins2(id, el, kind, prmt, x): kind 0 = back, 3 = open folder, 1 = pick the subject */
 function rcins2(id, el, kind, prmt, x) {
-    if (kind === 1) edysPick(String(id), edysTxt(el).replace(/^\[[^\]]*\]\s*/, ''));
-    else edysKonu(id, x);
+    if (kind === 1) sitePick(String(id), siteTxt(el).replace(/^\[[^\]]*\]\s*/, ''));
+    else siteKonu(id, x);
 }
 /* a folder taken as a whole with Ctrl+click (search pages) */
 function rcins_grp3(ev, el, tok) {
     ev = ev || window.event;
-    if (ev && ev.ctrlKey) edysPick(tok.replace('#', ''), edysTxt(el).replace(/^\[[^\]]*\]\s*/, ''));
+    if (ev && ev.ctrlKey) sitePick(tok.replace('#', ''), siteTxt(el).replace(/^\[[^\]]*\]\s*/, ''));
 }
 
-function edysPickTab(i, s) {
-    var P = edysP;
+function sitePickTab(i, s) {
+    var P = siteP;
     if (!P || !P.m.tabs) return;
     P.tab = i;
     s = s || '';
-    for (var k = 0; k < P.m.tabs.length; k++) { var b = edysEl('edysPkTab' + k); if (b) b.style.fontWeight = (k === i ? 'bold' : 'normal'); }
+    for (var k = 0; k < P.m.tabs.length; k++) { var b = siteEl('sitePkTab' + k); if (b) b.style.fontWeight = (k === i ? 'bold' : 'normal'); }
     var j = P.m.tabs[i][1];
-    P.last = function () { edysPickTab(i, ''); };
+    P.last = function () { sitePickTab(i, ''); };
     if (P.m.kind === 'usr') {
-        if (j === 'sb') edysCall('getSubeList', { searchText: s, tobjy: P.tobjy }, edysShow, edysFail);
-        else edysUsers(s, j);
-    } else if (j === 8) edysCall('pvtSearch2', { searchText: s, jprmt: 8, tobjy: P.tobjy }, edysShow, edysFail);
-    else edysCall('pvtSearch', { searchText: s, jprmt: j, xpr: P.xpr, tobjy: P.tobjy, tobjn: P.tobjn }, edysShow, edysFail);
+        if (j === 'sb') siteCall('getSubeList', { searchText: s, tobjy: P.tobjy }, siteShow, siteFail);
+        else siteUsers(s, j);
+    } else if (j === 8) siteCall('pvtSearch2', { searchText: s, jprmt: 8, tobjy: P.tobjy }, siteShow, siteFail);
+    else siteCall('pvtSearch', { searchText: s, jprmt: j, xpr: P.xpr, tobjy: P.tobjy, tobjn: P.tobjn }, siteShow, siteFail);
 }
 
-function edysUsers(s, lt) {
-    var P = edysP;
-    edysCall('getUserList2', { sText: s, listtype: lt, tobjy: P.tobjy, insChkBox: P.mode === 6, tobjn: P.tobjn }, edysShow, edysFail);
+function siteUsers(s, lt) {
+    var P = siteP;
+    siteCall('getUserList2', { sText: s, listtype: lt, tobjy: P.tobjy, insChkBox: P.mode === 6, tobjn: P.tobjn }, siteShow, siteFail);
 }
 
 /* "Geriye Dön" in the lists: back to the list shown before */
-function btnList2_onclick(n) { if (edysP && edysP.last) edysP.last(); }
+function btnList2_onclick(n) { if (siteP && siteP.last) siteP.last(); }
 
-function edysMarks(idx) {
-    var s = '', a = edysEl('chkSms' + idx), b = edysEl('chkeml' + idx);
+function siteMarks(idx) {
+    var s = '', a = siteEl('chkSms' + idx), b = siteEl('chkeml' + idx);
     if (a && a.checked) s += ' {SMS}';
     if (b && b.checked) s += ' {EPOSTA}';
     return s;
 }
-function edysGt() { var g = edysEl('edysPkGt'); return g ? ' {' + g.value + '}' : ''; }
+function siteGt() { var g = siteEl('sitePkGt'); return g ? ' {' + g.value + '}' : ''; }
 
 /* puts one pick into the page's fields */
-function edysPick(tok, text) {
-    var P = edysP;
+function sitePick(tok, text) {
+    var P = siteP;
     if (!P) return;
     text = text.replace(/;/g, ',').replace(/^\s+|\s+$/g, '');
     if (P.m.multi) {
@@ -445,60 +445,60 @@ function edysPick(tok, text) {
     } else {
         if (P.id) P.id.value = tok;
         P.el.value = text;
-        edysClosePicker();
+        siteClosePicker();
     }
 }
 
 /* handlers inside the HTML that AutoComplete returns */
-function rcins(tok, el, x) { edysPick(tok, edysTxt(el) + edysGt()); }                       /* unit "+id" (destinations) */
-function rcins3(el, id) { edysPick(String(id), edysTxt(el)); }                              /* sender of an incoming document */
-function rcins7(tok, el, idx) { edysPick(tok, edysTxt(el) + edysGt() + edysMarks(idx)); }  /* external unit with notify boxes */
-function rcins9(gid, el) { var P = edysP; P.last = function () { edysPickTab(P.tab, ''); }; edysCall('pvtSearch', { searchText: String(gid), jprmt: 7, xpr: true, tobjy: P.tobjy, tobjn: P.tobjn }, edysShow, edysFail); }
-function rcins9x(gid, el) { var P = edysP; P.last = function () { edysPickTab(P.tab, ''); }; edysCall('pvtSearch', { searchText: String(gid), jprmt: 7, xpr: false, tobjy: P.tobjy, tobjn: P.tobjn }, edysShow, edysFail); }
-function rcins10(gid, el) { var P = edysP; edysCall('pvtSearch2', { searchText: String(gid), jprmt: 22, tobjy: P.tobjy }, edysShow, edysFail); }
-function rcins11(tok, el) { edysPick(tok, edysTxt(el) + edysGt()); }                       /* user "?id" or external unit */
-function rcins_grp(ev, tok, el, x, h) { edysPick(tok, edysTxt(el) + edysGt()); }            /* destination group "#id" */
-function rcins_grp2(ev, tok, el, x, h) { edysPick(tok, edysTxt(el) + edysGt()); }
+function rcins(tok, el, x) { sitePick(tok, siteTxt(el) + siteGt()); }                       /* unit "+id" (destinations) */
+function rcins3(el, id) { sitePick(String(id), siteTxt(el)); }                              /* sender of an incoming document */
+function rcins7(tok, el, idx) { sitePick(tok, siteTxt(el) + siteGt() + siteMarks(idx)); }  /* external unit with notify boxes */
+function rcins9(gid, el) { var P = siteP; P.last = function () { sitePickTab(P.tab, ''); }; siteCall('pvtSearch', { searchText: String(gid), jprmt: 7, xpr: true, tobjy: P.tobjy, tobjn: P.tobjn }, siteShow, siteFail); }
+function rcins9x(gid, el) { var P = siteP; P.last = function () { sitePickTab(P.tab, ''); }; siteCall('pvtSearch', { searchText: String(gid), jprmt: 7, xpr: false, tobjy: P.tobjy, tobjn: P.tobjn }, siteShow, siteFail); }
+function rcins10(gid, el) { var P = siteP; siteCall('pvtSearch2', { searchText: String(gid), jprmt: 22, tobjy: P.tobjy }, siteShow, siteFail); }
+function rcins11(tok, el) { sitePick(tok, siteTxt(el) + siteGt()); }                       /* user "?id" or external unit */
+function rcins_grp(ev, tok, el, x, h) { sitePick(tok, siteTxt(el) + siteGt()); }            /* destination group "#id" */
+function rcins_grp2(ev, tok, el, x, h) { sitePick(tok, siteTxt(el) + siteGt()); }
 function rcins4x(id, j) {
-    var P = edysP;
+    var P = siteP;
     var a = j === 7 ? { searchText: String(id), jprmt: 88 } : { searchText: '', jprmt: j === 5 ? 5 : 8 };
     a.tobjy = P.tobjy;
-    edysCall('pvtSearch2', a, edysShow, edysFail);
+    siteCall('pvtSearch2', a, siteShow, siteFail);
 }
 /* users: rcins4 plain row, rcins8 row with notify boxes; len = length of the name part */
-function rcins4(id, el, len, x, y) { edysPick(String(id).replace('?', ''), edysTxt(el).substring(0, len)); }
-function rcins8(tok, el, len, idx) { edysPick(String(tok).replace('?', ''), edysTxt(el).substring(0, len) + edysMarks(idx)); }
-function rcins6(id, el, x) { edysPick(String(id), edysTxt(el).replace(/^\(!\)\s*/, '')); }   /* approver */
-function rcins5(tok, el) { edysPick(tok, edysTxt(el)); }                                    /* unit "+id" of the branch */
+function rcins4(id, el, len, x, y) { sitePick(String(id).replace('?', ''), siteTxt(el).substring(0, len)); }
+function rcins8(tok, el, len, idx) { sitePick(String(tok).replace('?', ''), siteTxt(el).substring(0, len) + siteMarks(idx)); }
+function rcins6(id, el, x) { sitePick(String(id), siteTxt(el).replace(/^\(!\)\s*/, '')); }   /* approver */
+function rcins5(tok, el) { sitePick(tok, siteTxt(el)); }                                    /* unit "+id" of the branch */
 /* list switches of getUserList2 */
-function rcins4i(lt, c) { edysUsers('', lt); }
-function rcins4y(lt, c) { edysUsers('', lt); }
-function rcins4m(lt, c) { edysUsers('', lt); }
-function rcins4q(id, lt, c) { edysUsers(String(id), 4); }
-function rcins4z(id, lt, c) { edysUsers(String(id), 8); }
-function rcins4n(ev, tok, el) { edysUsers(String(tok).replace('#', ''), 4); }
+function rcins4i(lt, c) { siteUsers('', lt); }
+function rcins4y(lt, c) { siteUsers('', lt); }
+function rcins4m(lt, c) { siteUsers('', lt); }
+function rcins4q(id, lt, c) { siteUsers(String(id), 4); }
+function rcins4z(id, lt, c) { siteUsers(String(id), 8); }
+function rcins4n(ev, tok, el) { siteUsers(String(tok).replace('#', ''), 4); }
 /* a branch unit (getSubeList2): its details go to the picked fields */
 function rcins13(el, key) {
-    edysCall('getSubeBirimDetayBilgi', { recId1: key }, function (r) {
+    siteCall('getSubeBirimDetayBilgi', { recId1: key }, function (r) {
         var v = (r || '').split('|');
-        edysPick(v.length > 3 ? v[3] : key, v[0] || edysTxt(el));
-    }, edysFail);
+        sitePick(v.length > 3 ? v[3] : key, v[0] || siteTxt(el));
+    }, siteFail);
 }
 
 /* personal templates of the letter editor (getUserTemplates HTML): the text goes into the editor,
    the page style it was saved with into drpEStil */
 function loadFile(id, sablonID) {
-    edysCall('save2usertemplate', { p1: '-1', p2: String(id), p3: '' }, function (r) {
+    siteCall('save2usertemplate', { p1: '-1', p2: String(id), p3: '' }, function (r) {
         if (r && r.charAt(0) === '#') { alert(r.substring(1)); return; }
         if (window.CKEDITOR) { for (var k in CKEDITOR.instances) { CKEDITOR.instances[k].insertHtml(r); break; } }
-        else { var t = edysEl('FCKeditor1') || document.getElementsByTagName('textarea')[0]; if (t) t.value += r; }
-        var st = edysEl('drpEStil');
+        else { var t = siteEl('FCKeditor1') || document.getElementsByTagName('textarea')[0]; if (t) t.value += r; }
+        var st = siteEl('drpEStil');
         if (st && sablonID > 0) st.value = String(sablonID);
     });
 }
 function deleteStyle1(id) {
     if (!confirm('Şablon silinecek. Emin misiniz?')) return;
-    edysCall('removeUserTemplates', { recId: id }, function () {
+    siteCall('removeUserTemplates', { recId: id }, function () {
         var a = document.getElementsByTagName('img');
         for (var i = 0; i < a.length; i++)
             if ((a[i].getAttribute('onclick') || '').indexOf('deleteStyle1(' + id + ')') === 0) {
@@ -514,5 +514,5 @@ if (document.addEventListener) document.addEventListener('mousedown', function (
     var dv = document.getElementById('pinDialog'), t = e.target;
     if (!dv || dv.style.display !== 'block') return;
     while (t) { if (t === dv) return; t = t.parentNode; }
-    if (e.target !== edysPin.img) dv.style.display = 'none';
+    if (e.target !== sitePin.img) dv.style.display = 'none';
 }, false);

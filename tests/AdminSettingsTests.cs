@@ -35,13 +35,6 @@ public class AdminSettingsTests
     static string Sha(string x) => Hex(SHA256.HashData(Encoding.UTF8.GetBytes(x)));
     static string Md5(string x) => Hex(MD5.HashData(Encoding.UTF8.GetBytes(x)));
 
-    // The session id (ASP.NET_SessionId) of the signed-in client, which the pages mix into their link hashes.
-    static string SessionId(Site s)
-    {
-        var http = (HttpClient)typeof(Site).GetField("http", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(s);
-        var handler = (HttpClientHandler)typeof(HttpMessageInvoker).GetField("_handler", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(http);
-        return handler.CookieContainer.GetCookies(Site.Root)["ASP.NET_SessionId"].Value;
-    }
 
     [Fact]
     public void BranchSettingsAreSavedAndChecked()
@@ -71,7 +64,7 @@ public class AdminSettingsTests
     public void BranchRelationsAreSavedWithTheirChecksums()
     {
         using var s = Admin();
-        string sid = SessionId(s), key = Md5(sid + "3") + "_3";
+        string sid = s.SessionId, key = Md5(sid + "3") + "_3";
         s.Get("sube_bagintili_subeler.aspx?@=1&@@=" + Sha("1" + sid + "s;B?sc#24"));
         Assert.Equal("Merkez Şube", Site.Attr(s.Tag("txtsb"), "value"));
         string box = @"type=""checkbox"" checked=""checked"" onclick=""javascript:tree2OnClick_g\(this,'" + key + "'";
@@ -286,7 +279,7 @@ public class AdminSettingsTests
         string group = Uniq("Grup ");
         Click(s.Get("kullanici_gruplariyeni.aspx"), "btnkaydet", ("TextBox1", group), ("TextBox2", "test"), ("CheckBox1", "on"),
             ("CheckBox2", "on"), ("drpPerms", tid));
-        var http = (HttpClient)typeof(Site).GetField("http", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(s);
+        var http = s.Http;
         string list = WebUtility.HtmlDecode(http.PostAsync("AutoComplete.asmx/getSubeList2",
             new FormUrlEncodedContent(new Dictionary<string, string> { ["searchText"] = "" })).Result.Content.ReadAsStringAsync().Result);
         string h = Regex.Match(list, @"rcins13\(this,""([0-9a-f]+_1)""").Groups[1].Value, user = Uniq("u");

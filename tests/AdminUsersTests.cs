@@ -29,7 +29,7 @@ public class AdminUsersTests
     // the page's script; asked with the signed-in client of Site, which keeps the session cookie.
     static string Branch1(Site s)
     {
-        var http = (HttpClient)typeof(Site).GetField("http", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(s);
+        var http = s.Http;
         var r = http.PostAsync("AutoComplete.asmx/getSubeList2", new FormUrlEncodedContent(new Dictionary<string, string> { ["searchText"] = "" })).Result;
         string x = WebUtility.HtmlDecode(r.Content.ReadAsStringAsync().Result);
         var m = Regex.Match(x, @"rcins13\(this,""([0-9a-f]+_1)""");

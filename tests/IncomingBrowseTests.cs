@@ -197,7 +197,7 @@ public class IncomingBrowseTests
         string row = Regex.Matches(WebUtility.HtmlDecode(s.Get("yetki_sablonlari.aspx").Html), @"<tr[\s\S]*?</tr>").Select(m => m.Value).Single(r => r.Contains(t));
         string tid = Regex.Match(row, @"egrup\('\?@=(\d+)").Groups[1].Value;
         Click(s.Get("kullanici_gruplariyeni.aspx"), "btnkaydet", ("TextBox1", g), ("TextBox2", "test"), ("CheckBox1", "on"), ("CheckBox2", "on"), ("drpPerms", tid));
-        var http = (HttpClient)typeof(Site).GetField("http", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.GetValue(s)!;
+        var http = s.Http;
         var r = http.PostAsync("AutoComplete.asmx/getSubeList2", new FormUrlEncodedContent(new Dictionary<string, string> { ["searchText"] = "" })).Result;
         string h = Regex.Match(WebUtility.HtmlDecode(r.Content.ReadAsStringAsync().Result), @"rcins13\(this,""([0-9a-f]+_1)""").Groups[1].Value;
         s.Get("kullanici_yeni.aspx").Post("btnSubeRefresh", ("idSube01", h));

@@ -1,3 +1,4 @@
+using static Site;
 using System.Diagnostics;
 using System.Net;
 using System.Security.Cryptography;
@@ -20,7 +21,7 @@ public class IncomingTests
     static Site Raise(Site s, string target, params (string, string)[] values) =>
         s.Post("_", values.Append(("__EVENTTARGET", target)).Append(("__EVENTARGUMENT", "")).ToArray());
     static string Text(Site s) => WebUtility.HtmlDecode(s.Html);
-    static HttpClient Http(Site s) => (HttpClient)typeof(Site).GetField("http", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(s);
+    static HttpClient Http(Site s) => s.Http;
     static byte[] Bytes(Site s, string url) => Http(s).GetByteArrayAsync(url).Result;
 
     // A signed link the page writes, e.g. gelenevrak_scan2havale.aspx?@=5&@@=...
@@ -62,20 +63,6 @@ public class IncomingTests
         File.WriteAllBytes(Path.Combine(Folder(folderKey), name), aes.IV.Concat(c).ToArray());
     }
 
-    static string Sql(string sql)
-    {
-        var p = new ProcessStartInfo("psql", "-h 127.0.0.1 -p 5433 -U edys -d edys -v ON_ERROR_STOP=1 -tAq")
-        { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
-        p.Environment["PGPASSWORD"] = "edys";
-        using var pr = Process.Start(p);
-        pr.StandardInput.Write("SET search_path = dbo, public;\n" + sql);
-        pr.StandardInput.Close();
-        string o = pr.StandardOutput.ReadToEnd();
-        string e = pr.StandardError.ReadToEnd();
-        pr.WaitForExit();
-        Assert.True(pr.ExitCode == 0, e);
-        return o.Trim();
-    }
 
     // A file-plan subject (made on the file-plan page in use; here as its row).
     static (string id, string name) Subject()

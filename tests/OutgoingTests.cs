@@ -23,7 +23,7 @@ public class OutgoingTests
     }
 
     static HttpClient Http(Site s) =>
-        (HttpClient)typeof(Site).GetField("http", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(s);
+        s.Http;
 
     // The id of the first file-plan subject the subject picker offers (opening the first section until one shows).
     static string Subject(Site s)

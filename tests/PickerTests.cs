@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 // and the ids and texts a pick puts into a page's fields are what the page saves.
 public class PickerTests
 {
-    static HttpClient Http(Site s) => (HttpClient)typeof(Site).GetField("http", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(s);
+    static HttpClient Http(Site s) => s.Http;
 
     // POSTs JSON to AutoComplete.asmx/<method> as siteCall does and returns the answer's "d".
     static string Call(HttpClient http, string method, object args)

@@ -1,3 +1,4 @@
+using static Site;
 using System.Diagnostics;
 using System.Net;
 using System.Text.RegularExpressions;
@@ -35,19 +36,6 @@ public class RecordsTests
         return Raise(s, tree, m.Groups[1].Value, values);
     }
 
-    static string Sql(string sql)
-    {
-        var p = new ProcessStartInfo("psql", "-h 127.0.0.1 -p 5433 -U edys -d edys -v ON_ERROR_STOP=1 -tAq")
-        { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
-        p.Environment["PGPASSWORD"] = "edys";
-        using var pr = Process.Start(p);
-        pr.StandardInput.Write("SET search_path = dbo, public;\n" + sql);
-        pr.StandardInput.Close();
-        string o = pr.StandardOutput.ReadToEnd(), e = pr.StandardError.ReadToEnd();
-        pr.WaitForExit();
-        Assert.True(pr.ExitCode == 0, e);
-        return o.Trim();
-    }
 
     // A subject of the file plan under the first section (made on the file-plan page in the first test; here as its row).
     static (string id, string code) Subject()

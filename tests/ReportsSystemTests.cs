@@ -1,3 +1,4 @@
+using static Site;
 using System.Diagnostics;
 using System.Net;
 using System.Text.RegularExpressions;
@@ -13,7 +14,7 @@ public class ReportsSystemTests
     static Site Click(Site s, string button, params (string, string)[] values) => s.Post("_", values.Append((button, "x")).ToArray());
     static Site Raise(Site s, string target, params (string, string)[] values) =>
         s.Post("_", values.Append(("__EVENTTARGET", target)).Append(("__EVENTARGUMENT", "")).ToArray());
-    static HttpClient Http(Site s) => (HttpClient)typeof(Site).GetField("http", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(s);
+    static HttpClient Http(Site s) => s.Http;
 
     // The selected (else the first) value of a drop-down list, and the value of the option with the given text.
     static string Sel(Site s, string id)
@@ -26,19 +27,6 @@ public class ReportsSystemTests
     static string Opt(Site s, string text) =>
         WebUtility.HtmlDecode(Regex.Match(Text(s), @"<option[^>]*value=""([^""]*)""[^>]*>" + Regex.Escape(text) + "<").Groups[1].Value);
 
-    static string Sql(string sql)
-    {
-        var p = new ProcessStartInfo("psql", "-h 127.0.0.1 -p 5433 -U edys -d edys -v ON_ERROR_STOP=1 -tAq")
-        { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
-        p.Environment["PGPASSWORD"] = "edys";
-        using var pr = Process.Start(p);
-        pr.StandardInput.Write("SET search_path = dbo, public;\n" + sql);
-        pr.StandardInput.Close();
-        string o = pr.StandardOutput.ReadToEnd(), e = pr.StandardError.ReadToEnd();
-        pr.WaitForExit();
-        Assert.True(pr.ExitCode == 0, e);
-        return o.Trim();
-    }
 
     // An incoming document registered on gelenevrak_yeni for the unit chosen there (subject: a file-plan row),
     // with a barcode and an access number for the public lookup.

@@ -1,3 +1,4 @@
+using static Site;
 using System.Diagnostics;
 using System.Net;
 using System.Text.RegularExpressions;
@@ -25,19 +26,6 @@ public class SearchActionsTests
     static string Link(Site s, string page) =>
         Regex.Match(Msg(s), Regex.Escape(page) + @"\?[^'""\s]*").Value;
 
-    static string Sql(string sql)
-    {
-        var p = new ProcessStartInfo("psql", "-h 127.0.0.1 -p 5433 -U edys -d edys -v ON_ERROR_STOP=1 -tAq")
-        { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
-        p.Environment["PGPASSWORD"] = "edys";
-        using var pr = Process.Start(p);
-        pr.StandardInput.Write("SET search_path = dbo, public;\n" + sql);
-        pr.StandardInput.Close();
-        string o = pr.StandardOutput.ReadToEnd(), e = pr.StandardError.ReadToEnd();
-        pr.WaitForExit();
-        Assert.True(pr.ExitCode == 0, e);
-        return o.Trim();
-    }
 
     // An incoming document of the administrator's registry unit (registered on its own page in use): id, kayıt no, barcode.
     static (string id, string no, string bar) Doc(string subject)

@@ -1,3 +1,4 @@
+using static Site;
 using System.Diagnostics;
 using System.Net;
 using System.Security.Cryptography;
@@ -276,26 +277,7 @@ public class ServicesTests
 
     // ---------- N3 signing applet ----------
 
-    static string Sql(string sql)
-    {
-        var p = new ProcessStartInfo("psql", "-h 127.0.0.1 -p 5433 -U edys -d edys -v ON_ERROR_STOP=1 -tAq")
-        { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
-        p.Environment["PGPASSWORD"] = "edys";
-        using var pr = Process.Start(p);
-        pr.StandardInput.Write("SET search_path = dbo, public;\n" + sql);
-        pr.StandardInput.Close();
-        string o = pr.StandardOutput.ReadToEnd(), e = pr.StandardError.ReadToEnd();
-        pr.WaitForExit();
-        Assert.True(pr.ExitCode == 0, e);
-        return o.Trim();
-    }
 
-    static string SessionId(Site s)
-    {
-        var http = typeof(Site).GetField("http", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(s);
-        var h = (HttpClientHandler)typeof(HttpMessageInvoker).GetField("_handler", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(http);
-        return h.CookieContainer.GetCookies(Site.Root)["ASP.NET_SessionId"].Value;
-    }
 
     static XElement Sig(string method, params (string, object)[] args) => Soap("EdysDgtalSgnatures.asmx", Sg, method, args);
 
@@ -338,7 +320,7 @@ public class ServicesTests
         string gid = Sql($"SELECT giEvrakID FROM GidenEvrak WHERE gEvrakKonusu = '{konu}';");
 
         s.SignIn(user, "imza123");
-        string sid = SessionId(s);
+        string sid = s.SessionId;
         s.Get($"signxFiles.aspx?@={gid}&@@=3&@@@=2&@@@@={Sha("2" + gid + "3" + sid + ";G*8;sX@_1")}&pop=0");
         string p1 = Site.Attr(Regex.Match(s.Html, @"<param name=""p1""[^>]*>").Value, "value"), p2 = Site.Attr(Regex.Match(s.Html, @"<param name=""p2""[^>]*>").Value, "value");
         Assert.False(string.IsNullOrEmpty(p1), s.Html);
@@ -382,7 +364,7 @@ public class ServicesTests
         Assert.Equal("0", r.Value);
         Assert.Equal("-1", Soap("ScannerDlls.asmx", "http://tempuri.org/", "ScannerToGxEvrak", ("_flex", Pdf("scan")), ("_fleCopyx", null), ("gxGroup", g),
             ("_flname", "x"), ("_flexp", ""), ("_userName", "admin"), ("_adress", ip), ("px2", "forged")).Value);
-        string ek = Sql($"SELECT ekID FROM gxDosyaEkleriTmp WHERE gxEvrakID = {g} AND dosyaAdi LIKE '%.tiff.gz';"), sid = SessionId(s);
+        string ek = Sql($"SELECT ekID FROM gxDosyaEkleriTmp WHERE gxEvrakID = {g} AND dosyaAdi LIKE '%.tiff.gz';"), sid = s.SessionId;
         s.Get($"prepareFile.ashx?@=1&@@={g}&@@@={ek}&@@@@={Sha("1" + g + ek + sid + "fl#*dl1g_")}");
         Assert.Equal("/DeepZoomPage.aspx", s.Path);
         Assert.Equal("2", Site.Attr(Regex.Match(s.Html, @"<input[^>]*id=""[^""]*width""[^>]*>").Value, "value"));
@@ -399,7 +381,7 @@ public class ServicesTests
         string gid = Sql($"SELECT giEvrakID FROM GidenEvrak WHERE gEvrakKonusu = '{konu}';");
         string ek = Sql($"SELECT ekID FROM gxDosyaEkleri WHERE gxEvrakID = {gid} AND rc_type = 3 AND dosyaAdi = 'klip.mp4';");
         using var a = Admin();
-        string sid = SessionId(a);
+        string sid = a.SessionId;
         a.Get($"prepareFile.ashx?@=3&@@={gid}&@@@={ek}&@@@@={Sha("3" + gid + ek + sid + "fl#*dl1g_")}");
         string link = WebUtility.HtmlDecode(Regex.Match(a.Html, @"videoFile\.ashx\?[^""]*").Value);
         Assert.Equal(Convert.ToBase64String(video), Convert.ToBase64String(a.Get(link).Html.Select(c => (byte)c).ToArray()));

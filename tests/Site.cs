@@ -6,6 +6,7 @@ public class Site : IDisposable
 {
     public static readonly Uri Root = new Uri("http://127.0.0.1:8080/");
     readonly HttpClient http;
+    readonly CookieContainer cookies = new CookieContainer();
 
     public Uri Url { get; private set; }
     public string Html { get; private set; } = "";
@@ -13,8 +14,29 @@ public class Site : IDisposable
 
     public Site()
     {
-        http = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = true })
+        http = new HttpClient(new HttpClientHandler { CookieContainer = cookies, AllowAutoRedirect = true })
         { BaseAddress = Root, Timeout = TimeSpan.FromMinutes(3) };
+    }
+
+    // The site's own client (with its cookies), for service calls and downloads.
+    public HttpClient Http => http;
+
+    // The session id: the links the pages sign carry a hash of it.
+    public string SessionId => cookies.GetCookies(Root)["ASP.NET_SessionId"].Value;
+
+    // Puts in place, through psql, what a host or an earlier job leaves in the database.
+    public static string Sql(string sql)
+    {
+        var p = new System.Diagnostics.ProcessStartInfo("psql", "-h 127.0.0.1 -p 5433 -U edys -d edys -v ON_ERROR_STOP=1 -tAq")
+        { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+        p.Environment["PGPASSWORD"] = "edys";
+        using var pr = System.Diagnostics.Process.Start(p);
+        pr.StandardInput.Write("SET search_path = dbo, public;\n" + sql);
+        pr.StandardInput.Close();
+        string o = pr.StandardOutput.ReadToEnd(), e = pr.StandardError.ReadToEnd();
+        pr.WaitForExit();
+        Assert.True(pr.ExitCode == 0, e);
+        return o.Trim();
     }
 
     public Site Get(string page) => Read(http.GetAsync(page).Result);

@@ -341,7 +341,7 @@ public class WorkspaceTests
         var (_, s) = Member();
         using (s)
         {
-            var http = (HttpClient)typeof(Site).GetField("http", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(s);
+            var http = s.Http;
             string Upload(string file, byte[] body)
             {
                 s.Get("ImgUpload.aspx");

@@ -4,7 +4,7 @@ SET search_path = dbo, public;
 -- Sign-in: -1 unknown user or wrong password, -2 IP not allowed or blocked after 5 failed attempts,
 -- -3 account closed, -4 outside the validity period, 0 password must be changed, else the user id.
 -- xp1/xp2: e-signature token (national id + SHA1 of it and the day); ldap: SHA1 of name and day after a directory sign-in.
-CREATE FUNCTION dbo.iLoginLog(userIP varchar, userName varchar, userPass varchar,
+CREATE OR REPLACE FUNCTION dbo.iLoginLog(userIP varchar, userName varchar, userPass varchar,
   xp1 bigint DEFAULT NULL, xp2 varchar DEFAULT NULL, ldap varchar DEFAULT NULL, ldap_edys_pwd boolean DEFAULT false)
 RETURNS integer LANGUAGE plpgsql AS $$
 DECLARE
@@ -44,13 +44,19 @@ BEGIN
   RETURN r;
 END $$;
 
--- E-signature token: the user name of the open account whose national id is tcno (rgx must carry the same id).
-CREATE FUNCTION dbo.cUsersTcno(tcno bigint, rgx varchar) RETURNS varchar LANGUAGE sql AS $$
-  SELECT coalesce((SELECT u.username FROM dbo.Users u
-                   WHERE u.tcno = cUsersTcno.tcno AND trim(rgx) = cUsersTcno.tcno::text AND u.useron), '');
-$$;
+-- Card sign-in: tcno is the national id the card proved, rgx the sign-in token id that elogin_applet had issued
+-- (es_xParameters, record_type 2). An unused token is spent on the open account with that id: its user name, else ''.
+CREATE OR REPLACE FUNCTION dbo.cUsersTcno(tcno bigint, rgx varchar) RETURNS varchar LANGUAGE plpgsql AS $$
+DECLARE u dbo.Users;
+BEGIN
+  SELECT * INTO u FROM dbo.Users x WHERE x.tcno = cUsersTcno.tcno AND x.useron AND NOT x.silindi ORDER BY x.urid LIMIT 1;
+  IF NOT FOUND THEN RETURN ''; END IF;
+  UPDATE dbo.es_xParameters p SET urid = u.urid, rstatus = 1
+  WHERE p.rowguid = trim(cUsersTcno.rgx) AND p.record_type = 2 AND p.rstatus = 0;
+  RETURN CASE WHEN FOUND THEN u.username ELSE '' END;
+END $$;
 
-CREATE FUNCTION dbo.getusrBlg(urid integer)
+CREATE OR REPLACE FUNCTION dbo.getusrBlg(urid integer)
 RETURNS TABLE(urid integer, kurum_ID integer, sb_ID integer, USRType integer, namesurname varchar, utitle varchar,
   anaKalemUyesi boolean, anakalemID integer, subekalemID integer, LastLoginDt timestamp, izinliyim boolean, vrsbrm integer,
   gievrnos smallint, menuStyle smallint, list_only boolean, digiOn boolean, digiSignCheck boolean, sndMsgAfterChk boolean,
@@ -67,40 +73,40 @@ LANGUAGE sql STABLE AS $$
   FROM dbo.Users u WHERE u.urid = getusrBlg.urid;
 $$;
 
-CREATE FUNCTION dbo.uLastLogin(urid integer) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION dbo.uLastLogin(urid integer) RETURNS void LANGUAGE sql AS $$
   UPDATE dbo.Users SET LastLoginDt = now() WHERE Users.urid = uLastLogin.urid;
 $$;
 
 -- Back from leave: confirmed with name and password; the deputy is released.
-CREATE FUNCTION dbo.uUsers7(username varchar, userpwd varchar, userIP varchar DEFAULT '') RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION dbo.uUsers7(username varchar, userpwd varchar, userIP varchar DEFAULT '') RETURNS void LANGUAGE sql AS $$
   UPDATE dbo.Users SET izinliyim = false, proxyusrid = -1
   WHERE lower(Users.username) = lower(uUsers7.username) AND userpassword = userpwd;
 $$;
 
 -- Active groups (on, in their validity period, with a permission template) that the user belongs to.
-CREATE FUNCTION dbo.UserActiveGroups(usrId integer) RETURNS SETOF dbo.UserGroups LANGUAGE sql STABLE AS $$
+CREATE OR REPLACE FUNCTION dbo.UserActiveGroups(usrId integer) RETURNS SETOF dbo.UserGroups LANGUAGE sql STABLE AS $$
   SELECT g.* FROM dbo.UserGroups g JOIN dbo.User2UserGroups m ON m.grpId = g.groupId
   WHERE m.usrId = UserActiveGroups.usrId AND g.groupOn AND g.perms_template_id IS NOT NULL
     AND now() >= coalesce(g.groupExpration, '-infinity') AND now() <= coalesce(g.groupExprationEnd, 'infinity');
 $$;
 
-CREATE FUNCTION dbo.chkUserGroups2Many(UserID integer) RETURNS TABLE(many boolean) LANGUAGE sql STABLE AS $$
+CREATE OR REPLACE FUNCTION dbo.chkUserGroups2Many(UserID integer) RETURNS TABLE(many boolean) LANGUAGE sql STABLE AS $$
   SELECT EXISTS (SELECT 1 FROM dbo.UserActiveGroups(UserID));
 $$;
 
-CREATE FUNCTION dbo.sUserGroupsOn(UserID integer) RETURNS TABLE(groupId integer, groupName varchar) LANGUAGE sql STABLE AS $$
+CREATE OR REPLACE FUNCTION dbo.sUserGroupsOn(UserID integer) RETURNS TABLE(groupId integer, groupName varchar) LANGUAGE sql STABLE AS $$
   SELECT g.groupId, g.groupName FROM dbo.UserActiveGroups(UserID) g ORDER BY g.groupName;
 $$;
 
 -- 0: own rights; the group's permission template id; -2: not an active group of the user.
-CREATE FUNCTION dbo.cUserGroup2Perms(usrId integer, grpId integer) RETURNS integer LANGUAGE sql STABLE AS $$
+CREATE OR REPLACE FUNCTION dbo.cUserGroup2Perms(usrId integer, grpId integer) RETURNS integer LANGUAGE sql STABLE AS $$
   SELECT CASE WHEN grpId = 0 THEN 0
     ELSE coalesce((SELECT g.perms_template_id FROM dbo.UserActiveGroups(usrId) g WHERE g.groupId = grpId), -2) END;
 $$;
 
 -- The 8 rights of one page: from the chosen group's template when grpPrmId > 0, else the user's own
 -- (a page that passes its own path "~/x.aspx" is looked up as "x.aspx").
-CREATE FUNCTION dbo.sUserPerms(UserID integer, grpPrmId integer DEFAULT 0, PageName varchar DEFAULT '')
+CREATE OR REPLACE FUNCTION dbo.sUserPerms(UserID integer, grpPrmId integer DEFAULT 0, PageName varchar DEFAULT '')
 RETURNS TABLE(idEnter boolean, idDetail boolean, idReport boolean, idIns boolean, idEdt boolean, idDel boolean, idSearch boolean, idPageLog boolean)
 LANGUAGE sql STABLE AS $$
   SELECT p.idEnter, p.idDetail, p.idReport, p.idIns, p.idEdt, p.idDel, p.idSearch, p.idPageLog
@@ -111,7 +117,7 @@ LANGUAGE sql STABLE AS $$
 $$;
 
 -- Menu: the pages the user may enter; col 0 is "name;" so that emenu's concatenation in hObj reads "a.aspx;b.aspx;".
-CREATE FUNCTION dbo.sUserPerms3(UserID integer, grpPrmId integer DEFAULT 0)
+CREATE OR REPLACE FUNCTION dbo.sUserPerms3(UserID integer, grpPrmId integer DEFAULT 0)
 RETURNS TABLE(PageKey varchar, PageTitle varchar) LANGUAGE sql STABLE AS $$
   SELECT (p.PageName || ';')::varchar, p.PageTitle FROM dbo.Pages p
   WHERE CASE WHEN coalesce(grpPrmId, 0) > 0
@@ -120,13 +126,13 @@ RETURNS TABLE(PageKey varchar, PageTitle varchar) LANGUAGE sql STABLE AS $$
   ORDER BY p.menuOrder, p.PageName;
 $$;
 
-CREATE FUNCTION dbo.sUserShortcuts(usrid integer) RETURNS TABLE(PageTitle varchar, PageName varchar) LANGUAGE sql STABLE AS $$
+CREATE OR REPLACE FUNCTION dbo.sUserShortcuts(usrid integer) RETURNS TABLE(PageTitle varchar, PageName varchar) LANGUAGE sql STABLE AS $$
   SELECT p.PageTitle, p.PageName FROM dbo.UserShortcuts s JOIN dbo.Pages p ON p.PageName = s.PageName
   WHERE s.urid = usrid ORDER BY p.PageTitle;
 $$;
 
 -- Announcements to everyone (recordType -1) or to the user's branch (3): institutional list.
-CREATE FUNCTION dbo.sDuyurular(usrID integer) RETURNS TABLE(rid integer, kayittarihi timestamp, baslik varchar) LANGUAGE sql STABLE AS $$
+CREATE OR REPLACE FUNCTION dbo.sDuyurular(usrID integer) RETURNS TABLE(rid integer, kayittarihi timestamp, baslik varchar) LANGUAGE sql STABLE AS $$
   SELECT d.rid, d.kayittarihi, d.baslik FROM dbo.duyurular d, dbo.Users u
   WHERE u.urid = usrID AND d.kurum_ID = u.kurum_ID AND NOT d.iptal
     AND EXISTS (SELECT 1 FROM dbo.duyurular2x x WHERE x.masterID = d.rid
@@ -135,7 +141,7 @@ CREATE FUNCTION dbo.sDuyurular(usrID integer) RETURNS TABLE(rid integer, kayitta
 $$;
 
 -- Announcements addressed to the user (1) or to one of the user's units (2): personal list.
-CREATE FUNCTION dbo.sDuyurular4(usrID integer) RETURNS TABLE(rid integer, kayittarihi timestamp, baslik varchar) LANGUAGE sql STABLE AS $$
+CREATE OR REPLACE FUNCTION dbo.sDuyurular4(usrID integer) RETURNS TABLE(rid integer, kayittarihi timestamp, baslik varchar) LANGUAGE sql STABLE AS $$
   SELECT d.rid, d.kayittarihi, d.baslik FROM dbo.duyurular d
   WHERE NOT d.iptal AND EXISTS (SELECT 1 FROM dbo.duyurular2x x WHERE x.masterID = d.rid
     AND ((x.recordType = 1 AND x.recordID = usrID)
@@ -144,7 +150,7 @@ CREATE FUNCTION dbo.sDuyurular4(usrID integer) RETURNS TABLE(rid integer, kayitt
 $$;
 
 -- Open tasks of the user (first 10): title, detail, due date, id, days left, priority image.
-CREATE FUNCTION dbo.sgorevler1(u_rid integer, utp integer DEFAULT 0)
+CREATE OR REPLACE FUNCTION dbo.sgorevler1(u_rid integer, utp integer DEFAULT 0)
 RETURNS TABLE(gorevbaslik varchar, gorevdetay text, bitis_trh timestamp, gorevID integer, kalan integer, resim varchar)
 LANGUAGE sql STABLE AS $$
   SELECT g.gorevbaslik, g.gorevdetay, g.bitis_trh, g.gorevID, (g.bitis_trh::date - current_date), coalesce(o.resim, 'remind')
@@ -154,7 +160,7 @@ LANGUAGE sql STABLE AS $$
 $$;
 
 -- Open tasks past their due date (first 10): the same columns, days passed in col 4.
-CREATE FUNCTION dbo.sgorevler1x(u_rid integer, utp integer DEFAULT 0)
+CREATE OR REPLACE FUNCTION dbo.sgorevler1x(u_rid integer, utp integer DEFAULT 0)
 RETURNS TABLE(gorevbaslik varchar, gorevdetay text, bitis_trh timestamp, gorevID integer, gecen integer, resim varchar)
 LANGUAGE sql STABLE AS $$
   SELECT g.gorevbaslik, g.gorevdetay, g.bitis_trh, g.gorevID, (current_date - g.bitis_trh::date), coalesce(o.resim, 'remind')
@@ -164,7 +170,7 @@ LANGUAGE sql STABLE AS $$
 $$;
 
 -- Groups of followed documents with the count of open follow-ups whose reminder is ahead (x: already passed).
-CREATE FUNCTION dbo.sTakipEttigimEvrGrp1(u_rid integer, utp integer DEFAULT 0)
+CREATE OR REPLACE FUNCTION dbo.sTakipEttigimEvrGrp1(u_rid integer, utp integer DEFAULT 0)
 RETURNS TABLE(grupid integer, evrakgrubu varchar, adet bigint) LANGUAGE sql STABLE AS $$
   SELECT t.grupid, coalesce(g.evrakgrubu, 'Grupsuz')::varchar, count(*)
   FROM dbo.TakipEttigimEvr t LEFT JOIN dbo.TakipEttigimEvrGruplari g ON g.rid = t.grupid
@@ -172,7 +178,7 @@ RETURNS TABLE(grupid integer, evrakgrubu varchar, adet bigint) LANGUAGE sql STAB
   GROUP BY t.grupid, g.evrakgrubu ORDER BY 2;
 $$;
 
-CREATE FUNCTION dbo.sTakipEttigimEvrGrp1x(u_rid integer, utp integer DEFAULT 0)
+CREATE OR REPLACE FUNCTION dbo.sTakipEttigimEvrGrp1x(u_rid integer, utp integer DEFAULT 0)
 RETURNS TABLE(grupid integer, evrakgrubu varchar, adet bigint) LANGUAGE sql STABLE AS $$
   SELECT t.grupid, coalesce(g.evrakgrubu, 'Grupsuz')::varchar, count(*)
   FROM dbo.TakipEttigimEvr t LEFT JOIN dbo.TakipEttigimEvrGruplari g ON g.rid = t.grupid
@@ -180,7 +186,7 @@ RETURNS TABLE(grupid integer, evrakgrubu varchar, adet bigint) LANGUAGE sql STAB
   GROUP BY t.grupid, g.evrakgrubu ORDER BY 2;
 $$;
 
-CREATE FUNCTION dbo.iExceptions(userID integer DEFAULT -1, sb_ID integer DEFAULT -1, userIP varchar DEFAULT '',
+CREATE OR REPLACE FUNCTION dbo.iExceptions(userID integer DEFAULT -1, sb_ID integer DEFAULT -1, userIP varchar DEFAULT '',
   exProc varchar DEFAULT '', exCode integer DEFAULT 0, exMsg varchar DEFAULT '', exDetail varchar DEFAULT '', recordType integer DEFAULT 1)
 RETURNS void LANGUAGE sql AS $$
   INSERT INTO dbo.Exceptions (userID, sb_ID, userIP, exProc, exCode, exMsg, exDetail, recordType)
@@ -189,7 +195,7 @@ RETURNS void LANGUAGE sql AS $$
 $$;
 
 -- Start-panel notices: what waits for the user (text, page). onay_tip_id of a forwarding: 1 waiting for approval, 2 approved.
-CREATE FUNCTION dbo.getUyarilar(u_rid integer, utp integer DEFAULT 0) RETURNS TABLE(uyari varchar, sayfa varchar) LANGUAGE sql STABLE AS $$
+CREATE OR REPLACE FUNCTION dbo.getUyarilar(u_rid integer, utp integer DEFAULT 0) RETURNS TABLE(uyari varchar, sayfa varchar) LANGUAGE sql STABLE AS $$
   SELECT (n || ' ' || t)::varchar, p::varchar FROM (
     SELECT 1 o, (SELECT count(*) FROM dbo.geHavaleUsr x JOIN dbo.geHavale h ON h.gehid1 = x.gehid1
                  WHERE x.HavaleUsr AND x.havaleID = $1 AND NOT x.okundu AND NOT x.iptal AND NOT h.iptal AND h.onay_tip_id = 2) n,
@@ -212,7 +218,7 @@ CREATE FUNCTION dbo.getUyarilar(u_rid integer, utp integer DEFAULT 0) RETURNS TA
 $$;
 
 -- Sign-out: the user's favourite folders become the 20 folders most used in the documents the user registered.
-CREATE FUNCTION dbo.uKlasorler2(urid integer) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION dbo.uKlasorler2(urid integer) RETURNS void LANGUAGE sql AS $$
   DELETE FROM dbo.KlasorlerFvr WHERE KlasorlerFvr.urid = $1;
   INSERT INTO dbo.KlasorlerFvr (urid, konuID, kullanim)
   SELECT $1, d.konuID, count(*) FROM (
@@ -223,7 +229,7 @@ CREATE FUNCTION dbo.uKlasorler2(urid integer) RETURNS void LANGUAGE sql AS $$
 $$;
 
 -- Who holds the lock on a document ('' when nobody).
-CREATE FUNCTION dbo.cGxEvrakKilit(mrid integer, etur integer) RETURNS varchar LANGUAGE sql STABLE AS $$
+CREATE OR REPLACE FUNCTION dbo.cGxEvrakKilit(mrid integer, etur integer) RETURNS varchar LANGUAGE sql STABLE AS $$
   SELECT coalesce((SELECT u.namesurname || ' (' || u.username || ')' FROM dbo.LockedDocuments l JOIN dbo.Users u ON u.urid = l.usrid
     WHERE l.gxEvrakID = $1 AND l.rc_type = $2 AND (l.toxDate IS NULL OR l.toxDate >= now()) ORDER BY l.rclockId DESC LIMIT 1), '')::varchar;
 $$;

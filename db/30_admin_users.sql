@@ -244,7 +244,7 @@ CREATE OR REPLACE FUNCTION dbo.usrOnyEvrak(urid integer) RETURNS integer LANGUAG
   WHERE a.usr_id = $1 AND a.onay_tip_id = 0 AND g.eiptal = 0 AND g.ebitti = 0;
 $$;
 CREATE OR REPLACE FUNCTION dbo.usrOnyHavale(urid integer) RETURNS integer LANGUAGE sql STABLE AS $$
-  SELECT count(*)::integer FROM dbo.geHavale h WHERE h.OnayUsrID = $1 AND h.onay_tip_id = 0 AND NOT h.iptal;
+  SELECT count(*)::integer FROM dbo.geHavale h WHERE h.OnayUsrID = $1 AND h.onay_tip_id = 1 AND NOT h.iptal;
 $$;
 
 CREATE OR REPLACE FUNCTION dbo.sUsers10(urid integer, chkOnayEvrak boolean DEFAULT true)
@@ -704,7 +704,7 @@ BEGIN
   UPDATE dbo.sbcnf c SET yoneticiID = t WHERE c.yoneticiID = s AND (uUsers2Users.TeslimSubeId <= 0 OR c.sbID = uUsers2Users.TeslimSubeId);
   -- approvals and forwardings waiting for the source
   UPDATE dbo.gi2usr2onay2 a SET usr_id = t WHERE a.usr_id = s AND a.onay_tip_id = 0;
-  UPDATE dbo.geHavale h SET OnayUsrID = t WHERE h.OnayUsrID = s AND h.onay_tip_id = 0 AND NOT h.iptal;
+  UPDATE dbo.geHavale h SET OnayUsrID = t WHERE h.OnayUsrID = s AND h.onay_tip_id = 1 AND NOT h.iptal;
   UPDATE dbo.geHavaleUsr h SET havaleID = t WHERE h.HavaleUsr AND h.havaleID = s AND NOT h.okundu AND NOT h.iptal;
   UPDATE dbo.Kalem2User k SET u_rid = t WHERE k.u_rid = s AND NOT k.Okundu;
   UPDATE dbo.Taslak2User x SET u_rid = t WHERE x.u_rid = s

@@ -9,7 +9,7 @@ SET search_path = dbo, public;
 
 -- ---------- helpers ----------
 
--- May user u see incoming document gid (arsiv: a_GelenEvrak)? NULL when there is no such document.
+-- May user u see incoming document gid (arsiv: a_GelenEvrak)? NULL when there is no such document, false when the user matches nothing.
 CREATE OR REPLACE FUNCTION dbo.geGorebilir(gid integer, u integer, arsiv boolean) RETURNS boolean LANGUAGE plpgsql STABLE AS $$
 DECLARE g dbo.GelenEvrak; ut integer;
 BEGIN
@@ -17,7 +17,7 @@ BEGIN
   ELSE SELECT * INTO g FROM dbo.GelenEvrak WHERE geEvrakID = gid; END IF;
   IF NOT FOUND THEN RETURN NULL; END IF;
   SELECT USRType INTO ut FROM dbo.Users WHERE urid = u;
-  RETURN ut = 1 OR u IN (g.ekleyenKullaniciID, coalesce(g.vklusr, 0), coalesce(g.onayUsr2, 0))
+  RETURN coalesce(ut = 1 OR u IN (g.ekleyenKullaniciID, coalesce(g.vklusr, 0), coalesce(g.onayUsr2, 0))
     OR EXISTS (SELECT 1 FROM dbo.Users2Department d WHERE d.u_rid = u AND d.department_id IN (g.sube_ID, coalesce(g.msube_ID, 0)))
     OR EXISTS (SELECT 1 FROM dbo.geHavaleUsr h WHERE h.geEvrakID = gid AND NOT h.iptal
                AND ((h.HavaleUsr AND (h.havaleID = u OR EXISTS (SELECT 1 FROM dbo.Users x WHERE x.urid = h.havaleID AND x.proxyusrid = u)))
@@ -25,7 +25,7 @@ BEGIN
     OR EXISTS (SELECT 1 FROM dbo.geHavale h WHERE h.geEvrakID = gid AND (h.EkleyenUsrID = u OR h.OnayUsrID = u))
     OR EXISTS (SELECT 1 FROM dbo.Kalem2User k WHERE k.geEvrakID = gid AND k.u_rid = u)
     OR EXISTS (SELECT 1 FROM dbo.EvrakPaylas p WHERE p.gxEvrakID = gid AND p.rc_type = CASE WHEN arsiv THEN 1 ELSE 0 END AND p.u_rid = u)
-    OR EXISTS (SELECT 1 FROM dbo.TopicPerms t WHERE t.konuID = g.konuID AND t.usrId = u AND NOT t.isgroup);
+    OR EXISTS (SELECT 1 FROM dbo.TopicPerms t WHERE t.konuID = g.konuID AND t.usrId = u AND NOT t.isgroup), false);
 END $$;
 
 -- "name, title" of a user.

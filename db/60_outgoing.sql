@@ -67,13 +67,13 @@ BEGIN
   ELSE SELECT * INTO g FROM dbo.GidenEvrak WHERE giEvrakID = gid; END IF;
   IF NOT FOUND THEN RETURN NULL; END IF;
   SELECT USRType INTO ut FROM dbo.Users WHERE urid = u;
-  RETURN ut = 1 OR u IN (g.usr_id, g.ekleyenKullaniciID, g.to_usr_id, g.usr_id2, g.vklusr)
+  RETURN coalesce(ut = 1 OR u IN (g.usr_id, g.ekleyenKullaniciID, g.to_usr_id, g.usr_id2, g.vklusr)
     OR EXISTS (SELECT 1 FROM dbo.gi2usr2onay2 s WHERE s.giEvrakID = gid AND s.usr_id = u)
     OR EXISTS (SELECT 1 FROM dbo.Users2Department d WHERE d.u_rid = u AND d.department_id IN (g.sube_ID, g.kayitbrm))
     OR EXISTS (SELECT 1 FROM dbo.Giden2Sube s WHERE s.giEvrakID = gid AND ((s.gTipi = 3 AND s.gYerID = u)
                OR (s.gTipi = 0 AND EXISTS (SELECT 1 FROM dbo.Users2Department d WHERE d.u_rid = u AND d.department_id = s.gYerID))))
     OR EXISTS (SELECT 1 FROM dbo.EvrakPaylas p WHERE p.gxEvrakID = gid AND p.rc_type = CASE WHEN arsiv THEN 2 ELSE 3 END AND p.u_rid = u)
-    OR EXISTS (SELECT 1 FROM dbo.TopicPerms t WHERE t.konuID = g.konuID AND t.usrId = u AND NOT t.isgroup);
+    OR EXISTS (SELECT 1 FROM dbo.TopicPerms t WHERE t.konuID = g.konuID AND t.usrId = u AND NOT t.isgroup), false);
 END $$;
 
 -- ---------- compose (gidenevrak_yeni, Word add-in) ----------
@@ -762,35 +762,42 @@ $$;
 
 -- ---------- pickers and lookups of the letter forms ----------
 
--- Issuing units of a user: his units (value id;0) and, with lstvkl, the units of the users he stands in for
+-- The external client's user (ExEdysWebService.getEvrakNo): the id of the open account with this name and
+-- password hash, -2 when there is none.
+CREATE OR REPLACE FUNCTION dbo.sUsers16(username varchar, userpwd varchar) RETURNS integer LANGUAGE sql STABLE AS $$
+  SELECT coalesce((SELECT u.urid FROM dbo.Users u WHERE lower(u.username) = lower($1) AND u.userpassword = $2 AND u.useron AND NOT u.silindi), -2);
+$$;
+
+-- Issuing units of a user (urid; when it is not positive, the external client's username/userpwd): his units (value id;0) and, with lstvkl, the units of the users he stands in for
 -- as a deputy allowed to write outgoing letters (value id;that user).
 CREATE OR REPLACE FUNCTION dbo.sEvrakCikisKalemi(urid integer, lstvkl boolean DEFAULT false, username varchar DEFAULT NULL, userpwd varchar DEFAULT NULL)
 RETURNS TABLE(id varchar, ad varchar, vklusr integer) LANGUAGE sql STABLE AS $$
+  WITH me AS (SELECT CASE WHEN $1 > 0 THEN $1 ELSE dbo.sUsers16($3, $4) END u)
   SELECT x.id::varchar, x.ad, x.v FROM (
     SELECT t.id, t.name ad, 0 v, t.kalem OR t.anakalem k FROM dbo.Users2Department d JOIN dbo.dfTree t ON t.id = d.department_id
-    WHERE d.u_rid = $1 AND t.recStatus = 1 AND t.parentId IS NOT NULL
+    WHERE d.u_rid = (SELECT u FROM me) AND t.recStatus = 1 AND t.parentId IS NOT NULL
     UNION ALL
     SELECT t.id, (t.name || ' (' || v.namesurname || ' adına)')::varchar, v.urid, t.kalem OR t.anakalem
     FROM dbo.Users v JOIN dbo.Users2Department d ON d.u_rid = v.urid JOIN dbo.dfTree t ON t.id = d.department_id
-    WHERE coalesce($2, false) AND v.proxyusrid = $1 AND v.izinliyim AND v.pxusr_ygi_ev AND t.recStatus = 1) x
+    WHERE coalesce($2, false) AND v.proxyusrid = (SELECT u FROM me) AND v.izinliyim AND v.pxusr_ygi_ev AND t.recStatus = 1) x
   ORDER BY x.v, x.k DESC, x.ad;
 $$;
 
--- Approvers a user may send to (value urid;0): himself and the users of his units; with useUser2A also the
+-- Approvers a user (urid, or username/userpwd as above) may send to (value urid;0): himself and the users of his units; with useUser2A also the
 -- titles he may sign under for someone else (value -100 - Users2A_ID). imyself false leaves the user out.
 CREATE OR REPLACE FUNCTION dbo.sEvrakOnaycilar(urid integer, useUser2A boolean DEFAULT false, imyself boolean DEFAULT true,
   username varchar DEFAULT NULL, userpwd varchar DEFAULT NULL)
 RETURNS TABLE(urid varchar, namesurname varchar, usr2 integer) LANGUAGE sql STABLE AS $$
-  SELECT x.id::varchar, x.ad, 0 FROM (
+  SELECT x.id::varchar, x.ad, 0 FROM (SELECT CASE WHEN $1 > 0 THEN $1 ELSE dbo.sUsers16($4, $5) END me) m, LATERAL (
     SELECT u.urid id, (u.namesurname || CASE WHEN u.title <> '' THEN ' - ' || u.title ELSE '' END
-             || CASE WHEN u.izinliyim THEN ' (izinli)' ELSE '' END)::varchar ad, CASE WHEN u.urid = $1 THEN 0 ELSE 1 END o
+             || CASE WHEN u.izinliyim THEN ' (izinli)' ELSE '' END)::varchar ad, CASE WHEN u.urid = m.me THEN 0 ELSE 1 END o
     FROM dbo.Users u
-    WHERE u.useron AND NOT u.silindi AND ((u.urid = $1 AND coalesce($3, true))
-      OR (u.urid <> $1 AND EXISTS (SELECT 1 FROM dbo.Users2Department a JOIN dbo.Users2Department b ON b.department_id = a.department_id
-                                   WHERE a.u_rid = $1 AND b.u_rid = u.urid)))
+    WHERE u.useron AND NOT u.silindi AND ((u.urid = m.me AND coalesce($3, true))
+      OR (u.urid <> m.me AND EXISTS (SELECT 1 FROM dbo.Users2Department a JOIN dbo.Users2Department b ON b.department_id = a.department_id
+                                   WHERE a.u_rid = m.me AND b.u_rid = u.urid)))
     UNION ALL
     SELECT -100 - a.Users2A_ID, (a.title || ' (' || coalesce(o.namesurname, '') || ' adına)')::varchar, 2
-    FROM dbo.User2A a LEFT JOIN dbo.Users o ON o.urid = a.usrID WHERE coalesce($2, false) AND a.toUserID = $1) x
+    FROM dbo.User2A a LEFT JOIN dbo.Users o ON o.urid = a.usrID WHERE coalesce($2, false) AND a.toUserID = m.me) x
   ORDER BY x.o, x.ad;
 $$;
 
@@ -857,9 +864,10 @@ CREATE OR REPLACE FUNCTION dbo.sUsers2Dep3(urid integer) RETURNS TABLE(departmen
   SELECT t.id, t.name FROM dbo.Users2Department d JOIN dbo.dfTree t ON t.id = d.department_id WHERE d.u_rid = $1 ORDER BY t.name;
 $$;
 
--- Pin titles of a user (the pin dialog's %titleN placeholders).
+-- Pin titles 1-7 of a user (the pin dialog's %titleN placeholders), "Belirteç N" for a pin he hasn't named.
 CREATE OR REPLACE FUNCTION dbo.sgxEvrak_Flags_Title(UserID integer) RETURNS TABLE(Flag_ID smallint, Flag_Title varchar) LANGUAGE sql STABLE AS $$
-  SELECT t.Flag_ID, t.Flag_Title FROM dbo.gxEvrak_Flags_Title t WHERE t.usrid = $1 ORDER BY t.Flag_ID;
+  SELECT n::smallint, coalesce(t.Flag_Title, 'Belirteç ' || n)::varchar FROM generate_series(1, 7) n
+  LEFT JOIN dbo.gxEvrak_Flags_Title t ON t.usrid = $1 AND t.Flag_ID = n ORDER BY n;
 $$;
 
 -- The user's favourite-document groups.
@@ -1064,12 +1072,6 @@ $$;
 -- Next outgoing number of a branch (what the next approval would give).
 CREATE OR REPLACE FUNCTION dbo.getLGINoTest(subeID integer) RETURNS integer LANGUAGE sql STABLE AS $$
   SELECT coalesce(CASE WHEN EXISTS (SELECT 1 FROM dbo.dfTree t WHERE t.id = $1) THEN dbo.giNextNo($1) END, -1);
-$$;
-
--- The external client's user (ExEdysWebService.getEvrakNo): the id of the open account with this name and
--- password hash, -2 when there is none.
-CREATE OR REPLACE FUNCTION dbo.sUsers16(username varchar, userpwd varchar) RETURNS integer LANGUAGE sql STABLE AS $$
-  SELECT coalesce((SELECT u.urid FROM dbo.Users u WHERE lower(u.username) = lower($1) AND u.userpassword = $2 AND u.useron AND NOT u.silindi), -2);
 $$;
 
 -- ---------- compose from another document, a reply or a draft ----------

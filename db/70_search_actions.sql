@@ -994,11 +994,12 @@ BEGIN
   RETURN 1;
 END $$;
 
--- Sent-mail log of the settings (cnfId below 1: every setting).
+-- Sent-mail log of the settings (cnfId below 1: every setting); col 0 "master,record" is the reset button's argument.
+DROP FUNCTION IF EXISTS dbo.sSmsEmail2Email(boolean, boolean, integer, integer), dbo.epostalar(boolean, boolean, integer);
 CREATE OR REPLACE FUNCTION dbo.epostalar(recdisable boolean, emlOk boolean, cnfId integer)
-RETURNS TABLE(SmsEmail_Rid integer, receiver1 varchar, emlAdres varchar, privateSubject varchar, usrblg varchar, evrak varchar,
+RETURNS TABLE(SmsEmail_Rid varchar, receiver1 varchar, emlAdres varchar, privateSubject varchar, usrblg varchar, evrak varchar,
   insDate timestamp, sendDate timestamp, tryCount smallint, emlOk boolean) LANGUAGE sql STABLE AS $$
-  SELECT s.SmsEmail_Rid, s.receiver1, s.emlAdres, s.privateSubject, dbo.usrBlg(s.usrid),
+  SELECT (s.master_id || ',' || s.SmsEmail_Rid)::varchar, s.receiver1, s.emlAdres, s.privateSubject, dbo.usrBlg(s.usrid),
          coalesce((SELECT b.evrakno || ' - ' || b.konu FROM dbo.gxBilgi(s.rc_type, s.gxEvrakID) b), '')::varchar,
          s.insDate, s.sendDate, s.tryCount, s.emlOk
   FROM dbo.SmsEmail2 s
@@ -1009,7 +1010,7 @@ $$;
 CREATE OR REPLACE FUNCTION dbo.rcSmsEmail2Email(recdisable boolean DEFAULT false, emlOk boolean DEFAULT true, cnfId integer DEFAULT 0)
 RETURNS integer LANGUAGE sql STABLE AS $$ SELECT count(*)::integer FROM dbo.epostalar($1, $2, $3); $$;
 CREATE OR REPLACE FUNCTION dbo.sSmsEmail2Email(recdisable boolean DEFAULT false, emlOk boolean DEFAULT true, cnfId integer DEFAULT 0, iprm integer DEFAULT 0)
-RETURNS TABLE(SmsEmail_Rid integer, receiver1 varchar, emlAdres varchar, privateSubject varchar, usrblg varchar, evrak varchar,
+RETURNS TABLE(SmsEmail_Rid varchar, receiver1 varchar, emlAdres varchar, privateSubject varchar, usrblg varchar, evrak varchar,
   insDate timestamp, sendDate timestamp, tryCount smallint, emlOk boolean)
 LANGUAGE sql STABLE AS $$ SELECT * FROM dbo.epostalar($1, $2, $3) OFFSET greatest(coalesce($4, 0), 0) LIMIT 20; $$;
 

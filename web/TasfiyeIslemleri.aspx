@@ -17,7 +17,7 @@
     <asp:MultiView ID="MultiView1" runat="server" ActiveViewIndex="0"><asp:View ID="MultiView1_View0" runat="server">
         <asp:DropDownList ID="drpAksiyon" runat="server" />
         <asp:DropDownList ID="drpBirim" runat="server" OnSelectedIndexChanged="drpBirim_SelectedIndexChanged" AutoPostBack="true" />
-        <asp:DropDownList ID="drpEturu" runat="server"><asp:ListItem Value="0">Gelen evrak</asp:ListItem><asp:ListItem Value="1">Giden evrak</asp:ListItem><asp:ListItem Value="2">Gelen evrak (arşiv)</asp:ListItem><asp:ListItem Value="3">Giden evrak (arşiv)</asp:ListItem></asp:DropDownList>
+        <asp:DropDownList ID="drpEturu" runat="server"><asp:ListItem Value="0">Gelen evrak</asp:ListItem><asp:ListItem Value="3">Giden evrak</asp:ListItem><asp:ListItem Value="1">Gelen evrak (arşiv)</asp:ListItem><asp:ListItem Value="2">Giden evrak (arşiv)</asp:ListItem></asp:DropDownList>
         <asp:DropDownList ID="drpTasfiyeler" runat="server" /></asp:View><asp:View ID="MultiView1_View1" runat="server">
         <asp:DropDownList ID="DropDownList1" runat="server"><asp:ListItem Value="0">Hemen</asp:ListItem><asp:ListItem Value="30">30 dakika sonra</asp:ListItem><asp:ListItem Value="60">60 dakika sonra</asp:ListItem></asp:DropDownList>
         <asp:DropDownList ID="drpOnaycilar" runat="server" />

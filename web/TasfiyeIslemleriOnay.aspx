@@ -14,7 +14,7 @@
     <asp:DropDownList ID="drpOnaycilar" runat="server" />
     <asp:Literal ID="Literal1" runat="server" />
     <asp:Button ID="btnOkay" runat="server" Text="Tamam" OnClick="btnOkay_Click" />
-    <asp:Button ID="btnCancel" runat="server" Text="İptal" />
+    <asp:Button ID="btnCancel" runat="server" Text="Reddet" OnClick="btnOkay_Click" />
     <asp:Button ID="btnReport1" runat="server" Text="Rapor 1" />
     <asp:Button ID="btnReport2" runat="server" Text="Rapor 2" />
     <div id="divToolbarMessage" runat="server"></div>

@@ -10,7 +10,7 @@
 <form id="form1" runat="server">
     <asp:Literal ID="lblerrr" runat="server" />
     <asp:DropDownList ID="drpBirim" runat="server" OnSelectedIndexChanged="drpBirim_SelectedIndexChanged" AutoPostBack="true" />
-    <asp:Button ID="btnyeni" runat="server" Text="Yeni" />
+    <asp:Button ID="btnyeni" runat="server" Text="Yeni" OnClientClick="tsfd1(''); return false;" />
     <asp:Button ID="btnyenile" runat="server" Text="Yenile" OnClick="btnyenile_Click" />
     <asp:Button ID="btnPrivate" runat="server" Text="btnPrivate" OnClick="btnPrivate_Click" />
     <asp:Button ID="btnTasfiye" runat="server" Text="btnTasfiye" OnClick="btnTasfiye_Click" />

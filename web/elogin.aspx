@@ -26,6 +26,7 @@
             <asp:ImageButton ID="Button5" runat="server" ImageUrl="images/btn_ebul.png" AlternateText="Evrak Bul" OnClick="btn_ebul_Click" />
             <asp:ImageButton ID="btndigi" runat="server" ImageUrl="images/btn_eimza.png" AlternateText="E-İmza ile Giriş" Visible="false" OnClick="btndigi_Click" />
         </p>
+        <p><a href="Elogin_reset.aspx">Şifremi unuttum</a></p>
         <asp:HiddenField ID="hf1" runat="server" />
         <asp:HiddenField ID="hf2" runat="server" />
         <asp:HiddenField ID="hfx" runat="server" />

@@ -13,6 +13,7 @@
     <ul id="mn">
         <li><a href="mmenu.aspx" target="frm1">Ana Sayfa</a></li>
         <li><span>Gelen Evrak</span><ul>
+            <li><a href="gelenevrak_yeni.aspx" target="frm1" data-p="gelenevrak.aspx">Yeni Gelen Evrak</a></li>
             <li><a href="gelenevrak.aspx" target="frm1" data-p="gelenevrak.aspx">Gelen Evraklar</a></li>
             <li><a href="gelenevrak.aspx?@=2" target="frm1" data-p="gelenevrak_arsiv.aspx">Gelen Evrak Arşivi</a></li>
             <li><a href="evrakara_gelen.aspx" target="frm1" data-p="gelenevrak.aspx">Gelen Evrak Ara</a></li>
@@ -63,10 +64,16 @@
             <li><a href="kullanici_ayarlari.aspx" target="frm1">Ayarlarım</a></li>
             <li><a href="kullanici_kisayollari.aspx" target="frm1">Kısayollarım</a></li>
             <li><a href="gie_sablonlar_kisisel.aspx" target="frm1">Kişisel Şablonlarım</a></li>
+            <li><a href="gorevler.aspx?@=1" target="frm1">Görevlerim</a></li>
             <li><a href="gorevyeni.aspx" target="frm1">Yeni Görev</a></li>
+            <li><a href="msg_yeni.aspx" target="frm1">Yeni Mesaj</a></li>
             <li><a href="msg_giden.aspx" target="frm1">Gönderdiğim Mesajlar</a></li>
             <li><a href="msg_bul.aspx" target="frm1">Mesaj Ara</a></li>
             <li><a href="duyurular_tum.aspx" target="frm1">Tüm Duyurular</a></li>
+            <li><a href="ImgUpload.aspx" target="frm1">Resim Yükle</a></li>
+            <li><a href="ImgList.aspx" target="frm1">Resimlerim</a></li>
+            <li><a href="hata_raporla.aspx" target="frm1">Hata Bildir</a></li>
+            <li><a href="yenifikir.aspx" target="frm1">Yeni Fikir</a></li>
         </ul></li>
         <li><span>Tanımlar</span><ul>
             <li><a href="dolapklasor.aspx" target="frm1" data-p="dolapklasor.aspx">Dosya Planı</a></li>
@@ -82,8 +89,9 @@
             <li><a href="BarkodAyarlari.aspx" target="frm1" data-p="BarkodAyarlari.aspx">Barkod Ayarları</a></li>
             <li><a href="BarkodAyarlari_seri.aspx" target="frm1">Seri Barkod Yazdır</a></li>
             <li><a href="DosyaUzantilari.aspx" target="frm1">Dosya Uzantıları</a></li>
-            <li><a href="duyurular.aspx" target="frm1" data-p="duyurular.aspx">Duyuru Yönetimi</a></li>
-            <li><a href="duyuru_yeni.aspx" target="frm1">Yeni Duyuru</a></li>
+            <%-- No page serves duyurular.aspx (duyurular_tum.aspx only lists and shows announcements; nothing links to
+                 duyuru_duzelt.aspx): the "duyurular.aspx" permission is the one duyuru_yeni.aspx checks. --%>
+            <li><a href="duyuru_yeni.aspx" target="frm1" data-p="duyurular.aspx">Yeni Duyuru</a></li>
         </ul></li>
         <li><span>Kullanıcılar</span><ul>
             <li><a href="kullanicilar.aspx" target="frm1" data-p="kullanicilar.aspx">Kullanıcılar</a></li>
@@ -96,7 +104,8 @@
             <li><a href="yetki_sablonlari.aspx" target="frm1" data-p="yetki_sablonlari.aspx">Yetki Şablonları</a></li>
         </ul></li>
         <li><span>Sistem</span><ul>
-            <li><a href="sube_tanimlari.aspx" target="frm1" data-p="sube_tanimlari.aspx">Şube Tanımları</a></li>
+            <%-- sube_tanimlari.aspx has no page: sube_ayarlari.aspx lists the branches when opened with no keys. --%>
+            <li><a href="sube_ayarlari.aspx" target="frm1" data-p="sube_tanimlari.aspx">Şube Tanımları</a></li>
             <li><a href="sube_ayarlari.aspx" target="frm1" data-p="sube_ayarlari.aspx">Şube Ayarları</a></li>
             <li><a href="SmsEmailCnf.aspx" target="frm1" data-p="SmsEmailCnf.aspx">E-posta Ayarları</a></li>
             <li><a href="Sms_Cnf.aspx" target="frm1">SMS Ayarları</a></li>
@@ -111,6 +120,7 @@
             <li><a href="servis_hareketleri_tasfiye.aspx" target="frm1" data-p="servis_hareketleri_tasfiye.aspx">Tasfiye Servisi</a></li>
             <li><a href="LoginLog.aspx" target="frm1" data-p="LoginLog.aspx">Giriş Kayıtları</a></li>
             <li><a href="Tblerr.aspx" target="frm1" data-p="Tblerr.aspx">Hata Kayıtları</a></li>
+            <li><a href="arama_hareketleri.aspx" target="frm1" data-p="arama_hareketleri.aspx">Arama Hareketleri</a></li>
             <li><a href="lisans_bilgileri.aspx" target="frm1">Lisans Bilgileri</a></li>
         </ul></li>
         <li id="Li85" runat="server"><a href="SelectUserGroups.aspx" target="_top">Grup Değiştir</a></li>

@@ -9,7 +9,7 @@
 <body>
 <form id="form1" runat="server">
     <asp:Button ID="btnSave" runat="server" Text="Kaydet" OnClick="btnSave_Click" />
-    <asp:GridView ID="GridView1" runat="server" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:HiddenField ID="idPin" runat="server" /><asp:TextBox ID="txtPin" runat="server" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
+    <asp:GridView ID="GridView1" runat="server" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:HiddenField ID="idPin" runat="server" Value='<%# Eval("Flag_ID") %>' /><asp:TextBox ID="txtPin" runat="server" Text='<%# Eval("Flag_Title") %>' /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
 </form>
 </body>
 </html>

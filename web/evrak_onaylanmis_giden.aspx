@@ -10,8 +10,7 @@
 <form id="form1" runat="server">
     <asp:Literal ID="lblerrr" runat="server" />
     <asp:Button ID="btnyenile" runat="server" Text="Yenile" OnClick="btnyenile_Click" />
-    <asp:GridView ID="gw1" runat="server" AutoGenerateColumns="true" />
-    <asp:GridView ID="grdListe" runat="server" OnRowDataBound="grdListe_RowDataBound" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><img id="flGoster" runat="server" alt="" src="images/e.png" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
+    <asp:GridView ID="gw1" runat="server" OnRowDataBound="grdListe_RowDataBound" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><img id="flGoster" runat="server" alt="" src="images/e.png" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
     <asp:ImageButton ID="btnfirst" runat="server" ImageUrl="images/sol_ok.png" AlternateText="|&lt;" OnClick="btnfirst_Click" />
     <asp:ImageButton ID="btnprior" runat="server" ImageUrl="images/sol_ok.png" AlternateText="&lt;" OnClick="btnprior_Click" />
     <asp:Literal ID="status" runat="server" />

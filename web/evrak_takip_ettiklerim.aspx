@@ -10,7 +10,7 @@
 <form id="form1" runat="server">
     <asp:Literal ID="lblerrr" runat="server" />
     <asp:DropDownList ID="DropDownList1" runat="server" OnSelectedIndexChanged="DropDownList1_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="0">Devam edenler</asp:ListItem><asp:ListItem Value="1">Bitenler</asp:ListItem></asp:DropDownList>
-    <asp:DropDownList ID="DropDownList2" runat="server" OnSelectedIndexChanged="DropDownList2_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="0">Tümü</asp:ListItem><asp:ListItem Value="1">Gelen evrak</asp:ListItem><asp:ListItem Value="2">Giden evrak</asp:ListItem></asp:DropDownList>
+    <asp:DropDownList ID="DropDownList2" runat="server" OnSelectedIndexChanged="DropDownList2_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="0">Tümü</asp:ListItem><asp:ListItem Value="1">Hatırlatma tarihi geçenler</asp:ListItem><asp:ListItem Value="2">Hatırlatma tarihi bugün ve sonra olanlar</asp:ListItem><asp:ListItem Value="3">Hatırlatma tarihi olmayanlar</asp:ListItem></asp:DropDownList>
     <asp:Button ID="btnbitti" runat="server" Text="btnbitti" OnClick="btnbitti_Click" />
     <asp:Button ID="btndetaylar" runat="server" Text="btndetaylar" />
     <asp:Button ID="btnsil" runat="server" Text="Sil" OnClick="btnsil_Click" />

@@ -48,7 +48,7 @@
     <asp:ImageButton ID="btngo" runat="server" ImageUrl="images/goo.png" AlternateText="Git" OnClick="btngo_Click" />
     <asp:HiddenField ID="formstatus" runat="server" />
     <asp:HiddenField ID="idkonusu" runat="server" />
-    <asp:HiddenField ID="sPinID" runat="server" />
+    <asp:HiddenField ID="sPinID" runat="server" Value="0" />
     <asp:HiddenField ID="txtSaklamaOrtami" runat="server" />
 </form>
 </body>

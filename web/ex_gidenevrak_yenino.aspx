@@ -13,13 +13,13 @@
     <asp:DropDownList ID="drpBars" runat="server" />
     <asp:DropDownList ID="drpBirim" runat="server" OnSelectedIndexChanged="drpBirim_SelectedIndexChanged" AutoPostBack="true" />
     <asp:TextBox ID="txtEvrakNo" runat="server" />
-    <input type="text" id="txtkonusu" runat="server" />
+    <input type="text" id="txtkonusu" runat="server" readonly="readonly" onclick="sPicker(2,this);" />
     <asp:TextBox ID="txtkonusu_ex" runat="server" />
     <input type="text" id="txtRecipients" runat="server" />
     <asp:DropDownList ID="txtturu" runat="server"><asp:ListItem Value="0">Tür 0</asp:ListItem><asp:ListItem Value="1">Tür 1</asp:ListItem><asp:ListItem Value="2">Tür 2</asp:ListItem><asp:ListItem Value="3">Tür 3</asp:ListItem><asp:ListItem Value="4">Tür 4</asp:ListItem><asp:ListItem Value="5">Tür 5</asp:ListItem></asp:DropDownList>
     <asp:Button ID="btn3" runat="server" Text="btn3" OnClick="btn3_Click" />
     <asp:Button ID="btnYazdir" runat="server" Text="Yazdır" OnClick="btnYazdir_Click" />
-    <asp:Button ID="btn1" runat="server" Text="btn1" OnClick="btn1_Click" />
+    <asp:LinkButton ID="btn1" runat="server" Text="Numara Al" OnClick="btn1_Click" />
     <asp:Button ID="btn4" runat="server" Text="btn4" OnClick="btn4_Click" />
     <asp:LinkButton ID="btn2" runat="server" Text="btn2" OnClick="btn1_Click" />
     <div id="dvToolbar" runat="server"></div>

@@ -15,7 +15,7 @@
     <asp:DropDownList ID="drpOnayci" runat="server" />
     <input type="text" id="txtusers" runat="server" />
     <input type="text" id="txtRecipients" runat="server" />
-    <input type="text" id="txtkonusu" runat="server" />
+    <input type="text" id="txtkonusu" runat="server" readonly="readonly" onclick="sPicker(2,this);" />
     <asp:TextBox ID="txtkonusu_ex" runat="server" />
     <asp:TextBox ID="txtilgi" runat="server" />
     <asp:TextBox ID="txtsbno" runat="server" />
@@ -39,7 +39,7 @@
     <asp:Button ID="btnSpam" runat="server" Text="btnSpam" OnClick="btnSpam_Click" />
     <asp:Button ID="btnVazgec" runat="server" Text="Vazgeç" OnClick="btnVazgec_Click" />
     <div id="havaleDetaylari" runat="server"></div>
-    <asp:GridView ID="grdFiles" runat="server" OnRowDataBound="grdFiles_RowDataBound" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:HiddenField ID="flId" runat="server" /><asp:CheckBox ID="chkAdd" runat="server" /></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtFileName" runat="server" /></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtFileExplain" runat="server" /></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:Image ID="flView" runat="server" /></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:Image ID="flDownload" runat="server" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
+    <asp:GridView ID="grdFiles" runat="server" OnRowDataBound="grdFiles_RowDataBound" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:HiddenField ID="flId" runat="server" Value='<%# Eval("ekID") %>' /><asp:CheckBox ID="chkAdd" runat="server" Checked="true" /></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtFileName" runat="server" Text='<%# Eval("FileNamex1") %>' Enabled='<%# !Convert.ToBoolean(Eval("isBody")) %>' /></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtFileExplain" runat="server" Text='<%# Eval("FileExplain1") %>' /></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:Image ID="flView" runat="server" /></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:Image ID="flDownload" runat="server" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
     <asp:HiddenField ID="idStatus" runat="server" />
     <asp:HiddenField ID="idRemove" runat="server" />
     <asp:HiddenField ID="idRemovekonu" runat="server" />

@@ -14,7 +14,7 @@
     <asp:DropDownList ID="drpOnayci" runat="server" />
     <input type="text" id="txtusers" runat="server" />
     <input type="text" id="txtRecipients" runat="server" />
-    <input type="text" id="txtkonusu" runat="server" />
+    <input type="text" id="txtkonusu" runat="server" readonly="readonly" onclick="sPicker(2,this);" />
     <asp:TextBox ID="txtkonusu_ex" runat="server" />
     <asp:TextBox ID="txtilgi" runat="server" />
     <asp:TextBox ID="txtsbno" runat="server" />

@@ -19,12 +19,12 @@
     <asp:Label ID="Label8" runat="server" />
     <asp:Label ID="Label14" runat="server" />
     <asp:Label ID="lblKalem" runat="server" />
-    <asp:DropDownList ID="drpKayitTuru" runat="server"><asp:ListItem Value="0">Normal</asp:ListItem><asp:ListItem Value="1">Form</asp:ListItem></asp:DropDownList>
+    <asp:DropDownList ID="drpKayitTuru" runat="server"><asp:ListItem Value="1">Onaya gönder</asp:ListItem><asp:ListItem Value="5">Hazırlanıyor olarak beklet</asp:ListItem></asp:DropDownList>
     <asp:DropDownList ID="drpOnayci" runat="server" OnSelectedIndexChanged="drpOnayci_SelectedIndexChanged" AutoPostBack="true" />
     <asp:CheckBox ID="chkDigitalSignature" runat="server" />
     <asp:TextBox ID="txtaciklama2" runat="server" TextMode="MultiLine" />
     <input type="text" id="txtRecipients" runat="server" />
-    <input type="text" id="txtkonusu" runat="server" />
+    <input type="text" id="txtkonusu" runat="server" readonly="readonly" onclick="sPicker(2,this);" />
     <asp:TextBox ID="txtkonusu_ex" runat="server" />
     <asp:TextBox ID="txtilgi" runat="server" />
     <asp:DropDownList ID="txtgelissekli" runat="server"><asp:ListItem Value="0">Şekil 0</asp:ListItem><asp:ListItem Value="1">Şekil 1</asp:ListItem><asp:ListItem Value="2">Şekil 2</asp:ListItem><asp:ListItem Value="3">Şekil 3</asp:ListItem><asp:ListItem Value="4">Şekil 4</asp:ListItem><asp:ListItem Value="5">Şekil 5</asp:ListItem></asp:DropDownList>

@@ -15,7 +15,7 @@
     <asp:DropDownList ID="drpOnayci" runat="server" OnSelectedIndexChanged="drpOnayci_SelectedIndexChanged" AutoPostBack="true" />
     <asp:CheckBox ID="chkDigitalSignature" runat="server" />
     <input type="text" id="txtRecipients" runat="server" />
-    <input type="text" id="txtkonusu" runat="server" />
+    <input type="text" id="txtkonusu" runat="server" readonly="readonly" onclick="sPicker(2,this);" />
     <asp:TextBox ID="txtkonusu_ex" runat="server" />
     <asp:TextBox ID="txtilgi" runat="server" />
     <asp:DropDownList ID="txtgelissekli" runat="server"><asp:ListItem Value="0">Şekil 0</asp:ListItem><asp:ListItem Value="1">Şekil 1</asp:ListItem><asp:ListItem Value="2">Şekil 2</asp:ListItem><asp:ListItem Value="3">Şekil 3</asp:ListItem><asp:ListItem Value="4">Şekil 4</asp:ListItem><asp:ListItem Value="5">Şekil 5</asp:ListItem></asp:DropDownList>
@@ -36,7 +36,7 @@
     <asp:CheckBox ID="chktekifHaklariKanunu" runat="server" />
     <asp:Button ID="btnxfocus" runat="server" Text="btnxfocus" />
     <asp:Button ID="btnkaydet" runat="server" Text="Kaydet" OnClick="btnkaydet_Click" />
-    <asp:Button ID="btnkaydetgonder" runat="server" Text="Kaydet" />
+    <asp:Button ID="btnkaydetgonder" runat="server" Text="Kaydet ve Gönder" OnClick="btnkaydet_Click" />
     <asp:Button ID="btnekle" runat="server" Text="Ekle" />
     <asp:Button ID="btnekle2x" runat="server" Text="Ekle" />
     <asp:Button ID="btnekle2" runat="server" Text="Ekle" />

@@ -24,7 +24,7 @@
     <asp:TextBox ID="txt_top_margin" runat="server" />
     <asp:TextBox ID="txtFormExplain" runat="server" />
     <asp:TextBox ID="txtFormTitle" runat="server" />
-    <input type="text" id="txtkonusu" runat="server" />
+    <input type="text" id="txtkonusu" runat="server" readonly="readonly" onclick="sPicker(2,this);" />
     <asp:Button ID="btnYeni" runat="server" Text="Yeni" OnClick="btnYeni_Click" />
     <asp:Button ID="btnKaydet" runat="server" Text="Kaydet" OnClick="btnKaydet_Click" />
     <asp:Button ID="btnKopyala" runat="server" Text="Kopyala" OnClick="btnKopyala_Click" />

@@ -15,8 +15,13 @@
     <asp:Label ID="Label2" runat="server" />
     <asp:Label ID="Label3" runat="server" />
     <asp:Label ID="Label4" runat="server" />
-    <asp:Button ID="btnCopy1" runat="server" Text="Kopyala" OnClick="btnCopy1_Click" />
+    <asp:Button ID="btnCopy1" runat="server" Text="Giden Evrak Olarak Kopyala" OnClick="btnCopy1_Click" />
+    <asp:Button ID="btnCopy2" runat="server" Text="Gelen Evrak Olarak Kopyala" OnClick="btnCopy1_Click" />
     <asp:HiddenField ID="hf1" runat="server" />
 </form>
+<script type="text/javascript">
+    /* btnCopy1_Click leaves the new record's address in hf1: open it */
+    (function () { var h = document.getElementById('hf1'); if (h && h.value) location.href = h.value; })();
+</script>
 </body>
 </html>

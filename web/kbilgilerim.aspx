@@ -25,7 +25,7 @@
     <asp:Button ID="btnparola" runat="server" Text="btnparola" OnClick="btnparola_Click" />
     <asp:LinkButton ID="lnkizinli" runat="server" Text="lnkizinli" OnClick="lnkizinli_Click" />
     <asp:Button ID="btnDevir" runat="server" Text="btnDevir" OnClick="btnDevir_Click" />
-    <asp:GridView ID="GridView1" runat="server" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:HiddenField ID="idTitle" runat="server" /><asp:TextBox ID="txtUnvan" runat="server" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
+    <asp:GridView ID="GridView1" runat="server" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:HiddenField ID="idTitle" runat="server" Value='<%# Eval("department_id") %>' /><asp:TextBox ID="txtUnvan" runat="server" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
     <asp:HiddenField ID="formstatus" runat="server" />
 </form>
 </body>

@@ -13,9 +13,9 @@
     <asp:CheckBox ID="chkDeleteAllRelations" runat="server" />
     <asp:CheckBox ID="chkDisableSourceUser" runat="server" />
     <asp:CheckBox ID="chkPermsSource2Targer" runat="server" />
-    <asp:DropDownList ID="drpDcms" runat="server"><asp:ListItem Value="0">Hayır</asp:ListItem><asp:ListItem Value="1">Evet</asp:ListItem></asp:DropDownList>
-    <asp:DropDownList ID="drpDcmsx" runat="server"><asp:ListItem Value="0">Hayır</asp:ListItem><asp:ListItem Value="1">Evet</asp:ListItem></asp:DropDownList>
-    <asp:DropDownList ID="drpDcmsy" runat="server"><asp:ListItem Value="0">Hayır</asp:ListItem><asp:ListItem Value="1">Evet</asp:ListItem></asp:DropDownList>
+    <asp:DropDownList ID="drpDcms" runat="server"><asp:ListItem Value="1">Devret</asp:ListItem><asp:ListItem Value="0">Kaldır</asp:ListItem><asp:ListItem Value="-1">Dokunma</asp:ListItem></asp:DropDownList>
+    <asp:DropDownList ID="drpDcmsx" runat="server"><asp:ListItem Value="1">Devret</asp:ListItem><asp:ListItem Value="0">Kaldır</asp:ListItem><asp:ListItem Value="-1">Dokunma</asp:ListItem></asp:DropDownList>
+    <asp:DropDownList ID="drpDcmsy" runat="server"><asp:ListItem Value="1">Devret</asp:ListItem><asp:ListItem Value="0">Kaldır</asp:ListItem><asp:ListItem Value="-1">Dokunma</asp:ListItem></asp:DropDownList>
     <asp:DropDownList ID="drpTeslimSube" runat="server" />
     <asp:Label ID="Label0" runat="server" />
     <asp:Label ID="Label1" runat="server" />
@@ -27,7 +27,7 @@
     <asp:TextBox ID="latt" runat="server" />
     <asp:Label ID="lblpwd" runat="server" />
     <asp:Label ID="lblpwd2" runat="server" />
-    <asp:Label ID="lblpwd3" runat="server" />
+    <asp:TextBox ID="lblpwd3" runat="server" TextMode="Password" />
     <asp:Label ID="lnbsp" runat="server" />
     <asp:TextBox ID="TextBox1" runat="server" />
     <asp:TextBox ID="TextBox1x" runat="server" />

@@ -8,7 +8,7 @@
 </head>
 <body>
 <form id="form1" runat="server">
-    <asp:GridView ID="GridView1" runat="server" OnRowCommand="GridView1_RowCommand" OnRowDataBound="GridView1_RowDataBound" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:ImageButton ID="lnksbSec" runat="server" CommandName="sec" CommandArgument='<%# Eval("ekID") %>' ImageUrl="images/e.png" /></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><img id="flGoster" runat="server" alt="" src="images/e.png" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
+    <asp:GridView ID="GridView1" runat="server" OnRowCommand="GridView1_RowCommand" OnRowDataBound="GridView1_RowDataBound" AutoGenerateColumns="false"><Columns><asp:BoundField DataField="dosyaAdi" HeaderText="Dosya" /><asp:BoundField DataField="dosyaAciklama" HeaderText="Açıklama" /><asp:TemplateField><ItemTemplate><asp:ImageButton ID="lnksbSec" runat="server" CommandName="sec" CommandArgument='<%# Eval("ekID") %>' ImageUrl="images/e.png" /></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><img id="flGoster" runat="server" alt="" src="images/e.png" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
     <asp:HiddenField ID="Hidden1" runat="server" />
 </form>
 </body>

@@ -14,7 +14,7 @@
     <asp:Button ID="btnAllOf" runat="server" Text="btnAllOf" OnClick="btnAllOf_Click" />
     <asp:Button ID="btnShare" runat="server" Text="Paylaş" OnClick="btnShare_Click" />
     <asp:Button ID="btnCancel" runat="server" Text="İptal" OnClick="btnCancel_Click" />
-    <asp:GridView ID="grdHavaleUsr" runat="server" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:CheckBox ID="shvl" runat="server" /><asp:HiddenField ID="rid" runat="server" /><asp:HiddenField ID="rid2" runat="server" /></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:CheckBox ID="ssms" runat="server" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
+    <asp:GridView ID="grdHavaleUsr" runat="server" AutoGenerateColumns="false"><Columns><asp:TemplateField HeaderText="Paylaş"><ItemTemplate><asp:CheckBox ID="shvl" runat="server" /><asp:HiddenField ID="rid" runat="server" Value='<%# Eval("urid") %>' /><asp:HiddenField ID="rid2" runat="server" Value='<%# Eval("usr2") %>' /></ItemTemplate></asp:TemplateField><asp:TemplateField HeaderText="SMS"><ItemTemplate><asp:CheckBox ID="ssms" runat="server" /></ItemTemplate></asp:TemplateField><asp:BoundField DataField="namesurname" HeaderText="Kullanıcı" /></Columns></asp:GridView>
     <asp:HiddenField ID="formstatus" runat="server" />
 </form>
 </body>

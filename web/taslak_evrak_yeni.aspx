@@ -13,11 +13,11 @@
     <CKEditor:CKEditorControl ID="FCKeditor1" runat="server"></CKEditor:CKEditorControl>
     <asp:Label ID="Label1" runat="server" />
     <asp:Label ID="lbltarih" runat="server" />
-    <asp:RadioButtonList ID="RadioButtonList1" runat="server"><asp:ListItem Value="0" Selected="true">Gelen evrak</asp:ListItem><asp:ListItem Value="1">Giden evrak</asp:ListItem></asp:RadioButtonList>
+    <asp:RadioButtonList ID="RadioButtonList1" runat="server"><asp:ListItem Value="0" Selected="true">Giden evraka dönüştür</asp:ListItem><asp:ListItem Value="1">Taslağı iptal et</asp:ListItem></asp:RadioButtonList>
     <asp:Label ID="taslakFls" runat="server" />
     <asp:TextBox ID="TextBox3" runat="server" />
     <asp:TextBox ID="txtAciklama" runat="server" TextMode="MultiLine" />
-    <input type="text" id="txtkonusu" runat="server" />
+    <input type="text" id="txtkonusu" runat="server" readonly="readonly" onclick="sPicker(2,this);" />
     <asp:TextBox ID="txtkonusu_ex" runat="server" />
     <asp:Button ID="btnCopy" runat="server" Text="Kopyala" OnClick="btnCopy_Click" />
     <asp:Button ID="btnDonustur" runat="server" Text="btnDonustur" OnClick="btnDonustur_Click" />

@@ -23,7 +23,7 @@ public partial class kullanici_devir
     protected global::System.Web.UI.WebControls.Literal lblerrr;
     protected global::System.Web.UI.WebControls.Label lblpwd;
     protected global::System.Web.UI.WebControls.Label lblpwd2;
-    protected global::System.Web.UI.WebControls.Label lblpwd3;
+    protected global::System.Web.UI.WebControls.TextBox lblpwd3;
     protected global::System.Web.UI.WebControls.Button LinkButton1;
     protected global::System.Web.UI.WebControls.LinkButton LinkButton1x;
     protected global::System.Web.UI.WebControls.Button LinkButton2;

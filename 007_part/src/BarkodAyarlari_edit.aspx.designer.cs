@@ -2,8 +2,8 @@ public partial class BarkodAyarlari_edit
 {
     protected global::System.Web.UI.WebControls.Button btnBarTest;
     protected global::System.Web.UI.WebControls.Button btnCancel;
-    protected global::System.Web.UI.WebControls.Button btnInsert;
-    protected global::System.Web.UI.WebControls.Button btnSave;
+    protected global::System.Web.UI.WebControls.LinkButton btnInsert;
+    protected global::System.Web.UI.WebControls.LinkButton btnSave;
     protected global::System.Web.UI.WebControls.CheckBox chkbarcodeShowText;
     protected global::System.Web.UI.WebControls.CheckBox chkbold;
     protected global::System.Web.UI.WebControls.CheckBox chkisDefault;

@@ -68,11 +68,11 @@ public class AdminSettingsTests
         s.Get("sube_bagintili_subeler.aspx?@=1&@@=" + Sha("1" + sid + "s;B?sc#24"));
         Assert.Equal("Merkez Şube", Site.Attr(s.Tag("txtsb"), "value"));
         string box = @"type=""checkbox"" checked=""checked"" onclick=""javascript:tree2OnClick_g\(this,'" + key + "'";
-        Click(s, "btnkaydet", ("rcIns_g", key + ";"));
+        Click(s, "btnSave", ("rcIns_g", key + ";"));
         Assert.Matches(box, s.Html);
-        Click(s, "btnkaydet", ("rcDel_g", key + ";"));
+        Click(s, "btnSave", ("rcDel_g", key + ";"));
         Assert.DoesNotMatch(box, s.Html);
-        Click(s, "btnkaydet", ("rcIns_h", "0123_3;"));
+        Click(s, "btnSave", ("rcIns_h", "0123_3;"));
         Assert.Contains("Veri bütünlüğü sağlanamadı", Msg(s));
         s.Get("sube_bagintili_subeler.aspx?@=1&@@=" + Sha("1" + sid + "x"));
         Assert.Equal("/timeout.aspx", s.Path);

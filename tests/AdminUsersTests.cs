@@ -189,7 +189,8 @@ public class AdminUsersTests
         Click(s, "LinkButton2");
         Assert.Contains("Kurum birim yapısı bölümünden birim seçiniz", Msg(s));
 
-        Raise(s, "drpUsr", "", ("drpUsr", "-2"));
+        // the list shows 10 users a page and other tests add users before him: search for him as a user would
+        Raise(s, "drpUsr", "", ("drpUsr", "-2"), ("txtusrInfo", "admin"));
         string row = Regex.Match(s.Html, @"<tr>(?:(?!</tr>)[\s\S])*?__doPostBack\(&#39;(sDep2Users\$ctl\d+\$ctl\d+)&#39;(?:(?!</tr>)[\s\S])*?>admin<").Groups[1].Value;
         Assert.NotEqual("", row);
         Raise(s, row, "", ("drpUsr", "-2"));

@@ -71,11 +71,15 @@ public class IncomingTests
         return (Sql($"INSERT INTO Klasorler (itemcode, itemval) VALUES ('{name[5..]}', '{name}') RETURNING id;"), name);
     }
 
+    // The approver the user picks: the administrator himself ("urid;proxy"). The pages preselect one only when the
+    // list holds a single user, and other tests add users to his unit.
+    const string Approver = "1;0";
+
     // The registration form's fields: sender, subject, number, date, codes, unit, approver, receivers.
     static (string, string)[] Form(Site s, (string id, string name) konu, string no, string ids, string names, params (string, string)[] more) =>
         new[] { ("txtRecipients", "Deneme Ltd"), ("idRecipients", ""), ("txtkonusu", konu.name), ("idkonusu", konu.id), ("txtevrakno", no),
             ("txttarih", Today), ("txtgelissekli", "1"), ("txtturu", "0"), ("drpbilgiEdinme", "0"), ("drparsivFormati", "0"),
-            ("drpLanguages", "0"), ("drpBirim", Sel(s, "drpBirim")), ("drpOnayci", Sel(s, "drpOnayci")), ("idtxtusers", ids), ("txtusers", names) }
+            ("drpLanguages", "0"), ("drpBirim", Sel(s, "drpBirim")), ("drpOnayci", Approver), ("idtxtusers", ids), ("txtusers", names) }
         .Concat(more).ToArray();
 
     // Registers a new incoming document forwarded to the unit Bilgi İşlem (3), the administrator's unit.

@@ -32,8 +32,8 @@ public class PagesTests
     }
 
     // Opens each URL signed in (signing in again when a page ended the session) and returns the
-    // pages whose markup did not compile or that are not there; pages failing in their own code are printed.
-    List<string> Open(IEnumerable<string> urls)
+    // pages whose markup did not compile or (when notFoundFails) that are not there; pages failing in their own code are printed.
+    List<string> Open(IEnumerable<string> urls, bool notFoundFails)
     {
         var failures = new List<string>();
         using var site = new Site();
@@ -49,7 +49,7 @@ public class PagesTests
                 if (status != 200 || (site.Path != "/ivldusr.aspx" && site.Path != "/elogin.aspx")) break;
                 site.SignIn("admin", "admin123");
             }
-            if (status == 404) failures.Add($"{url}: 404 not found");
+            if (status == 404 && notFoundFails) failures.Add($"{url}: 404 not found");
             else if (CompileMarks.Any(site.Html.Contains) || (status == 500 && Regex.IsMatch(site.Html, @"\bCS\d{4}:")))
                 failures.Add($"{url}: {FirstLine(site.Html)}");
             else if (status != 200) output.WriteLine($"runtime {status} {url}: {FirstLine(site.Html)}");
@@ -65,7 +65,7 @@ public class PagesTests
         var links = Regex.Matches(site.Html, @"<a\b[^>]*\btarget=""frm1""[^>]*>")
             .Select(a => Site.Attr(a.Value, "href")).Where(h => !string.IsNullOrEmpty(h)).Distinct().ToList();
         Assert.True(links.Count > 50, $"menu has {links.Count} links");
-        var failures = Open(links);
+        var failures = Open(links, true);
         Assert.True(failures.Count == 0, string.Join("\n", failures));
     }
 
@@ -75,7 +75,8 @@ public class PagesTests
         var files = Directory.EnumerateFiles(Web, "*.as?x", SearchOption.AllDirectories)
             .Where(f => f.EndsWith(".aspx") || f.EndsWith(".asmx") || f.EndsWith(".ashx"))
             .Select(f => Path.GetRelativePath(Web, f).Replace('\\', '/')).Where(f => !f.StartsWith("bin/")).OrderBy(f => f).ToList();
-        var failures = Open(files);
+        // These files exist in web/, so a 404 can only be the page's own answer (ImgViewer without a name).
+        var failures = Open(files, false);
         Assert.True(failures.Count == 0, string.Join("\n", failures));
     }
 }

@@ -12,6 +12,7 @@ LOGS="$RUN/logs"
 PG_PORT=5433
 SQL_PORT=1433
 SMS_PORT=8091
+MAIL_PORT=2525
 FCGI_PORT=9000
 HTTP_PORT=8080
 URL="http://127.0.0.1:$HTTP_PORT/"
@@ -47,6 +48,7 @@ do_stop() {
   kill_pidfile "$RUN/fastcgi.pid"
   kill_pidfile "$RUN/sqlserver.pid"
   kill_pidfile "$RUN/smsgateway.pid"
+  kill_pidfile "$RUN/mailserver.pid"
   kill_pidfile "$RUN/servicecontroller.pid"
   if [ -n "$PGBIN" ] && [ -f "$RUN/pg/postmaster.pid" ]; then
     as_postgres "$PGBIN/pg_ctl" -D "$(readlink -f "$RUN/pg")" -m fast -w stop >/dev/null 2>&1 || true
@@ -64,6 +66,9 @@ build() {
   log "building stubs/SmsGateway"
   (dotnet build stubs/SmsGateway -nologo -v q -clp:ErrorsOnly) > "$LOGS/build-smsgateway.log" 2>&1 \
     || { cat "$LOGS/build-smsgateway.log"; die "build of stubs/SmsGateway failed"; }
+  log "building stubs/MailServer"
+  (dotnet build stubs/MailServer -nologo -v q -clp:ErrorsOnly) > "$LOGS/build-mailserver.log" 2>&1 \
+    || { cat "$LOGS/build-mailserver.log"; die "build of stubs/MailServer failed"; }
   log "building stubs/ServiceController"
   (dotnet build stubs/ServiceController -nologo -v q -clp:ErrorsOnly) > "$LOGS/build-servicecontroller.log" 2>&1 \
     || { cat "$LOGS/build-servicecontroller.log"; die "build of stubs/ServiceController failed"; }
@@ -137,6 +142,14 @@ start_smsgateway() {
     > "$LOGS/smsgateway.log" 2>&1 < /dev/null &
   echo $! > "$RUN/smsgateway.pid"
   wait_port "$SMS_PORT" 60 "SMS gateway stand-in"
+}
+
+start_mailserver() {
+  log "starting the mail server stand-in on 127.0.0.1:$MAIL_PORT (messages in .run/logs/mail.log)"
+  setsid dotnet stubs/MailServer/bin/MailServer.dll --port "$MAIL_PORT" --out "$LOGS/mail.log" \
+    > "$LOGS/mailserver.log" 2>&1 < /dev/null &
+  echo $! > "$RUN/mailserver.pid"
+  wait_port "$MAIL_PORT" 60 "mail server stand-in"
 }
 
 start_servicecontroller() {
@@ -223,6 +236,7 @@ do_start() {
   start_db
   start_sqlserver
   start_smsgateway
+  start_mailserver
   start_servicecontroller
   start_fastcgi
   start_nginx

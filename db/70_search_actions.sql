@@ -1102,7 +1102,7 @@ WHERE c.recordTitle = 'Standart Etiket (3 x 8)' AND NOT EXISTS (SELECT 1 FROM db
 
 -- Mail settings for the first branch pointing at this machine, so documents can be e-mailed before they are set.
 INSERT INTO dbo.SmsEmailCnf (sbId, SendEmailOn, Emladress, EmlHostname, Emlserverport, Emlsenderdisplayname)
-SELECT 1, true, 'edys@localhost', '127.0.0.1', 25, 'EDYS'
+SELECT 1, true, 'edys@localhost', '127.0.0.1', 2525, 'EDYS'
 WHERE NOT EXISTS (SELECT 1 FROM dbo.SmsEmailCnf c WHERE c.sbId = 1);
-UPDATE dbo.SmsEmailCnf c SET SendEmailOn = true, Emladress = 'edys@localhost', EmlHostname = '127.0.0.1', Emlsenderdisplayname = 'EDYS'
+UPDATE dbo.SmsEmailCnf c SET SendEmailOn = true, Emladress = 'edys@localhost', EmlHostname = '127.0.0.1', Emlserverport = 2525, Emlsenderdisplayname = 'EDYS'
 WHERE c.sbId = 1 AND c.EmlHostname = '' AND NOT c.SendEmailOn;

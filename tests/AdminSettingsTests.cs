@@ -175,12 +175,14 @@ public class AdminSettingsTests
         s.Get(Link(Row(s, "Merkez Şube"), "Eml_Cnf_edit.aspx"));
         string mail = Site.Attr(s.Tag("txtEmladress"), "value");
         Assert.Contains("@", mail);
-        Click(s, "btnEmlTest", ("drpSubeId", "1"), ("txtTest", "deneme@localhost"));
-        Assert.Contains("E-Posta gönderil", Msg(s));                          // sent, or the mail server's refusal
+        string to = Uniq("deneme") + "@localhost";
+        Click(s, "btnEmlTest", ("drpSubeId", "1"), ("txtTest", to));
+        Assert.Contains("E-Posta gönderildi.", Msg(s));
+        Assert.Contains("to <" + to + ">  subject: EDYS Test", WorkspaceTests.RunLog("mail.log"));
         Click(s, "btnEmlTest", ("drpSubeId", "1"), ("txtTest", ""));
         Assert.Contains("Test gönderisi yapılacak E-Posta Adresi giriniz", Msg(s));
         (string, string)[] f = { ("drpSubeId", "1"), ("txtEmlusername", mail), ("txtEmlHostname", "127.0.0.1"), ("txtEmlHostname0", "127.0.0.1"),
-            ("txtEmluserpwd", "**********"), ("txtEmlserverport", "25"), ("txtEmlserverport2", "110"), ("txtEmltemplate", ""), ("txtMaxRetry", "4") };
+            ("txtEmluserpwd", "**********"), ("txtEmlserverport", "2525"), ("txtEmlserverport2", "110"), ("txtEmltemplate", ""), ("txtMaxRetry", "4") };
         Click(s, "btnKaydet", f);
         Assert.DoesNotContain("geçersiz", Msg(s));
         s.Get(Link(Row(s.Get("SmsEmailCnf.aspx"), "Merkez Şube"), "Eml_Cnf_edit.aspx"));

@@ -71,11 +71,13 @@ public class WorkspaceTests
         Assert.Equal("1", Value(u, "hf1"));
     }
 
-    static string SmsLog()
+    static string SmsLog() => RunLog("sms.log");
+
+    internal static string RunLog(string name)
     {
         var d = new DirectoryInfo(AppContext.BaseDirectory);
         while (d != null && !File.Exists(Path.Combine(d.FullName, "run.sh"))) d = d.Parent;
-        string f = Path.Combine(d.FullName, ".run", "logs", "sms.log");
+        string f = Path.Combine(d.FullName, ".run", "logs", name);
         return File.Exists(f) ? File.ReadAllText(f) : "";
     }
 
@@ -377,5 +379,15 @@ public class WorkspaceTests
         Assert.Contains("Alanlar boş bırakılamaz", Msg(s));
         Click(s.Get("hata_raporla.aspx"), "btnkaydet", ("TextBox1", Uniq("Liste açılmıyor ")), ("TextBox2", "Gelen evrak listesi boş"));
         Assert.Contains("Kayıt yapıldı!", Msg(s));
+    }
+
+    [Fact]
+    public void IdeaIsMailed()
+    {
+        using var s = Admin();
+        string idea = Uniq("Fikir ");
+        Click(s.Get("yenifikir.aspx"), "btnkaydet", ("TextBox1", idea), ("TextBox2", "Liste sıralaması"));
+        Assert.Contains("Mesaj iletildi...", Msg(s));
+        Assert.Contains("subject: EDYS: " + idea + "( ", RunLog("mail.log"));
     }
 }

@@ -13,6 +13,7 @@ PG_PORT=5433
 SQL_PORT=1433
 SMS_PORT=8091
 MAIL_PORT=2525
+SIG_PORT="$(sed -n 's/.*key="Port1" value="\([0-9]*\)".*/\1/p' "$REPO/web/web.config")"
 FCGI_PORT=9000
 HTTP_PORT=8080
 URL="http://127.0.0.1:$HTTP_PORT/"
@@ -49,6 +50,7 @@ do_stop() {
   kill_pidfile "$RUN/sqlserver.pid"
   kill_pidfile "$RUN/smsgateway.pid"
   kill_pidfile "$RUN/mailserver.pid"
+  kill_pidfile "$RUN/signatureservice.pid"
   kill_pidfile "$RUN/servicecontroller.pid"
   if [ -n "$PGBIN" ] && [ -f "$RUN/pg/postmaster.pid" ]; then
     as_postgres "$PGBIN/pg_ctl" -D "$(readlink -f "$RUN/pg")" -m fast -w stop >/dev/null 2>&1 || true
@@ -69,6 +71,9 @@ build() {
   log "building stubs/MailServer"
   (dotnet build stubs/MailServer -nologo -v q -clp:ErrorsOnly) > "$LOGS/build-mailserver.log" 2>&1 \
     || { cat "$LOGS/build-mailserver.log"; die "build of stubs/MailServer failed"; }
+  log "building stubs/SignatureService"
+  (dotnet build stubs/SignatureService -nologo -v q -clp:ErrorsOnly) > "$LOGS/build-signatureservice.log" 2>&1 \
+    || { cat "$LOGS/build-signatureservice.log"; die "build of stubs/SignatureService failed"; }
   log "building stubs/ServiceController"
   (dotnet build stubs/ServiceController -nologo -v q -clp:ErrorsOnly) > "$LOGS/build-servicecontroller.log" 2>&1 \
     || { cat "$LOGS/build-servicecontroller.log"; die "build of stubs/ServiceController failed"; }
@@ -150,6 +155,14 @@ start_mailserver() {
     > "$LOGS/mailserver.log" 2>&1 < /dev/null &
   echo $! > "$RUN/mailserver.pid"
   wait_port "$MAIL_PORT" 60 "mail server stand-in"
+}
+
+start_signatureservice() {
+  log "starting the signature helper stand-in on 127.0.0.1:$SIG_PORT (web.config Port1)"
+  setsid dotnet stubs/SignatureService/bin/SignatureService.dll --port "$SIG_PORT" \
+    > "$LOGS/signatureservice.log" 2>&1 < /dev/null &
+  echo $! > "$RUN/signatureservice.pid"
+  wait_port "$SIG_PORT" 60 "signature helper stand-in"
 }
 
 start_servicecontroller() {
@@ -237,6 +250,7 @@ do_start() {
   start_sqlserver
   start_smsgateway
   start_mailserver
+  start_signatureservice
   start_servicecontroller
   start_fastcgi
   start_nginx

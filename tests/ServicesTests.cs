@@ -303,6 +303,39 @@ public class ServicesTests
         Assert.Equal("/timeout.aspx", s.Path);
     }
 
+    // J2: a card holder signs in with his card: the signing client (a software key whose certificate carries the national
+    // id as its subject serialNumber) signs the parameter of elogin_applet.aspx, getXLs2 has the signature helper check
+    // it and answers the sign-in address, which the browser opens with the PIN and reaches the menu.
+    [Fact]
+    public void CardHolderSignsInWithTheSigningClient()
+    {
+        string tc = Random.Shared.NextInt64(10_000_000_000, 99_999_999_999).ToString(), user = Uniq("kart");
+        string id = Sql($"INSERT INTO Users (sb_ID, namesurname, username, userpassword, pwdChange, digiOn, tcno) VALUES (1, 'Kart Sahibi', '{user}', " +
+            $"'-', false, true, {tc}) RETURNING urid;");
+        Sql($"INSERT INTO Users2Department (u_rid, department_id) VALUES ({id}, 2); INSERT INTO UserPerms " +
+            $"SELECT {id}, PageName, idEnter, idDetail, idReport, idIns, idEdt, idDel, idSearch, idPageLog FROM UserPerms WHERE urid = 1;");
+        using var key = RSA.Create(2048);
+        using var cert = new System.Security.Cryptography.X509Certificates.CertificateRequest("CN=Kart Sahibi, SERIALNUMBER=" + tc, key,
+            HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1).CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddYears(1));
+        byte[] Cms(string text)
+        {
+            var cms = new System.Security.Cryptography.Pkcs.SignedCms(new System.Security.Cryptography.Pkcs.ContentInfo(Encoding.UTF8.GetBytes(text)), true);
+            cms.ComputeSignature(new System.Security.Cryptography.Pkcs.CmsSigner(cert));
+            return cms.Encode();
+        }
+        using var s = new Site();
+        s.Get("elogin_applet.aspx");
+        string p1 = Site.Attr(Regex.Match(s.Html, @"<param name=""p1""[^>]*>").Value, "value");
+        string px2 = Sha(DateTime.Today.ToString("dd.MM,yy") + "#" + p1);
+        // A signature over other text is refused.
+        Assert.Equal("-1", F(Sig("getXLs2", ("_sig", Cms("other")), ("_px2", px2), ("_px4", p1)), "RETURNID"));
+        var r = Sig("getXLs2", ("_sig", Cms(p1)), ("_px2", px2), ("_px4", p1));
+        Assert.True(F(r, "RETURNID") == "1", F(r, "RETURNMESSAGE"));
+        string[] a = (F(r, "RETURNMESSAGE") + "&@@@=1234").Split('?');
+        s.Get(a[0] + "?" + string.Join("&", a[1].Split('&').Select(kv => kv.Split('=', 2)).Select(kv => kv[0] + "=" + Uri.EscapeDataString(kv[1]))));
+        Assert.Equal("/emenu.aspx", s.Path);
+    }
+
     // J37: the signer opens the signing page of his letter; the signing client (here: a software RSA key in place of
     // the card and applet) fetches the files with the page's token, signs them and sends the signatures back.
     [Fact]

@@ -305,6 +305,12 @@ public class WorkspaceTests
         Assert.Contains("Duyuru başlığı", Msg(s));
         Click(s.Get("duyuru_yeni.aspx"), "btnkaydet", ("TextBox1", title), ("htmlEditor1", "<p>Bakım " + title + "</p>"));
         Assert.Contains("Duyuru yayınlandı.", Msg(s));
+        // The administrator's list opens it for editing.
+        var edit = Regex.Match(Msg(s.Get("duyurular.aspx")), @"__doPostBack\('([^']+)',''\)"">Düzelt</a>(?:(?!</tr>).)*" + Regex.Escape(title));
+        Assert.True(edit.Success, s.Html);
+        s.Post("_", ("__EVENTTARGET", edit.Groups[1].Value));
+        Assert.Contains("duyuru_duzelt.aspx", s.Url.ToString());
+        Assert.Contains(title, Msg(s));
 
         var (_, u) = Member();
         using (u)

@@ -89,8 +89,7 @@
             <li><a href="BarkodAyarlari.aspx" target="frm1" data-p="BarkodAyarlari.aspx">Barkod Ayarları</a></li>
             <li><a href="BarkodAyarlari_seri.aspx" target="frm1">Seri Barkod Yazdır</a></li>
             <li><a href="DosyaUzantilari.aspx" target="frm1">Dosya Uzantıları</a></li>
-            <%-- No page serves duyurular.aspx (duyurular_tum.aspx only lists and shows announcements; nothing links to
-                 duyuru_duzelt.aspx): the "duyurular.aspx" permission is the one duyuru_yeni.aspx checks. --%>
+            <li><a href="duyurular.aspx" target="frm1" data-p="duyurular.aspx">Duyurular</a></li>
             <li><a href="duyuru_yeni.aspx" target="frm1" data-p="duyurular.aspx">Yeni Duyuru</a></li>
         </ul></li>
         <li><span>Kullanıcılar</span><ul>

@@ -206,6 +206,8 @@ http {
     server_name localhost;
     root $REPO/web;
     index elogin.aspx;
+    # The pages are UTF-8; the host sends no charset of its own.
+    charset utf-8;
     location ^~ /bin/ { return 404; }
     location ~* \.config\$ { return 404; }
     location ~ \.asmx(/|\$) {

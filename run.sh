@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Starts, stops and tests the application on this machine, everything on 127.0.0.1:
-#   ./run.sh start   build, fresh database from db/, SQL Server stand-in, FastCGI host, nginx
+#   ./run.sh start   build, fresh database from db/, SQL Server stand-in, directory (slapd), FastCGI host, nginx
 #   ./run.sh stop    stop all of them
 #   ./run.sh test    start, run the tests in tests/, stop (non-zero exit when a test fails)
 set -euo pipefail
@@ -14,6 +14,8 @@ SQL_PORT=1433
 SMS_PORT=8091
 MAIL_PORT=2525
 SIG_PORT="$(sed -n 's/.*key="Port1" value="\([0-9]*\)".*/\1/p' "$REPO/web/web.config")"
+LDAP_PORT="$(sed -n 's/.*key="LDAP_PATH" value="[^:"]*:\([0-9]*\)|.*/\1/p' "$REPO/web/web.config")"
+LDAP_PASS=dizin123
 FCGI_PORT=9000
 HTTP_PORT=8080
 URL="http://127.0.0.1:$HTTP_PORT/"
@@ -52,6 +54,7 @@ do_stop() {
   kill_pidfile "$RUN/mailserver.pid"
   kill_pidfile "$RUN/signatureservice.pid"
   kill_pidfile "$RUN/servicecontroller.pid"
+  kill_pidfile "$RUN/ldap/slapd.pid"
   if [ -n "$PGBIN" ] && [ -f "$RUN/pg/postmaster.pid" ]; then
     as_postgres "$PGBIN/pg_ctl" -D "$(readlink -f "$RUN/pg")" -m fast -w stop >/dev/null 2>&1 || true
   fi
@@ -77,6 +80,9 @@ build() {
   log "building stubs/ServiceController"
   (dotnet build stubs/ServiceController -nologo -v q -clp:ErrorsOnly) > "$LOGS/build-servicecontroller.log" 2>&1 \
     || { cat "$LOGS/build-servicecontroller.log"; die "build of stubs/ServiceController failed"; }
+  log "building stubs/System.DirectoryServices.Protocols -> web/bin/"
+  (dotnet build stubs/System.DirectoryServices.Protocols -nologo -v q -clp:ErrorsOnly -o web/bin) > "$LOGS/build-ldap.log" 2>&1 \
+    || { cat "$LOGS/build-ldap.log"; die "build of stubs/System.DirectoryServices.Protocols failed"; }
 }
 
 make_folders() {
@@ -173,6 +179,38 @@ start_servicecontroller() {
   wait_port 9102 60 "service controller stand-in"
 }
 
+start_ldap() {
+  [ -x /usr/sbin/slapd ] || die "slapd not found (apt-get install slapd)"
+  local dir="$RUN/ldap"
+  rm -rf "$dir"
+  mkdir -p "$dir/data"
+  log "starting the directory (slapd) on 127.0.0.1:$LDAP_PORT (web.config LDAP_PATH): uid=admin, password $LDAP_PASS"
+  cat > "$dir/slapd.conf" <<EOF
+include /etc/ldap/schema/core.schema
+include /etc/ldap/schema/cosine.schema
+include /etc/ldap/schema/inetorgperson.schema
+modulepath /usr/lib/ldap
+moduleload back_mdb
+pidfile $dir/slapd.pid
+argsfile $dir/slapd.args
+database mdb
+suffix "dc=edys,dc=local"
+directory $dir/data
+EOF
+  # One test entry: the admin user of the database seed, with a directory password of its own.
+  {
+    printf 'dn: dc=edys,dc=local\nobjectClass: dcObject\nobjectClass: organization\ndc: edys\no: edys\n\n'
+    printf 'dn: ou=people,dc=edys,dc=local\nobjectClass: organizationalUnit\nou: people\n\n'
+    printf 'dn: uid=admin,ou=people,dc=edys,dc=local\nobjectClass: inetOrgPerson\nuid: admin\ncn: admin\nsn: admin\nuserPassword: %s\n' \
+      "$(/usr/sbin/slappasswd -s "$LDAP_PASS")"
+  } > "$dir/seed.ldif"
+  /usr/sbin/slapadd -f "$dir/slapd.conf" -l "$dir/seed.ldif" > "$LOGS/slapd.log" 2>&1 \
+    || { cat "$LOGS/slapd.log"; die "slapadd failed"; }
+  /usr/sbin/slapd -f "$dir/slapd.conf" -h "ldap://127.0.0.1:$LDAP_PORT/" >> "$LOGS/slapd.log" 2>&1 \
+    || { cat "$LOGS/slapd.log"; die "slapd did not start"; }
+  wait_port "$LDAP_PORT" 30 "slapd"
+}
+
 start_fastcgi() {
   log "starting fastcgi-mono-server4 on 127.0.0.1:$FCGI_PORT"
   MONO_IOMAP=all setsid fastcgi-mono-server4 --applications="/:$REPO/web" \
@@ -254,6 +292,7 @@ do_start() {
   start_mailserver
   start_signatureservice
   start_servicecontroller
+  start_ldap
   start_fastcgi
   start_nginx
   wait_site

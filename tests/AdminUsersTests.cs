@@ -230,10 +230,10 @@ public class AdminUsersTests
         var (_, group) = TemplateAndGroup(s);
         s.Get("kullanici_gruplari_toplu.aspx");
         int gi = Regex.Match(s.Html, @"name=""ListBox2""[\s\S]*?</select>").Value.IndexOf(group);
-        string gid = Regex.Match(s.Html, @"<option value=""(\d+)"">" + Regex.Escape(group)).Groups[1].Value;
+        string gid = Regex.Match(s.Html, @"<option[^>]* value=""(\d+)"">" + Regex.Escape(group)).Groups[1].Value;   // the first group is selected
         Assert.True(gi > 0 && gid != "", s.Html);
         Raise(s, "ListBox2", "", ("ListBox1", "1"), ("ListBox2", gid));
-        string uid = Regex.Match(s.Html, @"<option value=""(\d+)"">[^<]*\(" + user + @"\)").Groups[1].Value;
+        string uid = Regex.Match(s.Html, @"<option[^>]* value=""(\d+)"">[^<]*\(" + user + @"\)").Groups[1].Value;
         s.Post("Button1", ("ListBox1", "1"), ("ListBox2", gid), ("ListBox1x", uid));
         Assert.Contains("(" + user + ")", Part(s, "ListBox2x"));
 

@@ -336,6 +336,19 @@ public class ServicesTests
         Assert.Equal("/emenu.aspx", s.Path);
     }
 
+    // Directory sign-in: with the box ticked the password is checked by the directory (slapd, started by run.sh with
+    // uid=admin and password dizin123), not by the database.
+    [Fact]
+    public void DirectorySignInChecksThePasswordInTheDirectory()
+    {
+        using var s = new Site();
+        Assert.Contains("Dizin şifresiyle giriş", s.Get("elogin.aspx").Html);
+        s.Post("btnLogin", ("kullaniciadi", "admin"), ("kullanicisifresi", "admin123"), ("_lgn03", "on"));
+        Assert.Equal("/elogin.aspx", s.Path);
+        s.Get("elogin.aspx").Post("btnLogin", ("kullaniciadi", "admin"), ("kullanicisifresi", "dizin123"), ("_lgn03", "on"));
+        Assert.Equal("/emenu.aspx", s.Path);
+    }
+
     // J37: the signer opens the signing page of his letter; the signing client (here: a software RSA key in place of
     // the card and applet) fetches the files with the page's token, signs them and sends the signatures back.
     [Fact]

@@ -103,6 +103,39 @@ public class IncomingBrowseTests
         Assert.Equal("?@=38", s.Url.Query);
     }
 
+    [Fact]
+    public void EditPageAttachesAFileThatOpensAndIsRemoved()
+    {
+        using var s = Admin();
+        string subject = "Ekli " + Guid.NewGuid().ToString("N")[..6];
+        byte[] pdf = System.Text.Encoding.ASCII.GetBytes("%PDF-1.4\n% " + subject + "\n%%EOF\n");
+        Register(s, subject);
+        string detail = s.Url.PathAndQuery;
+        Click(s, "btnDuzelt");
+        string up = Link(s.Html, "multifileUpload.aspx"), list = Site.Attr(s.Tag("tmpFile"), "src");
+
+        // The "Ekle" dialog: a file and its description in the upload page's own fields.
+        string form = s.Http.GetStringAsync(up).Result;
+        var mp = new MultipartFormDataContent();
+        foreach (Match h in Regex.Matches(form, @"<input type=""hidden"" name=""([^""]+)"" id=""[^""]*"" value=""([^""]*)"""))
+            mp.Add(new StringContent(WebUtility.HtmlDecode(h.Groups[2].Value)), h.Groups[1].Value);
+        mp.Add(new StringContent("ek açıklaması"), Regex.Match(form, @"<input type=""text"" name=""([^""]*TextField[^""]*)""").Groups[1].Value);
+        mp.Add(new ByteArrayContent(pdf), Regex.Match(form, @"<input type=""file"" name=""([^""]+)""").Groups[1].Value, "ek.pdf");
+        mp.Add(new StringContent("x"), "Button1");
+        Assert.Contains("Tüm dosyalar başarılı", WebUtility.HtmlDecode(s.Http.PostAsync(up, mp).Result.Content.ReadAsStringAsync().Result));
+
+        // The list as the dialog's close fills it (Hidden1 = "1"): the file opens; its select button takes it off the document.
+        s.Get(list).Post("_", ("Hidden1", "1"));
+        Assert.Contains("<td>ek.pdf</td><td>ek açıklaması</td>", WebUtility.HtmlDecode(s.Html));
+        Assert.Equal(pdf, s.Http.GetByteArrayAsync(Link(s.Html, "prepareFile.ashx")).Result);
+        Assert.Contains("ek.pdf", s.Get(detail).Html);
+        s.Get(list).Post("_", ("Hidden1", "1"));
+        s.Post(Regex.Match(s.Html, @"name=""([^""]*lnksbSec)""").Groups[1].Value);
+        Assert.DoesNotContain("ek.pdf", s.Html);
+        s.Get(detail);
+        Assert.DoesNotContain("ek.pdf", s.Html);
+    }
+
     // From the detail page: forwards to the given receivers; stays on the forwarding form.
     static void Forward(Site s, string ids, string names)
     {

@@ -103,23 +103,27 @@ public class IncomingTests
         s.Get("gelenevrak_yeni.aspx");
         Assert.Equal("/gelenevrak_yeni.aspx", s.Path);
 
-        // The attachment goes through multifileUpload into the reserved group, listed by multifileTmp.
+        // The attachment goes through multifileUpload's own fields (a file and its description) into the reserved
+        // group, listed by multifileTmp once its script posts Hidden1 = "1".
         var http = Http(s);
         string up = Link(s, "multifileUpload.aspx"), tmp = Site.Attr(s.Tag("tmpFile"), "src");
         string form = http.GetStringAsync(up).Result;
+        Assert.Matches(@"<form\b[^>]*enctype=""multipart/form-data""", form);
         var mp = new MultipartFormDataContent();
         foreach (Match h in Regex.Matches(form, @"<input type=""hidden"" name=""([^""]+)"" id=""[^""]*"" value=""([^""]*)"""))
             mp.Add(new StringContent(WebUtility.HtmlDecode(h.Groups[2].Value)), h.Groups[1].Value);
-        mp.Add(new StringContent("dilekçe eki"), "TextField1");
-        mp.Add(new ByteArrayContent(Pdf), "File1", "dilekce.pdf");
+        mp.Add(new StringContent("dilekçe eki"), Regex.Match(form, @"<input type=""text"" name=""([^""]*TextField[^""]*)""").Groups[1].Value);
+        mp.Add(new ByteArrayContent(Pdf), Regex.Match(form, @"<input type=""file"" name=""([^""]+)""").Groups[1].Value, "dilekce.pdf");
         mp.Add(new StringContent("x"), "Button1");
         string done = WebUtility.HtmlDecode(http.PostAsync(up, mp).Result.Content.ReadAsStringAsync().Result);
         Assert.Contains("Tüm dosyalar başarılı", done);
 
         var t = new Site();  // a second view on the same session (not disposed: it shares the client)
         typeof(Site).GetField("http", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(t, http);
-        t.Get(tmp).Post("_", ("Hidden1", "1"));
-        Assert.Contains("dilekce.pdf", t.Html);
+        t.Get(tmp);
+        Assert.Matches(@"getElementById\('Hidden1'\)[^<]*'1'[^<]*submit\(\)", t.Html);
+        t.Post("_", ("Hidden1", "1"));
+        Assert.Contains("<td>dilekce.pdf</td><td>dilekçe eki</td>", WebUtility.HtmlDecode(t.Html));
         Assert.Equal(Pdf, Bytes(s, Link(t, "prepareFile.ashx")));
 
         Click(s, "btnkaydet", Form(s, konu, no, "+3;", "Bilgi İşlem;"));

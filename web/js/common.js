@@ -96,7 +96,10 @@ function eDialog(title, w, h, url) { return privateDialog(title, w, h, url, '');
 /* upload / attachment dialogs: the page's attachment list (iframe tmpFile) is reloaded on close */
 function siteReloadTmp() {
     var f = siteEl('tmpFile');
-    if (f) { try { f.contentWindow.location.reload(); } catch (e) { f.src = f.src; } }
+    if (!f) return;
+    /* multifileTmp fills its list on a postback with Hidden1 = "1" */
+    try { var d = f.contentWindow.document, h = d.getElementById('Hidden1'); if (h && d.forms.length) { h.value = '1'; d.forms[0].submit(); return; } } catch (e) { }
+    f.src = f.src;
 }
 function OPageWJx(url) { siteDialog(window, 'Dosya Ekle', 620, 420, url, function () { siteReloadTmp(); siteRefreshBtn(window); }); return false; }
 function OPageWJvz(url) { siteDialog(window, 'Dosya Ekle', 620, 420, url, siteReloadTmp); return false; }

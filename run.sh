@@ -19,6 +19,7 @@ LDAP_PASS=dizin123
 FCGI_PORT=9000
 HTTP_PORT=8080
 URL="http://127.0.0.1:$HTTP_PORT/"
+VIEWER_VERSION=6.1.1  # openseadragon from npm, the zoom viewer of DeepZoom.ascx (web/js/openseadragon/)
 FOLDERS="EDir EmlDir FaxDir ImgDir NtfDir Forms FormTmp giStl usrTemplates TmpDir TmpDir2 ExcDir RepDir xFiles Signatures SignatureStore scannerFiles masterService"
 
 PGBIN="$(ls -d /usr/lib/postgresql/*/bin 2>/dev/null | sort -V | tail -1)"
@@ -83,6 +84,21 @@ build() {
   log "building stubs/System.DirectoryServices.Protocols -> web/bin/"
   (dotnet build stubs/System.DirectoryServices.Protocols -nologo -v q -clp:ErrorsOnly -o web/bin) > "$LOGS/build-ldap.log" 2>&1 \
     || { cat "$LOGS/build-ldap.log"; die "build of stubs/System.DirectoryServices.Protocols failed"; }
+}
+
+# The zoom viewer script is fetched once (npm needs the registry); a start without network finds it in place.
+fetch_viewer() {
+  local dir="$REPO/web/js/openseadragon" tmp
+  [ -f "$dir/openseadragon.min.js" ] && return 0
+  command -v npm >/dev/null || die "npm not found (apt-get install npm)"
+  log "fetching openseadragon $VIEWER_VERSION from npm -> web/js/openseadragon/"
+  tmp="$(mktemp -d)"
+  (cd "$tmp" && npm pack "openseadragon@$VIEWER_VERSION") > "$LOGS/npm.log" 2>&1 \
+    || { cat "$LOGS/npm.log"; rm -rf "$tmp"; die "npm pack openseadragon failed"; }
+  tar -xzf "$tmp/openseadragon-$VIEWER_VERSION.tgz" -C "$tmp"
+  mkdir -p "$dir"
+  cp -r "$tmp/package/build/openseadragon/." "$dir/"
+  rm -rf "$tmp"
 }
 
 make_folders() {
@@ -285,6 +301,7 @@ do_start() {
   do_stop >/dev/null
   mkdir -p "$LOGS" "$RUN/nginx"
   build
+  fetch_viewer
   make_folders
   start_db
   start_sqlserver

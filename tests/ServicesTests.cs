@@ -414,6 +414,16 @@ public class ServicesTests
         s.Get($"prepareFile.ashx?@=1&@@={g}&@@@={ek}&@@@@={Sha("1" + g + ek + sid + "fl#*dl1g_")}");
         Assert.Equal("/DeepZoomPage.aspx", s.Path);
         Assert.Equal("2", Site.Attr(Regex.Match(s.Html, @"<input[^>]*id=""[^""]*width""[^>]*>").Value, "value"));
+
+        // The viewer script (fetched by run.sh) gets the picture from the handler its script names, for the imageUrl token only.
+        Assert.True(s.Http.GetAsync(Site.Attr(Regex.Match(s.Html, @"<script[^>]*openseadragon[^>]*>").Value, "src")).Result.IsSuccessStatusCode);
+        string token = Site.Attr(Regex.Match(s.Html, @"<input[^>]*id=""[^""]*imageUrl""[^>]*>").Value, "value");
+        string image = Regex.Match(s.Html, @"'([\w.]+\.ashx\?@=)' \+ encodeURIComponent").Groups[1].Value;
+        var picture = s.Http.GetAsync(image + Uri.EscapeDataString(token)).Result;
+        Assert.Equal("image/png", picture.Content.Headers.ContentType?.MediaType);
+        byte[] png = picture.Content.ReadAsByteArrayAsync().Result;
+        Assert.Equal(Png[..24], png[..24]);  // the signature and the header of a 1 x 1 picture
+        Assert.Equal(HttpStatusCode.NotFound, s.Http.GetAsync(image + Uri.EscapeDataString((token[0] == '0' ? "1" : "0") + token[1..])).Result.StatusCode);
     }
 
     [Fact]

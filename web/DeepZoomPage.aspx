@@ -9,7 +9,7 @@
 </head>
 <body>
 <form id="form1" runat="server">
-    <uc:DeepZoom ID="DeepZoom1" runat="server" />
+    <uc:DeepZoom ID="DeepZoom1" runat="server" Width="100%" Height="600px" />
 </form>
 </body>
 </html>

@@ -208,15 +208,14 @@ namespace nsStcCls
         }
 
         /// <summary>
-        /// Görüntüyü yükler: bir dosya yolu ya da prepareFile'ın DeepZoomPage jetonu
-        /// (özet_Base64(şifreli "posta;dosya;..."), anahtar dsg). Saklı dosya çözülür, .gz açılır. Olmazsa null.
+        /// Görüntüyü yükler: prepareFile'ın DeepZoomPage jetonu (özet_Base64(şifreli "posta;dosya;..."),
+        /// anahtar dsg; yalnız o günün jetonu). Saklı dosya çözülür, .gz açılır. Olmazsa null.
         /// </summary>
         public static Bitmap LoadImage(string path)
         {
             try
             {
                 if (string.IsNullOrEmpty(path)) return null;
-                if (File.Exists(path)) return new Bitmap(path);
 
                 string tk = path.Replace(' ', '+');
                 int u = tk.IndexOf('_');

@@ -219,7 +219,7 @@ CREATE OR REPLACE FUNCTION dbo.sGelenEvrak6_a(geEvrakID integer)
 RETURNS TABLE(geEvrakID integer, sube_ID integer, gEvrakNo varchar, gEvrakTarihi timestamp, gYer varchar, gYerID integer,
   eiptal smallint, pibar varchar, gSekli smallint, gEvrakKonusu varchar, gEvrakIlgi varchar, evrakturu smallint, ekler varchar,
   aciklama varchar, baslikDosya varchar, konuID integer, sbno varchar, msube_ID integer) LANGUAGE sql STABLE AS $$
-  SELECT g.geEvrakID, g.sube_ID, g.gEvrakNo, g.gEvrakTarihi, g.gYer, g.gYerID, g.eiptal, g.pibar, g.gSekli,
+  SELECT g.geEvrakID, g.sube_ID, g.gEvrakNo, coalesce(g.gEvrakTarihi, g.EvrakKayitTarihi), g.gYer, g.gYerID, g.eiptal, g.pibar, g.gSekli,
     (CASE WHEN g.gEvrakKonusu_Ex <> '' THEN g.gEvrakKonusu_Ex ELSE g.gEvrakKonusu END)::varchar, g.gEvrakIlgi, g.evrakturu,
     g.ekler, g.aciklama, g.baslikDosya, coalesce(g.konuID, 0), g.sbno, g.msube_ID
   FROM dbo.a_GelenEvrak g WHERE g.geEvrakID = sGelenEvrak6_a.geEvrakID;

@@ -281,8 +281,9 @@ BEGIN
   ORDER BY g.geEvrakID DESC LIMIT 200;
 END $$;
 
--- A loaded archive incoming document. Returns its id, or: -2 branch not found, -3 user invalid, -4 the
--- registration number is already in the branch, -5 folder not found, -6 no right.
+-- A loaded archive incoming document, kept in the branch's registry unit (the archive lists go by unit). Returns its
+-- id, or: -2 branch not found, -3 user invalid, -4 the registration number is already in the branch, -5 folder not
+-- found, -6 no right.
 CREATE OR REPLACE FUNCTION dbo.ia_GelenEvrak(subeId integer, Insusername varchar, Insuserpassword varchar, EvrakKayitNo integer,
   gEvrakNo varchar, gYer varchar, konuID integer, aciklama varchar DEFAULT '', ekler varchar DEFAULT '', saklamaBolumu integer DEFAULT -1,
   saklamaBolumuAck varchar DEFAULT '', userIP varchar DEFAULT '')
@@ -297,7 +298,8 @@ BEGIN
   IF NOT EXISTS (SELECT 1 FROM dbo.Klasorler k WHERE k.id = konuID) THEN RETURN -5; END IF;
   IF NOT dbo.wsPerm(u, 'gelenevrak_arsiv.aspx', 'ins') THEN RETURN -6; END IF;
   INSERT INTO dbo.a_GelenEvrak (sube_ID, EvrakKayitNo, gEvrakNo, gYer, konuID, gEvrakKonusu, aciklama, ekler, ekleyenKullaniciID, userIP)
-  VALUES (subeId, ia_GelenEvrak.EvrakKayitNo, coalesce(gEvrakNo, ''), coalesce(gYer, ''), konuID,
+  VALUES (coalesce((SELECT t.id FROM dbo.dfTree t WHERE t.parentId = subeId AND t.kalem AND t.recStatus = 1 ORDER BY t.id LIMIT 1), subeId),
+    ia_GelenEvrak.EvrakKayitNo, coalesce(gEvrakNo, ''), coalesce(gYer, ''), konuID,
     coalesce((SELECT k.itemval FROM dbo.Klasorler k WHERE k.id = konuID), ''), coalesce(aciklama, ''), coalesce(ekler, ''), u,
     left(coalesce(userIP, ''), 40))
   RETURNING geEvrakID INTO gid;

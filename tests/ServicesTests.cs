@@ -248,6 +248,13 @@ public class ServicesTests
             ("obj1x", Obj(1, pw, "admin", kno, gno, "Eski Firma", 1, "", "", -1, "")));
         int id = Code(r);
         Assert.True(id > 0, F(r, "returnText"));
+        // J25: the menu's incoming archive lists it; its detail page and preview open.
+        using var s = Admin().Get("gelenevrak.aspx?@=2");
+        s.Get(Regex.Match(Text(s), @"gelenevrak_detay_a\.aspx\?@=" + id + @"&[^']+").Value);
+        Assert.Equal("/gelenevrak_detay_a.aspx", s.Path);
+        s.Get(Site.Attr(s.Tag("frmonizle"), "src"));
+        Assert.Equal("/gelenevrak_onizle.aspx", s.Path);
+        Assert.Contains("Eski Firma", Text(s));
         Assert.Equal(-4, Code(Ex("arsivGelenEvrakKayit", ("_subeId", 1), ("_username", "admin"), ("_userpassword", pw), ("EvrakKayitNo", kno),
             ("gEvrakNo", gno), ("gYer", "Eski Firma"), ("konuID", 1), ("aciklama", ""), ("ekler", ""), ("bolumId", -1), ("saklamaBolumAciklama", ""),
             ("obj1x", Obj(1, pw, "admin", kno, gno, "Eski Firma", 1, "", "", -1, "")))));

@@ -205,6 +205,12 @@ public class IncomingTests
         Click(s, "btniptal");
         Assert.Contains("İptal'den Dönüştür", Text(s));
         Assert.Equal("2", Sql($"SELECT drm FROM Scan2GelenEvrak WHERE recID = {scan};"));
+        // the list's "İptal edilenler" shows it and it is restored from there
+        s.Get("gelenevrak_scan2gelen.aspx");
+        Assert.DoesNotContain(bar, s.Html);
+        Raise(s, "drpBirim", ("drpBirim", Regex.Match(Text(s), @"<option value=""(\d+)"">İptal edilenler<").Groups[1].Value));
+        Assert.Contains(bar, s.Html);
+        s.Get(Link(s, "gelenevrak_scan2havale.aspx?@=" + scan));
         Click(s, "btniptal");
         Assert.Contains("Kayıt İptal", Text(s));
         Assert.Equal("0", Sql($"SELECT drm FROM Scan2GelenEvrak WHERE recID = {scan};"));
@@ -287,7 +293,7 @@ public class IncomingTests
         string form = Link(s, "evrak_gelen2gelen.aspx?@=" + tmp);
         s.Get(form);
         Assert.Equal("/evrak_gelen2gelen.aspx", s.Path);
-        Click(s, "btnKaydet", ("drpOnayci", Sel(s, "drpOnayci")), ("idtxtusers", ""), ("txtusers", ""), ("flagClickedParamTMP", "0"));
+        Click(s, "btnKaydet", ("drpOnayci", Sel(s, "drpOnayci")), ("idtxtusers", ""), ("txtusers", ""));
         Assert.True(s.Path == "/htmlfl/NoMessage2.htm", Text(s));
         string doc = Sql($"SELECT ggEvrakID FROM tmpGiden2Gelen WHERE tmpID = {tmp};");
         Assert.Equal(no, Sql($"SELECT gEvrakNo FROM GelenEvrak WHERE geEvrakID = {doc};"));
@@ -295,7 +301,7 @@ public class IncomingTests
         s.Get("gelenevrak_yeni_gelen.aspx?@=0");
         Assert.DoesNotContain(no, Text(s));
         s.Get(form);
-        Click(s, "btnKaydet", ("drpOnayci", Sel(s, "drpOnayci")), ("idtxtusers", ""), ("txtusers", ""), ("flagClickedParamTMP", "0"));
+        Click(s, "btnKaydet", ("drpOnayci", Sel(s, "drpOnayci")), ("idtxtusers", ""), ("txtusers", ""));
         Assert.Contains("Seçtiğiniz evrak işlem görmüş", Text(s));
     }
 

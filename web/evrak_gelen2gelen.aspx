@@ -22,7 +22,7 @@
     <asp:Button ID="btnEvrakDetay" runat="server" Text="btnEvrakDetay" OnClick="btnEvrakDetay_Click" />
     <asp:Button ID="btnKaydet" runat="server" Text="Kaydet" OnClick="btnKaydet_Click" />
     <iframe id="frmonizle" runat="server" style="width:100%;height:480px;border:0"></iframe>
-    <asp:HiddenField ID="flagClickedParamTMP" runat="server" />
+    <asp:HiddenField ID="flagClickedParamTMP" runat="server" Value="0" />
     <asp:HiddenField ID="formstatus" runat="server" />
     <asp:HiddenField ID="idtxtusers" runat="server" />
 </form>

@@ -8,7 +8,7 @@
 </head>
 <body>
 <form id="form1" runat="server">
-    <asp:DropDownList ID="drpBirim" runat="server" OnSelectedIndexChanged="drpBirim_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="0">Bekleyenler</asp:ListItem><asp:ListItem Value="1">İptal edilenler</asp:ListItem></asp:DropDownList>
+    <asp:DropDownList ID="drpBirim" runat="server" OnSelectedIndexChanged="drpBirim_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="0">Bekleyenler</asp:ListItem><asp:ListItem Value="2">İptal edilenler</asp:ListItem></asp:DropDownList>
     <asp:ImageButton ID="btnRefresh" runat="server" ImageUrl="images/e.png" AlternateText="Yenile" OnClick="btnRefresh_Click" />
     <asp:Button ID="btnYenile" runat="server" Text="Yenile" OnClick="btnYenile_Click" />
     <div id="dvRecList" runat="server"></div>

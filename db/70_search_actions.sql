@@ -136,6 +136,7 @@ $$;
 -- Share a draft; one user at most holds the edit right, so giving it moves it.
 CREATE OR REPLACE FUNCTION dbo.iTaslak2User(u_rid integer, PaylasanUsr integer, ekID integer, usrEdt boolean DEFAULT false)
 RETURNS void LANGUAGE plpgsql AS $$
+#variable_conflict use_column
 BEGIN
   IF NOT EXISTS (SELECT 1 FROM dbo.TaslakEvrak t WHERE t.ekID = $3 AND t.TaslakDrm = 0) THEN
     RAISE EXCEPTION 'Taslak evrak paylaşılamaz: %', $3;

@@ -79,6 +79,15 @@ public class SearchActionsTests
         s.Get("taslak_evrak.aspx").Post("_", ("__EVENTTARGET", "gw1$ctl02$ctl00"), ("__EVENTARGUMENT", ""));
         Assert.Equal("/taslak_evrak_yeni.aspx", s.Path);
         Assert.Matches(@"id=""txtAciklama"">\s*" + Regex.Escape(acik) + "</textarea>", s.Html);
+        // shared with a user of the unit, it is in his list of drafts shared with him
+        string u = User("taslak_evrak.aspx");
+        Click(s, "btnShare");
+        Assert.Equal("/taslak_evrak_paylas.aspx", s.Path);
+        string row = Regex.Match(s.Html, @"name=""(grdHavaleUsr\$ctl\d+)\$rid""[^>]*value=""" + UserId(u) + @"""").Groups[1].Value;
+        Click(s, "btnShare", (row + "$shvl", "on"));
+        Assert.Contains("Taslak evrak paylaşımı tamamlandı.", Msg(s));
+        using (var o = new Site().SignIn(u, "p4ss"))
+            Assert.Contains(acik, Msg(o.Get("taslak_evrak.aspx").Post("_", ("__EVENTTARGET", "drpListeTur"), ("__EVENTARGUMENT", ""), ("drpListeTur", "3"))));
         // J53: the draft's history, all movement types
         s.Get(hist).Post("_", ("__EVENTTARGET", "drpHTuru"), ("__EVENTARGUMENT", ""), ("drpHTuru", "-1"));
         Assert.Contains("Taslak evrak kaydı", Msg(s));

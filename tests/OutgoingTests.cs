@@ -43,11 +43,11 @@ public class OutgoingTests
     }
 
     // Writes a letter from the registry unit (2) to the unit Bilgi İşlem (3); approver "1;0" approves it himself.
-    static Site Compose(Site s, string subject, string approver = "1;0", string recipients = "Bilgi İşlem {G} ; ")
+    static Site Compose(Site s, string subject, string approver = "1;0", string recipients = "Bilgi İşlem {G} ; ", string button = "btnkaydet")
     {
         string konu = Subject(s);
         s.Get("gidenevrak_yeni.aspx");
-        return Click(s, "btnkaydet", ("txtRecipients", recipients), ("idRecipients", recipients == "" ? "" : "+3;"), ("txtkonusu", "Genel Yazışmalar"),
+        return Click(s, button, ("txtRecipients", recipients), ("idRecipients", recipients == "" ? "" : "+3;"), ("txtkonusu", "Genel Yazışmalar"),
             ("idkonusu", konu), ("txtkonusu_ex", subject), ("drpBirim", "2;0"), ("drpOnayci", approver), ("FCKeditor1", "<p>Metin " + subject + "</p>"));
     }
 
@@ -191,6 +191,21 @@ public class OutgoingTests
         Click(s, "btnkaydet", ("txtkonusu_ex", subject + " düz"), ("drpOnayci", id + ";0"));
         Assert.Equal("/gidenevrak_son.aspx", s.Path);
         OpenForApproval(o, subject + " düz");
+    }
+
+    [Fact]
+    public void LetterInPreparationGetsANewBodyAndIsApprovedWithIt()
+    {
+        using var s = Admin();
+        string subject = Uniq("Hazırlık ");
+        Compose(s, subject, button: "btnkaydetgonder");
+        Assert.Contains("Hazırlık Aşamasında", Text(s));
+        Click(s, "HyperLink3");
+        Assert.Equal("/gidenevrak_duzelt.aspx", s.Path);
+        Click(s, "btnkaydet", ("FCKeditor1", "<p>Yeni metin " + subject + "</p>"), ("drpOnayci", "1;0"), ("drpKayitTuru", "1"));
+        Assert.Contains("Onaylandı", Text(s));
+        var pdf = Http(s).GetAsync(Link(s, "gidenevrak_onizle.aspx")).Result.Content.ReadAsByteArrayAsync().Result;
+        Assert.Equal("%PDF", System.Text.Encoding.ASCII.GetString(pdf, 0, 4));
     }
 
     [Fact]

@@ -1184,7 +1184,7 @@ public partial class gidenevrak_duzelt : System.Web.UI.Page
             return;
         }
 
-        string fileRef = htmlRefID == -1 ? htmlRefID.ToString() : htmlFileID.ToString();
+        string fileRef = htmlRefID == -1 ? htmlFileID.ToString() : htmlRefID.ToString();
         Response.Redirect("gidenevrak_son.aspx?@=" + kayitTuru.ToString() + "&@@=" + mrid.ToString()
             + "&@@@=" + fileRef + "&@@@@="
             + fscls.ixfx.Str2SHA(kayitTuru.ToString() + mrid.ToString() + fileRef + uinf.sesID + "G8;sX@_1")

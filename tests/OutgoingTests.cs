@@ -209,6 +209,28 @@ public class OutgoingTests
     }
 
     [Fact]
+    public void FormLetterIsSavedAndContinuedAsALetter()
+    {
+        using var s = Admin();
+        string f = Uniq("Form "), body = Uniq("Form metni ");
+        Click(s.Get("gie_formlar_yeni.aspx"), "btnKaydet", ("txtFormTitle", f), ("idkonusu", "1"), ("txtkonusu", "Genel"), ("CheckBoxList1$0", "1"),
+            ("FCKeditor1", "<p>" + body + "</p>"), ("FCKeditor2", ""), ("drp_page_orientation", "0"));
+        // the letter page's form button opens the form list; choosing the form opens it
+        s.Get(Regex.Match(Site.Attr(s.Get("gidenevrak_yeni.aspx").Tag("btnekle2y"), "onclick"), @"openNewFormDialog\('([^']*)'").Groups[1].Value);
+        s.Get(Regex.Match(Text(s), @"chooseForm\('([^']*)'\)(?:(?!chooseForm).)*?" + Regex.Escape(f), RegexOptions.Singleline).Groups[1].Value);
+        Assert.Equal("/gidenevrak_yeni_form.aspx", s.Path);
+        // Kaydet (frmSave) sends the filled form through the page script's call to the AutoComplete service
+        string call = Regex.Match(s.Html, @"(\w+)\('prepareGieForm',").Groups[1].Value;
+        Assert.Contains("function " + call + "(method, args, done", Http(s).GetStringAsync("js/common.js").Result);
+        string form = Regex.Match(s.Html, @"<div id=""PrivateForm01"">[\s\S]*?</div>(?=\s*<input[^>]*btnKaydet)").Value;
+        var r = Http(s).PostAsync("AutoComplete.asmx/prepareGieForm", new StringContent(System.Text.Json.JsonSerializer.Serialize(
+            new { p1 = Site.Attr(s.Tag("hfPrm"), "value"), p2 = form }), System.Text.Encoding.UTF8, "application/json")).Result;
+        string next = System.Text.Json.JsonDocument.Parse(r.Content.ReadAsStringAsync().Result).RootElement.GetProperty("d").GetString();
+        Assert.StartsWith("gidenevrak_yeni.aspx?", next);
+        Assert.Contains(body, Text(s.Get(next)));
+    }
+
+    [Fact]
     public void BulkApprovalNumbersEveryTickedLetter()
     {
         using var s = Admin();

@@ -49,7 +49,7 @@ public partial class gidenevrak_yeni_form : System.Web.UI.Page
             "for(var i=0;i<l.length;i++){var x=l[i];if(x.tagName=='TEXTAREA')x.textContent=x.value;" +
             "else if(x.tagName=='SELECT'){for(var j=0;j<x.options.length;j++){if(j==x.selectedIndex)x.options[j].setAttribute('selected','selected');else x.options[j].removeAttribute('selected');}}" +
             "else if(x.type=='checkbox'||x.type=='radio'){if(x.checked)x.setAttribute('checked','checked');else x.removeAttribute('checked');}else x.setAttribute('value',x.value);}" +
-            "edysCall('prepareGieForm',{p1:document.getElementById('" + hfPrm.ClientID + "').value,p2:d.outerHTML},function(r){" +
+            "siteCall('prepareGieForm',{p1:document.getElementById('" + hfPrm.ClientID + "').value,p2:d.outerHTML},function(r){" +
             "if(r.indexOf('gidenevrak_yeni.aspx')==0)location.href=r;else alert(r=='ok_giden1'?'Form, evrak yazısı olarak kaydedildi.':r);});}", true);
     }
 }

@@ -43,11 +43,11 @@ public class OutgoingTests
     }
 
     // Writes a letter from the registry unit (2) to the unit Bilgi İşlem (3); approver "1;0" approves it himself.
-    static Site Compose(Site s, string subject, string approver = "1;0", string recipients = "Bilgi İşlem {G} ; ")
+    static Site Compose(Site s, string subject, string approver = "1;0", string recipients = "Bilgi İşlem {G} ; ", string button = "btnkaydet")
     {
         string konu = Subject(s);
         s.Get("gidenevrak_yeni.aspx");
-        return Click(s, "btnkaydet", ("txtRecipients", recipients), ("idRecipients", recipients == "" ? "" : "+3;"), ("txtkonusu", "Genel Yazışmalar"),
+        return Click(s, button, ("txtRecipients", recipients), ("idRecipients", recipients == "" ? "" : "+3;"), ("txtkonusu", "Genel Yazışmalar"),
             ("idkonusu", konu), ("txtkonusu_ex", subject), ("drpBirim", "2;0"), ("drpOnayci", approver), ("FCKeditor1", "<p>Metin " + subject + "</p>"));
     }
 
@@ -191,6 +191,43 @@ public class OutgoingTests
         Click(s, "btnkaydet", ("txtkonusu_ex", subject + " düz"), ("drpOnayci", id + ";0"));
         Assert.Equal("/gidenevrak_son.aspx", s.Path);
         OpenForApproval(o, subject + " düz");
+    }
+
+    [Fact]
+    public void LetterInPreparationGetsANewBodyAndIsApprovedWithIt()
+    {
+        using var s = Admin();
+        string subject = Uniq("Hazırlık ");
+        Compose(s, subject, button: "btnkaydetgonder");
+        Assert.Contains("Hazırlık Aşamasında", Text(s));
+        Click(s, "HyperLink3");
+        Assert.Equal("/gidenevrak_duzelt.aspx", s.Path);
+        Click(s, "btnkaydet", ("FCKeditor1", "<p>Yeni metin " + subject + "</p>"), ("drpOnayci", "1;0"), ("drpKayitTuru", "1"));
+        Assert.Contains("Onaylandı", Text(s));
+        var pdf = Http(s).GetAsync(Link(s, "gidenevrak_onizle.aspx")).Result.Content.ReadAsByteArrayAsync().Result;
+        Assert.Equal("%PDF", System.Text.Encoding.ASCII.GetString(pdf, 0, 4));
+    }
+
+    [Fact]
+    public void FormLetterIsSavedAndContinuedAsALetter()
+    {
+        using var s = Admin();
+        string f = Uniq("Form "), body = Uniq("Form metni ");
+        Click(s.Get("gie_formlar_yeni.aspx"), "btnKaydet", ("txtFormTitle", f), ("idkonusu", "1"), ("txtkonusu", "Genel"), ("CheckBoxList1$0", "1"),
+            ("FCKeditor1", "<p>" + body + "</p>"), ("FCKeditor2", ""), ("drp_page_orientation", "0"));
+        // the letter page's form button opens the form list; choosing the form opens it
+        s.Get(Regex.Match(Site.Attr(s.Get("gidenevrak_yeni.aspx").Tag("btnekle2y"), "onclick"), @"openNewFormDialog\('([^']*)'").Groups[1].Value);
+        s.Get(Regex.Match(Text(s), @"chooseForm\('([^']*)'\)(?:(?!chooseForm).)*?" + Regex.Escape(f), RegexOptions.Singleline).Groups[1].Value);
+        Assert.Equal("/gidenevrak_yeni_form.aspx", s.Path);
+        // Kaydet (frmSave) sends the filled form through the page script's call to the AutoComplete service
+        string call = Regex.Match(s.Html, @"(\w+)\('prepareGieForm',").Groups[1].Value;
+        Assert.Contains("function " + call + "(method, args, done", Http(s).GetStringAsync("js/common.js").Result);
+        string form = Regex.Match(s.Html, @"<div id=""PrivateForm01"">[\s\S]*?</div>(?=\s*<input[^>]*btnKaydet)").Value;
+        var r = Http(s).PostAsync("AutoComplete.asmx/prepareGieForm", new StringContent(System.Text.Json.JsonSerializer.Serialize(
+            new { p1 = Site.Attr(s.Tag("hfPrm"), "value"), p2 = form }), System.Text.Encoding.UTF8, "application/json")).Result;
+        string next = System.Text.Json.JsonDocument.Parse(r.Content.ReadAsStringAsync().Result).RootElement.GetProperty("d").GetString();
+        Assert.StartsWith("gidenevrak_yeni.aspx?", next);
+        Assert.Contains(body, Text(s.Get(next)));
     }
 
     [Fact]

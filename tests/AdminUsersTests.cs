@@ -25,18 +25,6 @@ public class AdminUsersTests
     static string Link(Site s, string page) =>
         Regex.Match(WebUtility.HtmlDecode(s.Html), Regex.Escape(page) + @"\?[^'""\s]*").Value;
 
-    // The branch picker's value for branch 1 ("<md5>_1"), as the picker service (AutoComplete.asmx) gives it to
-    // the page's script; asked with the signed-in client of Site, which keeps the session cookie.
-    static string Branch1(Site s)
-    {
-        var http = s.Http;
-        var r = http.PostAsync("AutoComplete.asmx/getSubeList2", new FormUrlEncodedContent(new Dictionary<string, string> { ["searchText"] = "" })).Result;
-        string x = WebUtility.HtmlDecode(r.Content.ReadAsStringAsync().Result);
-        var m = Regex.Match(x, @"rcins13\(this,""([0-9a-f]+_1)""");
-        Assert.True(m.Success, x);
-        return m.Groups[1].Value;
-    }
-
     // A permission template (no rights yet), and a group on every branch that uses it.
     static (string tid, string group) TemplateAndGroup(Site s)
     {
@@ -58,8 +46,10 @@ public class AdminUsersTests
     static (string user, string pwd, string tid, string group) NewUser(Site s, string type = "5")
     {
         var (tid, group) = TemplateAndGroup(s);
-        string h = Branch1(s), user = Uniq("u");
-        s.Get("kullanici_yeni.aspx").Post("btnSubeRefresh", ("idSube01", h));
+        // the branch is picked in txtSube01 (its signed key "<md5>_1" into idSube01); the pick reloads the branch's groups
+        var (h, branch) = PickerTests.Pick(s.Get("kullanici_yeni.aspx"), "txtSube01", "", "Merkez Şube");
+        string user = Uniq("u");
+        s.Post("btnSubeRefresh", ("idSube01", h), ("txtSube01", branch));
         var box = Regex.Match(Msg(s), @"name=""(CheckBoxList1\$\d+)""[^>]*value=""(\d+)"" /><label[^>]*>" + group + "<");
         Assert.True(box.Success, s.Html);
         var pick = (box.Groups[1].Value, box.Groups[2].Value);   // a checked box posts its value
@@ -307,10 +297,9 @@ public class AdminUsersTests
         Assert.Contains(tname, s.Html);
 
         var (user, _, _, _) = NewUser(s);
-        string id = Regex.Match(Msg(Select(s, user)), @"pp2user\.aspx\?@=(\d+)").Groups[1].Value;
-        s.Get("ek_unvan_atamalari.aspx");
+        var (id, name) = PickerTests.Pick(s.Get("ek_unvan_atamalari.aspx"), "txtusers", user, user);
         string title = Uniq("Komisyon ");
-        s.Post("btnInsert", ("idtxtusers", id + ";x"), ("txtTitle", title));
-        Assert.Contains(title, s.Html);
+        s.Post("btnInsert", ("idtxtusers", id + ";"), ("txtusers", name + " ; "), ("txtTitle", title));
+        Assert.Matches("Test Kisi " + user + "[^<]*</td>(?:(?!</tr>).)*" + title, Msg(s));
     }
 }

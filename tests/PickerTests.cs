@@ -18,6 +18,31 @@ public class PickerTests
         return JsonDocument.Parse(body).RootElement.GetProperty("d").GetString();
     }
 
+    // A pick in the picker of a text box as the page's script makes it: the box's sPicker(mode, ...) call read from the
+    // page, the AutoComplete.asmx list that mode asks for (siteModes in web/js/common.js; tab 1: its user groups), and the
+    // token and text that the row's rcins* handler (4 user, 8 user with e-mail, 4n user group, 13 branch) puts into the
+    // id field and the box; the first row whose text holds `row`.
+    public static (string id, string text) Pick(Site s, string box, string search, string row, int tab = 0)
+    {
+        string mode = Regex.Match(Site.Attr(s.Tag(box), "onclick") ?? "", @"^sPicker\((\d+),this").Groups[1].Value;
+        string list = mode switch
+        {
+            "7" or "8" or "4" => Call(s.Http, "getUserList2", new { sText = search, listtype = tab == 1 ? 9 : mode == "4" ? 6 : 3, tobjy = "", insChkBox = mode == "4", tobjn = "" }),
+            "11" or "12" => Call(s.Http, "getSubeList2", new { searchText = search }),
+            _ => ""
+        };
+        Assert.True(mode != "" && list != "", $"no picker rows for {box}: {s.Tag(box)}");
+        foreach (Match m in Regex.Matches(list, @"rcins(4|8|4n|13)\((?:event,|this,)?""([^""]+)""(?:,this)?(?:,(\d+),(\d+))?[^>]*>([^<]*)<"))
+        {
+            string text = WebUtility.HtmlDecode(m.Groups[5].Value);
+            if (!text.Contains(row)) continue;
+            if (m.Groups[3].Success) text = text[..int.Parse(m.Groups[3].Value)];
+            if (m.Groups[1].Value == "8") text += " [" + Regex.Match(list, "id=\"chkeml" + m.Groups[4].Value + @""" type=""checkbox"" title=""([^""]*)""").Groups[1].Value + "]";
+            return (m.Groups[1].Value == "8" ? m.Groups[2].Value : m.Groups[2].Value.Replace("?", ""), text.Replace(';', ',').Trim());
+        }
+        throw new Xunit.Sdk.XunitException($"{row} is not offered by the picker of {box}: {list}");
+    }
+
     // The selected (else the first) value of a drop-down list.
     static string Sel(Site s, string id)
     {

@@ -9,7 +9,7 @@
 <body>
 <form id="form1" runat="server">
     <asp:HiddenField ID="lblerr" runat="server" />
-    <input type="text" id="txtusers" runat="server" />
+    <input type="text" id="txtusers" runat="server" readonly="readonly" onclick="sPicker(7,this);" />
     <asp:ImageButton ID="btnInsert" runat="server" ImageUrl="images/e.png" AlternateText="Ekle" OnClick="btnInsert_Click" />
     <asp:Button ID="btnyenile" runat="server" Text="Yenile" OnClick="btnyenile_Click" />
     <asp:GridView ID="GridView1" runat="server" OnRowCommand="GridView1_RowCommand" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="sil" CommandArgument='<%# Eval("usrid") %>' Text="sil" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>

@@ -11,13 +11,13 @@
     <asp:Literal ID="lblerrr" runat="server" />
     <asp:TextBox ID="htmlEditor1" runat="server" TextMode="MultiLine" />
     <asp:TextBox ID="TextBox1" runat="server" />
-    <input type="text" id="txtusers" runat="server" />
+    <input type="text" id="txtusers" runat="server" readonly="readonly" onclick="sPicker(8,this);" />
+    <input type="text" id="txtSube01" runat="server" readonly="readonly" onclick="sPicker(12,this);" />
     <asp:Button ID="btnkaydet" runat="server" Text="Kaydet" OnClick="btnkaydet_Click" />
     <asp:Button ID="btnkaydetyeni" runat="server" Text="Kaydet ve Yeni" OnClick="btnkaydetyeni_Click" />
     <asp:HiddenField ID="formstatus" runat="server" />
     <asp:HiddenField ID="idSube01" runat="server" />
     <asp:HiddenField ID="idtxtusers" runat="server" />
-    <asp:HiddenField ID="txtSube01" runat="server" />
 </form>
 </body>
 </html>

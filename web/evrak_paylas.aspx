@@ -14,7 +14,7 @@
     <asp:Label ID="Label3" runat="server" />
     <asp:Literal ID="Literal1" runat="server" />
     <asp:TextBox ID="txttarih" runat="server" />
-    <input type="text" id="txtusers" runat="server" />
+    <input type="text" id="txtusers" runat="server" readonly="readonly" onclick="sPicker(8,this);" />
     <asp:Button ID="btnkaydet" runat="server" Text="Kaydet" OnClick="btnkaydet_Click" />
     <asp:Button ID="btnRefresh" runat="server" Text="Yenile" OnClick="btnRefresh_Click" />
     <asp:HiddenField ID="formstatus" runat="server" />

@@ -12,7 +12,7 @@
     <asp:Literal ID="lblerrr" runat="server" />
     <asp:TextBox ID="TextBox1" runat="server" />
     <asp:TextBox ID="TextBox2" runat="server" />
-    <input type="text" id="txtusers" runat="server" />
+    <input type="text" id="txtusers" runat="server" readonly="readonly" onclick="sPicker(7,this);" />
     <asp:TextBox ID="TextBox3" runat="server" />
     <asp:TextBox ID="TextBox4" runat="server" />
     <asp:TextBox ID="TextBox5" runat="server" />

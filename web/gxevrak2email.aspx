@@ -11,7 +11,7 @@
     <asp:Literal ID="lblerrr" runat="server" />
     <asp:TextBox ID="txtDetay" runat="server" TextMode="MultiLine" />
     <asp:TextBox ID="txtKonu" runat="server" />
-    <input type="text" id="txtRecipients" runat="server" />
+    <input type="text" id="txtRecipients" runat="server" readonly="readonly" onclick="sPicker(4,this);" />
     <asp:Button ID="btnOthers" runat="server" Text="btnOthers" OnClick="btnOthers_Click" />
     <asp:Button ID="btnGonder" runat="server" Text="Gönder" OnClick="btnGonder_Click" />
     <asp:HiddenField ID="formstatus" runat="server" />

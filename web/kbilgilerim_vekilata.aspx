@@ -19,7 +19,7 @@
     <asp:CheckBox ID="pxusr_hvlevr_bk" runat="server" />
     <asp:CheckBox ID="pxusr_yge_evr" runat="server" />
     <asp:CheckBox ID="pxusr_ygi_ev" runat="server" />
-    <input type="text" id="txtusers" runat="server" />
+    <input type="text" id="txtusers" runat="server" readonly="readonly" onclick="sPicker(7,this);" />
     <asp:Button ID="LinkButton1" runat="server" Text="LinkButton1" OnClick="LinkButton1_Click" />
     <asp:Button ID="LinkButton2" runat="server" Text="LinkButton2" OnClick="LinkButton2_Click" />
     <asp:Button ID="btnguncelle" runat="server" Text="Güncelle" OnClick="btnguncelle_Click" />

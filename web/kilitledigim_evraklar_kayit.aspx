@@ -12,7 +12,7 @@
     <asp:Literal ID="Literal1" runat="server" />
     <asp:TextBox ID="txtaciklama" runat="server" TextMode="MultiLine" />
     <asp:TextBox ID="txttarih" runat="server" />
-    <input type="text" id="txtusers" runat="server" />
+    <input type="text" id="txtusers" runat="server" readonly="readonly" onclick="sPicker(8,this);" />
     <asp:Button ID="btnCikart" runat="server" Text="Çıkart" OnClick="btnCikart_Click" />
     <asp:Button ID="btnEkle" runat="server" Text="Ekle" OnClick="btnEkle_Click" />
     <asp:Button ID="btnKaydet" runat="server" Text="Kaydet" OnClick="btnKaydet_Click" />

@@ -32,6 +32,7 @@
     <asp:TextBox ID="TextBox6" runat="server" />
     <asp:TextBox ID="TextBox7" runat="server" />
     <asp:TextBox ID="txt2x" runat="server" />
+    <input type="text" id="txtSube01" runat="server" readonly="readonly" onclick="sPicker(11,this);" />
     <asp:Button ID="btnbirim" runat="server" Text="btnbirim" OnClick="btnbirim_Click" />
     <asp:Button ID="btnguncelle" runat="server" Text="Güncelle" OnClick="btnguncelle_Click" />
     <asp:Button ID="btnkonuperms" runat="server" Text="btnkonuperms" OnClick="btnkonuperms_Click" />

@@ -11,7 +11,7 @@
     <asp:Literal ID="lblerrr" runat="server" />
     <asp:TextBox ID="TextBox2" runat="server" />
     <asp:TextBox ID="TextBox3" runat="server" />
-    <input type="text" id="txtusers" runat="server" />
+    <input type="text" id="txtusers" runat="server" readonly="readonly" onclick="sPicker(8,this);" />
     <asp:Button ID="btnkaydet" runat="server" Text="Kaydet" OnClick="btnkaydet_Click" />
     <asp:HiddenField ID="formstatus" runat="server" />
     <asp:HiddenField ID="idtxtusers" runat="server" />

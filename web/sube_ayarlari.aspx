@@ -20,7 +20,7 @@
     <asp:CheckBox ID="chkscan2onay" runat="server" />
     <asp:CheckBox ID="sndSMSInComingDoc" runat="server" />
     <asp:CheckBox ID="sndEMLInComingDoc" runat="server" />
-    <input type="text" id="txtusers" runat="server" />
+    <input type="text" id="txtusers" runat="server" readonly="readonly" onclick="sPicker(7,this);" />
     <asp:Button ID="btnxfocus" runat="server" Text="btnxfocus" />
     <asp:Button ID="btnBack" runat="server" Text="Geri" OnClick="btnBack_Click" />
     <asp:Button ID="btnkaydet" runat="server" Text="Kaydet" OnClick="btnkaydet_Click" />

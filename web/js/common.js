@@ -297,7 +297,9 @@ function changeGxflagTMP(n) {
    "id"+el.id or el.id with "txt" replaced by "id" (txtkonusu/idkonusu, txtRecipients/idRecipients,
    txtusers/idtxtusers).
    Modes: 2,10 one file-plan subject; 0,9 several subjects; 3 the sender of an incoming document (one);
-   1 destinations of an outgoing letter (several); 6 forward to users/units (several); 7 person to person.
+   1 destinations of an outgoing letter (several); 6 forward to users/units (several); 7 person to person;
+   8 users and user groups "#id" (several); 4 users "?id" and user groups by e-mail, the address added as
+   " [address]" (several); 11 one branch, 12 several branches (the signed key "md5_id" of getSubeList2).
    Several picks are kept as "tok1;tok2;" and "text1 ; text2 ; ". Tokens: subject id; unit "+id";
    external unit "+-id" (its id is sent negative); free text "+0"; destination group "#id"; user "id"
    (forwarding) or "?id" (outgoing destination). Marks added at the end of the text (read by
@@ -318,7 +320,10 @@ var siteModes = {
     3: { kind: 'yer', xpr: false, tabs: [['Birimler', 1], ['Kurum Dışı', 2], ['Sistem İçi', 5], ['Tanımsız', 3]] },
     1: { kind: 'yer', multi: true, xpr: true, tabs: [['Birimler', 1], ['Kurum Dışı', 2], ['Sistem İçi', 5], ['Yer Grupları', 6], ['Kullanıcılar', 8], ['Tanımsız', 4]] },
     6: { kind: 'usr', multi: true, tabs: [['Kullanıcılar', 3], ['Birimler', 'sb']] },
-    7: { kind: 'usr', multi: true, tabs: [['Kullanıcılar', 3]] }
+    7: { kind: 'usr', multi: true, tabs: [['Kullanıcılar', 3]] },
+    8: { kind: 'usr', multi: true, tabs: [['Kullanıcılar', 3], ['Gruplar', 9]] },
+    4: { kind: 'usr', multi: true, eml: true, tabs: [['Kullanıcılar', 6], ['Gruplar', 9]] },
+    11: { kind: 'usr', tabs: [['Şubeler', 'sb2']] }, 12: { kind: 'usr', multi: true, tabs: [['Şubeler', 'sb2']] }
 };
 
 function sPicker(mode, el, tobjy, xpr, x, tobjn) {
@@ -411,6 +416,7 @@ function sitePickTab(i, s) {
     P.last = function () { sitePickTab(i, ''); };
     if (P.m.kind === 'usr') {
         if (j === 'sb') siteCall('getSubeList', { searchText: s, tobjy: P.tobjy }, siteShow, siteFail);
+        else if (j === 'sb2') siteCall('getSubeList2', { searchText: s }, siteShow, siteFail);
         else siteUsers(s, j);
     } else if (j === 8) siteCall('pvtSearch2', { searchText: s, jprmt: 8, tobjy: P.tobjy }, siteShow, siteFail);
     else siteCall('pvtSearch', { searchText: s, jprmt: j, xpr: P.xpr, tobjy: P.tobjy, tobjn: P.tobjn }, siteShow, siteFail);
@@ -418,7 +424,7 @@ function sitePickTab(i, s) {
 
 function siteUsers(s, lt) {
     var P = siteP;
-    siteCall('getUserList2', { sText: s, listtype: lt, tobjy: P.tobjy, insChkBox: P.mode === 6, tobjn: P.tobjn }, siteShow, siteFail);
+    siteCall('getUserList2', { sText: s, listtype: lt, tobjy: P.tobjy, insChkBox: P.mode === 6 || !!P.m.eml, tobjn: P.tobjn }, siteShow, siteFail);
 }
 
 /* "Geriye Dön" in the lists: back to the list shown before */
@@ -426,6 +432,7 @@ function btnList2_onclick(n) { if (siteP && siteP.last) siteP.last(); }
 
 function siteMarks(idx) {
     var s = '', a = siteEl('chkSms' + idx), b = siteEl('chkeml' + idx);
+    if (siteP.m.eml) return b ? ' [' + b.title + ']' : '';
     if (a && a.checked) s += ' {SMS}';
     if (b && b.checked) s += ' {EPOSTA}';
     return s;
@@ -467,7 +474,7 @@ function rcins4x(id, j) {
 }
 /* users: rcins4 plain row, rcins8 row with notify boxes; len = length of the name part */
 function rcins4(id, el, len, x, y) { sitePick(String(id).replace('?', ''), siteTxt(el).substring(0, len)); }
-function rcins8(tok, el, len, idx) { sitePick(String(tok).replace('?', ''), siteTxt(el).substring(0, len) + siteMarks(idx)); }
+function rcins8(tok, el, len, idx) { sitePick(siteP.m.eml ? String(tok) : String(tok).replace('?', ''), siteTxt(el).substring(0, len) + siteMarks(idx)); }
 function rcins6(id, el, x) { sitePick(String(id), siteTxt(el).replace(/^\(!\)\s*/, '')); }   /* approver */
 function rcins5(tok, el) { sitePick(tok, siteTxt(el)); }                                    /* unit "+id" of the branch */
 /* list switches of getUserList2 */
@@ -476,14 +483,9 @@ function rcins4y(lt, c) { siteUsers('', lt); }
 function rcins4m(lt, c) { siteUsers('', lt); }
 function rcins4q(id, lt, c) { siteUsers(String(id), 4); }
 function rcins4z(id, lt, c) { siteUsers(String(id), 8); }
-function rcins4n(ev, tok, el) { siteUsers(String(tok).replace('#', ''), 4); }
-/* a branch unit (getSubeList2): its details go to the picked fields */
-function rcins13(el, key) {
-    siteCall('getSubeBirimDetayBilgi', { recId1: key }, function (r) {
-        var v = (r || '').split('|');
-        sitePick(v.length > 3 ? v[3] : key, v[0] || siteTxt(el));
-    }, siteFail);
-}
+function rcins4n(ev, tok, el) { sitePick(tok, siteTxt(el)); }                             /* user group "#id" */
+/* a branch (getSubeList2): its signed key "md5_id" is kept (StcCls.getHashID checks it); the page's branch lists are reloaded */
+function rcins13(el, key) { sitePick(key, siteTxt(el)); siteRefreshBtn(window, 'btnSubeRefresh'); }
 
 /* personal templates of the letter editor (getUserTemplates HTML): the text goes into the editor,
    the page style it was saved with into drpEStil */

@@ -46,10 +46,11 @@ public class AdminSettingsTests
         s.Get("sube_ayarlari.aspx");
         Assert.Equal(footer, Site.Attr(s.Tag("txtsubealtbilgi"), "value"));
         Assert.Equal("admin", Site.Attr(s.Tag("txtSubeSistemKul"), "value"));
-        // the administrator receives the branch's documents (document flow); a second time he is listed as already there
-        s.Post("btnInsert", ("DropDownList1", "1"), ("idtxtusers", "1;"), ("txtusers", "Sistem Yöneticisi;"));
+        // the administrator, picked in txtusers, receives the branch's documents (document flow); a second time he is listed as already there
+        var (id, name) = PickerTests.Pick(s, "txtusers", "Sistem", "Sistem Yöneticisi");
+        s.Post("btnInsert", ("DropDownList1", "1"), ("idtxtusers", id + ";"), ("txtusers", name + " ; "));
         Assert.Contains("Sistem Yöneticisi", Row(s, "admin"));
-        s.Post("btnInsert", ("DropDownList1", "1"), ("idtxtusers", "1;"), ("txtusers", "Sistem Yöneticisi;"));
+        s.Post("btnInsert", ("DropDownList1", "1"), ("idtxtusers", id + ";"), ("txtusers", name + " ; "));
         Assert.Contains("Kayıtlı: Sistem Yöneticisi", Msg(s));
 
         Click(s, "btnkaydet", ("DropDownList1", "1"), ("txtSubeSistemKul", Uniq("yok")));
@@ -223,7 +224,8 @@ public class AdminSettingsTests
         using var s = Admin().Get("FaxAyarlari.aspx");
         s.Post("btnInsert", ("idtxtusers", ""));
         Assert.Equal("Geçerli bir kullanıcı seçiniz.", Site.Attr(s.Tag("lblerr"), "value"));
-        s.Post("btnInsert", ("idtxtusers", "1;"), ("txtusers", "Sistem Yöneticisi;"));
+        var (id, name) = PickerTests.Pick(s, "txtusers", "Sistem", "Sistem Yöneticisi");
+        s.Post("btnInsert", ("idtxtusers", id + ";"), ("txtusers", name + " ; "));
         Assert.Contains("Sistem Yöneticisi", Row(s, "Sistem Yöneticisi"));
         Raise(s, Regex.Match(Row(s, "Sistem Yöneticisi"), @"__doPostBack\('([^']+)'").Groups[1].Value);
         Assert.Equal("Kayıt listeden silindi.", Site.Attr(s.Tag("lblerr"), "value"));

@@ -59,7 +59,6 @@ public class SearchActionsTests
             SELECT x.urid, p.PageName, true, true, true, true FROM Users x, Pages p WHERE x.username = '{u}' AND p.PageName IN ('{string.Join("','", pages)}');");
         return u;
     }
-    static string UserId(string u) => Sql($"SELECT urid FROM Users WHERE username = '{u}';");
 
     // ---------- J42 drafts ----------
 
@@ -164,19 +163,23 @@ public class SearchActionsTests
     {
         string subject = Uniq("Paylaş ");
         var d = Doc(subject);
-        string u = User("evrak_paylasim_liste.aspx");
+        string u = User("evrak_paylasim_liste.aspx"), v = User("evrak_paylasim_liste.aspx");
         using var s = Admin();
         s.Get(Link(Detail(s, d.bar), "evrak_paylas.aspx"));
         Assert.Equal("/evrak_paylas.aspx", s.Path);
         Click(s, "btnkaydet", ("idtxtusers", ""), ("txtusers", ""));
         Assert.Contains("Değer belirtilmemiş!", Msg(s));
-        Click(s, "btnkaydet", ("idtxtusers", "1;"), ("txtusers", "Yönetici;"));
+        var me = PickerTests.Pick(s, "txtusers", "Sistem", "Sistem Yöneticisi");
+        Click(s, "btnkaydet", ("idtxtusers", me.id + ";"), ("txtusers", me.text + " ; "));
         Assert.Contains("Evrağı kendinizle paylaşamazsınız!", Msg(s));
-        Click(s, "btnkaydet", ("idtxtusers", UserId(u) + ";"), ("txtusers", "Deneme;"), ("txttarih", ""));
+        var (id, name) = PickerTests.Pick(s, "txtusers", u, u);
+        Click(s, "btnkaydet", ("idtxtusers", id + ";"), ("txtusers", name + " ; "), ("txttarih", ""));
         Assert.Contains("Deneme " + u, Msg(s));
         using var o = new Site().SignIn(u, "p4ss");
         o.Get("evrak_paylasim_liste.aspx");
         Assert.Contains(subject, Msg(o));
+        using var w = new Site().SignIn(v, "p4ss");
+        Assert.DoesNotContain(subject, Msg(w.Get("evrak_paylasim_liste.aspx")));
     }
 
     // ---------- J47 lock ----------
@@ -215,8 +218,9 @@ public class SearchActionsTests
         Assert.Equal("/gxevrak2email.aspx", s.Path);
         Click(s, "btnGonder", ("idRecipients", ""), ("txtRecipients", ""));
         Assert.Contains("Gönderi yapılacak kayıt bulunamadı !", Msg(s));
-        string mail = Uniq("alici") + "@example.com";
-        Click(s, "btnGonder", ("idRecipients", "-1;"), ("txtRecipients", "Alıcı [" + mail + "];"));
+        string u = User(), mail = u + "@example.com";
+        var (id, name) = PickerTests.Pick(s, "txtRecipients", u, u);     // a user with his address: "Deneme ... [address]"
+        Click(s, "btnGonder", ("idRecipients", id + ";"), ("txtRecipients", name + " ; "));
         Assert.Contains("1 E-Posta Gönderildi", Msg(s));
         s.Get(Link(Detail(s, d.bar), "gxevrak2email.aspx"));
         Click(s, "btnOthers");

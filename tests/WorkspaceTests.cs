@@ -274,9 +274,10 @@ public class WorkspaceTests
     {
         using var s = Admin();
         string subject = Uniq("Mesaj ");
-        Click(s.Get("msg_yeni.aspx"), "btnkaydet", ("idtxtusers", "1;"), ("txtusers", "Sistem Yöneticisi ; "), ("TextBox2", ""), ("TextBox3", ""));
+        var (id, name) = PickerTests.Pick(s.Get("msg_yeni.aspx"), "txtusers", "Sistem", "Sistem Yöneticisi");   // he writes to himself
+        Click(s, "btnkaydet", ("idtxtusers", id + ";"), ("txtusers", name + " ; "), ("TextBox2", ""), ("TextBox3", ""));
         Assert.Contains("Tüm alanlara gerekli bilgi girişini yapınız!", Msg(s));
-        Click(s.Get("msg_yeni.aspx"), "btnkaydet", ("idtxtusers", "1;"), ("txtusers", "Sistem Yöneticisi ; "), ("TextBox2", subject), ("TextBox3", "Gövde " + subject));
+        Click(s.Get("msg_yeni.aspx"), "btnkaydet", ("idtxtusers", id + ";"), ("txtusers", name + " ; "), ("TextBox2", subject), ("TextBox3", "Gövde " + subject));
         Assert.Contains("Mesaj gönderildi.", Msg(s));
 
         var rows = Regex.Matches(s.Get("msg_giden.aspx").Html, @"<tr[\s\S]*?</tr>").Select(m => m.Value).ToList();

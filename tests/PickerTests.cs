@@ -97,4 +97,42 @@ public class PickerTests
         Assert.Contains(">" + no + "<", s.Html);
         Assert.Contains(">" + code + "<", s.Html);
     }
+
+    // J12: a task shared with the user picked in txtusers is in his shared tasks, not in another user's.
+    [Fact]
+    public void TaskIsSharedWithThePickedUserOnly()
+    {
+        string title = "Görev " + Guid.NewGuid().ToString("N")[..8], u = SearchActionsTests.User(), v = SearchActionsTests.User();
+        using var s = new Site().SignIn("admin", "admin123").Get("gorevyeni.aspx");
+        var (id, name) = Pick(s, "txtusers", u, u);
+        s.Post("_", ("btnkaydet", "x"), ("TextBox1", title), ("TextBox2", "Ortak iş"), ("drpOncelik", Sel(s, "drpOncelik")),
+            ("drpIslemDrm", Sel(s, "drpIslemDrm")), ("idtxtusers", id + ";"), ("txtusers", name + " ; "));
+        Assert.Contains("disabled", s.Tag("txtusers"));     // saved: the form is closed
+        using (var o = new Site().SignIn(u, "p4ss"))
+            Assert.Contains(title, WebUtility.HtmlDecode(o.Get("gorevler.aspx?@=4").Html));
+        using (var w = new Site().SignIn(v, "p4ss"))
+            Assert.DoesNotContain(title, WebUtility.HtmlDecode(w.Get("gorevler.aspx?@=4").Html));
+    }
+
+    // J15: an announcement for the user picked in txtusers reaches him only; one for the branch picked in txtSube01
+    // (its signed key) reaches the branch's users.
+    [Fact]
+    public void AnnouncementReachesThePickedUserOrBranchOnly()
+    {
+        string t1 = "Duyuru " + Guid.NewGuid().ToString("N")[..8], t2 = "Duyuru " + Guid.NewGuid().ToString("N")[..8], u = SearchActionsTests.User(), v = SearchActionsTests.User();
+        using var s = new Site().SignIn("admin", "admin123").Get("duyuru_yeni.aspx");
+        var (id, name) = Pick(s, "txtusers", u, u);
+        s.Post("_", ("btnkaydet", "x"), ("TextBox1", t1), ("htmlEditor1", "<p>x</p>"), ("idtxtusers", id + ";"), ("txtusers", name + " ; "));
+        Assert.Contains("Duyuru yayınlandı.", s.Html);
+        var (sb, sbName) = Pick(s.Get("duyuru_yeni.aspx"), "txtSube01", "", "Merkez Şube");
+        s.Post("_", ("btnkaydet", "x"), ("TextBox1", t2), ("htmlEditor1", "<p>x</p>"), ("idSube01", sb + ";"), ("txtSube01", sbName + " ; "));
+        Assert.Contains("Duyuru yayınlandı.", s.Html);
+
+        using (var o = new Site().SignIn(u, "p4ss"))
+            Assert.Contains(t1, WebUtility.HtmlDecode(o.Get("mmenu.aspx").Html));
+        using var w = new Site().SignIn(v, "p4ss");
+        string menu = WebUtility.HtmlDecode(w.Get("mmenu.aspx").Html);
+        Assert.DoesNotContain(t1, menu);
+        Assert.Contains(t2, menu);
+    }
 }

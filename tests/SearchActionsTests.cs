@@ -49,7 +49,7 @@ public class SearchActionsTests
     }
 
     // A user of the first branch with no page rights, or with the given ones (made by the user pages in use).
-    static string User(params string[] pages)
+    internal static string User(params string[] pages)
     {
         string u = Uniq("t");
         Sql($@"INSERT INTO Users (sb_ID, USRType, namesurname, title, username, userpassword, pwdChange, mail)
@@ -195,6 +195,15 @@ public class SearchActionsTests
         s.Get(lockPage);
         Click(s, "btnEkle", ("txtaciklama", "inceleme"));
         Assert.Contains("btnCikart", s.Html);
+        // a user allowed on the lock, picked in txtusers, is listed and gets the document; another user does not
+        string u = User("evrak_paylasim_liste.aspx"), v = User("evrak_paylasim_liste.aspx");
+        var (id, name) = PickerTests.Pick(s, "txtusers", u, u);
+        s.Post("btnInsert", ("idtxtusers", id + ";"), ("txtusers", name + " ; "));
+        Assert.Contains("Deneme " + u, Msg(s));
+        using (var o = new Site().SignIn(u, "p4ss"))
+            Assert.Contains(subject, Msg(o.Get("evrak_paylasim_liste.aspx")));
+        using (var w = new Site().SignIn(v, "p4ss"))
+            Assert.DoesNotContain(subject, Msg(w.Get("evrak_paylasim_liste.aspx")));
         s.Get("kilitledigim_evraklar.aspx");
         Assert.Contains(subject, Msg(s));
         // J53: the lock is in the document's movement history

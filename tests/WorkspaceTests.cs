@@ -138,7 +138,10 @@ public class WorkspaceTests
             string link = s.Url.PathAndQuery;
             Click(s, "btnguncelle", ("drpUsr1", "-1"));
             Assert.Contains("Geçerli bir kullanıcı seçiniz !", Msg(s));
-            Click(s, "btnguncelle", ("drpUsr1", "1"), ("pxusr_yge_evr", "on"));
+            // "list all users": the deputy is picked in txtusers
+            Raise(s, "drpUsr1", "", ("drpUsr1", "0"));
+            var (id, name) = PickerTests.Pick(s, "txtusers", "Sistem", "Sistem Yöneticisi");
+            Click(s, "btnguncelle", ("drpUsr1", "0"), ("idtxtusers", id + ";"), ("txtusers", name + " ; "), ("pxusr_yge_evr", "on"));
             Assert.Equal("/elogin.aspx", s.Path);
             s.Get(link);
             Assert.Equal("/ivldusr.aspx", s.Path);     // the session ended

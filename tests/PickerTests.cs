@@ -3,7 +3,7 @@ using System.Text;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 
-// Pickers (issue 5): the AutoComplete service answers a search as sPicker (web/js/common.js) asks it,
+// Pickers (issues 5, 18): the AutoComplete service answers a search as sPicker (web/js/common.js) asks it,
 // and the ids and texts a pick puts into a page's fields are what the page saves.
 public class PickerTests
 {

@@ -3,7 +3,7 @@ using System.Text;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 
-// Pickers (issue 5): the AutoComplete service answers a search as sPicker (web/js/common.js) asks it,
+// Pickers (issues 5, 18): the AutoComplete service answers a search as sPicker (web/js/common.js) asks it,
 // and the ids and texts a pick puts into a page's fields are what the page saves.
 public class PickerTests
 {
@@ -16,6 +16,31 @@ public class PickerTests
         string body = r.Content.ReadAsStringAsync().Result;
         Assert.True(r.IsSuccessStatusCode, $"{(int)r.StatusCode} {method}: {body}");
         return JsonDocument.Parse(body).RootElement.GetProperty("d").GetString();
+    }
+
+    // A pick in the picker of a text box as the page's script makes it: the box's sPicker(mode, ...) call read from the
+    // page, the AutoComplete.asmx list that mode asks for (siteModes in web/js/common.js; tab 1: its user groups), and the
+    // token and text that the row's rcins* handler (4 user, 8 user with e-mail, 4n user group, 13 branch) puts into the
+    // id field and the box; the first row whose text holds `row`.
+    public static (string id, string text) Pick(Site s, string box, string search, string row, int tab = 0)
+    {
+        string mode = Regex.Match(Site.Attr(s.Tag(box), "onclick") ?? "", @"^sPicker\((\d+),this").Groups[1].Value;
+        string list = mode switch
+        {
+            "7" or "8" or "4" => Call(s.Http, "getUserList2", new { sText = search, listtype = tab == 1 ? 9 : mode == "4" ? 6 : 3, tobjy = "", insChkBox = mode == "4", tobjn = "" }),
+            "11" or "12" => Call(s.Http, "getSubeList2", new { searchText = search }),
+            _ => ""
+        };
+        Assert.True(mode != "" && list != "", $"no picker rows for {box}: {s.Tag(box)}");
+        foreach (Match m in Regex.Matches(list, @"rcins(4|8|4n|13)\((?:event,|this,)?""([^""]+)""(?:,this)?(?:,(\d+),(\d+))?[^>]*>([^<]*)<"))
+        {
+            string text = WebUtility.HtmlDecode(m.Groups[5].Value);
+            if (!text.Contains(row)) continue;
+            if (m.Groups[3].Success) text = text[..int.Parse(m.Groups[3].Value)];
+            if (m.Groups[1].Value == "8") text += " [" + Regex.Match(list, "id=\"chkeml" + m.Groups[4].Value + @""" type=""checkbox"" title=""([^""]*)""").Groups[1].Value + "]";
+            return (m.Groups[1].Value == "8" ? m.Groups[2].Value : m.Groups[2].Value.Replace("?", ""), text.Replace(';', ',').Trim());
+        }
+        throw new Xunit.Sdk.XunitException($"{row} is not offered by the picker of {box}: {list}");
     }
 
     // The selected (else the first) value of a drop-down list.
@@ -71,5 +96,43 @@ public class PickerTests
         Assert.True(s.Path == "/gelenevrak_son.aspx", WebUtility.HtmlDecode(s.Html));
         Assert.Contains(">" + no + "<", s.Html);
         Assert.Contains(">" + code + "<", s.Html);
+    }
+
+    // J12: a task shared with the user picked in txtusers is in his shared tasks, not in another user's.
+    [Fact]
+    public void TaskIsSharedWithThePickedUserOnly()
+    {
+        string title = "Görev " + Guid.NewGuid().ToString("N")[..8], u = SearchActionsTests.User(), v = SearchActionsTests.User();
+        using var s = new Site().SignIn("admin", "admin123").Get("gorevyeni.aspx");
+        var (id, name) = Pick(s, "txtusers", u, u);
+        s.Post("_", ("btnkaydet", "x"), ("TextBox1", title), ("TextBox2", "Ortak iş"), ("drpOncelik", Sel(s, "drpOncelik")),
+            ("drpIslemDrm", Sel(s, "drpIslemDrm")), ("idtxtusers", id + ";"), ("txtusers", name + " ; "));
+        Assert.Contains("disabled", s.Tag("txtusers"));     // saved: the form is closed
+        using (var o = new Site().SignIn(u, "p4ss"))
+            Assert.Contains(title, WebUtility.HtmlDecode(o.Get("gorevler.aspx?@=4").Html));
+        using (var w = new Site().SignIn(v, "p4ss"))
+            Assert.DoesNotContain(title, WebUtility.HtmlDecode(w.Get("gorevler.aspx?@=4").Html));
+    }
+
+    // J15: an announcement for the user picked in txtusers reaches him only; one for the branch picked in txtSube01
+    // (its signed key) reaches the branch's users.
+    [Fact]
+    public void AnnouncementReachesThePickedUserOrBranchOnly()
+    {
+        string t1 = "Duyuru " + Guid.NewGuid().ToString("N")[..8], t2 = "Duyuru " + Guid.NewGuid().ToString("N")[..8], u = SearchActionsTests.User(), v = SearchActionsTests.User();
+        using var s = new Site().SignIn("admin", "admin123").Get("duyuru_yeni.aspx");
+        var (id, name) = Pick(s, "txtusers", u, u);
+        s.Post("_", ("btnkaydet", "x"), ("TextBox1", t1), ("htmlEditor1", "<p>x</p>"), ("idtxtusers", id + ";"), ("txtusers", name + " ; "));
+        Assert.Contains("Duyuru yayınlandı.", s.Html);
+        var (sb, sbName) = Pick(s.Get("duyuru_yeni.aspx"), "txtSube01", "", "Merkez Şube");
+        s.Post("_", ("btnkaydet", "x"), ("TextBox1", t2), ("htmlEditor1", "<p>x</p>"), ("idSube01", sb + ";"), ("txtSube01", sbName + " ; "));
+        Assert.Contains("Duyuru yayınlandı.", s.Html);
+
+        using (var o = new Site().SignIn(u, "p4ss"))
+            Assert.Contains(t1, WebUtility.HtmlDecode(o.Get("mmenu.aspx").Html));
+        using var w = new Site().SignIn(v, "p4ss");
+        string menu = WebUtility.HtmlDecode(w.Get("mmenu.aspx").Html);
+        Assert.DoesNotContain(t1, menu);
+        Assert.Contains(t2, menu);
     }
 }

@@ -140,12 +140,12 @@ CREATE OR REPLACE FUNCTION dbo.sDuyurular(usrID integer) RETURNS TABLE(rid integ
   ORDER BY d.kayittarihi DESC LIMIT 10;
 $$;
 
--- Announcements addressed to the user (1) or to one of the user's units (2): personal list.
+-- Announcements addressed to the user (1) or to one of the user's user groups (2): personal list.
 CREATE OR REPLACE FUNCTION dbo.sDuyurular4(usrID integer) RETURNS TABLE(rid integer, kayittarihi timestamp, baslik varchar) LANGUAGE sql STABLE AS $$
   SELECT d.rid, d.kayittarihi, d.baslik FROM dbo.duyurular d
   WHERE NOT d.iptal AND EXISTS (SELECT 1 FROM dbo.duyurular2x x WHERE x.masterID = d.rid
     AND ((x.recordType = 1 AND x.recordID = usrID)
-      OR (x.recordType = 2 AND x.recordID IN (SELECT department_id FROM dbo.Users2Department WHERE u_rid = usrID))))
+      OR (x.recordType = 2 AND x.recordID IN (SELECT g.grpId FROM dbo.User2UserGroups g WHERE g.usrId = usrID))))
   ORDER BY d.kayittarihi DESC LIMIT 10;
 $$;
 

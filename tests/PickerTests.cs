@@ -114,25 +114,36 @@ public class PickerTests
             Assert.DoesNotContain(title, WebUtility.HtmlDecode(w.Get("gorevler.aspx?@=4").Html));
     }
 
-    // J15: an announcement for the user picked in txtusers reaches him only; one for the branch picked in txtSube01
-    // (its signed key) reaches the branch's users.
+    // J15: an announcement for the user picked in txtusers reaches him only, one for a picked user group its members
+    // only; one for the branch picked in txtSube01 (its signed key) reaches the branch's users.
     [Fact]
-    public void AnnouncementReachesThePickedUserOrBranchOnly()
+    public void AnnouncementReachesThePickedUserGroupOrBranchOnly()
     {
-        string t1 = "Duyuru " + Guid.NewGuid().ToString("N")[..8], t2 = "Duyuru " + Guid.NewGuid().ToString("N")[..8], u = SearchActionsTests.User(), v = SearchActionsTests.User();
+        string t1 = "Duyuru " + Guid.NewGuid().ToString("N")[..8], t2 = "Duyuru " + Guid.NewGuid().ToString("N")[..8], t3 = "Duyuru " + Guid.NewGuid().ToString("N")[..8],
+            u = SearchActionsTests.User(), v = SearchActionsTests.User(), g = "Grup " + v;
+        Site.Sql($@"INSERT INTO UserGroups (groupName) VALUES ('{g}');
+            INSERT INTO User2UserGroups (grpId, usrId) SELECT x.groupId, u.urid FROM UserGroups x, Users u WHERE x.groupName = '{g}' AND u.username = '{v}';");
         using var s = new Site().SignIn("admin", "admin123").Get("duyuru_yeni.aspx");
         var (id, name) = Pick(s, "txtusers", u, u);
         s.Post("_", ("btnkaydet", "x"), ("TextBox1", t1), ("htmlEditor1", "<p>x</p>"), ("idtxtusers", id + ";"), ("txtusers", name + " ; "));
+        Assert.Contains("Duyuru yayınlandı.", s.Html);
+        (id, name) = Pick(s.Get("duyuru_yeni.aspx"), "txtusers", g, g, tab: 1);
+        s.Post("_", ("btnkaydet", "x"), ("TextBox1", t3), ("htmlEditor1", "<p>x</p>"), ("idtxtusers", id + ";"), ("txtusers", name + " ; "));
         Assert.Contains("Duyuru yayınlandı.", s.Html);
         var (sb, sbName) = Pick(s.Get("duyuru_yeni.aspx"), "txtSube01", "", "Merkez Şube");
         s.Post("_", ("btnkaydet", "x"), ("TextBox1", t2), ("htmlEditor1", "<p>x</p>"), ("idSube01", sb + ";"), ("txtSube01", sbName + " ; "));
         Assert.Contains("Duyuru yayınlandı.", s.Html);
 
         using (var o = new Site().SignIn(u, "p4ss"))
-            Assert.Contains(t1, WebUtility.HtmlDecode(o.Get("mmenu.aspx").Html));
+        {
+            string own = WebUtility.HtmlDecode(o.Get("mmenu.aspx").Html);
+            Assert.Contains(t1, own);
+            Assert.DoesNotContain(t3, own);
+        }
         using var w = new Site().SignIn(v, "p4ss");
         string menu = WebUtility.HtmlDecode(w.Get("mmenu.aspx").Html);
         Assert.DoesNotContain(t1, menu);
         Assert.Contains(t2, menu);
+        Assert.Contains(t3, menu);
     }
 }

@@ -16,7 +16,7 @@
     <asp:Label ID="Label6" runat="server" />
     <asp:Label ID="lblKonum" runat="server" />
     <asp:TreeView ID="tw1" runat="server" />
-    <asp:Button ID="btnNew" runat="server" Text="Yeni" />
+    <asp:Button ID="btnNew" runat="server" Text="Yeni" OnClientClick="return privateDialog('Evrak Saklama Bölümleri',700,420,'EvrakSaklamaBolumleri.aspx','btnreLoad');" />
     <asp:Button ID="btnRefresh" runat="server" Text="Yenile" OnClick="btnRefresh_Click" />
     <asp:Button ID="btnRemove" runat="server" Text="Çıkart" OnClick="btnRemove_Click" />
     <asp:Button ID="btnSave" runat="server" Text="Kaydet" OnClick="btnSave_Click" />

@@ -10,7 +10,7 @@
 <form id="form1" runat="server">
     <asp:Literal ID="lblerrr" runat="server" />
     <asp:Button ID="btnyenile" runat="server" Text="Yenile" OnClick="btnyenile_Click" />
-    <asp:Button ID="btnyeni" runat="server" Text="Yeni" />
+    <asp:Button ID="btnyeni" runat="server" Text="Yeni" OnClientClick="return usrtype('');" />
     <asp:GridView ID="GridView1" runat="server" OnRowCommand="GridView1_RowCommand" OnRowDataBound="GridView1_RowDataBound" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><img id="btndetail" runat="server" alt="" src="images/e.png" /></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:ImageButton ID="lnkDel" runat="server" CommandName="dlt" CommandArgument='<%# Eval("ID") %>' ImageUrl="images/e.png" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
     <asp:HiddenField ID="formstatus" runat="server" />
 </form>

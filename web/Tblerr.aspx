@@ -17,8 +17,8 @@
     <asp:Button ID="LinkButton1" runat="server" Text="LinkButton1" OnClick="LinkButton1_Click" />
     <asp:Button ID="Button3x" runat="server" Text="Button3x" OnClick="Button3x_Click" />
     <asp:Button ID="LinkButton2" runat="server" Text="LinkButton2" OnClick="LinkButton2_Click" />
-    <asp:Button ID="btnRapx" runat="server" Text="Rapor (PDF)" OnClick="btnRapx_Click" />
-    <asp:Button ID="btnRapy" runat="server" Text="Rapor (Excel)" OnClick="btnRapx_Click" />
+    <asp:Button ID="btnRapx" runat="server" Text="Rapor (Excel)" OnClick="btnRapx_Click" />
+    <asp:Button ID="btnRapy" runat="server" Text="Rapor (PDF)" OnClick="btnRapx_Click" />
     <asp:GridView ID="grdDetay" runat="server" OnRowCommand="grdDetay_RowCommand" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="Go" CommandArgument='<%# Eval("rid") %>' Text="Go" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
     <asp:ImageButton ID="btnfirst" runat="server" ImageUrl="images/sol_ok.png" AlternateText="|&lt;" OnClick="btnfirst_Click" />
     <asp:ImageButton ID="btnprior" runat="server" ImageUrl="images/sol_ok.png" AlternateText="&lt;" OnClick="btnprior_Click" />

@@ -16,8 +16,8 @@
     <asp:DropDownList ID="drpFormTuru" runat="server" OnSelectedIndexChanged="drpFormTuru_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="-1">Tümü</asp:ListItem></asp:DropDownList>
     <asp:Button ID="Button3" runat="server" Text="Button3" />
     <asp:Button ID="Button3x" runat="server" Text="Button3x" OnClick="Button3x_Click" />
-    <asp:Button ID="btnRapx" runat="server" Text="Rapor (PDF)" OnClick="btnRapx_Click" />
-    <asp:Button ID="btnRapy" runat="server" Text="Rapor (Excel)" OnClick="btnRapx_Click" />
+    <asp:Button ID="btnRapx" runat="server" Text="Rapor (Excel)" OnClick="btnRapx_Click" />
+    <asp:Button ID="btnRapy" runat="server" Text="Rapor (PDF)" OnClick="btnRapx_Click" />
     <asp:LinkButton ID="LinkButton1" runat="server" Text="LinkButton1" OnClick="LinkButton1_Click" />
     <asp:GridView ID="grdDetay" runat="server" OnRowCommand="grdDetay_RowCommand" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="sec" CommandArgument='<%# Eval("rid") %>' Text="sec" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
     <asp:ImageButton ID="btnfirst" runat="server" ImageUrl="images/sol_ok.png" AlternateText="|&lt;" OnClick="btnfirst_Click" />

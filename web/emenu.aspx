@@ -23,7 +23,11 @@
             <li><a href="gelenevrak_yeni_gelen.aspx?@=0" target="frm1">Sistem İçi Gelen Evraklar</a></li>
             <li><a href="gelenevrak_yeni_gelen2.aspx" target="frm1">Birimlerden Gelen Evraklar</a></li>
             <li><a href="gelenevrak_yeni_gelen3.aspx" target="frm1">Birimime Dağıtılan Evraklar</a></li>
-            <li><a href="gelenevrak_havale_yeni.aspx?@=0" target="frm1">Bana Havale Edilenler</a></li>
+            <li><a href="gelenevrak_havale_yeni.aspx?@=1" target="frm1">Bana Havale Edilenler</a></li>
+            <li><a href="gelenevrak_havale_yeni.aspx?@=0" target="frm1">Bana Havale Edilenler (Vekil adına)</a></li>
+            <li><a href="gelenevrak_havale_yeni.aspx?@=4" target="frm1">Birimlerime Havale Edilenler</a></li>
+            <li><a href="gelenevrak_havale_yeni.aspx?@=3" target="frm1">Birime Havale Edilenler</a></li>
+            <li><a href="gelenevrak_havale_yeni.aspx?@=2" target="frm1">Birimlere Havale Edilenler (Vekil adına)</a></li>
             <li><a href="gelenevrak_havale_edilen.aspx" target="frm1">Havale Ettiklerim</a></li>
             <li><a href="gelenevrak_scan2gelen.aspx" target="frm1">Taranan Evraklar</a></li>
             <li><a href="GelenFax.aspx" target="frm1" data-p="GelenFax.aspx">Gelen Fakslar</a></li>
@@ -31,6 +35,7 @@
             <li><a href="gelenevrak_rapor.aspx" target="frm1">Gelen Evrak Raporu</a></li>
         </ul></li>
         <li><span>Giden Evrak</span><ul>
+            <li><a href="gidenevrak_yeni.aspx" target="frm1" data-p="gidenevrak.aspx">Yeni Giden Evrak</a></li>
             <li><a href="gidenevrak.aspx" target="frm1" data-p="gidenevrak.aspx">Giden Evraklar</a></li>
             <li><a href="gidenevrak.aspx?@=2" target="frm1" data-p="gidenevrak_arsiv.aspx">Giden Evrak Arşivi</a></li>
             <li><a href="evrakara_giden.aspx" target="frm1" data-p="gidenevrak.aspx">Giden Evrak Ara</a></li>
@@ -65,6 +70,12 @@
             <li><a href="kullanici_kisayollari.aspx" target="frm1">Kısayollarım</a></li>
             <li><a href="gie_sablonlar_kisisel.aspx" target="frm1">Kişisel Şablonlarım</a></li>
             <li><a href="gorevler.aspx?@=1" target="frm1">Görevlerim</a></li>
+            <li><a href="gorevler.aspx?@=2" target="frm1">Bugün Yapılacak Görevler</a></li>
+            <li><a href="gorevler.aspx?@=3" target="frm1">Yarın Yapılacak Görevler</a></li>
+            <li><a href="gorevler.aspx?@=4" target="frm1">Bana Paylaştırılan Görevler</a></li>
+            <li><a href="gorevler.aspx?@=5" target="frm1">Paylaştırdığım, Tamamlanmamış Görevler</a></li>
+            <li><a href="gorevler.aspx?@=6" target="frm1">Paylaştırılmış, Tamamlanmamış Görevler</a></li>
+            <li><a href="gorevler.aspx?@=7" target="frm1">Paylaştırılmış, Tamamlanmış Görevler</a></li>
             <li><a href="gorevyeni.aspx" target="frm1">Yeni Görev</a></li>
             <li><a href="msg_yeni.aspx" target="frm1">Yeni Mesaj</a></li>
             <li><a href="msg_giden.aspx" target="frm1">Gönderdiğim Mesajlar</a></li>
@@ -77,7 +88,7 @@
         </ul></li>
         <li><span>Tanımlar</span><ul>
             <li><a href="dolapklasor.aspx" target="frm1" data-p="dolapklasor.aspx">Dosya Planı</a></li>
-            <li><a href="dolapklasor_rapor.aspx?@=0" target="frm1" data-p="dolapklasor.aspx">Dosya Planı Raporu</a></li>
+            <li><a href="dolapklasor_rapor.aspx?@=-1" target="frm1" data-p="dolapklasor.aspx">Dosya Planı Raporu</a></li>
             <li><a href="EvrakSaklamaBolumleri.aspx" target="frm1" data-p="EvrakSaklamaBolumleri.aspx">Evrak Saklama Bölümleri</a></li>
             <li><a href="TasfiyePlanlari.aspx" target="frm1" data-p="TasfiyePlanlari.aspx">Tasfiye Planları</a></li>
             <li><a href="TasfiyeIslemleriOnay.aspx" target="frm1">Tasfiye Onayı</a></li>

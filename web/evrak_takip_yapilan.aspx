@@ -17,7 +17,7 @@
     <asp:Button ID="btnbitti" runat="server" Text="btnbitti" OnClick="btnbitti_Click" />
     <asp:Button ID="btnPaylasimDetay" runat="server" Text="Paylaş" />
     <asp:Button ID="btnkaydet" runat="server" Text="Kaydet" OnClick="btnkaydet_Click" />
-    <asp:ImageButton ID="btngrpedt" runat="server" ImageUrl="images/e.png" AlternateText="btngrpedt" OnClick="btngrpedt_Click" />
+    <asp:ImageButton ID="btngrpedt" runat="server" ImageUrl="images/e.png" AlternateText="btngrpedt" OnClientClick="return siteDlgThen(this,'Evrak Gruplarım',700,450,'evrakGruplarim.aspx');" OnClick="btngrpedt_Click" />
 </form>
 </body>
 </html>

@@ -34,8 +34,8 @@
     <asp:TextBox ID="txtTemplateName" runat="server" />
     <asp:ImageButton ID="btnDelete" runat="server" ImageUrl="images/e.png" AlternateText="Sil" OnClick="btnDelete_Click" />
     <asp:Button ID="btnHelp1" runat="server" Text="btnHelp1" />
-    <asp:Button ID="btnRapx" runat="server" Text="Rapor (PDF)" OnClick="btnRapx_Click" />
-    <asp:Button ID="btnRapy" runat="server" Text="Rapor (Excel)" OnClick="btnRapx_Click" />
+    <asp:Button ID="btnRapx" runat="server" Text="Rapor (Excel)" OnClick="btnRapx_Click" />
+    <asp:Button ID="btnRapy" runat="server" Text="Rapor (PDF)" OnClick="btnRapx_Click" />
     <asp:ImageButton ID="btnUpdate" runat="server" ImageUrl="images/e.png" AlternateText="Güncelle" OnClick="btnInsert_Click" />
     <asp:Button ID="yenikl" runat="server" Text="Yeni" OnClick="yenikl_Click" />
     <asp:Button ID="yenidl" runat="server" Text="Yeni" OnClick="yenidl_Click" />

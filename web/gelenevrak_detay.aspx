@@ -43,7 +43,7 @@
     <asp:Button ID="btnsndeml" runat="server" Text="btnsndeml" />
     <asp:Button ID="btnTakip" runat="server" Text="btnTakip" />
     <asp:Button ID="btnTsf" runat="server" Text="btnTsf" />
-    <asp:Button ID="btnUndo" runat="server" Text="btnUndo" OnClick="btnUndo_Click" />
+    <asp:Button ID="btnUndo" runat="server" Text="btnUndo" Visible="false" OnClick="btnUndo_Click" />
     <asp:Button ID="btnYanitla" runat="server" Text="btnYanitla" OnClick="btnYanitla_Click" />
     <asp:LinkButton ID="lnkOnizle" runat="server" Text="Önizle" />
     <asp:Button ID="btnCopy" runat="server" Text="Kopyala" OnClick="btnCopy_Click" />

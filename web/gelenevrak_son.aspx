@@ -22,7 +22,7 @@
     <asp:Button ID="btn4" runat="server" Text="btn4" />
     <asp:Button ID="btnRefresh" runat="server" Text="Yenile" />
     <asp:ImageButton ID="btngrprmv" runat="server" ImageUrl="images/e.png" AlternateText="btngrprmv" />
-    <asp:ImageButton ID="btngrpedt" runat="server" ImageUrl="images/e.png" AlternateText="btngrpedt" OnClick="btngrpedt_Click" />
+    <asp:ImageButton ID="btngrpedt" runat="server" ImageUrl="images/e.png" AlternateText="btngrpedt" OnClientClick="return siteDlgThen(this,'Evrak Gruplarım',700,450,'evrakGruplarim.aspx');" OnClick="btngrpedt_Click" />
     <asp:Button ID="btnTakipTamam" runat="server" Text="btnTakipTamam" OnClick="btnTakipTamam_Click" />
     <div id="_tarih" runat="server"></div>
     <div id="_saat" runat="server"></div>

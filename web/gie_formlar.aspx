@@ -12,7 +12,7 @@
     <asp:DropDownList ID="DropDownList1" runat="server" OnSelectedIndexChanged="DropDownList1_SelectedIndexChanged" AutoPostBack="true" />
     <asp:TextBox ID="txtSablon" runat="server" />
     <asp:Button ID="btnyenile" runat="server" Text="Yenile" OnClick="btnyenile_Click" />
-    <asp:Button ID="btnyeni" runat="server" Text="Yeni" />
+    <asp:Button ID="btnyeni" runat="server" Text="Yeni" OnClientClick="return OpenPageX('gie_formlar_yeni.aspx','formlar_yeni',570,900);" />
     <asp:Button ID="btnBul" runat="server" Text="Bul" OnClick="btnBul_Click" />
     <asp:GridView ID="GridView1" runat="server" OnRowCommand="GridView1_RowCommand" OnRowDataBound="GridView1_RowDataBound" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><img id="lnkSec" runat="server" alt="" src="images/e.png" /></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="dlt" CommandArgument='<%# Eval("FormId") %>' Text="dlt" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
     <asp:HiddenField ID="formstatus" runat="server" />

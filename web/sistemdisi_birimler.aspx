@@ -11,7 +11,7 @@
     <asp:DropDownList ID="DropDownList1" runat="server" OnSelectedIndexChanged="DropDownList1_SelectedIndexChanged" AutoPostBack="true" />
     <asp:DropDownList ID="DropDownList2" runat="server" OnSelectedIndexChanged="DropDownList2_SelectedIndexChanged" AutoPostBack="true" />
     <asp:TextBox ID="txtBilgi" runat="server" />
-    <asp:Button ID="btnyeni" runat="server" Text="Yeni" />
+    <asp:Button ID="btnyeni" runat="server" Text="Yeni" OnClientClick="return GoIFrame(null,'sistemdisi_yenibirim.aspx');" />
     <asp:ImageButton ID="btnRefresh" runat="server" ImageUrl="images/e.png" AlternateText="Yenile" OnClick="btnRefresh_Click" />
     <asp:Button ID="btnYenile" runat="server" Text="Yenile" OnClick="btnYenile_Click" />
     <div id="dvRecList" runat="server"></div>

@@ -26,6 +26,7 @@
     <asp:Button ID="btnkaydet" runat="server" Text="Kaydet" OnClick="btnkaydet_Click" />
     <asp:Button ID="btnsms" runat="server" Text="btnsms" OnClick="btnsms_Click" />
     <asp:Button ID="btneml" runat="server" Text="btneml" OnClick="btneml_Click" />
+    <asp:Button ID="btnsube" runat="server" Text="Bağıntılı Şubeler" OnClick="btnsube_Click" />
     <asp:ImageButton ID="btnInsert" runat="server" ImageUrl="images/e.png" AlternateText="Ekle" OnClick="btnInsert_Click" />
     <asp:GridView ID="GridView1" runat="server" OnRowCommand="GridView1_RowCommand" AutoGenerateColumns="true" />
     <asp:HiddenField ID="formstatus" runat="server" />

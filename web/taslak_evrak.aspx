@@ -9,6 +9,7 @@
 <body>
 <form id="form1" runat="server">
     <asp:DropDownList ID="drpListeTur" runat="server" OnSelectedIndexChanged="drpListeTur_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="0">Açık taslaklarım</asp:ListItem><asp:ListItem Value="1">Evraka dönüşenler</asp:ListItem><asp:ListItem Value="2">İptal edilenler</asp:ListItem><asp:ListItem Value="3">Benimle paylaşılanlar</asp:ListItem></asp:DropDownList>
+    <a href="taslak_evrak_yeni.aspx">Yeni Taslak</a>
     <asp:Button ID="btnYenile" runat="server" Text="Yenile" OnClick="btnYenile_Click" />
     <asp:GridView ID="gw1" runat="server" OnRowCommand="gw1_RowCommand" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="edt" CommandArgument='<%# Eval("ekID") %>' Text="edt" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
     <asp:GridView ID="gw2" runat="server" OnRowCommand="gw2_RowCommand" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="edt" CommandArgument='<%# Eval("ekID") %>' Text="edt" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>

@@ -16,8 +16,8 @@
     <input type="text" id="TextBox4" runat="server" />
     <asp:Button ID="BtnEvrakGecmisi" runat="server" Text="BtnEvrakGecmisi" OnClick="BtnEvrakGecmisi_Click" />
     <asp:Button ID="btnGeriye" runat="server" Text="Geri" OnClick="btnGeriye_Click" />
-    <asp:Button ID="btnRapx" runat="server" Text="Rapor (PDF)" OnClick="btnRapx_Click" />
-    <asp:Button ID="btnRapy" runat="server" Text="Rapor (Excel)" OnClick="btnRapx_Click" />
+    <asp:Button ID="btnRapx" runat="server" Text="Rapor (Excel)" OnClick="btnRapx_Click" />
+    <asp:Button ID="btnRapy" runat="server" Text="Rapor (PDF)" OnClick="btnRapx_Click" />
     <asp:Button ID="btnRefresh" runat="server" Text="Yenile" OnClick="btnRefresh_Click" />
     <asp:Button ID="Button3x" runat="server" Text="Button3x" OnClick="Button3x_Click" />
     <asp:GridView ID="grdHareketler2" runat="server" OnRowDataBound="grdHareketler2_RowDataBound" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:Label ID="lblcmd" runat="server" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>

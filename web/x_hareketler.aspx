@@ -18,8 +18,8 @@
     <input type="text" id="TextBox4" runat="server" />
     <input type="text" id="TextBox5" runat="server" />
     <input type="text" id="txtRefID" runat="server" />
-    <asp:Button ID="btnRapx" runat="server" Text="Rapor (PDF)" OnClick="btnRapx_Click" />
-    <asp:Button ID="btnRapy" runat="server" Text="Rapor (Excel)" OnClick="btnRapx_Click" />
+    <asp:Button ID="btnRapx" runat="server" Text="Rapor (Excel)" OnClick="btnRapx_Click" />
+    <asp:Button ID="btnRapy" runat="server" Text="Rapor (PDF)" OnClick="btnRapx_Click" />
     <asp:LinkButton ID="LinkButton1" runat="server" Text="LinkButton1" OnClick="LinkButton1_Click" />
     <asp:Button ID="Button3x" runat="server" Text="Button3x" OnClick="Button3x_Click" />
     <asp:GridView ID="grdDetay" runat="server" OnRowCommand="grdDetay_RowCommand" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton runat="server" CommandName="sec" CommandArgument='<%# Eval("hareketID") %>' Text="sec" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>

@@ -490,6 +490,11 @@ public partial class sube_ayarlari : global::System.Web.UI.Page, System.Web.Sess
         Response.Redirect(url);
     }
     
+    // The branches this branch may forward and send to; the suffix is the one sube_bagintili_subeler.aspx checks.
+    protected void btnsube_Click(object sender, EventArgs e) {
+        Response.Redirect("sube_bagintili_subeler.aspx?@=" + sbId.ToString() + "&@@=" + fscls.ixfx.Str2SHA(sbId.ToString() + uinf.sesID + "s;B?sc#24"));
+    }
+    
     protected void GridView1_RowCommand(object sender, GridViewCommandEventArgs e) {
         object arg = e.CommandArgument;
         if (arg == null) {

@@ -516,3 +516,12 @@ if (document.addEventListener) document.addEventListener('mousedown', function (
     while (t) { if (t === dv) return; t = t.parentNode; }
     if (e.target !== sitePin.img) dv.style.display = 'none';
 }, false);
+
+/* ---------- buttons that open a page before their own postback (issue 19) ---------- */
+/* opens url in a dialog of the top window; when it is closed the button posts its page back (e.g. to reload a list) */
+function siteDlgThen(btn, title, w, h, url) {
+    if (btn.siteGo) return true;
+    var t = (window.top && window.top.siteDialog) ? window.top : window;
+    siteDialog(t, title, w, h, url, function () { btn.siteGo = true; btn.click(); });
+    return false;
+}

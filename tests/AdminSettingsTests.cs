@@ -78,6 +78,18 @@ public class AdminSettingsTests
         Assert.Equal("/timeout.aspx", s.Path);
     }
 
+    // J73: the branch settings page opens the branch's relations through its signed link, and they lead back.
+    [Fact]
+    public void BranchSettingsOpenTheBranchRelations()
+    {
+        using var s = Admin().Get("sube_ayarlari.aspx");
+        Click(s, "btnsube", ("DropDownList1", "1"));
+        Assert.Equal("/sube_bagintili_subeler.aspx", s.Path);
+        Assert.Equal("Merkez Şube", Site.Attr(s.Tag("txtsb"), "value"));
+        Click(s, "btnBack");
+        Assert.Equal("/sube_ayarlari.aspx", s.Path);
+    }
+
     [Fact]
     public void ExternalCorrespondentGroupMemberListAndEdit()
     {
@@ -115,6 +127,21 @@ public class AdminSettingsTests
         Assert.Contains("Hedef şubede grup tanımlı !", Msg(s));
     }
 
+    // J74: "Yeni" on the external correspondent list opens the new-correspondent form.
+    [Fact]
+    public void ExternalCorrespondentListOffersANewOne()
+    {
+        using var s = Admin();
+        string g = Uniq("Grup "), title = Uniq("Kurum ");
+        Click(s.Get("sistemdisi_gruplar.aspx"), "btnyeni", ("DropDownList1", "1"), ("txt2", g));
+        string page = Regex.Match(Site.Attr(s.Get("sistemdisi_birimler.aspx").Tag("btnyeni"), "onclick") ?? "", @"GoIFrame\(null,'([^']+)'\)").Groups[1].Value;
+        Assert.Equal("sistemdisi_yenibirim.aspx", page);
+        string gid = Option(s.Get(page), "DropDownList2", g);
+        Click(s, "btnkaydet", ("DropDownList1", "1"), ("DropDownList2", gid), ("drpGruplar", "-1"), ("TextBox1", title), ("TextBox10", Uniq("no")));
+        Raise(s.Get("sistemdisi_birimler.aspx"), "DropDownList2", ("DropDownList1", "1"), ("DropDownList2", gid));
+        Assert.Contains(title, Msg(s));
+    }
+
     [Fact]
     public void DestinationGroupIsMadeRenamedAndChecked()
     {
@@ -150,6 +177,18 @@ public class AdminSettingsTests
         Assert.Contains("Kayıt tanımlı !", Msg(s));
     }
 
+    // J76: the letter template list offers "Yeni", which opens the new-template page.
+    [Fact]
+    public void LetterTemplateListOffersANewTemplate()
+    {
+        using var s = Admin();
+        string page = Regex.Match(Msg(s.Get("gie_sablonlar.aspx")), @"value=""Yeni"" onclick=""return OpenPageX\('([^']+)'").Groups[1].Value;
+        Assert.Equal("gie_sablonlar_yeni.aspx", page);
+        string t = Uniq("Şablon ");
+        Click(s.Get(page), "btnkaydet", ("drpsb_id", "1"), ("txtevraksekli", t), ("FCKeditor1", "Üst"), ("FCKeditor2", "Alt"));
+        Assert.Contains(t, Msg(s.Get("gie_sablonlar.aspx")));
+    }
+
     [Fact]
     public void DocumentFormIsSavedForTheBranch()
     {
@@ -166,6 +205,19 @@ public class AdminSettingsTests
         s.Get(Link(Row(s, f), "gie_formlar_yeni.aspx"));
         Assert.Equal(f, Site.Attr(s.Tag("txtFormTitle"), "value"));
         Assert.Contains(body, Msg(s));
+    }
+
+    // J77: "Yeni" on the form list opens the new-form page.
+    [Fact]
+    public void FormListOffersANewForm()
+    {
+        using var s = Admin();
+        string page = Regex.Match(Site.Attr(s.Get("gie_formlar.aspx").Tag("btnyeni"), "onclick") ?? "", @"OpenPageX\('([^']+)'").Groups[1].Value;
+        Assert.Equal("gie_formlar_yeni.aspx", page);
+        string f = Uniq("Form ");
+        Click(s.Get(page), "btnKaydet", ("txtFormTitle", f), ("idkonusu", "1"), ("txtkonusu", "Genel"), ("CheckBoxList1$0", "1"), ("FCKeditor1", "gövde"),
+            ("FCKeditor2", ""), ("drp_page_orientation", "0"));
+        Assert.Contains(f, Msg(s.Get("gie_formlar.aspx")));
     }
 
     [Fact]
@@ -268,6 +320,17 @@ public class AdminSettingsTests
         var del = Regex.Match(Row(s, ">pdf<"), @"name=""([^""]+)""[^>]*type=""image""|type=""image""[^>]*name=""([^""]+)""");
         s.Post(del.Groups[1].Value + del.Groups[2].Value);
         Assert.Contains("Sistem kaydı silinemez !", Msg(s));
+    }
+
+    // J82: "Yeni" on the file extension list opens the new-extension dialog (fileEx('') opens DosyaUzantilariYeni).
+    [Fact]
+    public void FileExtensionListNewButtonOpensTheNewExtensionDialog()
+    {
+        using var s = Admin();
+        Assert.Contains("fileEx('')", Site.Attr(s.Get("DosyaUzantilari.aspx").Tag("btnyeni"), "onclick"));
+        string ext = "y" + Guid.NewGuid().ToString("N")[..6];
+        Click(s.Get("DosyaUzantilariYeni.aspx"), "btnkaydet", ("TextBox1", ext), ("TextBox2", "Yeni belge"));
+        Assert.Contains(ext, Msg(s.Get("DosyaUzantilari.aspx")));
     }
 
     // A user whose group template gives no rights is sent away from the settings pages.

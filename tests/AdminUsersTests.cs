@@ -262,6 +262,17 @@ public class AdminUsersTests
         Assert.Contains("Şablon adı giriniz", Msg(s));
     }
 
+    // J71: "Yeni" on the template list opens the new-template dialog (egrup('') there opens yetki_sablonlari_yeni).
+    [Fact]
+    public void TemplateListNewButtonOpensTheNewTemplateDialog()
+    {
+        using var s = Admin();
+        Assert.Contains("egrup('')", Site.Attr(s.Get("yetki_sablonlari.aspx").Tag("btnyeni"), "onclick"));
+        string tname = Uniq("Sablon ");
+        Click(s.Get("yetki_sablonlari_yeni.aspx"), "btnkaydet", ("TextBox1", tname), ("TextBox2", "yeni"));
+        Assert.Contains(tname, s.Get("yetki_sablonlari.aspx").Html);
+    }
+
     [Fact]
     public void TemplateDetailAndApplyToGroup()
     {
@@ -312,5 +323,16 @@ public class AdminUsersTests
         string title = Uniq("Komisyon ");
         s.Post("btnInsert", ("idtxtusers", id + ";x"), ("txtTitle", title));
         Assert.Contains(title, s.Html);
+    }
+
+    // J72: "Yeni" on the user type list opens the new-type dialog (usrtype('') opens kullanicitipleri_yeni).
+    [Fact]
+    public void UserTypeListNewButtonOpensTheNewTypeDialog()
+    {
+        using var s = Admin();
+        Assert.Contains("usrtype('')", Site.Attr(s.Get("KullaniciTipleri.aspx").Tag("btnyeni"), "onclick"));
+        string tname = Uniq("Tip ");
+        Click(s.Get("kullanicitipleri_yeni.aspx"), "btnkaydet", ("TextBox1", tname));
+        Assert.Contains(tname, s.Get("KullaniciTipleri.aspx").Html);
     }
 }

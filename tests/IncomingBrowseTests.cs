@@ -147,6 +147,19 @@ public class IncomingBrowseTests
         Assert.DoesNotContain(subject, WebUtility.HtmlDecode(s.Html));
     }
 
+    // J28: the menu names every mode of the forwarding inbox; "Bana Havale Edilenler" is the personal list, which holds a
+    // document routed to the user.
+    [Fact]
+    public void MenuOffersEveryForwardingInbox()
+    {
+        using var s = Admin();
+        string menu = WebUtility.HtmlDecode(s.Html), subject = "Bana " + Guid.NewGuid().ToString("N")[..6];
+        Assert.Equal("01234", string.Concat(Regex.Matches(menu, @"href=""gelenevrak_havale_yeni\.aspx\?@=(\d)""").Select(m => m.Groups[1].Value).Order()));
+        Register(s, subject);
+        s.Get(Regex.Match(menu, @"href=""(gelenevrak_havale_yeni\.aspx\?@=\d)""[^>]*>Bana Havale Edilenler<").Groups[1].Value);
+        Assert.Contains(subject, WebUtility.HtmlDecode(s.Html));
+    }
+
     [Fact]
     public void ForwardingsMadeAreTrackedAndCancelled()
     {

@@ -131,6 +131,26 @@ public class IncomingTests
         Assert.Contains(Sql($"SELECT pibar FROM GelenEvrak WHERE geEvrakID = {id};"), s.Html);
     }
 
+    // J19: the result page's group button opens the group list in a dialog; closing it lists the group made there, which
+    // takes the follow-up.
+    [Fact]
+    public void ResultPageGroupButtonMakesAGroupForTheFollowUp()
+    {
+        using var s = Admin();
+        Register(s, Subject(), Uniq("G-"));
+        Assert.True(s.Path == "/gelenevrak_son.aspx", Text(s));
+        string list = Regex.Match(Attr(s.Tag("btngrpedt"), "onclick") ?? "", @"siteDlgThen\(this,'[^']*',\d+,\d+,'([^']+)'\)").Groups[1].Value, group = Uniq("Grup ");
+        using (var d = Admin())     // the dialog
+        {
+            Assert.Contains("egrup('')", Text(d.Get(list)));
+            Click(d.Get("evrakGruplarimYeni.aspx"), "btnkaydet", ("TextBox1", group));
+        }
+        s.Post("btngrpedt", ("drpBars", Sel(s, "drpBars")));
+        string gid = Regex.Match(s.Html, @"<option value=""(\d+)"">" + Regex.Escape(group) + "<").Groups[1].Value;
+        Click(s, "btnTakipTamam", ("drpEvrakGruplari", gid), ("drpOncelik", "2"), ("txtTakipAciklama", "yanıt bekleniyor"));
+        Assert.Contains("İşlem kayıt edildi.", Text(s));
+    }
+
     [Fact]
     public void NewDocumentWithoutNumberSubjectOrSenderIsRefused()
     {

@@ -113,6 +113,16 @@ public class OutgoingTests
         Assert.Contains(subject, Text(s.Get("gidenevrak.aspx")));
     }
 
+    // J32: the menu opens a new outgoing letter.
+    [Fact]
+    public void MenuOpensANewOutgoingLetter()
+    {
+        using var s = Admin();
+        s.Get(Regex.Match(Text(s), @"href=""([^""]+)""[^>]*>Yeni Giden Evrak<").Groups[1].Value);
+        Assert.Equal("/gidenevrak_yeni.aspx", s.Path);
+        Assert.NotEqual("", s.Tag("btnkaydet"));
+    }
+
     [Fact]
     public void ListedLetterOpensWithItsDestinationCopy()
     {

@@ -109,6 +109,19 @@ public class RecordsTests
         Assert.Equal(Sql($"SELECT id FROM Klasorler WHERE itemcode = '{sec2}';"), Sql($"SELECT parentId FROM Klasorler WHERE itemcode = '{sub}';"));
     }
 
+    // J55: the menu's file-plan report covers the whole plan: a first section and the subjects under it.
+    [Fact]
+    public void MenuFilePlanReportCoversTheWholePlan()
+    {
+        using var s = Admin();
+        s.Get(Regex.Match(Msg(s), @"href=""(dolapklasor_rapor\.aspx\?[^""]*)""[^>]*>Dosya Planı Raporu<").Groups[1].Value);
+        Click(s, "btnRaporla", ("DropDownList2", "1"));
+        string[] codes = Sql("SELECT p.itemcode || ';' || c.itemcode FROM Klasorler p JOIN Klasorler c ON c.parentId = p.id " +
+            "WHERE p.parentId IS NULL ORDER BY p.id, c.id LIMIT 1;").Split(';');
+        Assert.Contains("<b>" + codes[0] + "</b>", s.Html);
+        Assert.Contains(codes[1], s.Html);
+    }
+
     [Fact]
     public void FilePlanRefusesEmptyFieldsDuplicatesBadLinksAndOutsiders()
     {
@@ -182,6 +195,25 @@ public class RecordsTests
         Node(s, "tw1", dolap);
         Click(s, "btnSave");
         Assert.Contains("KOTASI DOLMUŞ", Msg(s));
+    }
+
+    // J57: "Yeni" on a document's storage page opens the section tree in a dialog; closing it reloads the page's tree
+    // (btnreLoad), where the section made there is picked and saved.
+    [Fact]
+    public void SectionIsMadeFromTheDocumentsStoragePage()
+    {
+        var (konu, _) = Subject();
+        string raf = Uniq("Raf ");
+        using var s = Admin();
+        s.Get(Link(Detail(s, konu, out _), "Evrak2Depo.aspx"));
+        var m = Regex.Match(Attr(s.Tag("btnNew"), "onclick") ?? "", @"privateDialog\('[^']*',\d+,\d+,'([^']+)','([^']+)'\)");
+        Assert.Equal("EvrakSaklamaBolumleri.aspx", m.Groups[1].Value);
+        using (var d = Admin())     // the dialog
+            Click(d.Get(m.Groups[1].Value), "btnana", ("drpBirim", "2"), ("txt2", raf), ("txt2x", "5"));
+        s.Post(m.Groups[2].Value);
+        Node(s, "tw1", raf);
+        Click(s, "btnSave");
+        Assert.Contains(raf, Regex.Match(Msg(s), @"id=""lblKonum""[^>]*>([^<]*)").Groups[1].Value);
     }
 
     // ---------- J58 disposal plans ----------

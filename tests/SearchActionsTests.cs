@@ -84,6 +84,17 @@ public class SearchActionsTests
         Assert.Contains("Taslak evrak kaydı", Msg(s));
     }
 
+    [Fact]
+    public void DraftListOffersANewDraft()
+    {
+        using var s = Admin();
+        string acik = Uniq("Yeni taslak ");
+        s.Get(Regex.Match(s.Get("taslak_evrak.aspx").Html, @"<a href=""(taslak_evrak_yeni\.aspx)"">").Groups[1].Value);
+        Assert.Equal("/taslak_evrak_yeni.aspx", s.Path);
+        Click(s, "btnkaydet", ("txtAciklama", acik), ("FCKeditor1", "<p>yeni</p>"), ("idkonusu", "1"), ("txtkonusu", "Konu"), ("txtkonusu_ex", acik));
+        Assert.Contains(acik, Msg(s.Get("taslak_evrak.aspx")));
+    }
+
     // ---------- J43 quick find ----------
 
     [Fact]
@@ -124,6 +135,28 @@ public class SearchActionsTests
         Assert.Contains("Şablon tanımlı", Msg(s));
         Click(s, "yenikl", ("txtKonusu_Ex", Uniq("yok ")), ("drpBirim", "2"));
         Assert.Contains("Belirlediğiniz kriterlere uyan kayıt bulunamadı!", Msg(s));
+    }
+
+    // J44/J53: the report buttons of the detailed search and of a document's history give what they are named.
+    [Fact]
+    public void ReportButtonsGiveWhatTheyAreNamed()
+    {
+        string subject = Uniq("Rapor ");
+        var d = Doc(subject);
+        using var s = Admin();
+        string Report(string page, string label)
+        {
+            s.Get(page);
+            if (page == "evrakara_gelen.aspx")
+                Click(s, "yenikl", ("txtKonusu_Ex", subject), ("drpBirim", "2"), ("txtEvrakKayitTrhBsl", ""), ("txtEvrakKayitTrhBts", ""));
+            return Click(s, Attr(Regex.Match(s.Html, @"<input[^>]*value=""" + Regex.Escape(label) + @"""[^>]*>").Value, "name")).Html;
+        }
+        Assert.StartsWith("%PDF", Report("evrakara_gelen.aspx", "Rapor (PDF)"));
+        Assert.Contains(subject, Report("evrakara_gelen.aspx", "Rapor (Excel)"));
+        string hist = Link(Detail(s, d.bar), "x_evrak_hareket.aspx");
+        Click(s.Get(Link(s, "kilitledigim_evraklar_kayit.aspx")), "btnEkle", ("txtaciklama", "rapor için"));
+        Assert.StartsWith("%PDF", Report(hist, "Rapor (PDF)"));
+        Assert.Contains("rapor için", Report(hist, "Rapor (Excel)"));
     }
 
     [Fact]
@@ -294,6 +327,19 @@ public class SearchActionsTests
         Click(s, "btnTamam", ("drpEvrakTuru1", "2"), ("txtGxID", d.id), ("txtAciklama", "yanlış kayıt"));
         Assert.Contains("Evrak önceden iptal edilmiş !", Msg(s));
         Assert.Equal("1", Sql($"SELECT eiptal FROM GelenEvrak WHERE geEvrakID = {d.id};"));
+    }
+
+    // J52: the undo button shows on a cancelled document only, and undoes the cancellation.
+    [Fact]
+    public void CancellationIsUndoneFromTheCancelledDocumentOnly()
+    {
+        var d = Doc(Uniq("Geri al "));
+        using var s = Admin();
+        Assert.Equal("", Detail(s, d.bar).Tag("btnUndo"));
+        Click(s.Get("evrak_iptal.aspx"), "btnTamam", ("drpEvrakTuru1", "2"), ("txtGxID", d.id), ("txtAciklama", "yanlış kayıt"));
+        Assert.NotEqual("", Detail(s, d.bar).Tag("btnUndo"));
+        Click(s, "btnUndo");
+        Assert.Equal("0", Sql($"SELECT eiptal FROM GelenEvrak WHERE geEvrakID = {d.id};"));
     }
 
     // ---------- J54 barcode labels ----------

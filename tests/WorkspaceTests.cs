@@ -240,6 +240,28 @@ public class WorkspaceTests
         Assert.Equal("", s.Tag("btnbitti"));
     }
 
+    // J10/J11: with the favourite (or follow-up) dialog open, its group button opens the group list in a dialog, whose
+    // "Yeni" makes a group; closing it posts the button, which lists the new group for the favourite.
+    [Fact]
+    public void GroupButtonOfTheFavouriteDialogMakesAGroup()
+    {
+        using var s = Admin();
+        Call(typeof(IncomingBrowseTests), "Register", s, Uniq("Grupsuz "));
+        string fav = Link(s, "skullandigim_evraklar_kayit.aspx"), takip = Link(s, "evrak_takip_yapilan.aspx"), group = Uniq("Grup ");
+        string ListOf(Site p) => Regex.Match(Site.Attr(p.Tag("btngrpedt"), "onclick") ?? "", @"siteDlgThen\(this,'[^']*',\d+,\d+,'([^']+)'\)").Groups[1].Value;
+        Assert.Equal("evrakGruplarim.aspx", ListOf(s.Get(takip)));
+        Assert.Equal("evrakGruplarim.aspx", ListOf(s.Get(fav)));
+        using (var d = Admin())     // the dialog
+        {
+            Assert.Contains("egrup('')", Msg(d.Get("evrakGruplarim.aspx")));
+            Click(d.Get("evrakGruplarimYeni.aspx"), "btnkaydet", ("TextBox1", group));
+        }
+        s.Post("btngrpedt");
+        string gid = Regex.Match(s.Html, @"<option value=""(\d+)"">" + Regex.Escape(group) + "<").Groups[1].Value;
+        Click(s, "btnEkle", ("drpEvrakGruplari", gid), ("txtaciklama", "yeni grupta"));
+        Assert.Contains("EKLENDİ", Msg(s));
+    }
+
     [Fact]
     public void TaskIsCreatedListedEditedAndDeleted()
     {
@@ -267,6 +289,20 @@ public class WorkspaceTests
         Assert.Contains("timeout.aspx", s.Url.ToString());
         s.Get(Regex.Replace(link, "@@=[0-9a-f]+", "@@=" + new string('1', 64)));
         Assert.Contains("timeout.aspx", s.Url.ToString());
+    }
+
+    // J12: the menu offers every task list (1-7); today's list holds a task due today, tomorrow's does not.
+    [Fact]
+    public void EveryTaskListIsInTheMenu()
+    {
+        using var s = Admin();
+        var lists = Regex.Matches(s.Html, @"href=""(gorevler\.aspx\?@=(\d))""").ToDictionary(m => m.Groups[2].Value, m => m.Groups[1].Value);
+        Assert.Equal("1234567", string.Concat(lists.Keys.Order()));
+        string title = Uniq("Bugün ");
+        Click(s.Get("gorevyeni.aspx"), "btnkaydet", ("TextBox1", title), ("TextBox2", "iş"), ("TextBox3", DateTime.Today.ToString("dd.MM.yyyy")),
+            ("drpOncelik", "3"), ("drpIslemDrm", "1"));
+        Assert.Single(PostBacks(Click(s.Get(lists["2"]), "btnOzel", ("TextBox1", title)), "GridView1"));
+        Assert.Empty(PostBacks(Click(s.Get(lists["3"]), "btnOzel", ("TextBox1", title)), "GridView1"));
     }
 
     [Fact]
@@ -343,6 +379,19 @@ public class WorkspaceTests
         Assert.Contains("Saygılarımla " + name, Msg(s));
     }
 
+    // J16: "Yeni" on the personal template list opens the new-template page.
+    [Fact]
+    public void PersonalTemplateListOffersANewTemplate()
+    {
+        using var s = Admin();
+        string page = Regex.Match(Site.Attr(s.Get("gie_sablonlar_kisisel.aspx").Tag("btnyeni"), "onclick") ?? "", @"OpenPageX\('([^']+)'").Groups[1].Value;
+        Assert.Equal("gie_sablonlar_kisisel_yeni.aspx", page);
+        string name = Uniq("Şablon ");
+        Click(s.Get(page), "btnKaydet", ("txtDosyaAdi", name), ("FCKeditor1", "<p>Yeni " + name + "</p>"));
+        Click(s.Get("gie_sablonlar_kisisel.aspx"), "btnBul", ("txtSablon", name));
+        Assert.Contains("Yeni " + name, Msg(s.Get(Link(s, "gie_sablonlar_kisisel_yeni.aspx"))));
+    }
+
     [Fact]
     public void EditorImageIsUploadedListedAndDeleted()
     {
@@ -375,6 +424,28 @@ public class WorkspaceTests
             Raise(s.Get("ImgList.aspx"), PostBacks(s, "grd1").Single());
             Assert.Empty(PostBacks(s, "grd1"));
         }
+    }
+
+    // J17: "Yeni" on the image list opens the upload page in a dialog; closing it presses the list's refresh button.
+    [Fact]
+    public void ImageListNewButtonUploadsAndRefreshes()
+    {
+        using var s = Admin();
+        var m = Regex.Match(Site.Attr(s.Get("ImgList.aspx").Tag("btnyeni"), "onclick") ?? "", @"privateDialog\('[^']*',\d+,\d+,'([^']+)','([^']+)'\)");
+        Assert.Equal("ImgUpload.aspx", m.Groups[1].Value);
+        string file = Uniq("resim") + ".png";
+        using (var d = Admin())     // the dialog
+        {
+            d.Get(m.Groups[1].Value);
+            var form = new MultipartFormDataContent();
+            foreach (var n in new[] { "__VIEWSTATE", "__VIEWSTATEGENERATOR", "__EVENTVALIDATION" })
+                if (Value(d, n) != null) form.Add(new StringContent(Value(d, n)), n);
+            form.Add(new StringContent("x"), "btnUpload");
+            form.Add(new ByteArrayContent(Convert.FromHexString("89504E470D0A1A0A0000000D4948445200000001000000010806000000" +
+                "1F15C4890000000D4944415478DA63F8CFC0F01F0005000201A5D6A0250000000049454E44AE426082")), "fup1", file);
+            Assert.Contains("Tamam!", WebUtility.HtmlDecode(d.Http.PostAsync(m.Groups[1].Value, form).Result.Content.ReadAsStringAsync().Result));
+        }
+        Assert.Contains(file, Msg(Click(s, m.Groups[2].Value)));
     }
 
     [Fact]

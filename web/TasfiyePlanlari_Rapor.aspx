@@ -9,7 +9,7 @@
 <body>
 <form id="form1" runat="server">
     <asp:Label ID="Label1" runat="server" />
-    <asp:DropDownList ID="DropDownList2" runat="server"><asp:ListItem Value="0">Özet</asp:ListItem><asp:ListItem Value="1">Ayrıntılı</asp:ListItem></asp:DropDownList>
+    <asp:DropDownList ID="DropDownList2" runat="server"><asp:ListItem Value="0">PDF</asp:ListItem><asp:ListItem Value="1">Excel</asp:ListItem></asp:DropDownList>
     <asp:Button ID="btnRaporla" runat="server" Text="Rapor" OnClick="btnRaporla_Click" />
 </form>
 </body>

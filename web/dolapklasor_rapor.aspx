@@ -8,9 +8,9 @@
 </head>
 <body>
 <form id="form1" runat="server">
-    <asp:CheckBox ID="__isFull" runat="server" />
+    <asp:CheckBox ID="__isFull" runat="server" Text="Ayrıntılı" />
     <asp:DropDownList ID="DropDownList1" runat="server"><asp:ListItem Value="-1">Tümü</asp:ListItem><asp:ListItem Value="0">Aktif</asp:ListItem><asp:ListItem Value="1">Pasif</asp:ListItem></asp:DropDownList>
-    <asp:DropDownList ID="DropDownList2" runat="server"><asp:ListItem Value="0">Özet</asp:ListItem><asp:ListItem Value="1">Ayrıntılı</asp:ListItem></asp:DropDownList>
+    <asp:DropDownList ID="DropDownList2" runat="server"><asp:ListItem Value="0">PDF</asp:ListItem><asp:ListItem Value="1">Excel</asp:ListItem></asp:DropDownList>
     <asp:TextBox ID="TextBox1" runat="server" />
     <asp:TextBox ID="TextBox2" runat="server" />
     <asp:TextBox ID="TextBox3" runat="server" />

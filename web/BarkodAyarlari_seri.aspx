@@ -16,7 +16,7 @@
     <asp:TextBox ID="txtCopy" runat="server" />
     <asp:TextBox ID="txtEmty" runat="server" />
     <asp:CheckBox ID="chkTest" runat="server" />
-    <asp:Button ID="btnYazdir" runat="server" Text="Yazdır" />
+    <asp:Button ID="btnYazdir" runat="server" Text="Yazdır" OnClientClick="return barSeri('BarkodAyarlari_yazdir2.aspx');" />
     <asp:HiddenField ID="formstatus" runat="server" />
 </form>
 </body>

@@ -17,5 +17,6 @@
     <asp:Button ID="btnYazdir" runat="server" Text="Yazdır" OnClick="btnYazdir_Click" />
     <asp:HiddenField ID="barprnCmd" runat="server" />
 </form>
+<script type="text/javascript">siteOpenCmd('barprnCmd');</script>
 </body>
 </html>

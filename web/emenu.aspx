@@ -130,6 +130,13 @@
     <asp:Image ID="ImgAutoESing" runat="server" ImageUrl="images/e.png" Visible="false" AlternateText="E-İmza" />
     <asp:Literal ID="literal_applet" runat="server" />
     </form>
+    <%-- Quick find (hizli_bul): number or barcode, year, kind; the answer opens in the frame. --%>
+    <form id="hizliBul" action="hizli_bul.aspx" method="get" target="frm1">
+        <input type="text" name="@" size="14" title="Evrak no / barkod" />
+        <input type="text" name="@@" size="4" title="Yıl" />
+        <select name="@@@"><option value="0">Gelen Evrak No</option><option value="1">Giden Evrak No</option><option value="2">Gelen Evrak Barkodu</option><option value="3">Giden Evrak Barkodu</option></select>
+        <input type="submit" value="Bul" />
+    </form>
     <iframe id="frm1" name="frm1" src="mmenu.aspx" frameborder="0"></iframe>
     <script type="text/javascript">
         // hObj holds the permission names the user may enter ("gelenevrak.aspx;..."); menu links

@@ -43,5 +43,6 @@
     <asp:HiddenField ID="SignatureOn" runat="server" />
     <asp:HiddenField ID="windowHref1" runat="server" />
 </form>
+<script type="text/javascript">siteOpenCmd('windowHref1');</script>
 </body>
 </html>

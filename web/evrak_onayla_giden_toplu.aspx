@@ -18,5 +18,6 @@
     <asp:HiddenField ID="formstatus" runat="server" />
     <asp:HiddenField ID="windowHref1" runat="server" />
 </form>
+<script type="text/javascript">siteOpenCmd('windowHref1');</script>
 </body>
 </html>

@@ -12,8 +12,8 @@
     <asp:Literal ID="lblerrr" runat="server" />
     <asp:DropDownList ID="drpSubeler" runat="server" OnSelectedIndexChanged="drpSubeler_SelectedIndexChanged" AutoPostBack="true" />
     <asp:Button ID="btnyenile" runat="server" Text="Yenile" OnClick="btnyenile_Click" />
-    <asp:Button ID="btnTumunuSec" runat="server" Text="btnTumunuSec" />
-    <asp:Button ID="btnTopluOnay" runat="server" Text="btnTopluOnay" />
+    <asp:Button ID="btnTumunuSec" runat="server" Text="Tümünü Seç" OnClientClick="return siteChkAll();" />
+    <asp:Button ID="btnTopluOnay" runat="server" Text="Toplu Onay" OnClientClick="return siteTicked('evrak_onayla_giden_toplu.aspx?@=');" />
     <asp:ImageButton ID="btnRefresh" runat="server" ImageUrl="images/e.png" AlternateText="Yenile" OnClick="btnRefresh_Click" />
     <div id="dvToolBar" runat="server"></div>
     <div id="dvRecx" runat="server"></div>

@@ -33,5 +33,6 @@
     <asp:HiddenField ID="idRecipients" runat="server" />
     <asp:HiddenField ID="uls" runat="server" />
 </form>
+<script type="text/javascript">siteOpenCmd('barprnCmd');</script>
 </body>
 </html>

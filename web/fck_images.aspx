@@ -9,7 +9,7 @@
 <body>
 <form id="form1" runat="server">
     <asp:ImageButton ID="ImageButton1" runat="server" ImageUrl="images/e.png" AlternateText="ImageButton1" OnClick="ImageButton1_Click" />
-    <asp:GridView ID="GridView1" runat="server" AutoGenerateColumns="true" />
+    <asp:GridView ID="GridView1" runat="server" AutoGenerateColumns="true"><Columns><asp:TemplateField><ItemTemplate><img src="ImgViewer.aspx?@=<%# Eval("dosyaAdiMD5") %>" alt="Seç" style="max-height:60px;cursor:pointer" onclick="fckPick('<%# Eval("dosyaAdiMD5") %>');" /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
 </form>
 </body>
 </html>

@@ -28,5 +28,6 @@
     <asp:HiddenField ID="idRecordStatus" runat="server" />
     <asp:HiddenField ID="formstatus" runat="server" />
 </form>
+<script type="text/javascript">siteGoMaster('idRecordStatus');</script>
 </body>
 </html>

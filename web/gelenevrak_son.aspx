@@ -36,5 +36,6 @@
     <asp:HiddenField ID="barprnCmd" runat="server" />
     <asp:HiddenField ID="_brmNo" runat="server" />
 </form>
+<script type="text/javascript">siteOpenCmd('barprnCmd');</script>
 </body>
 </html>

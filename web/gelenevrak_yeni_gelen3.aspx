@@ -10,7 +10,7 @@
 <form id="form1" runat="server">
     <asp:DropDownList ID="drpSubeSec6" runat="server" OnSelectedIndexChanged="drpSubeSec6_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="0">Okunmamışlar</asp:ListItem><asp:ListItem Value="1">Okunmuşlar</asp:ListItem></asp:DropDownList>
     <asp:Button ID="btnTopluOnay" runat="server" Text="btnTopluOnay" OnClick="btnTopluOnay_Click" />
-    <asp:Button ID="btnTumunuSec" runat="server" Text="btnTumunuSec" />
+    <asp:Button ID="btnTumunuSec" runat="server" Text="Tümünü Seç" OnClientClick="return siteChkAll();" />
     <asp:ImageButton ID="btnRefresh" runat="server" ImageUrl="images/e.png" AlternateText="Yenile" OnClick="btnRefresh_Click" />
     <div id="dvRecList" runat="server"></div>
     <iframe id="ifrmPreview" runat="server" style="width:100%;height:480px;border:0"></iframe>

@@ -22,6 +22,7 @@
     <asp:DropDownList ID="txtturu" runat="server"><asp:ListItem Value="0">Tür 0</asp:ListItem><asp:ListItem Value="1">Tür 1</asp:ListItem><asp:ListItem Value="2">Tür 2</asp:ListItem><asp:ListItem Value="3">Tür 3</asp:ListItem><asp:ListItem Value="4">Tür 4</asp:ListItem><asp:ListItem Value="5">Tür 5</asp:ListItem></asp:DropDownList>
     <asp:DropDownList ID="drpEStil" runat="server" />
     <CKEditor:CKEditorControl ID="FCKeditor1" runat="server"></CKEditor:CKEditorControl>
+    <input type="button" value="Resim" onclick="return fckImages('FCKeditor1');" />
     <asp:Literal ID="FCKeditor1x" runat="server" />
     <asp:TextBox ID="txtekler" runat="server" />
     <asp:TextBox ID="txtDagitim" runat="server" />
@@ -35,6 +36,7 @@
     <asp:CheckBox ID="chkKurumsal" runat="server" />
     <asp:CheckBox ID="chktekifHaklariKanunu" runat="server" />
     <asp:Button ID="btnxfocus" runat="server" Text="btnxfocus" />
+    <input type="button" id="btnOnizle" value="Önizle" onclick="return giOnizle('gidenevrak_onizle_tmp.aspx');" />
     <asp:Button ID="btnkaydet" runat="server" Text="Kaydet" OnClick="btnkaydet_Click" />
     <asp:Button ID="btnkaydetgonder" runat="server" Text="Kaydet ve Gönder" OnClick="btnkaydet_Click" />
     <asp:Button ID="btnekle" runat="server" Text="Ekle" />

@@ -12,5 +12,6 @@
     <asp:HiddenField ID="Hidden1" runat="server" />
     <asp:HiddenField ID="Hidden2" runat="server" />
 </form>
+<script type="text/javascript">siteOpenCmd('Hidden1', 'Hidden2');</script>
 </body>
 </html>

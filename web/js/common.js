@@ -516,3 +516,114 @@ if (document.addEventListener) document.addEventListener('mousedown', function (
     while (t) { if (t === dv) return; t = t.parentNode; }
     if (e.target !== sitePin.img) dv.style.display = 'none';
 }, false);
+
+/* ---------- actions joined to their pages (issue 19) ---------- */
+/* a hidden field the code fills with an address (barprnCmd, Hidden1, windowHref1) opens it once, in the window
+   named by nameId's field; where the browser blocks the window the page itself goes there */
+function siteOpenCmd(id, nameId) {
+    var h = siteEl(id), n = nameId ? siteEl(nameId) : null;
+    if (!h || !h.value) return;
+    var url = h.value;
+    h.value = '';
+    var w = window.open(url, (n && n.value) || '_blank', 'height=750,width=900,resizable=yes,scrollbars=yes,status=no,toolbar=no');
+    if (w) w.focus(); else location.href = url;
+}
+
+/* "Tümünü Seç": ticks every row box (rx..) of the list, each through its own rcChk */
+function siteChkAll() {
+    var a = document.getElementsByTagName('input');
+    for (var i = 0; i < a.length; i++)
+        if (a[i].type === 'checkbox' && a[i].id.indexOf('rx') === 0 && !a[i].checked) a[i].click();
+    return false;
+}
+
+/* the ticked rows (srcx "id,id,") go to a page, e.g. the bulk approval, in the preview frame */
+function siteTicked(url) {
+    var h = siteEl('srcx');
+    if (!h || !h.value) { alert('Kayıt seçiniz.'); return false; }
+    return GoIFrame(null, url + h.value);
+}
+
+/* asks, then sets the hidden field the code checks and clicks the button whose handler reads it */
+function siteConfirmClick(msg, id, v, btn) {
+    if (msg && !confirm(msg)) return false;
+    var h = siteEl(id), b = siteEl(btn);
+    if (h) h.value = v;
+    if (b) b.click();
+    return false;
+}
+
+/* opens a page that takes its values as a postback in a new window, puts vals ({id: value}) into its fields
+   once it has loaded and clicks its button btn (else posts its form; with btn === '' it only fills) */
+function sitePostTo(url, vals, btn) {
+    var w = window.open(url, '_blank', 'height=700,width=850,resizable=yes,scrollbars=yes,status=no,toolbar=no');
+    if (!w) return false;
+    var t = setInterval(function () {
+        var d;
+        try { d = w.document; } catch (e) { clearInterval(t); return; }
+        if (!d || d.readyState !== 'complete' || !d.forms.length || d.location.href.indexOf(url) < 0) return;
+        clearInterval(t);
+        for (var k in vals) { var o = d.getElementById(k); if (o) o.value = vals[k]; }
+        if (btn) { var b = d.getElementById(btn); if (b) b.click(); }
+        else if (btn !== '') d.forms[0].submit();
+    }, 100);
+    return false;
+}
+
+/* BarkodAyarlari_seri "Yazdır": the series' fields to BarkodAyarlari_yazdir2, which answers the label PDF */
+function barSeri(url) {
+    var v = { hfx: '1' }, a = ['drpBars', 'drpType', 'txtDate', 'txtNumber', 'txtCopy', 'txtEmty', 'chkTest'];
+    for (var i = 0; i < a.length; i++) {
+        var e = siteEl(a[i]);
+        if (e) v[a[i]] = e.type === 'checkbox' ? (e.checked ? 'on' : '') : e.value;
+    }
+    return sitePostTo(url, v, null);
+}
+
+function siteEditorHtml(id) {
+    if (window.CKEDITOR && CKEDITOR.instances[id]) return CKEDITOR.instances[id].getData();
+    var t = siteEl(id);
+    return t ? t.value : '';
+}
+function siteHtmlEnc(s) { return s.replace(/&/g, '&amp;').replace(/</g, '&lt;').replace(/>/g, '&gt;').replace(/"/g, '&quot;'); }
+
+/* gidenevrak_yeni "Önizle": the letter being written, in the fields gidenevrak_onizle_tmp reads; there the
+   user picks the options and clicks "Önizle" for the PDF. One destination is named (selectedItemValId brings
+   its address line), several are left as "....." as on the approved letter. */
+function giOnizle(url) {
+    function v(id) { var e = siteEl(id); return e ? e.value : ''; }
+    var d = siteEl('drpOnayci'), c = siteEl('chkDigitalSignature');
+    var ids = v('idRecipients').split(';'), names = v('txtRecipients').split(';'), n = [], m = [];
+    for (var i = 0; i < names.length; i++) if (names[i].replace(/\s+/g, '') !== '') { n.push(names[i]); m.push(ids[i] || ''); }
+    return sitePostTo(url, {
+        previewType: '1', hf0: d && d.selectedIndex >= 0 ? d.options[d.selectedIndex].text : '', hf1: siteHtmlEnc(siteEditorHtml('FCKeditor1')),
+        hf2: n.length === 1 ? n[0].replace(/\s*\{[^}]*\}/g, '') : '.....', selectedItemValId: n.length === 1 ? m[0] : '',
+        hf3: v('drpEStil'), hf4: v('txtekler'), hf5: v('txtilgi'), hf6: v('txtkonusu_ex') || v('txtkonusu'), hf7: v('txtturu'),
+        hf8: v('drpBirim'), hf15: v('idkonusu'), hf16: v('txtDagitim'), hf17: v('txtBilgi'), hf18: c && c.checked ? '1' : ''
+    }, '');
+}
+
+/* editor toolbar "Resim": the image library (fck_images) in a window; a pick there goes into this editor */
+function fckImages(ed) { window.siteImgEd = ed; return OpenPageX('fck_images.aspx', 'fckImages', 500, 700); }
+/* fck_images: the picked image (ImgViewer.aspx?@=name) into the editor of the page that opened it */
+function fckPick(name) {
+    var o = window.opener, img = '<img src="ImgViewer.aspx?@=' + name + '" alt="" />';
+    if (!o || o.closed) return false;
+    var ed = o.siteImgEd || 'FCKeditor1';
+    if (o.CKEDITOR && o.CKEDITOR.instances[ed]) o.CKEDITOR.instances[ed].insertHtml(img);
+    else { var t = o.document.getElementById(ed); if (t) t.value += img; }
+    window.close();
+    return false;
+}
+
+/* gelenevrak_havale_yap: the page remembers the document it was opened from; after a save (idRecordStatus =
+   goMaster) it goes back there, where the forwarding shows */
+function siteGoMaster(id) {
+    var h = siteEl(id), k = 'siteMaster' + location.pathname + location.search, done = h && h.value === 'goMaster';
+    var u = '';
+    try {
+        if (done) { u = sessionStorage.getItem(k) || ''; sessionStorage.removeItem(k); }
+        else if (document.referrer && document.referrer.indexOf(location.pathname) < 0) sessionStorage.setItem(k, document.referrer);
+    } catch (e) { }
+    if (done) location.replace(u || 'htmlfl/NoMessage2.htm');
+}

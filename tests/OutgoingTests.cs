@@ -114,6 +114,21 @@ public class OutgoingTests
     }
 
     [Fact]
+    public void LetterBeingWrittenIsPreviewed()
+    {
+        using var s = Admin();
+        string konu = Subject(s), subject = Uniq("Önizleme ");
+        s.Get("gidenevrak_yeni.aspx");
+        string stil = Regex.Match(s.Html, @"<select name=""drpEStil""[\s\S]*?<option selected=""selected"" value=""([^""]*)""").Groups[1].Value;
+        // "Önizle" (giOnizle) opens the preview page with the letter's fields; its own "Önizle" answers the PDF
+        string page = Regex.Match(Site.Attr(s.Tag("btnOnizle"), "onclick") ?? "", @"giOnizle\('([^']+)'\)").Groups[1].Value;
+        Assert.Equal("gidenevrak_onizle_tmp.aspx", page);
+        s.Get(page).Post("btnPreview2", ("previewType", "1"), ("hf0", "Kullanıcı seçiniz"), ("hf1", WebUtility.HtmlEncode("<p>Metin " + subject + "</p>")),
+            ("hf2", "Bilgi İşlem"), ("selectedItemValId", "+3"), ("hf3", stil), ("hf6", subject), ("hf7", "0"), ("hf8", "2;0"), ("hf15", konu));
+        Assert.StartsWith("%PDF", s.Html);
+    }
+
+    [Fact]
     public void ListedLetterOpensWithItsDestinationCopy()
     {
         using var s = Admin();
@@ -216,6 +231,27 @@ public class OutgoingTests
     }
 
     [Fact]
+    public void BulkApprovalOpensForTheLettersTickedInTheList()
+    {
+        using var s = Admin();
+        var (user, pwd, id) = Approver(s);
+        string a = Uniq("Seçili ");
+        Compose(s, a, approver: id + ";0");
+        using var o = new Site().SignIn(user, pwd);
+        o.Get("evrak_onaylayacaklarim.aspx");
+        // "Tümünü Seç" ticks every row box through its rcChk; "Toplu Onay" opens the page it names with the ticked ids
+        Assert.Contains("siteChkAll()", Site.Attr(o.Tag("btnTumunuSec"), "onclick"));
+        string ticked = string.Concat(Regex.Matches(Text(o), @"rcChk\('([^']*)'\)").Select(m => m.Groups[1].Value));
+        string page = Regex.Match(Site.Attr(o.Tag("btnTopluOnay"), "onclick") ?? "", @"siteTicked\('([^']+)'\)").Groups[1].Value;
+        o.Get(page + ticked);
+        Assert.Equal("/evrak_onayla_giden_toplu.aspx", o.Path);
+        Assert.Contains(a, Text(o));
+        Click(o, "btnTamam", ("chkOk", "on"), ("drpOnayci", id + ";0"));
+        Assert.Contains("NoMessage2", o.Path);
+        Assert.DoesNotContain(a, Text(o.Get("evrak_onaylayacaklarim.aspx")));
+    }
+
+    [Fact]
     public void BulkApprovalOfLettersNotWaitingForTheUserIsRefused()
     {
         using var s = Admin();
@@ -253,6 +289,18 @@ public class OutgoingTests
         int rows = Regex.Matches(s.Html, @"__doPostBack\(&#39;GridView1\$").Count;
         s.Post("_", ("__EVENTTARGET", Regex.Match(s.Html, @"__doPostBack\(&#39;(GridView1\$ctl\d+\$ctl\d+)&#39;").Groups[1].Value), ("__EVENTARGUMENT", ""));
         Assert.Equal(rows - 1, Regex.Matches(s.Html, @"__doPostBack\(&#39;GridView1\$").Count);
+    }
+
+    [Fact]
+    public void ReservedNumberLabelOpensAsPdf()
+    {
+        using var s = Admin();
+        Click(s.Get("ex_gidenevrak_yenino.aspx?@=1"), "btn3", ("drpBirim", "2;0"));
+        string bars = Regex.Match(s.Html, @"<select name=""drpBars""[\s\S]*?<option[^>]*value=""(\d+)""").Groups[1].Value;
+        Click(s, "btnYazdir", ("drpBirim", "2;0"), ("drpBars", bars));
+        Assert.Contains("siteOpenCmd('barprnCmd')", s.Html);   // the page's script opens the label address
+        s.Get(Site.Attr(s.Tag("barprnCmd"), "value"));
+        Assert.StartsWith("%PDF", s.Html);
     }
 
     [Fact]

@@ -16,7 +16,7 @@
     <asp:DropDownList ID="drpEStil" runat="server" />
     <asp:CheckBox ID="chkSablonKaydet" runat="server" />
     <CKEditor:CKEditorControl ID="FCKeditor1" runat="server"></CKEditor:CKEditorControl>
-    <input type="button" value="Resim" onclick="return fckImages('FCKeditor1');" />
+    <input type="button" value="Resim" onclick="return fckImages('fck_images.aspx', 'FCKeditor1');" />
     <asp:Button ID="btnxfocus" runat="server" Text="btnxfocus" />
     <asp:Button ID="btnEkle" runat="server" Text="Ekle" OnClick="btnEkle_Click" />
     <asp:HiddenField ID="formstatus" runat="server" />

@@ -22,7 +22,7 @@
     <asp:DropDownList ID="txtturu" runat="server"><asp:ListItem Value="0">Tür 0</asp:ListItem><asp:ListItem Value="1">Tür 1</asp:ListItem><asp:ListItem Value="2">Tür 2</asp:ListItem><asp:ListItem Value="3">Tür 3</asp:ListItem><asp:ListItem Value="4">Tür 4</asp:ListItem><asp:ListItem Value="5">Tür 5</asp:ListItem></asp:DropDownList>
     <asp:DropDownList ID="drpEStil" runat="server" />
     <CKEditor:CKEditorControl ID="FCKeditor1" runat="server"></CKEditor:CKEditorControl>
-    <input type="button" value="Resim" onclick="return fckImages('FCKeditor1');" />
+    <input type="button" value="Resim" onclick="return fckImages('fck_images.aspx', 'FCKeditor1');" />
     <asp:Literal ID="FCKeditor1x" runat="server" />
     <asp:TextBox ID="txtekler" runat="server" />
     <asp:TextBox ID="txtDagitim" runat="server" />

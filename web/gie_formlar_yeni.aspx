@@ -15,9 +15,9 @@
     <asp:CheckBox ID="chk_showPageFooter" runat="server" />
     <asp:DropDownList ID="drp_page_orientation" runat="server"><asp:ListItem Value="0">Dikey</asp:ListItem><asp:ListItem Value="1">Yatay</asp:ListItem></asp:DropDownList>
     <CKEditor:CKEditorControl ID="FCKeditor1" runat="server"></CKEditor:CKEditorControl>
-    <input type="button" value="Resim" onclick="return fckImages('FCKeditor1');" />
+    <input type="button" value="Resim" onclick="return fckImages('fck_images.aspx', 'FCKeditor1');" />
     <CKEditor:CKEditorControl ID="FCKeditor2" runat="server"></CKEditor:CKEditorControl>
-    <input type="button" value="Resim" onclick="return fckImages('FCKeditor2');" />
+    <input type="button" value="Resim" onclick="return fckImages('fck_images.aspx', 'FCKeditor2');" />
     <asp:Literal ID="Literal1" runat="server" />
     <asp:TextBox ID="txt_bottom_margin" runat="server" />
     <asp:TextBox ID="txt_footer_height" runat="server" />

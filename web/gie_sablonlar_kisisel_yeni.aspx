@@ -12,7 +12,7 @@
     <asp:Literal ID="lblerrr" runat="server" />
     <asp:DropDownList ID="drpEStil" runat="server" />
     <CKEditor:CKEditorControl ID="FCKeditor1" runat="server"></CKEditor:CKEditorControl>
-    <input type="button" value="Resim" onclick="return fckImages('FCKeditor1');" />
+    <input type="button" value="Resim" onclick="return fckImages('fck_images.aspx', 'FCKeditor1');" />
     <asp:TextBox ID="txtDosyaAdi" runat="server" />
     <asp:Button ID="btnYeni" runat="server" Text="Yeni" OnClick="btnYeni_Click" />
     <asp:Button ID="btnKaydet" runat="server" Text="Kaydet" OnClick="btnKaydet_Click" />

@@ -20,9 +20,9 @@
     <asp:CheckBox ID="chkSayfaSonuGosterPDF" runat="server" />
     <asp:CheckBox ID="chkvarsayilan" runat="server" />
     <CKEditor:CKEditorControl ID="FCKeditor1" runat="server"></CKEditor:CKEditorControl>
-    <input type="button" value="Resim" onclick="return fckImages('FCKeditor1');" />
+    <input type="button" value="Resim" onclick="return fckImages('fck_images.aspx', 'FCKeditor1');" />
     <CKEditor:CKEditorControl ID="FCKeditor2" runat="server"></CKEditor:CKEditorControl>
-    <input type="button" value="Resim" onclick="return fckImages('FCKeditor2');" />
+    <input type="button" value="Resim" onclick="return fckImages('fck_images.aspx', 'FCKeditor2');" />
     <asp:Button ID="btnxfocus" runat="server" Text="btnxfocus" />
     <asp:Button ID="btnkaydet" runat="server" Text="Kaydet" OnClick="btnkaydet_Click" />
     <asp:Button ID="btnkopyala" runat="server" Text="Kopyala" OnClick="btnkopyala_Click" />

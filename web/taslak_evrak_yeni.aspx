@@ -11,7 +11,7 @@
 <form id="form1" runat="server">
     <asp:Literal ID="lblerrr" runat="server" />
     <CKEditor:CKEditorControl ID="FCKeditor1" runat="server"></CKEditor:CKEditorControl>
-    <input type="button" value="Resim" onclick="return fckImages('FCKeditor1');" />
+    <input type="button" value="Resim" onclick="return fckImages('fck_images.aspx', 'FCKeditor1');" />
     <asp:Label ID="Label1" runat="server" />
     <asp:Label ID="lbltarih" runat="server" />
     <asp:RadioButtonList ID="RadioButtonList1" runat="server"><asp:ListItem Value="0" Selected="true">Giden evraka dönüştür</asp:ListItem><asp:ListItem Value="1">Taslağı iptal et</asp:ListItem></asp:RadioButtonList>

@@ -604,7 +604,7 @@ function giOnizle(url) {
 }
 
 /* editor toolbar "Resim": the image library (fck_images) in a window; a pick there goes into this editor */
-function fckImages(ed) { window.siteImgEd = ed; return OpenPageX('fck_images.aspx', 'fckImages', 500, 700); }
+function fckImages(url, ed) { window.siteImgEd = ed; return OpenPageX(url, 'fckImages', 500, 700); }
 /* fck_images: the picked image (ImgViewer.aspx?@=name) into the editor of the page that opened it */
 function fckPick(name) {
     var o = window.opener, img = '<img src="ImgViewer.aspx?@=' + name + '" alt="" />';

@@ -132,6 +132,19 @@ public class IncomingTests
     }
 
     [Fact]
+    public void RegisteredDocumentsLabelOpensAsPdf()
+    {
+        var konu = Subject();
+        using var s = Admin();
+        Register(s, konu, Uniq("L-"));
+        Assert.True(s.Path == "/gelenevrak_son.aspx", Text(s));
+        string bars = Regex.Match(s.Html, @"<select name=""drpBars""[\s\S]*?<option[^>]*value=""(\d+)""").Groups[1].Value;
+        Click(s, "btnYazdir", ("drpBars", bars));
+        Assert.Contains("siteOpenCmd('barprnCmd')", s.Html);   // the page's script opens the label address
+        Assert.StartsWith("%PDF", s.Get(Site.Attr(s.Tag("barprnCmd"), "value")).Html);
+    }
+
+    [Fact]
     public void NewDocumentWithoutNumberSubjectOrSenderIsRefused()
     {
         using var s = Admin();
@@ -317,5 +330,22 @@ public class IncomingTests
         Assert.DoesNotContain($"id=\"rx{id}\"", s.Html);
         Raise(s, "drpSubeSec6", ("drpSubeSec6", "1"));
         Assert.Contains("gelenevrak_detay.aspx?@=" + id + "&", WebUtility.HtmlDecode(s.Html));
+    }
+
+    [Fact]
+    public void SelectAllConfirmsEveryListedDocument()
+    {
+        var konu = Subject();
+        string no = Uniq("D-");
+        using var s = Admin();
+        Register(s, konu, no);
+        string id = DocId(no);
+        s.Get("gelenevrak_yeni_gelen3.aspx");
+        // "Tümünü Seç" ticks every row box, each through its rcChk into srcx
+        Assert.Contains("siteChkAll()", Site.Attr(s.Tag("btnTumunuSec"), "onclick"));
+        var all = Regex.Matches(WebUtility.HtmlDecode(s.Html), @"rcChk\('(\d+),'\)").Select(m => m.Groups[1].Value).ToList();
+        Assert.Contains(id, all);
+        Click(s, "btnTopluOnay", ("srcx", string.Concat(all.Select(x => x + ","))), ("drpSubeSec6", "0"));
+        foreach (string x in all) Assert.DoesNotContain($"id=\"rx{x}\"", s.Html);
     }
 }

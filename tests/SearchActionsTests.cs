@@ -105,6 +105,28 @@ public class SearchActionsTests
         Assert.Contains("Evrak no belirtilmemiş!", Msg(s));
     }
 
+    [Fact]
+    public void QuickFindBoxOfTheFrameFindsByNumberAndByBarcode()
+    {
+        string subject = Uniq("Kutu ");
+        var d = Doc(subject);
+        using var s = Admin();
+        Assert.Equal("/emenu.aspx", s.Path);
+        string box = Regex.Match(s.Html, @"<form id=""hizliBul""[\s\S]*?</form>").Value;
+        Assert.True(box != "", "no quick-find box in the frame");
+        string action = Site.Attr(Regex.Match(box, @"<form[^>]*>").Value, "action");
+        var names = Regex.Matches(box, @"<(?:input|select)\b[^>]*\bname=""([^""]*)""").Select(m => WebUtility.HtmlDecode(m.Groups[1].Value)).ToArray();
+        string Find(params string[] v) => action + "?" + string.Join("&", names.Select((n, i) => Uri.EscapeDataString(n) + "=" + Uri.EscapeDataString(v[i])));
+        s.Get(Find(d.no, DateTime.Today.Year.ToString(), "0"));
+        Assert.Equal("/evrakara_gelen.aspx", s.Path);
+        Assert.Contains(subject, Msg(s));
+        s.Get(Find(d.bar, "", "2"));
+        Assert.Contains("siteOpenCmd('Hidden1', 'Hidden2')", s.Html);   // the page's script opens the detail link
+        s.Get(Site.Attr(s.Tag("Hidden1"), "value"));
+        Assert.Equal("/gelenevrak_detay.aspx", s.Path);
+        Assert.Contains(subject, Msg(s));
+    }
+
     // ---------- J44 detailed search, saved search forms ----------
 
     [Fact]
@@ -315,6 +337,23 @@ public class SearchActionsTests
         s.Get("BarkodAyarlari_seri.aspx");
         string cnf = Regex.Match(s.Html, @"name=""drpBars""[\s\S]*?<option[^>]*value=""(\d+)""").Groups[1].Value;
         s.Get("BarkodAyarlari_yazdir2.aspx").Post("_", ("hfx", "1"), ("drpBars", cnf), ("drpType", "0"), ("txtNumber", "3"), ("txtCopy", "1"), ("txtEmty", "0"));
+        Assert.StartsWith("%PDF", s.Html);
+    }
+
+    [Fact]
+    public void LabelPagesOpenTheirPdf()
+    {
+        using var s = Admin();
+        s.Get("BarkodAyarlari_yazdir3.aspx?bar=" + Uniq("B"));
+        Click(s, "btnYazdir");
+        Assert.Contains("siteOpenCmd('barprnCmd')", s.Html);   // the page's script opens the label address
+        s.Get(Site.Attr(s.Tag("barprnCmd"), "value"));
+        Assert.StartsWith("%PDF", s.Html);
+        // the series page's "Yazdır" posts its fields to the page its call names
+        s.Get("BarkodAyarlari_seri.aspx");
+        string page = Regex.Match(Site.Attr(s.Tag("btnYazdir"), "onclick") ?? "", @"barSeri\('([^']+)'\)").Groups[1].Value;
+        string cnf = Regex.Match(s.Html, @"name=""drpBars""[\s\S]*?<option[^>]*value=""(\d+)""").Groups[1].Value;
+        s.Get(page).Post("_", ("hfx", "1"), ("drpBars", cnf), ("drpType", "0"), ("txtNumber", "2"), ("txtCopy", "1"), ("txtEmty", "0"), ("chkTest", ""));
         Assert.StartsWith("%PDF", s.Html);
     }
 

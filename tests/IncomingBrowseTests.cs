@@ -148,6 +148,37 @@ public class IncomingBrowseTests
     }
 
     [Fact]
+    public void ForwardingEndsBackOnItsDocument()
+    {
+        using var s = Admin();
+        string subject = "Dönüş " + Guid.NewGuid().ToString("N")[..6];
+        Register(s, subject);
+        string detail = s.Url.PathAndQuery;
+        Forward(s, "+3;", "Bilgi İşlem;");
+        // the page's script reads idRecordStatus: on goMaster it goes back to the document the form was opened from
+        Assert.Contains("siteGoMaster('idRecordStatus')", s.Html);
+        Assert.Equal("goMaster", Site.Attr(s.Tag("idRecordStatus"), "value"));
+        s.Get(detail);
+        string list = Regex.Match(WebUtility.HtmlDecode(Site.Attr(s.Tag("btnHavaleDty"), "onclick")), @"WHavaleDty\('([^']+)'").Groups[1].Value;
+        Assert.Contains("Bilgi İşlem", WebUtility.HtmlDecode(s.Get("evrak_havale2xlist.aspx?@=" + list).Html));
+    }
+
+    [Fact]
+    public void ForwardedDocumentIsMarkedSeenFromItsRow()
+    {
+        using var s = Admin();
+        string subject = "Görüldü " + Guid.NewGuid().ToString("N")[..6];
+        Register(s, subject);
+        s.Get("gelenevrak_havale_yeni.aspx?@=1");
+        var row = Regex.Match(WebUtility.HtmlDecode(s.Html), @"<tr>(?:(?!</tr>).)*" + Regex.Escape(subject) + @"(?:(?!</tr>).)*</tr>", RegexOptions.Singleline).Value;
+        var seen = Regex.Match(row, @"__doPostBack\('(gw1\$[^']+)','[^']*'\)"">Görüldü<");
+        Assert.True(seen.Success, row);
+        s.Post("none", Selects(s).Concat(new[] { ("__EVENTTARGET", seen.Groups[1].Value), ("__EVENTARGUMENT", "") }).ToArray());
+        Assert.DoesNotContain(subject, WebUtility.HtmlDecode(s.Html));
+        Assert.DoesNotContain(subject, WebUtility.HtmlDecode(s.Get("gelenevrak_havale_yeni.aspx?@=1").Html));
+    }
+
+    [Fact]
     public void ForwardingsMadeAreTrackedAndCancelled()
     {
         using var s = Admin();

@@ -155,6 +155,24 @@ public class RecordsTests
         Assert.Equal("/timeout.aspx", s.Path);
     }
 
+    [Fact]
+    public void MainSubjectIsReplacedWithAReason()
+    {
+        var (konu, _) = Subject();
+        var (other, code) = Subject();
+        using var s = Admin();
+        Detail(s, konu, out string id);
+        s.Get(Link(s, "Evrak2Klasor.aspx"));
+        Raise(s, Regex.Match(Msg(s), @"__doPostBack\('([^']+)','[^']*'\)[^>]*>edt</a>").Groups[1].Value, "");
+        // "Güncelle" asks, sets the hidden field the handler checks and clicks the hidden button
+        var call = Regex.Match(Site.Attr(s.Tag("btnUpdate"), "onclick") ?? "", @"siteConfirmClick\('[^']*', '(\w+)', '(\w+)', '(\w+)'\)");
+        Assert.True(call.Success, s.Tag("btnUpdate"));
+        s.Post(call.Groups[3].Value, Selects(s).Concat(new[] { (call.Groups[1].Value, call.Groups[2].Value), ("idkonusu", other + ";"),
+            ("txtkonusu", "Konu " + code + ";"), ("TextBox1", "konu değişti") }).ToArray());
+        Assert.Equal(other, Sql($"SELECT konuID FROM GelenEvrak WHERE geEvrakID = {id};"));
+        Assert.Contains("Konu " + code, Msg(s));
+    }
+
     // ---------- J57 storage sections and a document's place ----------
 
     [Fact]

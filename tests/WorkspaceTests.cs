@@ -378,6 +378,30 @@ public class WorkspaceTests
     }
 
     [Fact]
+    public void EditorImageIsPickedIntoTheEditor()
+    {
+        using var s = Admin();
+        s.Get("ImgUpload.aspx");
+        var form = new MultipartFormDataContent();
+        foreach (var n in new[] { "__VIEWSTATE", "__VIEWSTATEGENERATOR", "__EVENTVALIDATION" })
+            if (Value(s, n) != null) form.Add(new StringContent(Value(s, n)), n);
+        var png = Convert.FromHexString("89504E470D0A1A0A0000000D4948445200000001000000010806000000" +
+            "1F15C4890000000D4944415478DA63F8CFC0F01F0005000201A5D6A0250000000049454E44AE426082");
+        form.Add(new StringContent("imza"), "txtAciklama");
+        form.Add(new StringContent("x"), "btnUpload");
+        form.Add(new ByteArrayContent(png), "fup1", "imza.png");
+        Assert.Contains("Tamam!", WebUtility.HtmlDecode(s.Http.PostAsync("ImgUpload.aspx", form).Result.Content.ReadAsStringAsync().Result));
+
+        // the editor's "Resim" opens the page its call names; a picked image goes into the editor as its ImgViewer link
+        s.Get("gie_sablonlar_kisisel_yeni.aspx");
+        string page = Regex.Match(Msg(s), @"fckImages\('([^']+)', 'FCKeditor1'\)").Groups[1].Value;
+        s.Get(page).Post("ImageButton1");
+        string pick = Regex.Match(Msg(s), @"fckPick\('([^']+)'\)").Groups[1].Value;
+        Assert.True(pick != "", s.Html);
+        Assert.Equal(png, s.Http.GetByteArrayAsync("ImgViewer.aspx?@=" + pick).Result);
+    }
+
+    [Fact]
     public void ProblemReportIsStored()
     {
         using var s = Admin();

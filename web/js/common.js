@@ -597,7 +597,7 @@ function giOnizle(url) {
     for (var i = 0; i < names.length; i++) if (names[i].replace(/\s+/g, '') !== '') { n.push(names[i]); m.push(ids[i] || ''); }
     return sitePostTo(url, {
         previewType: '1', hf0: d && d.selectedIndex >= 0 ? d.options[d.selectedIndex].text : '', hf1: siteHtmlEnc(siteEditorHtml('FCKeditor1')),
-        hf2: n.length === 1 ? n[0].replace(/\s*\{[^}]*\}/g, '') : '.....', selectedItemValId: n.length === 1 ? m[0] : '',
+        hf2: n.length === 1 ? n[0].replace(/\s*\{[^}]*\}/g, '').replace(/^\s+|\s+$/g, '') : '.....', selectedItemValId: n.length === 1 ? m[0] : '',
         hf3: v('drpEStil'), hf4: v('txtekler'), hf5: v('txtilgi'), hf6: v('txtkonusu_ex') || v('txtkonusu'), hf7: v('txtturu'),
         hf8: v('drpBirim'), hf15: v('idkonusu'), hf16: v('txtDagitim'), hf17: v('txtBilgi'), hf18: c && c.checked ? '1' : ''
     }, '');

@@ -129,6 +129,20 @@ public class OutgoingTests
     }
 
     [Fact]
+    public void AttachmentWrittenInTheEditorClosesItsDialog()
+    {
+        using var s = Admin();
+        s.Get("gidenevrak_yeni.aspx");
+        string page = Regex.Match(Text(s), @"_NewDoc\('([^']+)'\)").Groups[1].Value;
+        Assert.StartsWith("dosya_eki_olustur.aspx?", page);
+        string grp = Regex.Match(page, @"\?@=(\d+)").Groups[1].Value, name = Uniq("Ek ");
+        Click(s.Get(page), "btnEkle", ("txtDosyaAdi", name), ("FCKeditor1", "<p>Ek metni</p>"), ("drpEStil", "-1"));
+        Assert.Equal("1", Site.Attr(s.Tag("iOkay"), "value"));
+        Assert.Contains("siteDoneClose('iOkay')", s.Html);   // the page's script closes the dialog on it
+        Assert.Equal("1", Site.Sql($"SELECT count(*) FROM gxDosyaEkleriTmp WHERE grpID = {grp} AND dosyaAdi = '{name}.pdf';"));
+    }
+
+    [Fact]
     public void ListedLetterOpensWithItsDestinationCopy()
     {
         using var s = Admin();

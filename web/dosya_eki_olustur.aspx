@@ -23,5 +23,6 @@
     <asp:HiddenField ID="iOkay" runat="server" />
     <asp:HiddenField ID="drpBirim" runat="server" />
 </form>
+<script type="text/javascript">siteDoneClose('iOkay');</script>
 </body>
 </html>

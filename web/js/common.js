@@ -627,3 +627,7 @@ function siteGoMaster(id) {
     } catch (e) { }
     if (done) location.replace(u || 'htmlfl/NoMessage2.htm');
 }
+
+/* a dialog page whose code sets its done flag (dosya_eki_olustur iOkay = "1") closes; the page that opened
+   it reloads its attachment list */
+function siteDoneClose(id) { var h = siteEl(id); if (h && h.value === '1') closeDialog(); }

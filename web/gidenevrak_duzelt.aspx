@@ -44,6 +44,7 @@
     <asp:CheckBox ID="chkKurumsal" runat="server" />
     <asp:CheckBox ID="chktekifHaklariKanunu" runat="server" />
     <asp:Button ID="btnxfocus" runat="server" Text="btnxfocus" />
+    <input type="button" id="btnOnizle" value="Önizle" onclick="return giOnizle('gidenevrak_onizle_tmp.aspx');" />
     <asp:Button ID="btnkaydet" runat="server" Text="Kaydet" OnClick="btnkaydet_Click" />
     <asp:Button ID="btnekle" runat="server" Text="Ekle" />
     <asp:Button ID="btnKayitBlg" runat="server" Text="btnKayitBlg" />

@@ -9,13 +9,22 @@ SET search_path = dbo, public;
 
 -- ---------- helpers ----------
 
--- May user u see incoming document gid (arsiv: a_GelenEvrak)? NULL when there is no such document, false when the user matches nothing.
+-- Is document gid of rc_type (0 incoming, 1 archive incoming, 2 archive outgoing, 3 outgoing) under a lock that keeps
+-- user u out: held by another user and not shared with u (LockedDocuments2Users)?
+CREATE OR REPLACE FUNCTION dbo.kilitDisi(rc_type integer, gid integer, u integer) RETURNS boolean LANGUAGE sql STABLE AS $$
+  SELECT EXISTS (SELECT 1 FROM dbo.LockedDocuments l WHERE l.gxEvrakID = $2 AND l.rc_type = $1 AND (l.toxDate IS NULL OR l.toxDate >= now())
+                 AND l.usrid <> $3 AND NOT EXISTS (SELECT 1 FROM dbo.LockedDocuments2Users x WHERE x.rclockId = l.rclockId AND x.usrid = $3));
+$$;
+
+-- May user u see incoming document gid (arsiv: a_GelenEvrak)? NULL when there is no such document, false when the user matches nothing
+-- or the document is locked by another user who has not let u in (a share ends at its toxDate).
 CREATE OR REPLACE FUNCTION dbo.geGorebilir(gid integer, u integer, arsiv boolean) RETURNS boolean LANGUAGE plpgsql STABLE AS $$
 DECLARE g dbo.GelenEvrak; ut integer;
 BEGIN
   IF arsiv THEN SELECT * INTO g FROM dbo.a_GelenEvrak WHERE geEvrakID = gid;
   ELSE SELECT * INTO g FROM dbo.GelenEvrak WHERE geEvrakID = gid; END IF;
   IF NOT FOUND THEN RETURN NULL; END IF;
+  IF dbo.kilitDisi(CASE WHEN arsiv THEN 1 ELSE 0 END, gid, u) THEN RETURN false; END IF;
   SELECT USRType INTO ut FROM dbo.Users WHERE urid = u;
   RETURN coalesce(ut = 1 OR u IN (g.ekleyenKullaniciID, coalesce(g.vklusr, 0), coalesce(g.onayUsr2, 0))
     OR EXISTS (SELECT 1 FROM dbo.Users2Department d WHERE d.u_rid = u AND d.department_id IN (g.sube_ID, coalesce(g.msube_ID, 0)))
@@ -24,7 +33,8 @@ BEGIN
                  OR (NOT h.HavaleUsr AND EXISTS (SELECT 1 FROM dbo.Users2Department d WHERE d.u_rid = u AND d.department_id = h.havaleID))))
     OR EXISTS (SELECT 1 FROM dbo.geHavale h WHERE h.geEvrakID = gid AND (h.EkleyenUsrID = u OR h.OnayUsrID = u))
     OR EXISTS (SELECT 1 FROM dbo.Kalem2User k WHERE k.geEvrakID = gid AND k.u_rid = u)
-    OR EXISTS (SELECT 1 FROM dbo.EvrakPaylas p WHERE p.gxEvrakID = gid AND p.rc_type = CASE WHEN arsiv THEN 1 ELSE 0 END AND p.u_rid = u)
+    OR EXISTS (SELECT 1 FROM dbo.EvrakPaylas p WHERE p.gxEvrakID = gid AND p.rc_type = CASE WHEN arsiv THEN 1 ELSE 0 END AND p.u_rid = u
+               AND (p.toxDate IS NULL OR p.toxDate >= now()))
     OR EXISTS (SELECT 1 FROM dbo.TopicPerms t WHERE t.konuID = g.konuID AND t.usrId = u AND NOT t.isgroup), false);
 END $$;
 

@@ -66,13 +66,15 @@ BEGIN
   IF arsiv THEN SELECT * INTO g FROM dbo.a_GidenEvrak WHERE giEvrakID = gid;
   ELSE SELECT * INTO g FROM dbo.GidenEvrak WHERE giEvrakID = gid; END IF;
   IF NOT FOUND THEN RETURN NULL; END IF;
+  IF dbo.kilitDisi(CASE WHEN arsiv THEN 2 ELSE 3 END, gid, u) THEN RETURN false; END IF;
   SELECT USRType INTO ut FROM dbo.Users WHERE urid = u;
   RETURN coalesce(ut = 1 OR u IN (g.usr_id, g.ekleyenKullaniciID, g.to_usr_id, g.usr_id2, g.vklusr)
     OR EXISTS (SELECT 1 FROM dbo.gi2usr2onay2 s WHERE s.giEvrakID = gid AND s.usr_id = u)
     OR EXISTS (SELECT 1 FROM dbo.Users2Department d WHERE d.u_rid = u AND d.department_id IN (g.sube_ID, g.kayitbrm))
     OR EXISTS (SELECT 1 FROM dbo.Giden2Sube s WHERE s.giEvrakID = gid AND ((s.gTipi = 3 AND s.gYerID = u)
                OR (s.gTipi = 0 AND EXISTS (SELECT 1 FROM dbo.Users2Department d WHERE d.u_rid = u AND d.department_id = s.gYerID))))
-    OR EXISTS (SELECT 1 FROM dbo.EvrakPaylas p WHERE p.gxEvrakID = gid AND p.rc_type = CASE WHEN arsiv THEN 2 ELSE 3 END AND p.u_rid = u)
+    OR EXISTS (SELECT 1 FROM dbo.EvrakPaylas p WHERE p.gxEvrakID = gid AND p.rc_type = CASE WHEN arsiv THEN 2 ELSE 3 END AND p.u_rid = u
+               AND (p.toxDate IS NULL OR p.toxDate >= now()))
     OR EXISTS (SELECT 1 FROM dbo.TopicPerms t WHERE t.konuID = g.konuID AND t.usrId = u AND NOT t.isgroup), false);
 END $$;
 

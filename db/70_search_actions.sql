@@ -194,6 +194,11 @@ $$;
 -- keep only what they may see. Outgoing: one row per document with its first destination (Giden2Sube, gisbID);
 -- the user-type-5 variants (without 2) also join the approvers (gi2usr2onay2) the text names.
 
+-- The page's "<date column> BETWEEN 'first day' AND 'last day'" compares the column's day, so the last day is part of the range.
+CREATE OR REPLACE FUNCTION dbo.gunAraligi(SCondom text) RETURNS text LANGUAGE sql IMMUTABLE AS $$
+  SELECT regexp_replace(coalesce(nullif(trim(SCondom), ''), '1 = 1'), '\m(EvrakKayitTarihi|gEvrakTarihi)\s+BETWEEN\M', '\1::date BETWEEN', 'gi');
+$$;
+
 CREATE OR REPLACE FUNCTION dbo.geAra(SCondom text, arsiv boolean, usrid integer, list_only boolean, isHavale boolean)
 RETURNS TABLE(geEvrakID integer, EvrakKayitNo integer, EvrakKayitTarihi timestamp, gYer varchar, gEvrakKonusu varchar,
   gEvrakNo varchar, gEvrakTarihi timestamp, pin smallint) LANGUAGE plpgsql STABLE AS $$
@@ -208,7 +213,7 @@ BEGIN
       AND (NOT $3 OR EXISTS (SELECT 1 FROM dbo.geHavaleUsr h WHERE h.geEvrakID = %1$s.geEvrakID AND h.HavaleUsr AND NOT h.iptal
                              AND h.otp = 2 AND h.havaleID = $1))
       AND (%2$s)
-    ORDER BY %1$s.EvrakKayitTarihi DESC, %1$s.geEvrakID DESC$q$, t, coalesce(nullif(trim(SCondom), ''), '1 = 1'))
+    ORDER BY %1$s.EvrakKayitTarihi DESC, %1$s.geEvrakID DESC$q$, t, dbo.gunAraligi(SCondom))
   USING usrid, coalesce(list_only, false), coalesce(isHavale, false), CASE WHEN arsiv THEN 1 ELSE 0 END, arsiv;
 END $$;
 
@@ -267,7 +272,7 @@ BEGIN
       AND (%3$s)
     ORDER BY %1$sGidenEvrak.EvrakKayitTarihi DESC, %1$sGidenEvrak.giEvrakID DESC, %1$sGiden2Sube.gisbID$q$,
     p, CASE WHEN onaycilar THEN format('LEFT JOIN dbo.%1$sgi2usr2onay2 ON %1$sgi2usr2onay2.giEvrakID = %1$sGidenEvrak.giEvrakID', p) ELSE '' END,
-    coalesce(nullif(trim(SCondom), ''), '1 = 1'))
+    dbo.gunAraligi(SCondom))
   USING usrid, coalesce(list_only, false), CASE WHEN arsiv THEN 2 ELSE 3 END, arsiv;
 END $$;
 

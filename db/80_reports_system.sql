@@ -3,8 +3,7 @@
 -- Where a page's WHERE text names a date column with "BETWEEN 'first day' AND 'last day'" and fills both
 -- days with today, the column stands for the day (a subquery of the same name gives the date), so the last
 -- day is part of the range; the time is still shown. Pages: gelenevrak_rapor, LoginLog, x_hareketler,
--- arama_hareketleri. The outgoing register names dbo.GidenEvrak itself, so its range ends at the last
--- day's midnight as written.
+-- arama_hareketleri. The outgoing register names dbo.GidenEvrak itself: its range compares the day (gunAraligi).
 SET search_path = dbo, public;
 
 -- ---------- helpers ----------
@@ -53,7 +52,7 @@ BEGIN
       WHERE %s) x
     ORDER BY x.k, x.l, x.m LIMIT 5000$q$,
     CASE WHEN onaycilar THEN 'JOIN dbo.gi2usr2onay2 ON dbo.gi2usr2onay2.giEvrakID = dbo.GidenEvrak.giEvrakID' ELSE '' END,
-    coalesce(nullif(trim(SCondom), ''), '1 = 1'));
+    dbo.gunAraligi(SCondom));
 END $$;
 CREATE OR REPLACE FUNCTION dbo.sGidenEvrakRapor(SCondom varchar)
 RETURNS TABLE(gEvrakNo integer, EvrakTarihi varchar, EvrakSaati varchar, gYer varchar, Konusu varchar, gEvrakIlgi varchar,

@@ -9,7 +9,7 @@
 <body>
 <form id="form1" runat="server">
     <asp:Literal ID="lblerrr" runat="server" />
-    <asp:DropDownList ID="DropDownList1" runat="server"><asp:ListItem Value="0">Tümü</asp:ListItem><asp:ListItem Value="1">Gelen</asp:ListItem><asp:ListItem Value="2">Giden</asp:ListItem></asp:DropDownList>
+    <asp:DropDownList ID="DropDownList1" runat="server"><asp:ListItem Value="0">Gelen</asp:ListItem><asp:ListItem Value="1">Arşiv Gelen</asp:ListItem><asp:ListItem Value="2">Arşiv Giden</asp:ListItem><asp:ListItem Value="3">Giden</asp:ListItem></asp:DropDownList>
     <asp:TextBox ID="TextBox1" runat="server" />
     <asp:TextBox ID="TextBox2" runat="server" />
     <asp:TextBox ID="TextBox3" runat="server" />

@@ -11,7 +11,7 @@
     <asp:Literal ID="lblerrr" runat="server" />
     <asp:DropDownList ID="drpBirim" runat="server" OnSelectedIndexChanged="drpBirim_SelectedIndexChanged" AutoPostBack="true" />
     <asp:DropDownList ID="drpEvrakTuru1" runat="server" />
-    <asp:DropDownList ID="drpEvrturu" runat="server" OnSelectedIndexChanged="drpEvrturu_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="0">Gelen evrak</asp:ListItem><asp:ListItem Value="1">Giden evrak</asp:ListItem></asp:DropDownList>
+    <asp:DropDownList ID="drpEvrturu" runat="server" OnSelectedIndexChanged="drpEvrturu_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="2">Gelen evrak</asp:ListItem><asp:ListItem Value="1" Selected="True">Giden evrak</asp:ListItem></asp:DropDownList>
     <asp:TextBox ID="txtAciklama" runat="server" TextMode="MultiLine" />
     <asp:TextBox ID="txtGxID" runat="server" />
     <asp:Button ID="btnIptal" runat="server" Text="İptal" />

@@ -10,7 +10,7 @@
 <form id="form1" runat="server">
     <asp:Literal ID="lblerrr" runat="server" />
     <asp:DropDownList ID="drpCondom" runat="server"><asp:ListItem Value="1">Tüm evraklar</asp:ListItem><asp:ListItem Value="2">Konu bazında</asp:ListItem></asp:DropDownList>
-    <asp:DropDownList ID="drpEvrakCesiti" runat="server"><asp:ListItem Value="0">Oluşturan</asp:ListItem><asp:ListItem Value="3">Destek olan</asp:ListItem><asp:ListItem Value="1">Gören</asp:ListItem><asp:ListItem Value="2">Üst amir</asp:ListItem></asp:DropDownList>
+    <asp:DropDownList ID="drpEvrakCesiti" runat="server" OnSelectedIndexChanged="DropDownList1_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="0">Oluşturan</asp:ListItem><asp:ListItem Value="3">Destek olan</asp:ListItem><asp:ListItem Value="1">Gören</asp:ListItem><asp:ListItem Value="2">Üst amir</asp:ListItem></asp:DropDownList>
     <asp:DropDownList ID="drpl2" runat="server"><asp:ListItem Value="1">Yalnız seçilen konular</asp:ListItem><asp:ListItem Value="0">Tüm konular</asp:ListItem><asp:ListItem Value="2">Belirlenmemiş</asp:ListItem></asp:DropDownList>
     <asp:Label ID="Label1" runat="server" />
     <asp:Label ID="Label2" runat="server" />
@@ -20,7 +20,6 @@
     <asp:ListBox ID="ListBox1" runat="server" SelectionMode="Multiple" />
     <asp:ListBox ID="ListBox2" runat="server" OnSelectedIndexChanged="ListBox2_SelectedIndexChanged" AutoPostBack="true" SelectionMode="Multiple" />
     <input type="text" id="txtkonusu" runat="server" readonly="readonly" onclick="sPicker(0,this);" />
-    <asp:DropDownList ID="DropDownList1" runat="server" OnSelectedIndexChanged="DropDownList1_SelectedIndexChanged" AutoPostBack="true" />
     <asp:Button ID="btnduzenle" runat="server" Text="btnduzenle" OnClick="btnduzenle_Click" />
     <asp:Button ID="btnkaydet" runat="server" Text="Kaydet" OnClick="btnkaydet_Click" />
     <asp:LinkButton ID="btnvazgec" runat="server" Text="Vazgeç" OnClick="btnvazgec_Click" />

@@ -435,6 +435,8 @@ public class TasfiyePlanlariDetay : System.Web.UI.Page
     /// </summary>
     protected void tw1_TreeNodeCheckChanged(object sender, TreeNodeEventArgs e)
     {
+        if (uinf == null) uinf = GetUserInf.GetUsrInf();
+        if (uinf == null) Response.Redirect("ivldusr.aspx");
         if (e.Node.Checked)
         {
             sids.Value += e.Node.Value + ";";

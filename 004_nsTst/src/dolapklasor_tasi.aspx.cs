@@ -438,6 +438,8 @@ public partial class dolapklasor_tasi : System.Web.UI.Page
     /// </summary>
     protected void tw1_TreeNodeCheckChanged(object sender, TreeNodeEventArgs e)
     {
+        if (uinf == null) uinf = GetUserInf.GetUsrInf();
+        if (uinf == null) Response.Redirect("ivldusr.aspx");
         if (e.Node.Checked)
         {
             sids.Value += e.Node.Value + ";";

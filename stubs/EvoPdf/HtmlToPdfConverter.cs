@@ -72,9 +72,8 @@ namespace EvoPdf
             if (footer > 0)
                 writer.PageEvent = new Footer(PdfFooterOptions.Elements, footer);
             List<IElement> elements = Parse(htmlString);
-            if (elements.Count == 0)
-                elements.Add(new Paragraph(" ")); // a PDF needs one page
             doc.Open();
+            writer.PageEmpty = false; // a PDF needs one page, also when the HTML lays out nothing (a table with no rows)
             foreach (IElement e in elements)
                 doc.Add(e);
             doc.Close();

@@ -22,6 +22,11 @@ public class SearchActionsTests
     static Site Click(Site s, string button, params (string, string)[] values) =>
         s.Post("_", Selects(s).Concat(values).Append((button, "x")).ToArray());
 
+    // The value of the option with the given text in a drop-down list.
+    static string Opt(Site s, string select, string text) =>
+        Regex.Match(Regex.Match(Msg(s), @"<select\b[^>]*\bname=""" + select + @"""[\s\S]*?</select>").Value, @"value=""([^""]*)"">" + text + "<").Groups[1].Value;
+    static string Today => DateTime.Today.ToString("dd.MM.yyyy");
+
     // A signed link the page writes into a button, e.g. 'evrak_paylas.aspx?@=5&@@=...&@@@=0'.
     static string Link(Site s, string page) =>
         Regex.Match(Msg(s), Regex.Escape(page) + @"\?[^'""\s]*").Value;
@@ -114,8 +119,8 @@ public class SearchActionsTests
         Doc(subject);
         using var s = Admin();
         s.Get("evrakara_gelen.aspx");
-        Click(s, "yenikl", ("txtKonusu_Ex", subject), ("drpBirim", "2"), ("txtEvrakKayitTrhBsl", ""), ("txtEvrakKayitTrhBts", ""));
-        Assert.Contains(subject, Msg(s));
+        Click(s, "yenikl", ("txtKonusu_Ex", subject), ("drpBirim", "2"), ("txtEvrakKayitTrhBsl", Today), ("txtEvrakKayitTrhBts", Today));
+        Assert.Contains(subject, Msg(s));   // registered today: a range that ends today holds it
         string name = Uniq("Arama ");
         s.Post("btnInsert", Selects(s).Append(("txtKonusu_Ex", subject)).Append(("txtTemplateName", name)).ToArray());
         Assert.Contains("Şablon kaydı tamamlandı", Msg(s));
@@ -134,7 +139,7 @@ public class SearchActionsTests
             VALUES (2, 1, 1, 1, '{subject}', '{subject}', 1, 2) RETURNING giEvrakID) INSERT INTO Giden2Sube (giEvrakID, gYer) SELECT giEvrakID, 'Bakanlık' FROM g;");
         using var s = Admin();
         s.Get("evrakara_giden.aspx");
-        Click(s, "yenikl", ("txtKonusu_Ex", subject), ("drpBirim", "2"), ("txtEvrakKayitTrhBsl", ""), ("txtEvrakKayitTrhBts", ""));
+        Click(s, "yenikl", ("txtKonusu_Ex", subject), ("drpBirim", "2"), ("txtEvrakKayitTrhBsl", Today), ("txtEvrakKayitTrhBts", Today));
         Assert.Contains(subject, Msg(s));
         Assert.Contains("Bakanlık", Msg(s));
     }
@@ -192,6 +197,11 @@ public class SearchActionsTests
         s.Get(lockPage);
         Click(s, "btnEkle", ("txtaciklama", "inceleme"));
         Assert.Contains("btnCikart", s.Html);
+        // a user of the document's unit is refused the locked document
+        using var o = new Site().SignIn(User("gelenevrak.aspx"), "p4ss");
+        o.Get("hizli_bul.aspx?@=" + d.bar + "&@@=&@@@=2");
+        string detail = Site.Attr(o.Tag("Hidden1"), "value");
+        Assert.StartsWith("/timeout.aspx?@=33", o.Get(detail).Url.PathAndQuery);
         s.Get("kilitledigim_evraklar.aspx");
         Assert.Contains(subject, Msg(s));
         // J53: the lock is in the document's movement history
@@ -200,8 +210,25 @@ public class SearchActionsTests
         s.Get(lockPage);
         Click(s, "btnCikart");
         Assert.Contains("Kiliti Evrak serbest bırakıldı.", Msg(s));
+        Assert.Equal("/gelenevrak_detay.aspx", o.Get(detail).Path);
         s.Get("kilitledigim_evraklar_kayit.aspx?@=" + d.id + "&@@=0&@@@=x");
         Assert.Equal("/timeout.aspx", s.Path);
+    }
+
+    [Fact]
+    public void ShareOpensTheDocumentUntilItsEndDate()
+    {
+        var d = Doc(Uniq("Süreli "));
+        string u = User("evrak_paylasim_liste.aspx", "gelenevrak.aspx");
+        Sql($"DELETE FROM Users2Department WHERE u_rid = {UserId(u)};");   // not of the document's unit
+        using var s = Admin();
+        s.Get(Link(Detail(s, d.bar), "evrak_paylas.aspx"));
+        Click(s, "btnkaydet", ("idtxtusers", UserId(u) + ";"), ("txtusers", "Deneme;"), ("txttarih", ""));
+        using var o = new Site().SignIn(u, "p4ss");
+        string detail = Link(o.Get("evrak_paylasim_liste.aspx"), "gelenevrak_detay.aspx");
+        Assert.Equal("/gelenevrak_detay.aspx", o.Get(detail).Path);
+        Sql($"UPDATE EvrakPaylas SET toxDate = now() - interval '1 day' WHERE gxEvrakID = {d.id};");   // the share's end date has passed
+        Assert.Equal("/timeout.aspx", o.Get(detail).Path);
     }
 
     // ---------- J48 e-mail ----------
@@ -253,10 +280,14 @@ public class SearchActionsTests
         Assert.Contains("Referans no sayısal değer içermeli !", Msg(s));
         Click(s, "btnTamam", ("TextBox3", "987654321"), ("DropDownList1", "0"));
         Assert.Contains("Detay kayıt bulunamadı !", Msg(s));
-        Click(s, "btnTamam", ("TextBox3", b.id), ("DropDownList1", "0"));
+        Click(s, "btnTamam", ("TextBox3", b.id), ("DropDownList1", Opt(s, "DropDownList1", "Gelen")));
         Assert.Contains("Gelen Evrak No: " + b.no, Msg(s));
-        Click(s, "btnTamam", ("TextBox3", b.id), ("DropDownList1", "0"));
+        Click(s, "btnTamam", ("TextBox3", b.id), ("DropDownList1", Opt(s, "DropDownList1", "Gelen")));
         Assert.Contains("daha önce aktif evrak kaydına bağlanmış", Msg(s));
+        // an outgoing document is linked too
+        string g = Sql("INSERT INTO GidenEvrak (sube_ID, usr_id, ekleyenKullaniciID, gEvrakNo, gEvrakKonusu, ebitti) VALUES (2, 1, 1, 7, 'Giden bağlı', 1) RETURNING giEvrakID;");
+        Click(s, "btnTamam", ("TextBox3", g), ("DropDownList1", Opt(s, "DropDownList1", "Giden")));
+        Assert.Contains("Giden Evrak No: 7", Msg(s));
     }
 
     // ---------- J51 copy into a new record ----------
@@ -294,6 +325,9 @@ public class SearchActionsTests
         Click(s, "btnTamam", ("drpEvrakTuru1", "2"), ("txtGxID", d.id), ("txtAciklama", "yanlış kayıt"));
         Assert.Contains("Evrak önceden iptal edilmiş !", Msg(s));
         Assert.Equal("1", Sql($"SELECT eiptal FROM GelenEvrak WHERE geEvrakID = {d.id};"));
+        // the list of cancelled incoming documents holds it
+        s.Post("_", Selects(s).Append(("drpEvrturu", Opt(s, "drpEvrturu", "Gelen evrak"))).Append(("__EVENTTARGET", "drpEvrturu")).Append(("__EVENTARGUMENT", "")).ToArray());
+        Assert.Contains(subject, Msg(s));
     }
 
     // ---------- J54 barcode labels ----------

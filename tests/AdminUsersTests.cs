@@ -174,6 +174,9 @@ public class AdminUsersTests
         Assert.NotEqual("", type);
         Click(s, "ImageButton3", ("ListBox1", type));
         Assert.Contains("<option", Part(s, "ListBox2"));
+        // the list of another kind (Gören) is loaded: it has no type yet
+        Raise(s, "drpEvrakCesiti", "", ("drpEvrakCesiti", Regex.Match(Part(s, "drpEvrakCesiti"), @"value=""(\d+)"">Gören<").Groups[1].Value));
+        Assert.DoesNotContain("<option", Part(s, "ListBox2"));
         Click(s, "ImageButton3");
         Assert.Contains("Geçerli bir seçim yapınız", Msg(s));
     }

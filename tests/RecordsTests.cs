@@ -37,6 +37,10 @@ public class RecordsTests
     }
 
 
+    // The check box of the tree node whose text starts with the given text.
+    static string Box(Site s, string tree, string text) =>
+        Regex.Match(s.Html, @"<input name=""(" + tree + @"_cs_[\d_]+)"" type=""checkbox"" /><a [^>]*>" + Regex.Escape(text)).Groups[1].Value;
+
     // A subject of the file plan under the first section (made on the file-plan page in the first test; here as its row).
     static (string id, string code) Subject()
     {
@@ -79,10 +83,11 @@ public class RecordsTests
         using var s = Admin();
         Assert.Contains("dolapklasor.aspx", s.Html);
         s.Get("dolapklasor.aspx");
-        string sec = Uniq("S"), sub = Uniq("S"), sec2 = Uniq("S");
+        string sec = Uniq("S"), sub = Uniq("S"), sec2 = Uniq("S"), sec3 = Uniq("S");
         Click(s, "btnana", ("txt1", sec), ("txt2", "Bölüm " + sec), ("txt2x", "10"));
         Assert.Contains("[" + sec + "] Bölüm " + sec, Msg(s));
         Click(s, "btnana", ("txt1", sec2), ("txt2", "Bölüm " + sec2), ("txt2x", "10"));
+        Click(s, "btnana", ("txt1", sec3), ("txt2", "Bölüm " + sec3), ("txt2x", "10"));
         s.Get("dolapklasor.aspx");
         string secId = Sql($"SELECT id FROM Klasorler WHERE itemcode = '{sec}';");
         Raise(s, "drpAna", "", ("drpAna", secId));
@@ -107,6 +112,13 @@ public class RecordsTests
         Click(s, "btnana", ("txtlog1", "yeniden düzenleme"));
         Assert.Contains("İşlem tamamlandı.", Msg(s));
         Assert.Equal(Sql($"SELECT id FROM Klasorler WHERE itemcode = '{sec2}';"), Sql($"SELECT parentId FROM Klasorler WHERE itemcode = '{sub}';"));
+
+        // Move the ticked subjects under the third section.
+        s.Get("dolapklasor_tasi.aspx?@=1");
+        Node(s, "tw2", "[" + sec3 + "]", (Box(s, "tw1", "[" + sub + "]"), "on"));
+        Click(s, "btnana2", ("txtlog2", "toplu düzenleme"));
+        Assert.Contains("İşlem tamamlandı.", Msg(s));
+        Assert.Equal(Sql($"SELECT id FROM Klasorler WHERE itemcode = '{sec3}';"), Sql($"SELECT parentId FROM Klasorler WHERE itemcode = '{sub}';"));
     }
 
     [Fact]
@@ -127,6 +139,15 @@ public class RecordsTests
         using var o = new Site().SignIn(User(), "p4ss");
         foreach (string page in new[] { "dolapklasor.aspx", "EvrakSaklamaBolumleri.aspx", "TasfiyePlanlari.aspx", "servis_hareketleri_tasfiye.aspx" })
             Assert.Equal("/timeout.aspx", o.Get(page).Path);
+    }
+
+    [Fact]
+    public void FilePlanReportOfTheMenuOpensAsPdfWithNoRows()
+    {
+        using var s = Admin();
+        s.Get(Regex.Match(s.Html, @"href=""(dolapklasor_rapor\.aspx\?[^""]*)""").Groups[1].Value);
+        Click(s, "btnRaporla", ("DropDownList2", "0"));   // the summary PDF of a section with no subjects
+        Assert.StartsWith("%PDF", s.Html);
     }
 
     // ---------- J56 a document's subjects ----------
@@ -208,10 +229,13 @@ public class RecordsTests
     public void PlanIsMadeGivenSubjectsAndReported()
     {
         var (_, code) = Subject();
+        var (_, code2) = Subject();
         string name = Uniq("Plan ");
         using var s = Admin();
         Plan(s, name, code);
-        Assert.Equal("1", Sql($"SELECT count(*) FROM TasfiyePlanlariDetay d JOIN TasfiyePlanlari p USING (tasfiyeID) WHERE p.tasfiyeAciklama = '{name}';"));
+        Click(s, "btnana2", (Box(s, "tw1", "[" + code2 + "]"), "on"));   // a ticked subject is added too
+        Assert.Contains("[" + code2 + "]", Regex.Match(Msg(s), @"id=""tw2""[\s\S]*").Value);
+        Assert.Equal("2", Sql($"SELECT count(*) FROM TasfiyePlanlariDetay d JOIN TasfiyePlanlari p USING (tasfiyeID) WHERE p.tasfiyeAciklama = '{name}';"));
 
         s.Get("TasfiyePlanlari.aspx");
         string pid = Sql($"SELECT tasfiyeID FROM TasfiyePlanlari WHERE tasfiyeAciklama = '{name}';");

@@ -98,9 +98,15 @@ public class ReportsSystemTests
     }
 
     [Fact]
-    public void OutgoingRegisterWithoutUnitIsRefused()
+    public void OutgoingRegisterShowsTodaysLetterAndWantsAUnit()
     {
+        string konu = Uniq("Giden rapor ");
+        Sql($@"WITH g AS (INSERT INTO GidenEvrak (sube_ID, usr_id, ekleyenKullaniciID, gEvrakNo, gEvrakKonusu, ebitti) VALUES (2, 1, 1, 5, '{konu}', 1)
+            RETURNING giEvrakID) INSERT INTO Giden2Sube (giEvrakID, gYer) SELECT giEvrakID, 'Bakanlık' FROM g;");
         using var s = Admin();
+        s.Get("gidenevrak_rapor.aspx");
+        Click(s, "btnReport1", ("drpBirim", "2"), ("TextBox2", Today), ("TextBox3", Today), ("DropDownList1", "-1"), ("DropDownList3", "0"), ("DropDownList4", "-1"));
+        Assert.Contains(konu, Text(s));   // registered today: a range that ends today holds it
         s.Get("gidenevrak_rapor.aspx");
         Click(s, "btnReport1", ("drpBirim", "-1"), ("TextBox2", Today), ("TextBox3", Today), ("DropDownList1", "-1"), ("DropDownList3", "0"), ("DropDownList4", "-1"));
         Assert.Contains("Birim seçiniz!", Text(s));

@@ -350,7 +350,8 @@ public class ServicesTests
     }
 
     // J37: the signer opens the signing page of his letter; the signing client (here: a software RSA key in place of
-    // the card and applet) fetches the files with the page's token, signs them and sends the signatures back.
+    // the card and applet) fetches the files with the page's token, signs them and sends the signatures back. The
+    // signature helper checks each one: a card whose certificate names another national id is refused.
     [Fact]
     public void SignerSignsALetterWithTheSigningClient()
     {
@@ -378,19 +379,29 @@ public class ServicesTests
         pkg.Name = n + "xEdysPackage1";
         pkg.Element(n + "RETURNID").Value = "1";
         pkg.Element(n + "RETURNMESSAGE").Value = p1;
-        foreach (var f in pkg.Descendants(n + "EDYSXFILES"))
+        foreach (var f in pkg.Descendants(n + "EDYSXFILES")) f.Element(n + "XSIGRANUTES")?.Remove();
+        // Each file signed (CMS, detached) with a card whose certificate names the given national id.
+        XElement[] Signed(string nationalId)
         {
-            f.Element(n + "XSIGRANUTES")?.Remove();
-            byte[] file = Convert.FromBase64String(f.Element(n + "XFILE").Value);
-            f.Element(n + "XFILE").Value = Convert.ToBase64String(key.SignData(file, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1));
+            using var cert = new System.Security.Cryptography.X509Certificates.CertificateRequest("CN=Imza Sahibi, SERIALNUMBER=" + nationalId, key,
+                HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1).CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddYears(1));
+            var p = new XElement(pkg);
+            foreach (var f in p.Descendants(n + "XFILE"))
+            {
+                var cms = new System.Security.Cryptography.Pkcs.SignedCms(new System.Security.Cryptography.Pkcs.ContentInfo(Convert.FromBase64String(f.Value)), true);
+                cms.ComputeSignature(new System.Security.Cryptography.Pkcs.CmsSigner(cert));
+                f.Value = Convert.ToBase64String(cms.Encode());
+            }
+            return p.Elements().ToArray();
         }
-        var r = Sig("setXFls", ("xEdysPackage1", pkg.Elements().ToArray()));
+        Assert.Equal("-9", F(Sig("setXFls", ("xEdysPackage1", Signed((long.Parse(tc) - 1).ToString()))), "RETURNID"));   // another person's card
+        var r = Sig("setXFls", ("xEdysPackage1", Signed(tc)));
         Assert.True(F(r, "RETURNID") == "1", F(r, "RETURNMESSAGE"));
 
         s.Get($"digiList.aspx?@={gid}&@@=3&@@@={Sha(gid + "3" + sid + "+_t*x")}");
         Assert.Contains("İmza Sahibi", Text(s));
         Assert.Contains("anayazi.pdf", Text(s));
-        Assert.Equal("-2", F(Sig("setXFls", ("xEdysPackage1", pkg.Elements().ToArray())), "RETURNID")); // the token is used up
+        Assert.Equal("-2", F(Sig("setXFls", ("xEdysPackage1", Signed(tc))), "RETURNID")); // the token is used up
     }
 
     // ---------- N4 scanner applet, N5/N6 zoom viewer and video ----------

@@ -120,7 +120,7 @@ public class SearchActionsTests
         using var s = Admin();
         s.Get("evrakara_gelen.aspx");
         Click(s, "yenikl", ("txtKonusu_Ex", subject), ("drpBirim", "2"), ("txtEvrakKayitTrhBsl", Today), ("txtEvrakKayitTrhBts", Today));
-        Assert.Contains(subject, Msg(s));   // registered today: a range that ends today holds it
+        Assert.Contains("<td>" + subject + "</td>", Msg(s));   // registered today: a range that ends today holds it
         string name = Uniq("Arama ");
         s.Post("btnInsert", Selects(s).Append(("txtKonusu_Ex", subject)).Append(("txtTemplateName", name)).ToArray());
         Assert.Contains("Şablon kaydı tamamlandı", Msg(s));

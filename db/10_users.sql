@@ -145,7 +145,7 @@ CREATE OR REPLACE FUNCTION dbo.sDuyurular4(usrID integer) RETURNS TABLE(rid inte
   SELECT d.rid, d.kayittarihi, d.baslik FROM dbo.duyurular d
   WHERE NOT d.iptal AND EXISTS (SELECT 1 FROM dbo.duyurular2x x WHERE x.masterID = d.rid
     AND ((x.recordType = 1 AND x.recordID = usrID)
-      OR (x.recordType = 2 AND x.recordID IN (SELECT g.grpId FROM dbo.User2UserGroups g WHERE g.usrId = usrID))))
+      OR (x.recordType = 2 AND x.recordID IN (SELECT g.grpId FROM dbo.User2UserGroups g WHERE g.usrId = sDuyurular4.usrID))))
   ORDER BY d.kayittarihi DESC LIMIT 10;
 $$;
 

@@ -122,6 +122,7 @@ public class PickerTests
         string t1 = "Duyuru " + Guid.NewGuid().ToString("N")[..8], t2 = "Duyuru " + Guid.NewGuid().ToString("N")[..8], t3 = "Duyuru " + Guid.NewGuid().ToString("N")[..8],
             u = SearchActionsTests.User(), v = SearchActionsTests.User(), g = "Grup " + v;
         Site.Sql($@"INSERT INTO UserGroups (groupName) VALUES ('{g}');
+            INSERT INTO UserGroups2Sb (grpId, sbID) SELECT groupId, 1 FROM UserGroups WHERE groupName = '{g}';
             INSERT INTO User2UserGroups (grpId, usrId) SELECT x.groupId, u.urid FROM UserGroups x, Users u WHERE x.groupName = '{g}' AND u.username = '{v}';");
         using var s = new Site().SignIn("admin", "admin123").Get("duyuru_yeni.aspx");
         var (id, name) = Pick(s, "txtusers", u, u);

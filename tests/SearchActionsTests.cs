@@ -65,6 +65,8 @@ public class SearchActionsTests
         return u;
     }
 
+    static string UserId(string u) => Sql($"SELECT urid FROM Users WHERE username = '{u}';");
+
     // ---------- J42 drafts ----------
 
     [Fact]
@@ -286,7 +288,7 @@ public class SearchActionsTests
         s.Get(lockPage);
         Click(s, "btnCikart");
         Assert.Contains("Kiliti Evrak serbest bırakıldı.", Msg(s));
-        Assert.Equal("/gelenevrak_detay.aspx", o.Get(detail).Path);
+        Assert.Equal("/gelenevrak_detay.aspx", x.Get(detail).Path);
         s.Get("kilitledigim_evraklar_kayit.aspx?@=" + d.id + "&@@=0&@@@=x");
         Assert.Equal("/timeout.aspx", s.Path);
     }
@@ -299,7 +301,8 @@ public class SearchActionsTests
         Sql($"DELETE FROM Users2Department WHERE u_rid = {UserId(u)};");   // not of the document's unit
         using var s = Admin();
         s.Get(Link(Detail(s, d.bar), "evrak_paylas.aspx"));
-        Click(s, "btnkaydet", ("idtxtusers", UserId(u) + ";"), ("txtusers", "Deneme;"), ("txttarih", ""));
+        var (id, name) = PickerTests.Pick(s, "txtusers", u, u);
+        Click(s, "btnkaydet", ("idtxtusers", id + ";"), ("txtusers", name + " ; "), ("txttarih", ""));
         using var o = new Site().SignIn(u, "p4ss");
         string detail = Link(o.Get("evrak_paylasim_liste.aspx"), "gelenevrak_detay.aspx");
         Assert.Equal("/gelenevrak_detay.aspx", o.Get(detail).Path);

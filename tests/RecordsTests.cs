@@ -244,7 +244,7 @@ public class RecordsTests
         var (konu, _) = Subject();
         string raf = Uniq("Raf ");
         using var s = Admin();
-        s.Get(Link(Detail(s, konu, out _), "Evrak2Depo.aspx"));
+        s.Get(Link(Detail(s, konu, out string id), "Evrak2Depo.aspx"));
         var m = Regex.Match(Attr(s.Tag("btnNew"), "onclick") ?? "", @"privateDialog\('[^']*',\d+,\d+,'([^']+)','([^']+)'\)");
         Assert.Equal("EvrakSaklamaBolumleri.aspx", m.Groups[1].Value);
         using (var d = Admin())     // the dialog
@@ -253,6 +253,16 @@ public class RecordsTests
         Node(s, "tw1", raf);
         Click(s, "btnSave");
         Assert.Contains(raf, Regex.Match(Msg(s), @"id=""lblKonum""[^>]*>([^<]*)").Groups[1].Value);
+        // the detailed search's storage criterion: the section picked in the dialog's tree (tree2OnClick hands back
+        // "id#name" to txtSaklamaOrtami) finds the document
+        s.Get("evrakara_gelen.aspx");
+        string picker = Regex.Match(Attr(s.Tag("txtsec"), "onclick") ?? "", @"eDialog\('[^']*',\d+,\d+,'([^']+)'\)").Groups[1].Value;
+        string sec;
+        using (var d = Admin())     // the dialog
+            sec = Regex.Match(WebUtility.HtmlDecode(d.Get(picker).Html), @"tree2OnClick\('(\d+#[^']*)'\)[^>]*>[^<]*" + Regex.Escape(raf)).Groups[1].Value;
+        Assert.NotEqual("", sec);
+        Click(s, "yenikl", ("txtSaklamaOrtami", sec), ("drpBirim", "2"));
+        Assert.Contains(Sql($"SELECT gEvrakKonusu FROM GelenEvrak WHERE geEvrakID = {id};"), Msg(s));
     }
 
     // ---------- J58 disposal plans ----------

@@ -53,6 +53,7 @@
     <asp:HiddenField ID="idkonusu" runat="server" />
     <asp:HiddenField ID="sPinID" runat="server" Value="0" />
     <asp:HiddenField ID="txtSaklamaOrtami" runat="server" />
+    <input type="text" id="txtsec" readonly="readonly" title="Saklama Bölümü" onclick="return eDialog('Saklama Bölümü',500,450,'gv_ev_yd_sec.aspx');" />
 </form>
 </body>
 </html>

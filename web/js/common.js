@@ -203,12 +203,13 @@ function siteTreeChk(chk, kod, sfx) {
 function tree2OnClick_h(chk, kod) { siteTreeChk(chk, kod, 'h'); }
 function tree2OnClick_g(chk, kod) { siteTreeChk(chk, kod, 'g'); }
 
-/* storage-section tree ("id#name"): the pick goes to the page (or the page that opened it in a dialog) */
+/* storage-section tree ("id#name"): the pick goes to the page (or the page that opened it in a dialog), whole into
+   txtSaklamaOrtami (the detailed searches read "id#name"), the name into txtsec */
 function tree2OnClick(v) {
-    var i = v.indexOf('#'), id = v.substring(0, i), nm = v.substring(i + 1);
+    var nm = v.substring(v.indexOf('#') + 1);
     var w = (window.parent && window.parent !== window) ? window.parent : window;
-    var a = w.document.getElementById('idsec'), b = w.document.getElementById('txtsec');
-    if (a) a.value = id;
+    var a = w.document.getElementById('txtSaklamaOrtami'), b = w.document.getElementById('txtsec');
+    if (a) a.value = v;
     if (b) b.value = nm;
     if (w !== window) closeDialog();
     return false;

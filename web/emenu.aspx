@@ -50,7 +50,7 @@
             <li><a href="gidenevrak_rapor.aspx" target="frm1">Giden Evrak Raporu</a></li>
         </ul></li>
         <li><span>Evrak İşlemleri</span><ul>
-            <li><a href="hizli_bul.aspx" target="frm1">Hızlı Bul</a></li>
+            <li><a href="#hizliBul" onclick="document.getElementById('hizliBul').elements[0].focus(); return false;">Hızlı Bul</a></li>
             <li><a href="evrak_takip_ettiklerim.aspx" target="frm1">Takip Ettiğim Evraklar</a></li>
             <li><a href="evrakGruplarim.aspx" target="frm1">Evrak Gruplarım</a></li>
             <li><a href="evrakBelirteclerim.aspx" target="frm1">Evrak Belirteçlerim</a></li>

@@ -115,14 +115,7 @@ public class IncomingBrowseTests
         string up = Link(s.Html, "multifileUpload.aspx"), list = Site.Attr(s.Tag("tmpFile"), "src");
 
         // The "Ekle" dialog: a file and its description in the upload page's own fields.
-        string form = s.Http.GetStringAsync(up).Result;
-        var mp = new MultipartFormDataContent();
-        foreach (Match h in Regex.Matches(form, @"<input type=""hidden"" name=""([^""]+)"" id=""[^""]*"" value=""([^""]*)"""))
-            mp.Add(new StringContent(WebUtility.HtmlDecode(h.Groups[2].Value)), h.Groups[1].Value);
-        mp.Add(new StringContent("ek açıklaması"), Regex.Match(form, @"<input type=""text"" name=""([^""]*TextField[^""]*)""").Groups[1].Value);
-        mp.Add(new ByteArrayContent(pdf), Regex.Match(form, @"<input type=""file"" name=""([^""]+)""").Groups[1].Value, "ek.pdf");
-        mp.Add(new StringContent("x"), "Button1");
-        Assert.Contains("Tüm dosyalar başarılı", WebUtility.HtmlDecode(s.Http.PostAsync(up, mp).Result.Content.ReadAsStringAsync().Result));
+        Assert.Contains("Tüm dosyalar başarılı", IncomingTests.Attach(s.Http, up, pdf, "ek.pdf", "ek açıklaması"));
 
         // The list as the dialog's close fills it (Hidden1 = "1"): the file opens; its select button takes it off the document.
         s.Get(list).Post("_", ("Hidden1", "1"));

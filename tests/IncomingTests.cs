@@ -89,6 +89,21 @@ public class IncomingTests
         return Click(s, "btnkaydet", Form(s, konu, no, "+3;", "Bilgi İşlem;"));
     }
 
+    // The "Ekle" dialog as a browser posts it: multifileUpload's own multipart form with its hidden fields, a file and
+    // its description (the TextField beside it); the page's answer.
+    internal static string Attach(HttpClient http, string up, byte[] file, string name, string description)
+    {
+        string form = http.GetStringAsync(up).Result;
+        Assert.Matches(@"<form\b[^>]*enctype=""multipart/form-data""", form);
+        var mp = new MultipartFormDataContent();
+        foreach (Match h in Regex.Matches(form, @"<input type=""hidden"" name=""([^""]+)"" id=""[^""]*"" value=""([^""]*)"""))
+            mp.Add(new StringContent(WebUtility.HtmlDecode(h.Groups[2].Value)), h.Groups[1].Value);
+        mp.Add(new StringContent(description), Regex.Match(form, @"<input type=""text"" name=""([^""]*TextField[^""]*)""").Groups[1].Value);
+        mp.Add(new ByteArrayContent(file), Regex.Match(form, @"<input type=""file"" name=""([^""]+)""").Groups[1].Value, name);
+        mp.Add(new StringContent("x"), "Button1");
+        return WebUtility.HtmlDecode(http.PostAsync(up, mp).Result.Content.ReadAsStringAsync().Result);
+    }
+
     static string DocId(string no) => Sql($"SELECT max(geEvrakID) FROM GelenEvrak WHERE gEvrakNo = '{no}';");
 
     // ---------- J19 register a new incoming document ----------
@@ -107,16 +122,7 @@ public class IncomingTests
         // group, listed by multifileTmp once its script posts Hidden1 = "1".
         var http = Http(s);
         string up = Link(s, "multifileUpload.aspx"), tmp = Site.Attr(s.Tag("tmpFile"), "src");
-        string form = http.GetStringAsync(up).Result;
-        Assert.Matches(@"<form\b[^>]*enctype=""multipart/form-data""", form);
-        var mp = new MultipartFormDataContent();
-        foreach (Match h in Regex.Matches(form, @"<input type=""hidden"" name=""([^""]+)"" id=""[^""]*"" value=""([^""]*)"""))
-            mp.Add(new StringContent(WebUtility.HtmlDecode(h.Groups[2].Value)), h.Groups[1].Value);
-        mp.Add(new StringContent("dilekçe eki"), Regex.Match(form, @"<input type=""text"" name=""([^""]*TextField[^""]*)""").Groups[1].Value);
-        mp.Add(new ByteArrayContent(Pdf), Regex.Match(form, @"<input type=""file"" name=""([^""]+)""").Groups[1].Value, "dilekce.pdf");
-        mp.Add(new StringContent("x"), "Button1");
-        string done = WebUtility.HtmlDecode(http.PostAsync(up, mp).Result.Content.ReadAsStringAsync().Result);
-        Assert.Contains("Tüm dosyalar başarılı", done);
+        Assert.Contains("Tüm dosyalar başarılı", Attach(http, up, Pdf, "dilekce.pdf", "dilekçe eki"));
 
         var t = new Site();  // a second view on the same session (not disposed: it shares the client)
         typeof(Site).GetField("http", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(t, http);

@@ -92,6 +92,7 @@ public class IncomingBrowseTests
 
         Click(s, "btnkaydet", ("txtevrakno", "YENI-42"), ("txtkonusu", subject));
         Assert.Equal("/gelenevrak_son2.aspx", s.Path);
+        Assert.Contains("Gelen evrak güncellendi.", WebUtility.HtmlDecode(s.Html));
         s.Get(detail);
         Assert.Equal("YENI-42", Text(s, "lblEvrakNo"));
 

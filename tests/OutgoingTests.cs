@@ -43,12 +43,12 @@ public class OutgoingTests
     }
 
     // Writes a letter from the registry unit (2) to the unit Bilgi İşlem (3); approver "1;0" approves it himself.
-    static Site Compose(Site s, string subject, string approver = "1;0", string recipients = "Bilgi İşlem {G} ; ", string button = "btnkaydet")
+    static Site Compose(Site s, string subject, string approver = "1;0", string recipients = "Bilgi İşlem {G} ; ", string button = "btnkaydet", string body = null)
     {
         string konu = Subject(s);
         s.Get("gidenevrak_yeni.aspx");
         return Click(s, button, ("txtRecipients", recipients), ("idRecipients", recipients == "" ? "" : "+3;"), ("txtkonusu", "Genel Yazışmalar"),
-            ("idkonusu", konu), ("txtkonusu_ex", subject), ("drpBirim", "2;0"), ("drpOnayci", approver), ("FCKeditor1", "<p>Metin " + subject + "</p>"));
+            ("idkonusu", konu), ("txtkonusu_ex", subject), ("drpBirim", "2;0"), ("drpOnayci", approver), ("FCKeditor1", body ?? "<p>Metin " + subject + "</p>"));
     }
 
     // The approval page of a letter waiting for the signed-in user, from his list.
@@ -111,6 +111,35 @@ public class OutgoingTests
         var pdf = Http(s).GetAsync(Link(s, "gidenevrak_onizle.aspx")).Result.Content.ReadAsByteArrayAsync().Result;
         Assert.Equal("%PDF", System.Text.Encoding.ASCII.GetString(pdf, 0, 4));
         Assert.Contains(subject, Text(s.Get("gidenevrak.aspx")));
+    }
+
+    // J16: the letter editor's "Şablonlarım" dialog lists the user's templates; a pick (loadFile) brings a template saved on
+    // gie_sablonlar_kisisel_yeni into the letter, whose PDF holds its text; the dialog saves the editor's text as a template.
+    [Fact]
+    public void PersonalTemplateIsPickedIntoTheLetterAndTheLetterSavedAsOne()
+    {
+        using var s = Admin();
+        string title = Uniq("Şablon "), words = Uniq("Sayin ilgili sablon metni ");
+        s.Get(Regex.Match(Site.Attr(s.Get("gie_sablonlar_kisisel.aspx").Tag("btnyeni"), "onclick"), @"OpenPageX\('([^']+)'").Groups[1].Value);
+        Click(s, "btnKaydet", ("txtDosyaAdi", title), ("FCKeditor1", "<p>" + words + "</p>"));
+
+        s.Get(Regex.Match(Text(s.Get("emenu.aspx")), @"href=""([^""]+)""[^>]*>Yeni Giden Evrak<").Groups[1].Value);
+        s.Get(Regex.Match(Text(s), @"privateDialog\('Şablonlarım', \d+, \d+, '([^']+)'").Groups[1].Value);
+        Assert.Contains("siteTplList();", s.Tag("txtSablonAra"));
+        var pick = Regex.Match(PickerTests.Call(s.Http, "getUserTemplates", new { _rectitle = title[7..] }), @"loadFile\((\d+),(-?\d+)\);"">" + Regex.Escape(title) + "<");
+        string text = PickerTests.Call(s.Http, "save2usertemplate", new { p1 = "-1", p2 = pick.Groups[1].Value, p3 = "" });
+        Assert.Contains(words, text);
+        string subject = Uniq("Şablonlu ");
+        Compose(s, subject, body: text);
+        var pdf = Http(s).GetAsync(Link(s, "gidenevrak_onizle.aspx")).Result.Content.ReadAsByteArrayAsync().Result;
+        using (var doc = UglyToad.PdfPig.PdfDocument.Open(pdf))
+            Assert.Contains(words, string.Join(" ", doc.GetPages().Select(p => p.Text)));
+
+        Assert.Contains("siteTplSave();", s.Get("kullanici_sablonlari.aspx").Tag("btnSablonKaydet"));
+        Assert.StartsWith("#Açıklama en az 5 karakter", PickerTests.Call(s.Http, "save2usertemplate", new { p1 = "abc", p2 = text, p3 = "-1" }));
+        string second = Uniq("İkinci ");
+        Assert.Equal("Kayıt işlemi tamamlandı.", PickerTests.Call(s.Http, "save2usertemplate", new { p1 = second, p2 = text, p3 = "-1" }));
+        Assert.Contains(second, Text(s.Get("gie_sablonlar_kisisel.aspx")));
     }
 
     // J32: the menu opens a new outgoing letter.

@@ -10,7 +10,7 @@ public class PickerTests
     static HttpClient Http(Site s) => s.Http;
 
     // POSTs JSON to AutoComplete.asmx/<method> as siteCall does and returns the answer's "d".
-    static string Call(HttpClient http, string method, object args)
+    public static string Call(HttpClient http, string method, object args)
     {
         var r = http.PostAsync("AutoComplete.asmx/" + method, new StringContent(JsonSerializer.Serialize(args), Encoding.UTF8, "application/json")).Result;
         string body = r.Content.ReadAsStringAsync().Result;

@@ -104,6 +104,7 @@ public class RecordsTests
         Assert.Equal("Kapanan " + sec + ";0", Sql($"SELECT itemval || ';' || recStatus FROM Klasorler WHERE id = {secId};"));
         s.Get("dolapklasor.aspx");
         Assert.Matches(@"Kapalı Klasörler \(\d+\)", Msg(s));
+        Assert.Contains("Kapanan " + sec, Click(s, "Button1").Html);   // its button gives the closed folders' Excel list
 
         // Move the subject under the other section.
         s.Get("dolapklasor_tasi.aspx?@=1");

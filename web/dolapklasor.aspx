@@ -34,8 +34,8 @@
     <asp:Button ID="btnduzelt" runat="server" Text="Düzelt" />
     <asp:Button ID="btnsil" runat="server" Text="Sil" OnClick="btnsil_Click" />
     <asp:Button ID="btntasi" runat="server" Text="btntasi" OnClick="btntasi_Click" />
-    <asp:Button ID="btnRapx" runat="server" Text="Rapor (PDF)" OnClick="btnRapx_Click" />
-    <asp:Button ID="Button1" runat="server" Text="Button1" OnClick="Button1_Click" />
+    <asp:Button ID="btnRapx" runat="server" Text="Bakım için Kapalı Klasörler (Excel)" OnClick="btnRapx_Click" />
+    <asp:Button ID="Button1" runat="server" Text="Kapalı Klasörler (Excel)" OnClick="Button1_Click" />
     <asp:Button ID="btn1" runat="server" Text="btn1" />
     <asp:Button ID="btn2" runat="server" Text="btn2" />
     <asp:Button ID="btn5" runat="server" Text="btn5" />

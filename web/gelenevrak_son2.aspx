@@ -8,6 +8,7 @@
 </head>
 <body>
 <form id="form1" runat="server">
+    <p>Gelen evrak güncellendi.</p>
 </form>
 </body>
 </html>

@@ -23,6 +23,7 @@
     <asp:DropDownList ID="drpEStil" runat="server" />
     <CKEditor:CKEditorControl ID="FCKeditor1" runat="server"></CKEditor:CKEditorControl>
     <input type="button" value="Resim" onclick="return fckImages('fck_images.aspx', 'FCKeditor1');" />
+    <input type="button" value="Şablonlarım" onclick="return privateDialog('Şablonlarım', 520, 400, 'kullanici_sablonlari.aspx', '');" />
     <asp:Literal ID="FCKeditor1x" runat="server" />
     <asp:TextBox ID="txtekler" runat="server" />
     <asp:TextBox ID="txtDagitim" runat="server" />

@@ -491,15 +491,30 @@ function rcins4n(ev, tok, el) { sitePick(tok, siteTxt(el)); }                   
 /* a branch (getSubeList2): its signed key "md5_id" is kept (StcCls.getHashID checks it); the page's branch lists are reloaded */
 function rcins13(el, key) { sitePick(key, siteTxt(el)); siteRefreshBtn(window, 'btnSubeRefresh'); }
 
-/* personal templates of the letter editor (getUserTemplates HTML): the text goes into the editor,
-   the page style it was saved with into drpEStil */
+/* personal templates of the letter editor (getUserTemplates HTML, listed in the dialog kullanici_sablonlari): the text
+   goes into the editor of the page that opened the dialog, the page style it was saved with into its drpEStil */
+function siteEditorWin() { var p = window.parent; return p && p !== window && siteEl('FCKeditor1', p.document) ? p : window; }
 function loadFile(id, sablonID) {
     siteCall('save2usertemplate', { p1: '-1', p2: String(id), p3: '' }, function (r) {
         if (r && r.charAt(0) === '#') { alert(r.substring(1)); return; }
-        if (window.CKEDITOR) { for (var k in CKEDITOR.instances) { CKEDITOR.instances[k].insertHtml(r); break; } }
-        else { var t = siteEl('FCKeditor1') || document.getElementsByTagName('textarea')[0]; if (t) t.value += r; }
-        var st = siteEl('drpEStil');
+        var w = siteEditorWin();
+        if (w.CKEDITOR) { for (var k in w.CKEDITOR.instances) { w.CKEDITOR.instances[k].insertHtml(r); break; } }
+        else { var t = siteEl('FCKeditor1', w.document) || w.document.getElementsByTagName('textarea')[0]; if (t) t.value += r; }
+        var st = siteEl('drpEStil', w.document);
         if (st && sablonID > 0) st.value = String(sablonID);
+        if (w !== window) closeDialog();
+    });
+}
+/* kullanici_sablonlari: the list filtered by the typed title; "Kaydet" stores the opener editor's text as a new template */
+function siteTplList() {
+    siteCall('getUserTemplates', { _rectitle: siteEl('txtSablonAra').value }, function (r) {
+        siteEl('divSablonlar').innerHTML = r.charAt(0) === '#' ? siteHtmlEnc(r.substring(1)) : r;
+    });
+}
+function siteTplSave() {
+    siteCall('save2usertemplate', { p1: siteEl('txtSablonAdi').value, p2: siteEditorWin().siteEditorHtml('FCKeditor1'), p3: siteEl('drpEStil').value }, function (r) {
+        alert(r.charAt(0) === '#' ? r.substring(1) : r);
+        siteTplList();
     });
 }
 function deleteStyle1(id) {

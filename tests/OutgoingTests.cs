@@ -43,12 +43,12 @@ public class OutgoingTests
     }
 
     // Writes a letter from the registry unit (2) to the unit Bilgi İşlem (3); approver "1;0" approves it himself.
-    static Site Compose(Site s, string subject, string approver = "1;0", string recipients = "Bilgi İşlem {G} ; ", string button = "btnkaydet", string body = null)
+    static Site Compose(Site s, string subject, string approver = "1;0", string recipients = "Bilgi İşlem {G} ; ", string button = "btnkaydet", params (string, string)[] more)
     {
         string konu = Subject(s);
         s.Get("gidenevrak_yeni.aspx");
-        return Click(s, button, ("txtRecipients", recipients), ("idRecipients", recipients == "" ? "" : "+3;"), ("txtkonusu", "Genel Yazışmalar"),
-            ("idkonusu", konu), ("txtkonusu_ex", subject), ("drpBirim", "2;0"), ("drpOnayci", approver), ("FCKeditor1", body ?? "<p>Metin " + subject + "</p>"));
+        return Click(s, button, new[] { ("txtRecipients", recipients), ("idRecipients", recipients == "" ? "" : "+3;"), ("txtkonusu", "Genel Yazışmalar"),
+            ("idkonusu", konu), ("txtkonusu_ex", subject), ("drpBirim", "2;0"), ("drpOnayci", approver), ("FCKeditor1", "<p>Metin " + subject + "</p>") }.Concat(more).ToArray());
     }
 
     // The approval page of a letter waiting for the signed-in user, from his list.
@@ -121,7 +121,7 @@ public class OutgoingTests
         using var s = Admin();
         string title = Uniq("Şablon "), words = Uniq("Sayin ilgili sablon metni ");
         s.Get(Regex.Match(Site.Attr(s.Get("gie_sablonlar_kisisel.aspx").Tag("btnyeni"), "onclick"), @"OpenPageX\('([^']+)'").Groups[1].Value);
-        Click(s, "btnKaydet", ("txtDosyaAdi", title), ("FCKeditor1", "<p>" + words + "</p>"));
+        Click(s, "btnKaydet", ("txtDosyaAdi", title), ("FCKeditor1", "<p>" + words + "</p>"), ("drpEStil", "-1"));   // no page style
 
         s.Get(Regex.Match(Text(s.Get("emenu.aspx")), @"href=""([^""]+)""[^>]*>Yeni Giden Evrak<").Groups[1].Value);
         s.Get(Regex.Match(Text(s), @"privateDialog\('Şablonlarım', \d+, \d+, '([^']+)'").Groups[1].Value);
@@ -130,7 +130,7 @@ public class OutgoingTests
         string text = PickerTests.Call(s.Http, "save2usertemplate", new { p1 = "-1", p2 = pick.Groups[1].Value, p3 = "" });
         Assert.Contains(words, text);
         string subject = Uniq("Şablonlu ");
-        Compose(s, subject, body: text);
+        Compose(s, subject, more: new[] { ("FCKeditor1", text), ("drpEStil", pick.Groups[2].Value) });
         var pdf = Http(s).GetAsync(Link(s, "gidenevrak_onizle.aspx")).Result.Content.ReadAsByteArrayAsync().Result;
         using (var doc = UglyToad.PdfPig.PdfDocument.Open(pdf))
             Assert.Contains(words, string.Join(" ", doc.GetPages().Select(p => p.Text)));

@@ -498,8 +498,7 @@ function loadFile(id, sablonID) {
     siteCall('save2usertemplate', { p1: '-1', p2: String(id), p3: '' }, function (r) {
         if (r && r.charAt(0) === '#') { alert(r.substring(1)); return; }
         var w = siteEditorWin();
-        if (w.CKEDITOR) { for (var k in w.CKEDITOR.instances) { w.CKEDITOR.instances[k].insertHtml(r); break; } }
-        else { var t = siteEl('FCKeditor1', w.document) || w.document.getElementsByTagName('textarea')[0]; if (t) t.value += r; }
+        siteEditorInsert(w, 'FCKeditor1', r);
         var st = siteEl('drpEStil', w.document);
         if (st && sablonID > 0) st.value = String(sablonID);
         if (w !== window) closeDialog();
@@ -615,6 +614,11 @@ function siteEditorHtml(id) {
     var t = siteEl(id);
     return t ? t.value : '';
 }
+/* html into the editor ed of window w (the CKEditor instance, else the stand-in's text area) */
+function siteEditorInsert(w, ed, html) {
+    if (w.CKEDITOR && w.CKEDITOR.instances[ed]) w.CKEDITOR.instances[ed].insertHtml(html);
+    else { var t = siteEl(ed, w.document); if (t) t.value += html; }
+}
 function siteHtmlEnc(s) { return s.replace(/&/g, '&amp;').replace(/</g, '&lt;').replace(/>/g, '&gt;').replace(/"/g, '&quot;'); }
 
 /* gidenevrak_yeni "Önizle": the letter being written, in the fields gidenevrak_onizle_tmp reads; there the
@@ -639,9 +643,7 @@ function fckImages(url, ed) { window.siteImgEd = ed; return OpenPageX(url, 'fckI
 function fckPick(name) {
     var o = window.opener, img = '<img src="ImgViewer.aspx?@=' + name + '" alt="" />';
     if (!o || o.closed) return false;
-    var ed = o.siteImgEd || 'FCKeditor1';
-    if (o.CKEDITOR && o.CKEDITOR.instances[ed]) o.CKEDITOR.instances[ed].insertHtml(img);
-    else { var t = o.document.getElementById(ed); if (t) t.value += img; }
+    siteEditorInsert(o, o.siteImgEd || 'FCKeditor1', img);
     window.close();
     return false;
 }

@@ -13,13 +13,6 @@ public class RecordsTests
     static Site Admin() => new Site().SignIn("admin", "admin123");
     static string Msg(Site s) => WebUtility.HtmlDecode(s.Html);
 
-    // The selected option of each <select> (the helper posts only <input> fields).
-    static (string, string)[] Selects(Site s) =>
-        Regex.Matches(s.Html, @"<select\b[^>]*\bname=""([^""]+)""[^>]*>(.*?)</select>", RegexOptions.Singleline)
-            .Select(m => (m.Groups[1].Value, Regex.Match(m.Groups[2].Value, @"<option[^>]*selected=""selected""[^>]*value=""([^""]*)""") is var o && o.Success
-                ? o.Groups[1].Value : Regex.Match(m.Groups[2].Value, @"<option[^>]*value=""([^""]*)""").Groups[1].Value))
-            .Where(x => x.Item2 != "").Select(x => (x.Item1, WebUtility.HtmlDecode(x.Item2))).ToArray();
-
     static Site Click(Site s, string button, params (string, string)[] values) =>
         s.Post("_", Selects(s).Concat(values).Append((button, "x")).ToArray());
     static Site Raise(Site s, string target, string arg, params (string, string)[] values) =>

@@ -66,6 +66,13 @@ public class Site : IDisposable
         return m.Success ? WebUtility.HtmlDecode(m.Groups[1].Value) : null;
     }
 
+    // The selected option of each <select> with a value (Post sends only <input> fields).
+    public static (string, string)[] Selects(Site s) =>
+        Regex.Matches(s.Html, @"<select\b[^>]*\bname=""([^""]+)""[^>]*>(.*?)</select>", RegexOptions.Singleline)
+            .Select(m => (m.Groups[1].Value, Regex.Match(m.Groups[2].Value, @"<option[^>]*selected=""selected""[^>]*value=""([^""]*)""") is var o && o.Success
+                ? o.Groups[1].Value : Regex.Match(m.Groups[2].Value, @"<option[^>]*value=""([^""]*)""").Groups[1].Value))
+            .Where(x => x.Item2 != "").Select(x => (x.Item1, WebUtility.HtmlDecode(x.Item2))).ToArray();
+
     // The tag of the element with the given id.
     public string Tag(string id) => Regex.Match(Html, @"<[a-z]+\b[^>]*\bid=""" + Regex.Escape(id) + @"""[^>]*>", RegexOptions.IgnoreCase).Value;
 

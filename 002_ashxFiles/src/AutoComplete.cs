@@ -155,6 +155,7 @@ public class AutoComplete : System.Web.Services.WebService {
             object[] o = new object[8];
             d.NewParam("@FormId", Convert.ToInt32(param[1]), "");
             d.GetValues("sDocumentForms5", "FormTitle, top_margin, left_margin, right_margin, bottom_margin, page_orientation, showPageFooter, footer_height", ref o);
+            d.Dispose();
 
 
             f = _dosyaEkID.ToString() + ixfx.Str2SHA1(_dosyaEkID.ToString() + "*u0dcm;") + ".ix";
@@ -200,7 +201,7 @@ public class AutoComplete : System.Web.Services.WebService {
                 }
             }
 
-            so = "ok_giden1";
+            if (so == "") so = "ok_giden1";
         }
         else
         {
@@ -547,8 +548,8 @@ public class AutoComplete : System.Web.Services.WebService {
                             else
                             {
                                 r += String.Format("<tr><td><img alt=\"\" src=\"images/{4}.png\" style=\"border-width: 0px\" /></td><td><a href=\"{0}\">{1}</a><br>&nbsp;&nbsp;{2}&nbsp;-&nbsp;{3}</td></tr>",
-                                    dt, tx.Rows[i][0].ToString(), Convert.ToDateTime(tx.Rows[i][2]).ToString("dd.MM.yy") + " (Son <b>" + tx.Rows[i][4].ToString() + "</b> Gün)",
-                                    tx.Rows[i][1].ToString(), tx.Rows[i][5].ToString());
+                                    dt, HttpUtility.HtmlEncode(tx.Rows[i][0].ToString()), Convert.ToDateTime(tx.Rows[i][2]).ToString("dd.MM.yy") + " (Son <b>" + tx.Rows[i][4].ToString() + "</b> Gün)",
+                                    HttpUtility.HtmlEncode(tx.Rows[i][1].ToString()), tx.Rows[i][5].ToString());
                             }
                         }
                         r = r.Replace("(Son <b>0</b> Gün)", "(Bugün son)");

@@ -279,6 +279,7 @@ public class EdysDgtalSgnatures : System.Web.Services.WebService {
                 DataTable _masterDt = new DataTable();
                 ExType ext = new ExType();
                 gdba ugdba = new gdba();
+                try {
                 ugdba.FillObj(ref _masterDt, "ies_xdocuments", "", false,
                     new NewSqlParam("@rgx", System.Data.SqlDbType.VarChar, dc.UNIQUEIDENTIFIER), 
                     new NewSqlParam("@firstId", System.Data.SqlDbType.Int, dc.GXIDS[0]), 
@@ -373,6 +374,7 @@ public class EdysDgtalSgnatures : System.Web.Services.WebService {
                     _return.RETURNID = -4;
                     _return.RETURNMESSAGE = "imzalanacak doküman bulunamadı";
                 }
+                } finally { ugdba.Dispose(); }
             }
             else
             {
@@ -636,6 +638,7 @@ public class EdysDgtalSgnatures : System.Web.Services.WebService {
                         _return.RETURNMESSAGE = "Kullanıcı bilgileri bilgileri eşleşmiyor !";
                     }
                 }
+                ugdba.Dispose();
 
             }
         }
@@ -667,6 +670,7 @@ public class EdysDgtalSgnatures : System.Web.Services.WebService {
         string _msg = "";
         while ((databuf = networkStream.ReadByte()) != '#')
         {
+            if (databuf == -1) return null;
             _msg = _msg + (char)databuf;
         }
         string[] _strArr = _msg.Split('|');
@@ -688,6 +692,7 @@ public class EdysDgtalSgnatures : System.Web.Services.WebService {
             do
             {
                 _sssReadLen = networkStream.Read(_buffer, _totalLen, _totalLen + 1024 >= _buffer.Length ? _buffer.Length - _totalLen : 1024);
+                if (_sssReadLen == 0) return null;
                 _totalLen += _sssReadLen;
             }
             while (_totalLen != _buffer.Length);
@@ -701,6 +706,7 @@ public class EdysDgtalSgnatures : System.Web.Services.WebService {
             do
             {
                 _sssReadLen = networkStream.Read(_buffer2, _totalLen, _totalLen + 1024 >= _buffer2.Length ? _buffer2.Length - _totalLen : 1024);
+                if (_sssReadLen == 0) return null;
                 _totalLen += _sssReadLen;
             }
             while (_totalLen != _buffer2.Length);

@@ -2557,14 +2557,18 @@ public class ExEdysWebService : System.Web.Services.WebService
                 isOk = false;
                 //***Database save part!
                 dba.ClearParams();
-                exc1 = dba.ExcQuery("getNWBarcode", SQLReturnType.RETURN_VALUE_VARCHAR, 15);
-                if (!exc1.NoError || exc1.ReturnVal2 == null || exc1.ReturnVal2 == System.DBNull.Value)
+                if (barc == "")
                     {
-                    barc = "";
-                    }
-                else
-                    {
-                    barc = exc1.ReturnVal2.ToString();
+                    exc1 = dba.ExcQuery("getNWBarcode", SQLReturnType.RETURN_VALUE_VARCHAR, 15);
+                    if (!exc1.NoError || exc1.ReturnVal2 == null || exc1.ReturnVal2 == System.DBNull.Value)
+                        {
+                        barc = "";
+                        }
+                    else
+                        {
+                        barc = exc1.ReturnVal2.ToString();
+                        }
+                    dba.ClearParams();
                     }
                 dba.NewParam("@recID", inbx);
                 dba.NewParam("@DispFileName", flName);

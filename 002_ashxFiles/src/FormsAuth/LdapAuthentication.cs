@@ -43,6 +43,10 @@ namespace FormsAuth
                 ldapConn.AuthType = AuthType.Basic;
 
                 ldapConn.SessionOptions.ProtocolVersion = 3;
+                if (string.IsNullOrEmpty(password))
+                {
+                    return false;
+                }
                 ldapConn.Credential = new NetworkCredential(username, password, domain);
 
                 ldapConn.Bind();

@@ -42,6 +42,7 @@ using System.IO;
                 {
                     doc.LoadXml(xmlString);
                 }
+                root = doc.DocumentElement;
             }
             RowCount = 0;
             this.rootNode = rootNode;
@@ -524,7 +525,7 @@ public class createGiEvrak1 {
         } else if (isDigi != "") {
             htmlToPdfConverter.PdfDocumentOptions.ShowFooter = true;
             htmlToPdfConverter.PdfFooterOptions.FooterHeight = _SayfaSonuYukseklik;
-            EvoPdf.HtmlToPdfElement htmlToPdfElementDg = new EvoPdf.HtmlToPdfElement(txtPaternSS, null);
+            EvoPdf.HtmlToPdfElement htmlToPdfElementDg = new EvoPdf.HtmlToPdfElement(warz, null);
             htmlToPdfConverter.PdfFooterOptions.AddElement(htmlToPdfElementDg);
         } else {
             htmlToPdfConverter.PdfDocumentOptions.ShowFooter = false;

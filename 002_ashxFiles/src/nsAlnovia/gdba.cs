@@ -117,11 +117,11 @@ namespace nsAlnovia
                 {
                     foreach (SQLParam param in Params)
                     {
-                        // A null value goes through AddWithValue with no type, which ADO.NET does
-                        // not send as SQL NULL; a procedure expecting NULL needs DBNull.Value.
+                        // A null value is sent as DBNull.Value with no type, so the procedure
+                        // receives SQL NULL.
                         if (param.Value == null)
                         {
-                            scom.Parameters.AddWithValue(param.Param, null);
+                            scom.Parameters.AddWithValue(param.Param, DBNull.Value);
                             continue;
                         }
                         else if (param.Value is string)
@@ -170,7 +170,7 @@ namespace nsAlnovia
                 else if (rettp == SQLReturnType.RETURN_VALUE_XML_TEXT)
                     scom.Parameters.Add("@RETURN_VALUE2", SqlDbType.Xml).Direction = ParameterDirection.Output;
                 else if (rettp == SQLReturnType.RETURN_VALUE_BINARY)
-                    scom.Parameters.Add("@RETURN_VALUE2", SqlDbType.Binary).Direction = ParameterDirection.Output;
+                    scom.Parameters.Add("@RETURN_VALUE2", SqlDbType.VarBinary, -1).Direction = ParameterDirection.Output;
                 else if (rettp == SQLReturnType.RETURN_VALUE_TEXT)
                     scom.Parameters.Add("@RETURN_VALUE2", SqlDbType.Text).Direction = ParameterDirection.Output;
 
@@ -240,14 +240,14 @@ namespace nsAlnovia
                 {
                     if (param.Value == null)
                     {
-                        // Each entry ends with ",\r\n", so the returned text keeps a trailing
-                        // comma. For example, @a=5 and @b="x" give "EXEC dbo.P @a = 5,\r\n@b =
-                        // 'x',\r\n".
+                        // Each entry ends with ",\r\n" and the last one is removed before
+                        // returning. For example, @a=5 and @b="x" give "EXEC dbo.P @a = 5,\r\n@b =
+                        // 'x'".
                         _retString += param.Param + " = null,\r\n";
                         continue;
                     }
                     else if (param.Value is string)
-                        _retString += param.Param + " = '" + param.Value.ToString() + "',\r\n";
+                        _retString += param.Param + " = '" + param.Value.ToString().Replace("'", "''") + "',\r\n";
                     else if (param.Value is DateTime)
                         _retString += param.Param + " = '" + Convert.ToDateTime(param.Value).ToString("yyyy-MM-dd") + "',\r\n";
                     else if (param.Value is long)
@@ -268,10 +268,12 @@ namespace nsAlnovia
                     else if (param.Value is float || param.Value is double)
                         _retString += param.Param + " = " + param.Value.ToString() + ",\r\n";
                     else
-                        _retString += param.Param + " = '" + param.Value.ToString() + "'";
+                        _retString += param.Param + " = '" + param.Value.ToString().Replace("'", "''") + "',\r\n";
                 }
             }
 
+            if (_retString.EndsWith(",\r\n"))
+                _retString = _retString.Remove(_retString.Length - 3);
             return ("EXEC dbo." + Procedure + " " + _retString);
         }
         /// <summary>
@@ -299,7 +301,7 @@ namespace nsAlnovia
                     {
                         if (param.Value == null)
                         {
-                            scom.Parameters.AddWithValue(param.Param, null);
+                            scom.Parameters.AddWithValue(param.Param, DBNull.Value);
                             continue;
                         }
                         else if (param.Value is string)
@@ -345,13 +347,15 @@ namespace nsAlnovia
 
                     if (oType == SQLObjectType.OBJ_FUNCTION)
                     {
+                        if (sbSZ.Length >= 3)
+                            sbSZ = sbSZ.Remove(sbSZ.Length - 3, 3);
                         if (TableFields == string.Empty)
-                            sbSZ = "SELECT dbo." + TableName + " (" + sbSZ.Remove(sbSZ.Length - 3, 3) + ")";
+                            sbSZ = "SELECT dbo." + TableName + " (" + sbSZ + ")";
                         else
-                            sbSZ = "SELECT " + TableFields + " FROM dbo." + TableName + " (" + sbSZ.Remove(sbSZ.Length - 3, 3) + ")";
+                            sbSZ = "SELECT " + TableFields + " FROM dbo." + TableName + " (" + sbSZ + ")";
                     }
                     else if (oType == SQLObjectType.OBJ_SELECT)
-                        sbSZ = "SELECT " + TableFields + " FROM dbo." + TableName + " WHERE " + sbSZ.Remove(sbSZ.Length - 5, 5);
+                        sbSZ = "SELECT " + TableFields + " FROM dbo." + TableName + (sbSZ.Length >= 5 ? " WHERE " + sbSZ.Remove(sbSZ.Length - 5, 5) : "");
 
                     scom.CommandText = sbSZ;
                 }

@@ -197,7 +197,7 @@ public class Tblerr : System.Web.UI.Page
                 if (vals == null || vals.Length != 2)
                 { formstatus.Value = "1"; lblerrr.Text = "Kayıt detayları okunamadı!"; return; }
 
-                lblerrr.Text = string.Format("<b>Hata :</b> {0}<br><br><b>Hata Detayı :</b> {1}", vals[0].ToString(), vals[1].ToString());
+                lblerrr.Text = string.Format("<b>Hata :</b> {0}<br><br><b>Hata Detayı :</b> {1}", Server.HtmlEncode(vals[0].ToString()), Server.HtmlEncode(vals[1].ToString()));
                 formstatus.Value = "5";
             }
         }
@@ -217,7 +217,7 @@ public class Tblerr : System.Web.UI.Page
             if (xt.NoError == false || xt.ReturnVal == -1) { formstatus.Value = "1"; lblerrr.Text = "Sorgu çalıştırılamadı !"; }
 
             if (xt.NoError == false || xt.ReturnVal < 1)
-            { g.Dispose(); grdDetay.DataSource = null; grdDetay.DataBind(); return; }
+            { g.Dispose(); grdDetay.DataSource = null; grdDetay.DataBind(); if (xt.NoError && xt.ReturnVal == 0) { max = 0; } return; }
 
             max = xt.ReturnVal;
         }

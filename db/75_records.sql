@@ -135,9 +135,10 @@ END $$;
 CREATE OR REPLACE FUNCTION dbo.sKlasorler3(rid integer)
 RETURNS TABLE(itemcode varchar, itemval varchar, ssuresi smallint, ssuresikd varchar, saklamakd varchar, recStatus smallint,
   insDate timestamp, insTime varchar, DisDate timestamp, DisTime varchar, SaklamaOrtami smallint, ustbilgikilitli boolean,
-  gecerlilikba timestamp, gecerlilikbi timestamp) LANGUAGE sql STABLE AS $$
+  gecerlilikba timestamp, gecerlilikbi timestamp, sk_idari boolean, sk_mali boolean, sk_hukuki boolean, sk_tarihi boolean)
+  LANGUAGE sql STABLE AS $$
   SELECT k.itemcode, k.itemval, k.ssuresi, k.ssuresikd, k.saklamakd, dbo.klasorDurum(k.recStatus), k.insDate, k.insTime, k.DisDate,
-         k.DisTime, k.SaklamaOrtami, k.ustbilgikilitli, k.gecerlilikba, k.gecerlilikbi
+         k.DisTime, k.SaklamaOrtami, k.ustbilgikilitli, k.gecerlilikba, k.gecerlilikbi, k.sk_idari, k.sk_mali, k.sk_hukuki, k.sk_tarihi
   FROM dbo.Klasorler k WHERE k.id = $1;
 $$;
 

@@ -70,14 +70,14 @@ public partial class dolapklasor_duzelt : System.Web.UI.Page
                 Response.Redirect("timeout.aspx?@=5");
             }
 
-            object[] results = new object[14];
+            object[] results = new object[18];
             gdba g = new gdba();
 
             g.NewParam("@rid", mrid, "");
-            g.GetValues("sKlasorler3", "itemcode, itemval, ssuresi, ssuresikd, saklamakd, recStatus, insDate, insTime, DisDate, DisTime, SaklamaOrtami, ustbilgikilitli, gecerlilikba, gecerlilikbi", ref results);
+            g.GetValues("sKlasorler3", "itemcode, itemval, ssuresi, ssuresikd, saklamakd, recStatus, insDate, insTime, DisDate, DisTime, SaklamaOrtami, ustbilgikilitli, gecerlilikba, gecerlilikbi, sk_idari, sk_mali, sk_hukuki, sk_tarihi", ref results);
             g.Dispose();
 
-            if(results == null || results.Length != 14)
+            if(results == null || results.Length != 18)
             {
                 Response.Redirect("timeout.aspx?@=8");
                 return;
@@ -92,6 +92,10 @@ public partial class dolapklasor_duzelt : System.Web.UI.Page
             drprecStatus.SelectedValue = results[5].ToString();
             drpSkOrtami.SelectedValue = results[10].ToString();
             chkkilitli.Checked = Convert.ToBoolean(results[11]);
+            sak1.Checked = results[14] != null && results[14] != DBNull.Value && Convert.ToBoolean(results[14]);
+            sak2.Checked = results[15] != null && results[15] != DBNull.Value && Convert.ToBoolean(results[15]);
+            sak3.Checked = results[16] != null && results[16] != DBNull.Value && Convert.ToBoolean(results[16]);
+            sak4.Checked = results[17] != null && results[17] != DBNull.Value && Convert.ToBoolean(results[17]);
 
             if (results[12] == DBNull.Value || results[12] == null)
                 TextBox1.Text = "";

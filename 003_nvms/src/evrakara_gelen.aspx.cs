@@ -412,6 +412,7 @@ public partial class evrakara_gelen : System.Web.UI.Page, System.Web.SessionStat
         btnprior.Enabled = true;
         btnnext.Enabled = true;
         btnlast.Enabled = true;
+        btngo.Enabled = true;
         if (start == 0)
         {
             btnfirst.Enabled = false;
@@ -509,7 +510,7 @@ public partial class evrakara_gelen : System.Web.UI.Page, System.Web.SessionStat
                     txtEvrakKayitTrhBsl.Text = endTrh;
                     txtEvrakKayitTrhBts.Text = stTrh;
                 }
-                oTime = (Convert.ToDateTime(endTrh)) - Convert.ToDateTime(stTrh);
+                oTime = (Convert.ToDateTime(txtEvrakKayitTrhBts.Text)) - Convert.ToDateTime(txtEvrakKayitTrhBsl.Text);
                 if (oTime.Days > 366)
                 {
                     formstatus.Value = "1";
@@ -664,7 +665,7 @@ public partial class evrakara_gelen : System.Web.UI.Page, System.Web.SessionStat
                     {
                         Tdba.NewParam("@id", Convert.ToInt32(StcCls.ReplaceExSQL(this.idkonusu.Value)), "");
                         Rtyp = Tdba.ExcQuery("cKlasorlerIsDiger", SQLReturnType.ID, 1);
-                        if (!Rtyp.NoError && Rtyp.ReturnVal == 1) onlyklasor = true;
+                        if (Rtyp.NoError && Rtyp.ReturnVal == 1) onlyklasor = true;
                     }
                    
                     if (onlyklasor || knBagintiliAra == 0)
@@ -1141,7 +1142,7 @@ public partial class evrakara_gelen : System.Web.UI.Page, System.Web.SessionStat
                     else
                     {
                         this.txtkonusu.Value = "";
-                        this.drpKonuOpt.SelectedValue = "";
+                        this.drpKonuOpt.ClearSelection();
                         this.idkonusu.Value = "";
                     }                  
 

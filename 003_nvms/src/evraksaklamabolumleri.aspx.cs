@@ -256,6 +256,8 @@ public partial class EvrakSaklamaBolumleri : System.Web.UI.Page
 
     protected void Button3_Click(object sender, EventArgs e)
     {
+        if (!pp2u.idDel) return;
+
         System.Int32 depID = Convert.ToInt32(drpBirim.SelectedValue);
 
         if (selRec > 0)

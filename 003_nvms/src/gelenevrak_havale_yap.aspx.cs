@@ -339,10 +339,20 @@ public class gelenevrak_havale_yap : System.Web.UI.Page
                     alnovia.NewParam("@sndEml", (rows[2].ToString().Trim()));
                     if (ehvl > 0 || uinf.UserID == t1) { alnovia.NewParam("@otp", 2); } 
                     alnovia.NewParam("@EkleyenUsrID", uinf.UserID);
-                    alnovia.ExcQuery("igeHavaleUsr", nsAlnovia.SQLReturnType.NoReturn);
+                    nsAlnovia.ExType extUsr = alnovia.ExcQuery("igeHavaleUsr", nsAlnovia.SQLReturnType.NoReturn);
+                    if (extUsr.NoError == false)
+                    {
+                        errMsg += HttpUtility.HtmlEncode(rcvrsFull[i]) + " ";
+                    }
                 }
             }
             alnovia.Dispose();
+            if (errMsg != string.Empty)
+            {
+                formstatus.Value = "1";
+                lblerrr.Text = "Havale kayıt işlemi başarısız: " + errMsg;
+                return;
+            }
             drpOnayci.Enabled = false;
             txtusers.Disabled = true;
             txthavaleaciklama.Enabled = false;

@@ -170,8 +170,8 @@ public partial class gelenevrak_scan2havale : System.Web.UI.Page
                     txtekler.Text = oFormInf[12].ToString();
                     txtaciklama.Text = oFormInf[13].ToString();
                     txtKayiterisimno.Text = oFormInf[14].ToString();
-                    txtgelissekli.SelectedValue = oFormInf[15].ToString();
-                    txtturu.SelectedValue = oFormInf[16].ToString();
+                    if (oFormInf[15] != DBNull.Value) { txtgelissekli.SelectedValue = oFormInf[15].ToString(); }
+                    if (oFormInf[16] != DBNull.Value) { txtturu.SelectedValue = oFormInf[16].ToString(); }
                     geEvrakID = Convert.ToInt32(oFormInf[17].ToString());
                     ChkRec = Convert.ToInt16(oFormInf[18].ToString());
                     // ChkRec drives the button state: 0 is open (save and cancel allowed), 1 is

@@ -338,8 +338,8 @@ public partial class gidenevrak : System.Web.UI.Page
         FillDBGrid(0);
         objstatus();
 
-        // A single page needs no paging; the "go to page" button is only switched off here and
-        // never turned back on in this class.
+        // A single page needs no paging; the "go to page" button is switched off here and
+        // turned back on by objstatus.
         if (max <= 20)
         {
             btnfirst.Enabled = false;
@@ -510,6 +510,7 @@ public partial class gidenevrak : System.Web.UI.Page
         btnprior.Enabled = true;
         btnnext.Enabled = true;
         btnlast.Enabled = true;
+        btngo.Enabled = true;
 
         if (start == 0)
         {

@@ -77,7 +77,7 @@ public partial class gidenevrak_son : System.Web.UI.Page
             else
                 Label2.Text = "";
 
-            lblTimer.Text = "Kayıt Süresi: " + timer;
+            lblTimer.Text = "Kayıt Süresi: " + HttpUtility.HtmlEncode(timer);
         }
         else
         {

@@ -82,8 +82,8 @@ public partial class gie_sablonlar_kisisel_yeni : System.Web.UI.Page
                     else
                     {
                         txtDosyaAdi.Text = cyrk[0].ToString();
-                        // This throws if the stored styleId is no longer in the drop-down list.
-                        drpEStil.SelectedValue = cyrk[1].ToString();
+                        // The stored styleId is selected only if it is still in the drop-down list.
+                        if (drpEStil.Items.FindByValue(cyrk[1].ToString()) != null) { drpEStil.SelectedValue = cyrk[1].ToString(); }
                         // The body is stored outside the database in <usrTemplates><id>.ix, and
                         // the record id names the file. Reading and writing use code page 28599,
                         // and the two must match or non-ASCII text will be garbled.

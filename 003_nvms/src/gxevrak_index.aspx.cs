@@ -43,11 +43,18 @@ public class gxevrak_index : System.Web.UI.Page
     {
         Literal1.Text = "";
 
+        int gxEvrakId;
+        if (!int.TryParse(txtId.Text, out gxEvrakId))
+        {
+            Literal1.Text = "Geçersiz ID !";
+            return;
+        }
+
         using (nsAlnovia.gdba alnovia = new nsAlnovia.gdba())
         {
             System.Data.DataTable dt1 = new System.Data.DataTable();
             alnovia.FillObj<DataTable>(ref dt1, "sindex_tbl", "indexdata", false, new nsAlnovia.NewSqlParam("@rc_type", System.Data.SqlDbType.TinyInt, Convert.ToInt16(drpType.SelectedValue)),
-                new nsAlnovia.NewSqlParam("@gxEvrakId", System.Data.SqlDbType.Int, Convert.ToInt32(txtId.Text)));
+                new nsAlnovia.NewSqlParam("@gxEvrakId", System.Data.SqlDbType.Int, gxEvrakId));
             if (dt1 != null && dt1.Rows.Count > 0)
             {
                 foreach (DataRow dr in dt1.Rows)

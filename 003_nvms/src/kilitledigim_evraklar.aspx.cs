@@ -129,8 +129,11 @@ public partial class kilitledigim_evraklar :System.Web.UI.Page
             }
 
             // The first item is preselected so the initial load has a type to count.
-            drpEvrakTuru.SelectedIndex = 0;
-            eturu = Convert.ToInt16(drpEvrakTuru.SelectedValue);
+            if (drpEvrakTuru.Items.Count > 0)
+            {
+                drpEvrakTuru.SelectedIndex = 0;
+                eturu = Convert.ToInt16(drpEvrakTuru.SelectedValue);
+            }
         }
         
 

@@ -269,12 +269,12 @@ public partial class kullanicilar : System.Web.UI.Page, System.Web.SessionState.
         if (rt.ReturnVal == 0)
         {
             formstatus.Value = "2";
-            lblerrr.Text = HttpUtility.HtmlDecode(gw1.SelectedRow.Cells[1].Text) + " isimli kullanıcının kaydı kapatıldı !";
+            lblerrr.Text = HttpUtility.HtmlEncode(HttpUtility.HtmlDecode(gw1.SelectedRow.Cells[1].Text)) + " isimli kullanıcının kaydı kapatıldı !";
         }
         else if (rt.ReturnVal == 1)
         {
             formstatus.Value = "2";
-            lblerrr.Text = HttpUtility.HtmlDecode(gw1.SelectedRow.Cells[1].Text) + " isimli kullanıcının kaydı açıldı!";
+            lblerrr.Text = HttpUtility.HtmlEncode(HttpUtility.HtmlDecode(gw1.SelectedRow.Cells[1].Text)) + " isimli kullanıcının kaydı açıldı!";
         }
         else
         {

@@ -68,7 +68,7 @@ namespace nvms
                 HtmlImage hImg = e.Row.Cells[0].FindControl("btndetail") as HtmlImage;
                 if (lbltext != null && hImg != null && isystemuser)
                 {
-                    hImg.Attributes.Add("onclick", "javascript:fileEx('?@=" + lbltext.ToString() + "&@@=" + fscls.ixfx.Str2SHA(lbltext.ToString() + uinf.sesID + "+@W_M*x") + "')");
+                    hImg.Attributes.Add("onclick", "javascript:fileEx('?@=" + System.Web.HttpUtility.JavaScriptStringEncode(lbltext.ToString()) + "&@@=" + fscls.ixfx.Str2SHA(lbltext.ToString() + uinf.sesID + "+@W_M*x") + "')");
                 }
                 else
                 {

@@ -177,6 +177,7 @@ namespace nvms
 
                 if (drpGruplar.Items.Count > 1) drpGruplar.SelectedIndex = 1;
             }
+            grpID = System.Convert.ToInt32(drpGruplar.SelectedValue);
             rcc();
         }
         protected void btnsil_Click(object sender, EventArgs e)
@@ -221,6 +222,7 @@ namespace nvms
         {
             if(e.CommandName =="sec")
             {
+                if (!pp2u.idDel) { formstatus.Value = "1"; lblerrr.Text = "Yetkiniz yok !"; return; }
                 Object o = e.CommandArgument;
                 if (o != null)
                 {

@@ -123,8 +123,8 @@
             <li><a href="WebAppSettings.aspx" target="frm1" data-p="WebAppSettings.aspx">Uygulama Ayarları</a></li>
             <li><a href="servisler.aspx" target="frm1" data-p="servisler.aspx">Servisler</a></li>
             <li><a href="servis_hareketleri_backup.aspx" target="frm1" data-p="servis_hareketleri_backup.aspx">Yedekleme Servisi</a></li>
-            <li><a href="servis_hareketleri_email.aspx" target="frm1" data-p="servis_hareketleri_gelen_eml.aspx">E-posta Servisi (Gönderilen)</a></li>
-            <li><a href="servis_hareketleri_email2.aspx" target="frm1" data-p="servis_hareketleri_giden_eml.aspx">E-posta Servisi (Alınan)</a></li>
+            <li><a href="servis_hareketleri_email.aspx" target="frm1" data-p="servis_hareketleri_giden_eml.aspx">E-posta Servisi (Gönderilen)</a></li>
+            <li><a href="servis_hareketleri_email2.aspx" target="frm1" data-p="servis_hareketleri_gelen_eml.aspx">E-posta Servisi (Alınan)</a></li>
             <li><a href="gxevrak_index.aspx" target="frm1" data-p="servis_hareketleri_index.aspx">İndeks Servisi</a></li>
             <li><a href="servis_hareketleri_sms.aspx" target="frm1" data-p="servis_hareketleri_sms.aspx">SMS Servisi</a></li>
             <li><a href="servis_hareketleri_tasfiye.aspx" target="frm1" data-p="servis_hareketleri_tasfiye.aspx">Tasfiye Servisi</a></li>

@@ -65,7 +65,7 @@ public partial class servis_hareketleri_email : System.Web.UI.Page
 			Response.Redirect("ivldusr.aspx");
 
 		// bulunan sayfaya gönderilecek yetki listesi...
-		pp2u = new PgScrt().getPagePermissions("servis_hareketleri_gelen_eml.aspx", uinf.UserID, uinf.usrGropPermsId);
+		pp2u = new PgScrt().getPagePermissions("servis_hareketleri_giden_eml.aspx", uinf.UserID, uinf.usrGropPermsId);
 
 		if (!pp2u.idEnter)
 			Response.Redirect("timeout.aspx?@=4");

@@ -84,7 +84,7 @@ public partial class servis_hareketleri_email2 : System.Web.UI.Page
 
         // Permission is checked under a page name different from this file's own name, so access
         // follows that page's rights.
-        pp2u = new PgScrt().getPagePermissions("servis_hareketleri_giden_eml.aspx", uinf.UserID, uinf.usrGropPermsId);
+        pp2u = new PgScrt().getPagePermissions("servis_hareketleri_gelen_eml.aspx", uinf.UserID, uinf.usrGropPermsId);
         if (!(pp2u.idEnter))
         {
             Response.Redirect("timeout.aspx?@=4");

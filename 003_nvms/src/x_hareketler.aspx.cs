@@ -288,6 +288,7 @@ public partial class x_hareketler : System.Web.UI.Page
                 dt.Dispose();
                 grdDetay.DataSource = null;
                 grdDetay.DataBind();
+                if (extype.NoError && extype.ReturnVal == 0) max = 0;
                 return;
             }
             max = extype.ReturnVal;
@@ -462,7 +463,7 @@ public partial class x_hareketler : System.Web.UI.Page
                                             }
                                         }
                                     }
-                                    retValue += String.Format("<tr><td>{0}</td><td>:</td><td>{1}</td></tr>\r\n", lName, cValue);
+                                    retValue += String.Format("<tr><td>{0}</td><td>:</td><td>{1}</td></tr>\r\n", HttpUtility.HtmlEncode(lName), HttpUtility.HtmlEncode(cValue));
 
                                 }
                             }

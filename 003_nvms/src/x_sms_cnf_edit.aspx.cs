@@ -33,14 +33,14 @@ public partial class Sms_Cnf_edit : System.Web.UI.Page
     {
         get
         {
-            if (ViewState["pwdsms"] == null)
+            if (Session["pwdsms" + mrid.ToString()] == null)
                 return "";
             else
-                return ViewState["pwdsms"].ToString();
+                return Session["pwdsms" + mrid.ToString()].ToString();
         }
         set
         {
-            ViewState["pwdsms"] = value;
+            Session["pwdsms" + mrid.ToString()] = value;
         }
     }
     private bool cnf2sb

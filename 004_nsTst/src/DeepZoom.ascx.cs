@@ -38,6 +38,7 @@ public class DeepZoom : System.Web.UI.UserControl
 
             int dimX = bmp.Width;
             int dimY = bmp.Height;
+            bmp.Dispose();
 
             // Görüntü en-boy oranını bozmadan CSS'e yüklemek için
             // iki sınıf türü (seadragon-width, seadragon-height) etkinleştirilir

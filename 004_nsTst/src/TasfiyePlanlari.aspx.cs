@@ -156,7 +156,7 @@ public partial class TasfiyePlanlari : System.Web.UI.Page
             if (!pp2u.idDel)
                 (e.Row.Cells[5].FindControl("lnkDel") as ImageButton).Visible = false;
             if (!pp2u.idReport)
-                (e.Row.Cells[4].FindControl("btnReport") as ImageButton).Visible = false;
+                (e.Row.Cells[4].FindControl("btnReport") as HtmlImage).Visible = false;
         }
     }
     protected void btnPrivate_Click(object sender, EventArgs e)

@@ -132,7 +132,7 @@ public partial class dolapklasor_tasi : System.Web.UI.Page
                 if (_mdr[6].ToString() == "1"){
                     tprefix = "(*) ";
                 }
-                else if (_mdr[6].ToString() == "1")
+                else if (_mdr[6].ToString() == "3")
                 {
                     tprefix = "(!) ";
                 }
@@ -446,7 +446,7 @@ public partial class dolapklasor_tasi : System.Web.UI.Page
         }
         else
         {
-            sids.Value = sids.Value.Replace(e.Node.Value + ";", "");
+            sids.Value = (";" + sids.Value).Replace(";" + e.Node.Value + ";", ";").Substring(1);
         }
 
         sidsx.Value = fscls.ixfx.Str2SHA(sids.Value + uinf.sesID);

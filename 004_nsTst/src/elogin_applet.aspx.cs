@@ -50,7 +50,7 @@ public partial class elogin_applet : System.Web.UI.Page
             }
 
             string thost = Request.ServerVariables["HTTP_HOST"];
-            string tprot = Request.ServerVariables["SERVER_PROTOCOL"].ToLower();
+            string tprot = Request.Url.Scheme.ToLower();
             string tdirf = Request.ServerVariables["URL"];
 
             // Keeps only the first path segment as the application folder, e.g.

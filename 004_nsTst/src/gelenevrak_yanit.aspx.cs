@@ -83,11 +83,11 @@ public partial class gelenevrak_yanit : System.Web.UI.Page
                 Response.Redirect("timeout.aspx?@=8");
             else
             {
-                Label4.Text = ogelenevrak[0].ToString();
+                Label4.Text = HttpUtility.HtmlEncode(ogelenevrak[0].ToString());
                 Label3.Text = Convert.ToDateTime(ogelenevrak[1]).ToString("dd.MM.yyyy");
-                Label1.Text = ogelenevrak[4].ToString() + "  [ <i>" + ogelenevrak[2].ToString() + "</i> ]";
+                Label1.Text = HttpUtility.HtmlEncode(ogelenevrak[4].ToString()) + "  [ <i>" + HttpUtility.HtmlEncode(ogelenevrak[2].ToString()) + "</i> ]";
                 // "++" in the sender text is shown as a space.
-                Label2.Text = ogelenevrak[3].ToString().Replace("++", " ");
+                Label2.Text = HttpUtility.HtmlEncode(ogelenevrak[3].ToString().Replace("++", " "));
             }
 
             using (gdba maest = new gdba())
@@ -105,11 +105,11 @@ public partial class gelenevrak_yanit : System.Web.UI.Page
                     {
                         // The upper branch is stored as a negative id, so the next page can tell
                         // it from the document id (positive) and "Diğer" (0).
-                        rbList1.Items.Add(new ListItem(alst[1].ToString(), Convert.ToString(atx * -1)));
+                        rbList1.Items.Add(new ListItem(HttpUtility.HtmlEncode(alst[1].ToString()), Convert.ToString(atx * -1)));
                     }
                 }
 
-                rbList1.Items.Add(new ListItem("Gönderen Kişi veya Kurum - (" + ogelenevrak[3].ToString().Replace("++", " ") + ")", mrid.ToString()));
+                rbList1.Items.Add(new ListItem("Gönderen Kişi veya Kurum - (" + HttpUtility.HtmlEncode(ogelenevrak[3].ToString().Replace("++", " ")) + ")", mrid.ToString()));
 
                 rbList1.Items.Add(new ListItem("Diğer", "0"));
             }

@@ -238,10 +238,10 @@ public partial class gelenevrak_yeni : System.Web.UI.Page
                                     foreach (DataRow dr in ekler.Rows)
                                     {
                                         // Matches an attachment when its id followed by ';'
-                                        // appears in the list. An id of 2 therefore also matches
-                                        // inside "12;", because this is a substring test and not a
-                                        // split.
-                                        if (reTidArr[3].IndexOf(dr[0].ToString() + ";") > -1)
+                                        // appears in the list. The list is prefixed with ';' and
+                                        // the id is searched between separators, so an id of 2
+                                        // does not match inside "12;".
+                                        if ((";" + reTidArr[3]).IndexOf(";" + dr[0].ToString() + ";") > -1)
                                         {
                                             cnn.ClearParams();
                                             cnn.NewParam("@gxId", RelatedGxId);

@@ -280,13 +280,14 @@ public partial class gelenevrak_yeni_gelen2 : System.Web.UI.Page
         btnprior.Enabled = true;
         btnnext.Enabled = true;
         btnlast.Enabled = true;
+        btngo.Enabled = true;
 
         if (start == 0)
         {
             btnfirst.Enabled = false;
             btnprior.Enabled = false;
         }
-        else if (start + 20 >= max)
+        if (start + 20 >= max)
         {
             btnnext.Enabled = false;
             btnlast.Enabled = false;

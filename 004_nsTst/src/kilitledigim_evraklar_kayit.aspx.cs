@@ -60,7 +60,7 @@ public partial class kilitledigim_evraklar_kayit : System.Web.UI.Page
             // The hash is rebuilt from the id, the current session id and the "HF0_1X" tag exactly
             // as prepareHtmlGrid writes it, so an id from another session or another hidden field
             // does not match.
-            if (tckvs!=null && tckvs.Length == 2 && tckvs[1] == fscls.ixfx.Str2SHA(tckvs[0] + uinf.sesID + ";" + "HF0_1X"))
+            if (tckvs!=null && tckvs.Length == 2 && tckvs[1] == fscls.ixfx.Str2SHA(tckvs[0] + uinf.sesID + ";" + "HF0_1X") && hasDelPerm())
             {
                    using(nsAlnovia.gdba g=new nsAlnovia.gdba())
                    {
@@ -81,7 +81,7 @@ public partial class kilitledigim_evraklar_kayit : System.Web.UI.Page
             hf02x.Value = "";
             // Same check with the "HF0_2X" tag, which prepareHtmlGrid uses only for group header
             // rows, so a user-share token cannot delete a group.
-            if (tckvs != null && tckvs.Length == 2 && tckvs[1] == fscls.ixfx.Str2SHA(tckvs[0] + uinf.sesID + ";" + "HF0_2X"))
+            if (tckvs != null && tckvs.Length == 2 && tckvs[1] == fscls.ixfx.Str2SHA(tckvs[0] + uinf.sesID + ";" + "HF0_2X") && hasDelPerm())
             {
                 using (nsAlnovia.gdba g = new nsAlnovia.gdba())
                 {
@@ -403,7 +403,7 @@ public partial class kilitledigim_evraklar_kayit : System.Web.UI.Page
         // loop stops before the last element for that reason, and an entry starting with '#' is a
         // group id.
         string[] arrs = idtxtusers.Value.Split(';');
-        if (arrs == null || arrs.Length < 1)
+        if (arrs == null || arrs.Length < 2)
         {
             formstatus.Value = "1";
             lblerrr.Text = "Geçerli bir kullanıcı seçiniz.";
@@ -486,6 +486,13 @@ public partial class kilitledigim_evraklar_kayit : System.Web.UI.Page
                 {
                     i++;
 
+                    // A row outside the current group closes the group's inner table first.
+                    if (grp != -1 && grp != Convert.ToInt32(dr[6]))
+                    {
+                        st3 += "</table></div>";
+                        grp = -1;
+                    }
+
                     // A direct share with no group; it is written as a plain row.
                     if (Convert.ToInt32(dr[6]) == -1)
                     {
@@ -564,6 +571,14 @@ public partial class kilitledigim_evraklar_kayit : System.Web.UI.Page
                 this.Literal1.Text = "<div><b>" + "Kayıt bulunamadı." + "</b></div>";
             }
         }//---    
+    }
+
+    private bool hasDelPerm()
+    {
+        string pg = (eturu == 0 || eturu == 1) ? "kilitledigimevraklar_gelen.aspx" : (eturu == 2 || eturu == 3) ? "kilitledigimevraklar_giden.aspx" : null;
+        if (pg == null) return false;
+        var p = (new nsUser.PgScrt()).getPagePermissions(pg, uinf.UserID, uinf.usrGropPermsId);
+        return p != null && p.idEnter && p.idDel;
     }
 
     protected void btnRefresh_Click(object sender, EventArgs e)

@@ -283,6 +283,8 @@ public partial class multifileUpload : System.Web.UI.Page
                                 // save never leaves an orphan PDF copy.
                                 if (wConv)
                                 {
+                                    try
+                                    {
                                     int port = 1211;
                                     port = Convert.ToInt32(nsStcCls.StcCls.getWebConfigValue("Port3"));
                                     using (System.Net.Sockets.TcpClient clientSocket = new System.Net.Sockets.TcpClient("localhost", port))
@@ -337,6 +339,11 @@ public partial class multifileUpload : System.Web.UI.Page
                                             db.NewParam("@userIP", Request.UserHostAddress);
                                             db.ExcQuery("igxDosyaEkleri", nsAlnovia.SQLReturnType._NonQuery, 1);
                                         }
+                                    }
+                                    }
+                                    catch (Exception ex)
+                                    {
+                                        nsAlnovia.DbaException.WriteExc("xls2pdf", -1, "Çoklu dosya aktarımı, pdf dönüşümü başarısız: " + fileName, ex.Message, nsAlnovia.ExRecordType._Exlix);
                                     }
                                 }
                             }

@@ -66,7 +66,7 @@ public partial class servis_hareketleri_backup : System.Web.UI.Page
     {
         if (e.Row.RowType == DataControlRowType.DataRow)
         {
-            string logs = DataBinder.Eval(e.Row.DataItem, "logText").ToString().Replace("\"", "\\\"").Replace("'","\\'");
+            string logs = HttpUtility.JavaScriptStringEncode(DataBinder.Eval(e.Row.DataItem, "logText").ToString());
             if (logs != "")
             {
                 ImageButton btn = e.Row.Cells[6].FindControl("btnlog1") as ImageButton;

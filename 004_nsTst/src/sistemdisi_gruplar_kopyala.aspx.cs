@@ -38,8 +38,8 @@ public partial class sistemdisi_gruplar_kopyala : System.Web.UI.Page
         if (!IsPostBack)
         {
 
-            // Only users with insert rights see the copy button; the click handler itself does not
-            // re-check this.
+            // Only users with insert rights see the copy button; the click handler also
+            // re-checks this.
             btnTransfer.Visible = pp2u.idIns;
 
             using (gdba maest = new gdba())
@@ -79,6 +79,13 @@ public partial class sistemdisi_gruplar_kopyala : System.Web.UI.Page
     }
     protected void btnTransfer_Click(object sender, EventArgs e)
     {
+        if (!pp2u.idIns)
+        {
+            formstatus.Value = "1";
+            lblerrr.Text = "Bu işlem için yetkiniz bulunmamaktadır!";
+            return;
+        }
+
         // "-1" is the value of a prompt item; a copy needs a real source branch, target branch and
         // group.
         if (DropDownList1.Items.Count == 0 || DropDownList1.SelectedValue == "-1" || DropDownList1x.Items.Count == 0 || DropDownList1x.SelectedValue == "-1" || DropDownList2.Items.Count == 0 || DropDownList2.SelectedValue == "-1")

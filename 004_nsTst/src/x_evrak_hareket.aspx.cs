@@ -227,10 +227,11 @@ public partial class x_evrak_hareket : System.Web.UI.Page
                 exChk = yedbs.ExcQuery("getUserID", nsAlnovia.SQLReturnType.IntegerVal, 1);
 
                 // An unknown login name stops here with a message and the grid keeps its old rows;
-                // SCondom was already cleared above.
+                // SCondom keeps only the record and table filter.
                 if (!exChk.NoError || (Convert.ToInt32(exChk.ReturnVal) == -1))
                 {
                     lblerrr.Text = "Kullanıcı bulunamadı!";
+                    SCondom = cond.Substring(0, cond.Length - 5);
                     return;
                 }
 

@@ -296,7 +296,7 @@ public class dolapklasor : System.Web.UI.Page, System.Web.SessionState.IRequires
                 // Column 6 holds a flag that gives a marker prefix to the node text.
                 if (row[6].ToString() == "1") {
                     prefix = "(*) ";
-                } else if (row[6].ToString() == "1") {
+                } else if (row[6].ToString() == "3") {
                     prefix = "(!) ";
                 } else {
                     prefix = "";
@@ -328,7 +328,7 @@ public class dolapklasor : System.Web.UI.Page, System.Web.SessionState.IRequires
             foreach (DataRow row in rows) {
                 if (row[6].ToString() == "1") {
                     prefix = "(*) ";
-                } else if (row[6].ToString() == "1") {
+                } else if (row[6].ToString() == "3") {
                     prefix = "(!) ";
                 } else {
                     prefix = "";

@@ -367,8 +367,7 @@ public partial class evrakara_gelen_dosya : System.Web.UI.Page
 
         #region tarih kontrol ve düzenleme
         // checkDate normalises both dates before they are compared. If the start is later than the
-        // end, only the text boxes are swapped; the span below is still taken from the unswapped
-        // values.
+        // end, the text boxes are swapped, and the span below is taken from the swapped values.
         if (nsStcCls.StcCls.getWebConfigValue("geEvrakArama_TarihKisitla") == "1")
         {
             string stdBaslangic = "", stdBitis = "";
@@ -380,7 +379,7 @@ public partial class evrakara_gelen_dosya : System.Web.UI.Page
                 txtbaslangic.Text = stdBitis;
                 txtbitis.Text = stdBaslangic;
             }
-            TimeSpan timeDiff = (Convert.ToDateTime(stdBitis) - Convert.ToDateTime(stdBaslangic));
+            TimeSpan timeDiff = (Convert.ToDateTime(txtbitis.Text) - Convert.ToDateTime(txtbaslangic.Text));
             // For example, 01.01.2023 to 02.01.2024 is 366 days and passes, while one more day is
             // rejected.
             if (timeDiff.Days > 366)
@@ -389,6 +388,10 @@ public partial class evrakara_gelen_dosya : System.Web.UI.Page
                 return;
             }
         }
+        DateTime dtKontrol;
+        if ((txtbaslangic.Text != "" && !DateTime.TryParse(txtbaslangic.Text, out dtKontrol)) ||
+            (txtbitis.Text != "" && !DateTime.TryParse(txtbitis.Text, out dtKontrol)))
+        { lblerr.Text = "Geçerli bir tarih giriniz"; return; }
         #endregion
 
         #region Evrak Kayıt No

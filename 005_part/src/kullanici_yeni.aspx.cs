@@ -403,12 +403,12 @@ public partial class kullanici_yeni : System.Web.UI.Page
             if (sms == null || sms.Length != 7)
             {
                 formstatus.Value = "1";
-                lblerrr.Text = "SMS ayarları okunamadı !";
+                lblerrr.Text = "SMS ayarları okunamadı ! Kullanıcının geçici parolası: " + newp;
             }
             else if (!Convert.ToBoolean(sms[5]))
             {
                 formstatus.Value = "1";
-                lblerrr.Text = "SMS gönderi sistemi kapalı !";
+                lblerrr.Text = "SMS gönderi sistemi kapalı ! Kullanıcının geçici parolası: " + newp;
 
             }
             else

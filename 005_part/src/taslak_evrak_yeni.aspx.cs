@@ -265,8 +265,8 @@ public partial class taslak_evrak_yeni : System.Web.UI.Page
         using (gdba g = new gdba())
         {
             // New-draft path: reserve an id, write the body file under a name derived from that
-            // id, then insert the row. If the insert fails, the file stays on disk and mrid keeps
-            // the reserved id, so the next Save takes the update path.
+            // id, then insert the row. If the insert fails, the file stays on disk and mrid is
+            // reset to 0, so the next Save takes the insert path again.
             if (mrid == 0)
             {
                 ExType ex;
@@ -284,7 +284,7 @@ public partial class taslak_evrak_yeni : System.Web.UI.Page
                 if (FileData.Length > 0)
                 {
                     ixfx.ixe(ref FileData);
-                    if (!SaveFile(ref FileData, upFolder, true)) { formstatus.Value = "1"; lblerrr.Text = "Yazı gövdesi kayıt edilemedi!"; FileData = null;  return; }
+                    if (!SaveFile(ref FileData, upFolder, true)) { mrid = 0; formstatus.Value = "1"; lblerrr.Text = "Yazı gövdesi kayıt edilemedi!"; FileData = null;  return; }
                 }
                 g.ClearParams();
                 g.NewParam("@ekID", mrid);
@@ -298,7 +298,7 @@ public partial class taslak_evrak_yeni : System.Web.UI.Page
                 g.NewParam("@userIP", Request.UserHostAddress);
                 g.NewParam("@gEvrakKonusu_Ex", txtkonusu_ex.Text);
                 FileData = null;
-                if (!g.ExcQuery("iTaslakEvrak", SQLReturnType.Null, 1).NoError) { formstatus.Value = "1"; lblerrr.Text = "Yazı gövdesi için dosya tablo kaydı başarısız!"; return; }
+                if (!g.ExcQuery("iTaslakEvrak", SQLReturnType.Null, 1).NoError) { mrid = 0; formstatus.Value = "1"; lblerrr.Text = "Yazı gövdesi için dosya tablo kaydı başarısız!"; return; }
                 g.Dispose();
                 btnDonustur.Visible = true;
                 btnShare.Visible = true;
@@ -363,9 +363,8 @@ public partial class taslak_evrak_yeni : System.Web.UI.Page
                 g.NewParam("@userIP", Request.UserHostAddress);
                 ex = g.ExcQuery("uTaslakEvrak2", SQLReturnType.Null, 1);
             }
-            // This line assigns ex.ReturnVal == -1 to NoError and tests that result, so failure is
-            // judged only by ReturnVal being -1.
-            if (ex.NoError = ex.ReturnVal == -1) { formstatus.Value = "1"; lblerrr.Text = "İşlem başarısız !"; return; }
+            // Failure is judged by the error flag or by ReturnVal being -1.
+            if (!ex.NoError || ex.ReturnVal == -1) { formstatus.Value = "1"; lblerrr.Text = "İşlem başarısız !"; return; }
             formstatus.Value = "2";
             lblerrr.Text = "Taslak evrak iptal edildi !";
             btnShare.Visible = false;

@@ -161,6 +161,7 @@ public class DosyaUzantilariYeni : global::System.Web.UI.Page, System.Web.Sessio
     }
     
     protected void btnyeni_Click(object sender, EventArgs e) {
+        TextBox1.Enabled = true;
         TextBox1.Text = "";
         TextBox2.Text = "";
         TextBox1.Focus();

@@ -131,6 +131,7 @@ public partial class Evrak2Depo : System.Web.UI.Page
                     Title = "Arşiv Giden Evrak Saklama Ortam Bilgileri";
                 }
             }
+            else Response.Redirect("timeout.aspx?@=5");
             btnRefresh_Click(null, null);
             PrepareNodes();
 	  }
@@ -201,6 +202,8 @@ public partial class Evrak2Depo : System.Web.UI.Page
 
     protected void btnSave_Click(object sender, EventArgs e)
     {
+        if (!pp2uge.idEdt)
+            return;
         int dlsId = -1;
         Label6.Text = Label6.Text.Trim();
         ExType rexx = new ExType();

@@ -78,7 +78,7 @@ public partial class email_giden : System.Web.UI.Page
         if (uinf == null)
             Response.Redirect("ivldusr.aspx");
 
-        pp2u = new PgScrt().getPagePermissions("email_gelen.aspx", uinf.UserID, uinf.usrGropPermsId);
+        pp2u = new PgScrt().getPagePermissions("email_giden.aspx", uinf.UserID, uinf.usrGropPermsId);
         if (!pp2u.idEnter)
             Response.Redirect("timeout.aspx?@=4");
 

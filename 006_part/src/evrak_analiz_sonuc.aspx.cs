@@ -437,7 +437,7 @@ public partial class evrak_analiz_sonuc : System.Web.UI.Page
                                 {
                                     prmSQLCounter = prmSQLCounter + 2;
                                 }
-                                else if (itemCnd.nesneID1Val != "")
+                                else if ((itemCnd.nesneID1Val != "") || (itemCnd.nesneID2Val != ""))
                                 {
                                     prmSQLCounter = prmSQLCounter + 1;
                                 }
@@ -576,7 +576,7 @@ public partial class evrak_analiz_sonuc : System.Web.UI.Page
                                     int counter = 0;
                                     for (int i = 0; i < analizCol1.Columns.Count; i++)
                                     {
-                                        ltrx.Text += String.Format("<td>{0}</td>", arow[analizCol[counter].clName].ToString());
+                                        ltrx.Text += String.Format("<td>{0}</td>", Server.HtmlEncode(arow[analizCol[counter].clName].ToString()));
                                         counter++;
                                     }
 

@@ -147,6 +147,8 @@ public partial class evrak_gelen2gelen : System.Web.UI.Page
                 }
                 #endregion
 
+                if (error) { Response.Redirect("timeout.aspx?@=37"); return; }
+
                 #region DosyaEkleri
                 DataTable dtDosyaEkleri = new DataTable();
                 int gxID = Convert.ToInt32(o[3]);

@@ -108,7 +108,7 @@ public class evrak_iliskili_evraklar : System.Web.UI.Page, System.Web.SessionSta
                 }
             }
 
-            // A kind other than 0 to 3 skips the hash check and still fills the grid.
+            // A kind other than 0 to 3 is rejected before the grid is filled.
             if (gxType == 0 || gxType == 1)
             {
                 // The check value is a hash of the record id, the session id and a per-kind
@@ -153,6 +153,7 @@ public class evrak_iliskili_evraklar : System.Web.UI.Page, System.Web.SessionSta
                         + gxeID.ToString() + "&@@=" + fscls.ixfx.Str2SHA(gxeID.ToString() + uinf.sesID + "Gi_9@0x1_a") + "')";
                 }
             }
+            else Response.Redirect("timeout.aspx?@=5");
 
             // The grid is filled only on first load; postbacks rely on ViewState or an explicit
             // refill after a change.

@@ -354,6 +354,7 @@ public partial class evrakara_giden : System.Web.UI.Page {
         btnprior.Enabled = true;
         btnnext.Enabled = true;
         btnlast.Enabled = true;
+        btngo.Enabled = true;
         if (start == 0)
         {
             btnfirst.Enabled = false;
@@ -445,7 +446,7 @@ public partial class evrakara_giden : System.Web.UI.Page {
                 txtEvrakKayitTrhBts.Text = nd1;
             }
 
-            if ((Convert.ToDateTime(nd2) - Convert.ToDateTime(nd1)).Days > 366)
+            if ((Convert.ToDateTime(txtEvrakKayitTrhBts.Text) - Convert.ToDateTime(txtEvrakKayitTrhBsl.Text)).Days > 366)
             {
                 formstatus.Value = "1";
                 lblerrr.Text = "Tarihsel aralığınız bir yılı geçemez !";
@@ -595,8 +596,8 @@ public partial class evrakara_giden : System.Web.UI.Page {
             }
             else if (txtEvrakKayitTrhBsl.Text != "")
             {
-                SCondom += nsStcCls.StcCls.prepareDynamicQuery(theTbl + "GidenEvrak.EvrakKayitTarihi", txtEvrakKayitTrhBsl.Text,
-                    SQLReturnType.DateTimeLes, false);
+                SCondom += "(" + theTbl + "GidenEvrak.EvrakKayitTarihi >= '" +
+                    Convert.ToDateTime(txtEvrakKayitTrhBsl.Text).ToString("yyyy-MM-dd") + "') AND ";
             }
             else if (txtEvrakKayitTrhBts.Text != "")
             {
@@ -616,7 +617,7 @@ public partial class evrakara_giden : System.Web.UI.Page {
                 {
                     gdx.NewParam("@id", Convert.ToInt32(nsStcCls.StcCls.ReplaceExSQL(idkonusu.Value)), "");
                     ExType retQryx = gdx.ExcQuery("cKlasorlerIsDiger", SQLReturnType.Int, 1);
-                    if (!retQryx.NoError && retQryx.ReturnVal == 1) konuType = true;
+                    if (retQryx.NoError && retQryx.ReturnVal == 1) konuType = true;
                 }
 
                 if (konuType || knBagintiliAra == 0)
@@ -674,7 +675,7 @@ public partial class evrakara_giden : System.Web.UI.Page {
                     if (_tblx == "")
                         SCondom += "( dbo.cgxEvrakSaklamaBolumleri(GidenEvrak.giEvrakID," + svalue + ",3) = 1 ) AND ";
                     else
-                        SCondom += "( dbo.cgxEvrakSaklamaBolumleri(GidenEvrak.giEvrakID," + svalue + ",2) = 1 ) AND ";
+                        SCondom += "( dbo.cgxEvrakSaklamaBolumleri(a_GidenEvrak.giEvrakID," + svalue + ",2) = 1 ) AND ";
                 }
             }
 
@@ -1046,7 +1047,7 @@ public partial class evrakara_giden : System.Web.UI.Page {
                         else
                         {
                             txtkonusu.Value = "";
-                            drpKonuOpt.SelectedValue = "";
+                            drpKonuOpt.ClearSelection();
                             idkonusu.Value = "";
                         }
 

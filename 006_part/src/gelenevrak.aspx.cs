@@ -391,6 +391,7 @@ public partial class gelenevrak : System.Web.UI.Page, System.Web.SessionState.IR
         // override the button states that objstatus enables.
         FillDBGrid(0);
         objstatus();
+        btngo.Enabled = true;
 
         if (max <= 20)
         {

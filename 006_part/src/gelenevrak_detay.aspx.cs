@@ -123,6 +123,7 @@ public partial class gelenevrak_detay : System.Web.UI.Page
                 {
                     hxid = -1;
                 }
+                if (hxid == -1 && !pp2u.idDetail) Response.Redirect("timeout.aspx?@=4");
             }
 
             // "@@" must equal the SHA of the record id, the hx id if present, the session id and a
@@ -419,7 +420,7 @@ public partial class gelenevrak_detay : System.Web.UI.Page
             {
                 lblbarno.Attributes.Add("onclick", string.Format("privateDialogTop('Barkod Yazdır',450,170,'" +
                     "BarkodAyarlari_yazdir3.aspx?bar={0}&evrakno={1}&tarih={2}&saat={3}&dosyano={4}','');",
-                    lblbarno.Text, dtArr[23].ToString(), lblEvrakTarihi.Text, "", ""));
+                    lblbarno.Text, HttpUtility.JavaScriptStringEncode(HttpUtility.UrlEncode(dtArr[23].ToString())), lblEvrakTarihi.Text, "", ""));
             }
             string digerblgStr = "";
             // Clicking the label clears the div's height, which shows text hidden by

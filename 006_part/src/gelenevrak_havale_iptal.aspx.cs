@@ -99,11 +99,11 @@ public partial class gelenevrak_havale_iptal : System.Web.UI.Page
                     if (rval != null && rval.Length == 6)
                     {
                         Label1.Text = HttpUtility.HtmlEncode(rval[0].ToString());
-                        // Labels 2 and 5 are shown without HtmlEncode, unlike the others.
+                        // Label 2 is shown without HtmlEncode, unlike the others.
                         Label2.Text = rval[1].ToString();
                         Label3.Text = HttpUtility.HtmlEncode(rval[2].ToString());
                         Label4.Text = HttpUtility.HtmlEncode(rval[3].ToString().Replace("++", " "));
-                        Label5.Text = rval[4].ToString();
+                        Label5.Text = HttpUtility.HtmlEncode(rval[4].ToString());
                         geEvrakID = Convert.ToInt32(rval[5]);
                     }
                     else

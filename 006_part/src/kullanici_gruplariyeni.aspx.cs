@@ -202,7 +202,7 @@ public partial class kullanici_gruplariyeni : System.Web.UI.Page
         }
 
         // Members are sent only when creating: "-1" when the checkbox is shown and ticked,
-        // otherwise the selected ListBox2 values as a comma-terminated list such as "5,9,".
+        // otherwise all ListBox2 values as a comma-terminated list such as "5,9,".
         // Existing groups change membership through the move buttons instead.
         if (mrid == -1 && CheckBox2.Visible && CheckBox2.Checked)
         {
@@ -210,12 +210,8 @@ public partial class kullanici_gruplariyeni : System.Web.UI.Page
         }
         else if (mrid == -1 && ListBox2.Items.Count > 0)
         {
-            int[] vls = ListBox2.GetSelectedIndices();
-            if (vls != null && vls.Length > 0)
-            {
-                foreach (int v in vls)
-                    selIds += ListBox2.Items[v].Value + ",";
-            }
+            foreach (ListItem li in ListBox2.Items)
+                selIds += li.Value + ",";
         }
 
         gdba gd = new gdba();

@@ -67,7 +67,7 @@ public partial class scanner_applet : System.Web.UI.Page
 
 
 
-                string appletHostx = ((prot.IndexOf("https") >= 0) ? "https://" : "http://") + host + "/" + (( _page == "") ? "" : _page + "/");
+                string appletHostx = ((Request.IsSecureConnection || prot.IndexOf("https") >= 0) ? "https://" : "http://") + host + "/" + (( _page == "") ? "" : _page + "/");
 
 
                 Literal1.Text = nsStcCls.StcCls.prepareJarHtml_Scanner(appletHostx, evrkDsyID, uinf.UserName, Request.UserHostAddress);

@@ -79,7 +79,7 @@ public partial class sdisi_evrak_onizle : System.Web.UI.Page
                         ge_dosya_ekleri.Text = "<b>Dosya Ekleri</b>:&nbsp;";
                         foreach (DataRow a in dt.Rows)
                         {
-                            ge_dosya_ekleri.Text += string.Format(dtemp, ppareFileScript2(2, recid, Convert.ToInt32(a[0]), this.Session.SessionID, protoSHA), a[2].ToString(), a[1].ToString());
+                            ge_dosya_ekleri.Text += string.Format(dtemp, ppareFileScript2(2, recid, Convert.ToInt32(a[0]), this.Session.SessionID, protoSHA), HttpUtility.HtmlEncode(a[2].ToString()), HttpUtility.HtmlEncode(a[1].ToString()));
                         }
                         dt.Dispose();
                     }
@@ -174,7 +174,7 @@ public partial class sdisi_evrak_onizle : System.Web.UI.Page
                             object[] vs = new object[11];
 
                             vs[0] = prepareObjText(objs[3], 1); //"gYer"                  //yer                            
-                            vs[1] = konuNo;                                             //evrak no
+                            vs[1] = HttpUtility.HtmlEncode(konuNo);                     //evrak no
                             vs[2] = StcCls.prepareDate(objs[2], "");                    // "gEvrakTarihi"
                             vs[3] = prepareObjText(objs[6], 4); //gSekli                //sekli
                             vs[4] = prepareObjText(objs[10], 2);  //"evrakturu"          //evrak tipi
@@ -267,7 +267,7 @@ public partial class sdisi_evrak_onizle : System.Web.UI.Page
                             ge_dosya_ekleri.Text = "<b>Dosya Ekleri</b>:&nbsp;";
                             foreach (DataRow a in dt.Rows)
                             {
-                                ge_dosya_ekleri.Text += string.Format(dtemp, ppareFileScript2(3, recid, Convert.ToInt32(a[0]), this.Session.SessionID, krksnumStr), a[2].ToString(), a[1].ToString());
+                                ge_dosya_ekleri.Text += string.Format(dtemp, ppareFileScript2(3, recid, Convert.ToInt32(a[0]), this.Session.SessionID, krksnumStr), HttpUtility.HtmlEncode(a[2].ToString()), HttpUtility.HtmlEncode(a[1].ToString()));
                             }
                         }
                     }
@@ -305,7 +305,7 @@ public partial class sdisi_evrak_onizle : System.Web.UI.Page
             if (string.IsNullOrEmpty(valx.ToString()))
                 val = "---";
             else
-                val = valx.ToString();
+                val = HttpUtility.HtmlEncode(valx.ToString());
         }
         else if (ctp == 2)
         {
@@ -319,7 +319,7 @@ public partial class sdisi_evrak_onizle : System.Web.UI.Page
             if (string.IsNullOrEmpty(valx.ToString()))
                 val = "---";
             else
-                val = valx.ToString().Replace("\r\n", "<br />");
+                val = HttpUtility.HtmlEncode(valx.ToString()).Replace("\r\n", "<br />");
 
         }
         else if (ctp == 4)

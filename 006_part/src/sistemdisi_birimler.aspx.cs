@@ -198,6 +198,7 @@ public partial class sistemdisi_birimler : System.Web.UI.Page
             }
             FillDBGrid(0);
             objstatus();
+            btngo.Enabled = true;
             // 20 ya da daha az kayıt tek sayfaya sığar, bu yüzden tüm gezinme butonları kapatılır.
             if (max <= 20)
             {

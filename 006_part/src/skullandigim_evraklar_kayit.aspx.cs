@@ -103,8 +103,8 @@ public partial class skullandigim_evraklar_kayit : System.Web.UI.Page
                      gd.NewParam("@usrid", uinf.UserID);
                      gd.NewParam("@gxEvrakID", gxid);
                      gd.NewParam("@rc_type", eturu);
-                     // The lookup returns one value shaped "recordId;note;groupId"; exactly three
-                     // parts are required, so a note containing ';' would fail the check.
+                     // The lookup returns one value shaped "recordId;note;groupId"; the first and last
+                     // parts are ids and everything between them is the note, which may contain ';'.
                      ext = gd.ExcQuery("cFavoriEvraklarim", SQLReturnType.Table, 140);
                  }
                  finally
@@ -118,15 +118,15 @@ public partial class skullandigim_evraklar_kayit : System.Web.UI.Page
                  Response.Redirect("timeout.aspx?@=8");
 
              string[] r = ext.ReturnVal2.ToString().Split(';');
-             if (r == null || r.Length != 3)
+             if (r == null || r.Length < 3)
                  Response.Redirect("timeout.aspx?@=8");
 
              try
              {
                  mrid = Convert.ToInt32(r[0]);
-                 txtaciklama.Text = r[1];
+                 txtaciklama.Text = string.Join(";", r, 1, r.Length - 2);
                  // An unknown group id throws on selection and the catch redirects.
-                 drpEvrakGruplari.SelectedValue = r[2];
+                 drpEvrakGruplari.SelectedValue = r[r.Length - 1];
              }
              catch { Response.Redirect("timeout.aspx?@=8"); }
 

@@ -152,6 +152,8 @@ public class Evrak2Klasor : System.Web.UI.Page, System.Web.SessionState.IRequire
                     lblKonu.Text = "Arşiv Evrak Konuları";
                     txtkonusu.Attributes["onclick"] = "sPicker(9,this);";
                 }
+            } else {
+                Response.Redirect("timeout.aspx?@=5");
             }
             // Loads the document header. Anything other than exactly three values sends the user
             // away with code 8.

@@ -86,7 +86,7 @@ public partial class GelenFax : System.Web.UI.Page
                 // Only values 0 to 2 are list types; any other number falls back to 0.
                 if (prm >= 0 && prm <= 2)
                 {
-                    drpBirim.SelectedIndex = 0;
+                    drpBirim.SelectedValue = prm.ToString();
                     faxListeTuru = prm;
                 }
                 else
@@ -157,6 +157,7 @@ public partial class GelenFax : System.Web.UI.Page
         }
         FillDBGrid(0);
         objstatus();
+        btngo.Enabled = true;
         if (max <= 20)
         {
             btnfirst.Enabled = false;

@@ -531,6 +531,7 @@ public class GelenFax2Havale : System.Web.UI.Page
 
         foreach (string _fxx in _fxs)
         {
+            dupok = false;
             dba.ClearParams();
 
             dba.NewParam("@recID", Convert.ToInt32(_fxx));

@@ -23,8 +23,8 @@ public partial class WebAppSettings : System.Web.UI.Page
     if (uinf == null) { Response.Redirect("ivldusr.aspx"); return; }
 
     pp2u = new nsUser.PgScrt().getPagePermissions("WebAppSettings.aspx", uinf.UserID, uinf.usrGropPermsId);
-    // Viewing needs both the enter and the detail permission. Edit permission only controls
-    // whether the save button is visible.
+    // Viewing needs both the enter and the detail permission. Edit permission controls
+    // whether the save button is visible and whether saving is allowed.
     if (pp2u.idEnter == false || pp2u.idDetail == false)
     { Response.Redirect("timeout.aspx?@=4"); return; }
 
@@ -35,7 +35,7 @@ public partial class WebAppSettings : System.Web.UI.Page
     if (!IsPostBack)
     {
       load_settings();
-      // Hiding the button is the only edit check on this page. btnKaydet_Click does not test idEdt
+      // The button is hidden without edit permission, and btnKaydet_Click also tests idEdt
       // itself.
       btnKaydet.Visible = pp2u.idEdt;
       if (this.Session.Mode == System.Web.SessionState.SessionStateMode.SQLServer)
@@ -193,7 +193,7 @@ public partial class WebAppSettings : System.Web.UI.Page
   }
 
   protected void btnKaydet_Click(object sender, EventArgs e)
-  { save_settings();  }
+  { if (pp2u == null || pp2u.idEdt == false) return; save_settings();  }
 
 
 

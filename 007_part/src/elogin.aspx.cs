@@ -143,11 +143,13 @@ public partial class elogin : System.Web.UI.Page
                             System.DateTime _date_from = System.Convert.ToDateTime(correct[1]);
                             System.TimeSpan TimeSpan = _date_to - _date_from;
 
-                            // The token is accepted only if it was issued at most 40 seconds ago:
-                            // Days, Hours and Minutes must all be zero and Seconds at most 40. For
+                            // The token is accepted only if its time lies within 40 seconds of now,
+                            // either way: on the absolute difference, Days, Hours and Minutes must
+                            // all be zero and Seconds at most 40. For
                             // example, 0:00:41 is rejected, and so is 0:01:05 because of its
                             // Minutes part.
-                            if (TimeSpan.Days > 0 || TimeSpan.Hours > 0 || TimeSpan.Minutes > 0 || TimeSpan.Seconds > 40)
+                            System.TimeSpan absSpan = TimeSpan.Duration();
+                            if (absSpan.Days > 0 || absSpan.Hours > 0 || absSpan.Minutes > 0 || absSpan.Seconds > 40)
                             {
                                 kullaniciadi.Text = "#Geçersiz";
                             }
@@ -423,6 +425,7 @@ public partial class elogin : System.Web.UI.Page
             hf1.Value = kullaniciadi.Text;
             hf2.Value = fscls.ixfx.Str2SHA(kullaniciadi.Text + System.DateTime.Now.ToString("dd.MM.yy HH") + "*f_L1?)Ix");
             hfx.Value = "1";
+            db2.Dispose();
             return;
         }
 

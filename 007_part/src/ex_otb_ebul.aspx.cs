@@ -41,6 +41,7 @@ public partial class ebul : System.Web.UI.Page
             try
             {
                 string _s = Session["vld"].ToString();
+                Session.Remove("vld");
                 string _s2 = txtvalidator.Text;
                 txtvalidator.Text = "";
                 if (String.Compare(_s, _s2, true) != 0)

@@ -262,6 +262,8 @@ public class gelenevrak_onizle : System.Web.UI.Page
                      Response.ClearContent();
                      Response.ContentType = "text/HTML";
                      template.Transform(pdfDocPath3, null, Response.OutputStream);
+                     Response.Flush();
+                     Response.End();
                      return;
                   }
                }
@@ -359,6 +361,8 @@ public class gelenevrak_onizle : System.Web.UI.Page
                         Response.ClearContent();
                         Response.ContentType = "text/HTML";
                         template.Transform(pdfDocPath3, null, Response.OutputStream);
+                        Response.Flush();
+                        Response.End();
                         return;
                      }
                   }
@@ -480,7 +484,7 @@ public class gelenevrak_onizle : System.Web.UI.Page
                      // dated 2015 with number "77" gives "I15345 77".
                      imgBar.ImageUrl = "data:image/gif;base64," + nsStcCls.StcCls.getBarcodeForGidenEvrak_2(_gelenEvrak_itr[7].ToString());
                   }
-                  else if (_gelenEvrak_itr[2] != DBNull.Value)
+                  else if (_gelenEvrak_itr[2] != DBNull.Value && _gelenEvrak_itr[3] != DBNull.Value)
                   {
                      imgBar.ImageUrl = "data:image/gif;base64," + nsStcCls.StcCls.getBarcodeForGidenEvrak_2(
                                                 "I" + Convert.ToDateTime(_gelenEvrak_itr[3]).ToString("yy") +

@@ -349,9 +349,9 @@ public class gidenevrak_yeni : global::System.Web.UI.Page, System.Web.SessionSta
                                 else {
                                     if ((Parmtrs[3] != "")) {
                                         foreach (System.Data.DataRow drw in dt.Rows) {
-                                            // Matching is by substring on "id;", so "2;" also
-                                            // matches inside "12;".
-                                            if ((Parmtrs[3].IndexOf((drw[0].ToString() + ";")) > -1)) {
+                                            // The id is searched between separators, so "2;" does
+                                            // not match inside "12;".
+                                            if (((";" + Parmtrs[3]).IndexOf((";" + drw[0].ToString() + ";")) > -1)) {
                                                 baglan.ClearParams();
                                                 baglan.NewParam("@gxId", this.RelatedGxId, "");
                                                 baglan.NewParam("@rc_type", this.RelatedType, "");
@@ -410,8 +410,8 @@ public class gidenevrak_yeni : global::System.Web.UI.Page, System.Web.SessionSta
                                                 fl = null;
                                                 // For an HTML body, the text starts 18 characters
                                                 // after the marker. The scan then walks forward
-                                                // through at most 100 "<td>" openings to find the
-                                                // first "</td>" that closes before the next opening.
+                                                // past at most 100 inner "<td>...</td>" cells to find
+                                                // the first "</td>" that closes before the next opening.
                                                 // If none is found, the editor keeps its previous
                                                 // text.
                                                 iStartPos = s.IndexOf("htmldocumentbody");
@@ -431,13 +431,14 @@ public class gidenevrak_yeni : global::System.Web.UI.Page, System.Web.SessionSta
                                                     while ((iEndPos_try_Count < 100)) {
                                                         iEndPos2 = s.IndexOf("<td>", iStartPos2);
                                                         iEndPos_try = s.IndexOf("</td>", iStartPos2);
-                                                        if ((iEndPos2 > iEndPos_try)) {
+                                                        if (((iEndPos2 == -1) 
+                                                                    || (iEndPos2 > iEndPos_try))) {
                                                             iEndPos = iEndPos_try;
                                                             endFound = true;
                                                             break;
                                                         }
                                                         else {
-                                                            iStartPos2 = iEndPos2;
+                                                            iStartPos2 = (iEndPos_try + 5);
                                                         }
                                                         iEndPos_try_Count = (iEndPos_try_Count + 1);
                                                     }
@@ -797,11 +798,10 @@ public class gidenevrak_yeni : global::System.Web.UI.Page, System.Web.SessionSta
                         + (this.FileGrpID + ("&@@@=" 
                         + (fscls.ixfx.Str2SHA((this.FileGrpID + (this.uinf.sesID + "6;Z?-p0"))) + ("&@@=" 
                         + (this.drpBirim.SelectedValue + "\'); return false;"))))));
-            // The scanner link uses the last ExQu value, not FileGrpID. This is the group id only
-            // if no later query has replaced ExQu.
+            // The scanner link uses FileGrpID, like the other upload links.
             this.btnekle2x.OnClientClick = ("javascript:openScannerDialog(\'scanner_applet.aspx?@=" 
-                        + (ExQu.ReturnVal + ("&@@=" 
-                        + (fscls.ixfx.Str2SHA((ExQu.ReturnVal + (this.uinf.sesID + "+6;Z#p0"))) + "\'); return false;"))));
+                        + (this.FileGrpID + ("&@@=" 
+                        + (fscls.ixfx.Str2SHA((this.FileGrpID + (this.uinf.sesID + "+6;Z#p0"))) + "\'); return false;"))));
             this.btnekle2y.OnClientClick = ("openNewFormDialog(\'gie_formlar_liste.aspx?@=" 
                         + (this.FileGrpID + ("&@@=" 
                         + (fscls.ixfx.Str2SHA((this.FileGrpID + (this.uinf.sesID + "?0*WZ?+X0"))) + "\'); return false;"))));

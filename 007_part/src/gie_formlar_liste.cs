@@ -101,14 +101,14 @@ public class gie_formlar_liste : System.Web.UI.Page, System.Web.SessionState.IRe
             if (ctrl == 1)
             {
                 sb.Append("<tr><td>");
-                sb.Append(string.Format(xtem, curpx, dr[2].ToString(), dr[3].ToString(), dr[4].ToString()));
+                sb.Append(string.Format(xtem, curpx, HttpUtility.HtmlEncode(dr[2].ToString()), HttpUtility.HtmlEncode(dr[3].ToString()), HttpUtility.HtmlEncode(dr[4].ToString())));
                 sb.Append("</td>");
                 ctrl++;
             }
             else
             {
                 sb.Append("<td>");
-                sb.Append(string.Format(xtem, curpx, dr[2].ToString(), dr[3].ToString(), dr[4].ToString()));
+                sb.Append(string.Format(xtem, curpx, HttpUtility.HtmlEncode(dr[2].ToString()), HttpUtility.HtmlEncode(dr[3].ToString()), HttpUtility.HtmlEncode(dr[4].ToString())));
                 sb.Append("</td></tr>");
                 ctrl = 1;
             }

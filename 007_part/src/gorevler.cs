@@ -301,7 +301,7 @@ public class gorevler : System.Web.UI.Page, System.Web.SessionState.IRequiresSes
     private void objstatus()
     {
         this.txtGo.Text = "";
-        btnfirst.Enabled = true; btnprior.Enabled = true; btnnext.Enabled = true; btnlast.Enabled = true;
+        btnfirst.Enabled = true; btnprior.Enabled = true; btnnext.Enabled = true; btnlast.Enabled = true; btngo.Enabled = true;
         if (start == 0)
         {
             btnfirst.Enabled = false;

@@ -319,7 +319,7 @@ public class kullanici2birim : System.Web.UI.Page
 
     protected void tw1_SelectedNodeChanged(object sender, EventArgs e)
     {
-        PrepareQ(true);
+        PrepareQ(drpUsr.SelectedValue == "-3");
     }
 
     /// <summary>
@@ -822,6 +822,16 @@ public class kullanici2birim : System.Web.UI.Page
         try { sbID = Convert.ToInt32(drpSube.SelectedValue); }
         catch { }
         PrepareNodes();
+
+        start = 0;
+        max = -1;
+        btnfirst.Enabled = false;
+        btnprior.Enabled = false;
+        btnnext.Enabled = false;
+        btnlast.Enabled = false;
+        sDep2Users.DataSource = null;
+        sDep2Users.DataBind();
+        status.Text = "";
     }
 
     protected void btnFind2_Click(object sender, ImageClickEventArgs e)

@@ -111,10 +111,10 @@ public partial class mmenu : System.Web.UI.Page
                                 + "&@@=" + fscls.ixfx.Str2SHA(gorevD.Rows[xy][3].ToString().ToString() + uinf.sesID + "*g?=1");
                             if (gorevD.Rows[xy][2] == DBNull.Value)
                                 this.gorevlerim.Text += String.Format("<tr><td><img alt=\"\" src=\"images/{3}.png\" style=\"border-width: 0px\" /></td><td><a href=\"{0}\">{1}</a><br>&nbsp;&nbsp;{2}</td></tr>",
-                                    ss, gorevD.Rows[xy][0].ToString(), gorevD.Rows[xy][1].ToString(), gorevD.Rows[xy][5].ToString());
+                                    ss, HttpUtility.HtmlEncode(gorevD.Rows[xy][0].ToString()), HttpUtility.HtmlEncode(gorevD.Rows[xy][1].ToString()), gorevD.Rows[xy][5].ToString());
                             else
                                 this.gorevlerim.Text += String.Format("<tr><td><img alt=\"\" src=\"images/{4}.png\" style=\"border-width: 0px\" /></td><td><a href=\"{0}\">{1}</a><br>&nbsp;&nbsp;{2}&nbsp;-&nbsp;{3}</td></tr>",
-                                    ss, gorevD.Rows[xy][0].ToString(), Convert.ToDateTime(gorevD.Rows[xy][2]).ToString("dd.MM.yy") + " (Son <b>" + gorevD.Rows[xy][4].ToString() + "</b> Gün)", gorevD.Rows[xy][1].ToString(), gorevD.Rows[xy][5].ToString());
+                                    ss, HttpUtility.HtmlEncode(gorevD.Rows[xy][0].ToString()), Convert.ToDateTime(gorevD.Rows[xy][2]).ToString("dd.MM.yy") + " (Son <b>" + gorevD.Rows[xy][4].ToString() + "</b> Gün)", HttpUtility.HtmlEncode(gorevD.Rows[xy][1].ToString()), gorevD.Rows[xy][5].ToString());
                         }
                         this.gorevlerim.Text = this.gorevlerim.Text + "</table>";
 
@@ -137,7 +137,7 @@ public partial class mmenu : System.Web.UI.Page
                             String ss = "gorevdetay.aspx?@=" + xgorevD.Rows[xy][3].ToString().ToString()
                                 + "&@@=" + fscls.ixfx.Str2SHA(xgorevD.Rows[xy][3].ToString().ToString() + uinf.sesID + "*g?=1");
                             this.gorevlerimx.Text += String.Format("<tr><td><img alt=\"\" src=\"images/{4}.png\" style=\"border-width: 0px\" /></td><td><a href=\"{0}\">{1}</a><br>&nbsp;&nbsp;{2}&nbsp;-&nbsp;{3}</td></tr>",
-                                   ss, xgorevD.Rows[xy][0].ToString(), Convert.ToDateTime(xgorevD.Rows[xy][2]).ToString("dd.MM.yy") + " (<b>" + xgorevD.Rows[xy][4].ToString() + "</b> Gün Geçti)", xgorevD.Rows[xy][1].ToString(), xgorevD.Rows[xy][5].ToString());
+                                   ss, HttpUtility.HtmlEncode(xgorevD.Rows[xy][0].ToString()), Convert.ToDateTime(xgorevD.Rows[xy][2]).ToString("dd.MM.yy") + " (<b>" + xgorevD.Rows[xy][4].ToString() + "</b> Gün Geçti)", HttpUtility.HtmlEncode(xgorevD.Rows[xy][1].ToString()), xgorevD.Rows[xy][5].ToString());
 
                         }
                         this.gorevlerimx.Text = this.gorevlerimx.Text + "</table>";
@@ -209,7 +209,7 @@ public partial class mmenu : System.Web.UI.Page
                             {
                                 dyid = Convert.ToInt32(evrakD.Rows[dy][0]);
                                 dytr = Convert.ToDateTime(evrakD.Rows[dy][1]);
-                                dytx = evrakD.Rows[dy][2].ToString();
+                                dytx = HttpUtility.HtmlEncode(evrakD.Rows[dy][2].ToString());
 
                                 dcn = dcn + "<tr><td><a  class=\"pnLink\" href=\"#\" onclick=\"OpenPageX('duyurudetaygoster.aspx?@=" + dyid.ToString() + "&@@=" + fscls.ixfx.Str2SHA(dyid.ToString() + uinf.sesID + "+n?c*") + "','DuyuruDetay',600,800);\">" + dytr.ToString("dd.MM.yy") + " - " + dytx + "</a></td></tr>";
                             }
@@ -234,7 +234,7 @@ public partial class mmenu : System.Web.UI.Page
                             {
                                 dyid = Convert.ToInt32(duyurularxD.Rows[dy][0]);
                                 dytr = Convert.ToDateTime(duyurularxD.Rows[dy][1]);
-                                dytx = duyurularxD.Rows[dy][2].ToString();
+                                dytx = HttpUtility.HtmlEncode(duyurularxD.Rows[dy][2].ToString());
 
                                 dcn = dcn + "<tr><td><a  class=\"pnLink\" href=\"#\" onclick=\"OpenPageX('duyurudetaygoster.aspx?@=" + dyid.ToString() + "&@@=" + fscls.ixfx.Str2SHA(dyid.ToString() + uinf.sesID + "+n?c*") + "','DuyuruDetay',600,800);\">" + dytr.ToString("dd.MM.yy") + " - " + dytx + "</a></td></tr>";
                             }

@@ -103,7 +103,7 @@ public partial class msg_yeni : System.Web.UI.Page
             this.lblerrr.Text = "Beklenmeyen değer [!=]  ";
             return;
         }
-        if (idArray.Length < 1)
+        if (idArray.Length < 2)
         {
             formstatus.Value = "1";
             this.lblerrr.Text = "Mesaj'ı göndereceğiniz kullanıcı belirtilniz";

@@ -145,7 +145,12 @@ public class signxFiles : System.Web.UI.Page
     }
     protected void btnRefresh_Click(object sender, EventArgs e)
     {
-        // Builds the signing page again with the stored PIN, whatever the timeout above decided.
-        literalSign.Text = StcCls.prepareJarHtml_Document(Request.Url, uinf.UserID, etype, ids, uinf.digiPIN, Request.UserHostAddress);
+        // Builds the signing page again; the stored PIN is passed only inside the reuse window.
+        string pwss = uinf.digiPIN;
+        if ((DateTime.Now - Convert.ToDateTime(Session["LSIG"])).TotalMinutes > Convert.ToInt32(StcCls.getWebConfigValue("digiPwdTimeout")))
+        {
+            pwss = "";
+        }
+        literalSign.Text = StcCls.prepareJarHtml_Document(Request.Url, uinf.UserID, etype, ids, pwss, Request.UserHostAddress);
     }
 }

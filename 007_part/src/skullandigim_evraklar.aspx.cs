@@ -116,11 +116,14 @@ public class skullandigim_evraklar : System.Web.UI.Page
                 gv.FillObj(ref drpEvrakTuru, "sFavoriEvraklarimDrp", "", false, new NewSqlParam("@usrid", SqlDbType.Int, uinf.UserID));
                 gv.FillObj(ref drpGroup, "sTakipEttigimEvrGruplari", "Evrak Gruplarım", false, new NewSqlParam("@usrid", SqlDbType.Int, uinf.UserID));
             }
-            // This runs right after filling the list, so it throws if sFavoriEvraklarimDrp returns
-            // no rows.
-            drpEvrakTuru.SelectedIndex = 0;
+            // This runs right after filling the list. When sFavoriEvraklarimDrp returns no rows,
+            // eturu stays -1.
+            if (drpEvrakTuru.Items.Count > 0)
+            {
+                drpEvrakTuru.SelectedIndex = 0;
 
-            eturu = Convert.ToInt16(drpEvrakTuru.SelectedValue);
+                eturu = Convert.ToInt16(drpEvrakTuru.SelectedValue);
+            }
         }
         // This also runs on postbacks, so a page whose count was cleared by rcc retries loading on
         // the next request.
@@ -355,13 +358,14 @@ public class skullandigim_evraklar : System.Web.UI.Page
     }
 
     /// <summary>
-    /// Enables all four buttons, then disables first and previous on the first page, or next and
+    /// Enables all four buttons and go, then disables first and previous on the first page, or next and
     /// last on the final one. The early return means a single page that starts at 0 keeps next and
     /// last enabled. rcc turns them off afterwards when max is 20 or less.
     /// </summary>
     private void objstatus()
     {
         txtGo.Text = "";
+        btngo.Enabled = true;
         btnfirst.Enabled = true;
         btnprior.Enabled = true;
         btnnext.Enabled = true;

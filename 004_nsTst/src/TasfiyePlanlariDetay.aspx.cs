@@ -195,7 +195,7 @@ public class TasfiyePlanlariDetay : System.Web.UI.Page
                 }
                 else
                 {
-                    if (item[6].ToString() == "1")
+                    if (item[6].ToString() == "3")
                         __p = "(!) ";
                     else
                         __p = "";
@@ -430,8 +430,7 @@ public class TasfiyePlanlariDetay : System.Web.UI.Page
 
     /// <summary>
     /// Keeps the checked ids in sids as a ";"-terminated list and re-hashes it after each change so
-    /// that btnana2 can verify it. Removal matches "id;" as plain text, so removing "5;" also
-    /// strips that text from inside "15;".
+    /// that btnana2 can verify it. Removal matches ";id;", so removing "5;" leaves "15;" whole.
     /// </summary>
     protected void tw1_TreeNodeCheckChanged(object sender, TreeNodeEventArgs e)
     {
@@ -443,7 +442,7 @@ public class TasfiyePlanlariDetay : System.Web.UI.Page
         }
         else
         {
-            sids.Value = sids.Value.Replace(e.Node.Value + ";", "");
+            sids.Value = (";" + sids.Value).Replace(";" + e.Node.Value + ";", ";").Substring(1);
         }
         sidsx.Value = fscls.ixfx.Str2SHA(sids.Value + uinf.sesID);
     }

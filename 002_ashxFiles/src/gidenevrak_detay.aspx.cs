@@ -126,7 +126,7 @@ public partial class gidenevrak_detay : System.Web.UI.Page
                     { str_adc = "<label title=\"SMS:" + nsStcCls.StcCls.mixStr(gy[4].ToString()) + "\">S</label>,"; }
 
                     if (gy[3] != System.DBNull.Value && gy[3].ToString().Length > 0) // E-posta
-                    { str_adc = str_adc + "<label title=\"E-Posta:" + gy[3].ToString() + "\">E</label>"; }
+                    { str_adc = str_adc + "<label title=\"E-Posta:" + HttpUtility.HtmlEncode(gy[3].ToString()) + "\">E</label>"; }
 
                     if (str_adc != "")
                     {
@@ -139,11 +139,11 @@ public partial class gidenevrak_detay : System.Web.UI.Page
 
                     if (gy[2] != System.DBNull.Value)
                     {
-                        lblgiyer.Text = lblgiyer.Text + str_adc + str_adc2 + string.Format(rinf, mrid.ToString(), fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + gy[0].ToString() + "e=O1_"), gy[0].ToString(), gy[1].ToString());
+                        lblgiyer.Text = lblgiyer.Text + str_adc + str_adc2 + string.Format(rinf, mrid.ToString(), fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + gy[0].ToString() + "e=O1_"), gy[0].ToString(), HttpUtility.HtmlEncode(gy[1].ToString()));
                     }
                     else
                     {
-                        lblgiyer.Text = lblgiyer.Text + str_adc + str_adc2 + nsStcCls.StcCls._prepareGyer(gy[1].ToString()) + "&nbsp;<b> ; </b>&nbsp;";
+                        lblgiyer.Text = lblgiyer.Text + str_adc + str_adc2 + nsStcCls.StcCls._prepareGyer(HttpUtility.HtmlEncode(gy[1].ToString())) + "&nbsp;<b> ; </b>&nbsp;";
                     }
                 }
             }
@@ -162,7 +162,7 @@ public partial class gidenevrak_detay : System.Web.UI.Page
                 foreach (DataRow dr in tbl_dlr.Rows)
                 {
                     string tid = nsStcCls.StcCls.ppareFileScript(3, mrid, Convert.ToInt32(dr[0]), uinf.sesID);
-                    ge_dosya_ekleri.Text = ge_dosya_ekleri.Text + string.Format(inf, tid, dr[2].ToString(), dr[1].ToString(), tid.Replace("ashx?", "ashx?ex=1&"));
+                    ge_dosya_ekleri.Text = ge_dosya_ekleri.Text + string.Format(inf, tid, HttpUtility.HtmlEncode(dr[2].ToString()), HttpUtility.HtmlEncode(dr[1].ToString()), tid.Replace("ashx?", "ashx?ex=1&"));
                 }
             }
             else
@@ -172,7 +172,7 @@ public partial class gidenevrak_detay : System.Web.UI.Page
 
             lblImha.Text = objs[16].ToString();
             lblRefno.Text = mrid.ToString();
-            lblkonu.Text = objs[13].ToString();
+            lblkonu.Text = HttpUtility.HtmlEncode(objs[13].ToString());
             if (objs[12] == System.DBNull.Value || objs[12] == null) { lblkayitNo.Text = "---"; } else { lblkayitNo.Text = objs[12].ToString(); }
             lblkayitbrm.Text = objs[1].ToString();
             lblusr.Text = objs[2].ToString();
@@ -182,7 +182,7 @@ public partial class gidenevrak_detay : System.Web.UI.Page
             else { lblkayitdrm.Text = "İptal"; }
             lblgidissekl.Text = nsStcCls.StcCls.Gelissekli(Convert.ToInt16(objs[6]));
             lblevrakturu.Text = nsStcCls.StcCls.Evrakturu(Convert.ToInt16(objs[7]));
-            if (objs[8].ToString() == "") { lblaciklama.Text = "---"; } else { lblaciklama.Text = objs[8].ToString(); }
+            if (objs[8].ToString() == "") { lblaciklama.Text = "---"; } else { lblaciklama.Text = HttpUtility.HtmlEncode(objs[8].ToString()); }
             lblkayitony.Text = nsStcCls.StcCls.Onaydurumu(Convert.ToInt32(objs[9]));
 
             lbldigerblg.Text = "";

@@ -170,18 +170,18 @@ public class Eml_Cnf_edit : global::System.Web.UI.Page, System.Web.SessionState.
     }
     
     /// <summary>
-    /// The stored mail password is kept only in ViewState, which is encrypted on this page. The
-    /// textbox shows a fixed mask instead of the password.
+    /// The stored mail password is kept only in the session, under the record id. The textbox
+    /// shows a fixed mask instead of the password.
     /// </summary>
     private string pwdeml {
         get {
-            if (ViewState["pwdeml"] == null) {
+            if (Session["pwdeml" + mrid.ToString()] == null) {
                 return "";
             }
-            return ViewState["pwdeml"].ToString();
+            return Session["pwdeml" + mrid.ToString()].ToString();
         }
         set {
-            ViewState["pwdeml"] = value;
+            Session["pwdeml" + mrid.ToString()] = value;
         }
     }
     
@@ -214,7 +214,6 @@ public class Eml_Cnf_edit : global::System.Web.UI.Page, System.Web.SessionState.
         if (!pp2u.idEnter || !pp2u.idDetail) {
             Response.Redirect("timeout.aspx?@=4");
         }
-        // Needed because pwdeml holds the real password in ViewState.
         Page.RegisterRequiresViewStateEncryption();
         lblerrr.Text = "";
         if (!IsPostBack) {

@@ -271,13 +271,14 @@ public class arama_hareketleri : System.Web.UI.Page
                     formstatus.Value = "1";
                     lblerrr.Text = "Sorgu çalıştırılamadı !";
                 }
-                // Both a failed query and a count below 1 clear the grid and leave max unchanged
-                // at -1. The caller then sees max <= 20, so paging stays disabled.
+                // Both a failed query and a count below 1 clear the grid; a count of 0 sets max to 0
+                // and a failure leaves it at -1. The caller then sees max <= 20, so paging stays disabled.
                 if (!exe.NoError || exe.ReturnVal < 1)
                 {
                     DB.Dispose();
                     grdDetay.DataSource = null;
                     grdDetay.DataBind();
+                    if (exe.NoError && exe.ReturnVal == 0) max = 0;
                     return;
                 }
                 max = exe.ReturnVal;

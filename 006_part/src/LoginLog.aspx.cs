@@ -257,13 +257,14 @@ public partial class LoginLog : System.Web.UI.Page
           lblerrr.Text = "Sorgu çalıştırılamadı !";
         }
 
-        // A count below 1 empties the grid and leaves max unchanged (-1 on a new search). The
-        // status line is still written below.
+        // A count below 1 empties the grid; a count of 0 sets max to 0, a failure leaves it
+        // unchanged (-1 on a new search). The status line is still written below.
         if (!ex.NoError || ex.ReturnVal < 1)
         {
           dba.Dispose();
           grdDetay.DataSource = null;
           grdDetay.DataBind();
+          if (ex.NoError && ex.ReturnVal == 0) max = 0;
           return;
         }
 

@@ -409,14 +409,13 @@ public partial class evrakara_giden_dosya : System.Web.UI.Page
             StcCls.checkDate(this.txtbaslangic.Text, this.txtbitis.Text, ref bsl, ref bts, true);
             this.txtbaslangic.Text = bsl;
             this.txtbitis.Text = bts;
-            // Reversed dates are swapped on screen only. bsl and bts keep their order, so the span
-            // below is negative and passes the 366-day check.
+            // Reversed dates are swapped in the boxes, and the span below is taken from the boxes.
             if (Convert.ToDateTime(bsl) > Convert.ToDateTime(bts))
             {
                 txtbaslangic.Text = bts;
                 txtbitis.Text = bsl;
             }
-            TimeSpan ts = Convert.ToDateTime(bts) - Convert.ToDateTime(bsl);
+            TimeSpan ts = Convert.ToDateTime(txtbitis.Text) - Convert.ToDateTime(txtbaslangic.Text);
             // Up to 366 days is allowed, so a leap-year span of one year fits.
             if (ts.Days > 366)
             {
@@ -424,6 +423,10 @@ public partial class evrakara_giden_dosya : System.Web.UI.Page
                 return;
             }
         }
+        DateTime dtKontrol;
+        if ((txtbaslangic.Text != "" && !DateTime.TryParse(txtbaslangic.Text, out dtKontrol)) ||
+            (txtbitis.Text != "" && !DateTime.TryParse(txtbitis.Text, out dtKontrol)))
+        { lblerr.Text = "Geçerli bir tarih giriniz"; return; }
         #endregion
         #endregion
 

@@ -157,12 +157,12 @@ public partial class kullanici_parola_sifirla : System.Web.UI.Page
             if (param5 == null || param5.Length != 7)
             {
                 formstatus.Value = "1";
-                lblerrr.Text = "SMS ayarları okunamadı !";
+                lblerrr.Text = "SMS ayarları okunamadı ! Kullanıcının geçici parolası: " + PassChars;
             }
             else if (!Convert.ToBoolean(param5[5]))
             {
                 formstatus.Value = "1";
-                lblerrr.Text = "SMS gönderi sistemi kapalı !";
+                lblerrr.Text = "SMS gönderi sistemi kapalı ! Kullanıcının geçici parolası: " + PassChars;
             }
             else
             {

@@ -285,6 +285,8 @@ namespace ashxFiles
                 }
                 catch { }
 
+                try
+                {
                 using (TcpClient client = new TcpClient("localhost", dPort))
                 using (NetworkStream stream = client.GetStream())
                 using (StreamWriter writer = new StreamWriter(stream))
@@ -298,6 +300,11 @@ namespace ashxFiles
                         result = reader.ReadLine();
                         reader.Close();
                     }
+                }
+                }
+                catch (Exception ex)
+                {
+                    nsAlnovia.DbaException.WriteExc("prepareFile", -1, "Dosya dönüştürülemedi!", ex.Message, ExRecordType.Hata);
                 }
 
                 if (result == "ok")

@@ -366,6 +366,7 @@ public class arama_hareketleri : System.Web.UI.Page
         btnprior.Enabled = true;
         btnnext.Enabled = true;
         btnlast.Enabled = true;
+        btngo.Enabled = true;
         // The else-if means a view starting at 0 keeps next and last enabled. LinkButton1_Click
         // disables them separately when max <= 20.
         if (start == 0)

@@ -295,6 +295,7 @@ public class email_gelen : System.Web.UI.Page
         btnprior.Enabled = true;
         btnnext.Enabled = true;
         btnlast.Enabled = true;
+        btngo.Enabled = true;
         if (start == 0)
         {
             btnfirst.Enabled = false;

@@ -277,6 +277,7 @@ public partial class gelenevrak_havale_gelen : System.Web.UI.Page
         btnprior.Enabled = true;
         btnnext.Enabled = true;
         btnlast.Enabled = true;
+        btngo.Enabled = true;
         if (start == 0)
         {
             btnfirst.Enabled = false;

@@ -284,6 +284,7 @@ public partial class gelenevrak_yeni_gelen3 : System.Web.UI.Page
         btnprior.Enabled = true;
         btnnext.Enabled = true;
         btnlast.Enabled = true;
+        btngo.Enabled = true;
 
         if (start == 0)
         {

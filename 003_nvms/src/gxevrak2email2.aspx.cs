@@ -198,7 +198,7 @@ public partial class gxevrak2email2 : System.Web.UI.Page
     private void objstatus()
     {
         txtGo.Text = "";
-        btnfirst.Enabled = btnprior.Enabled = btnnext.Enabled = btnlast.Enabled = true;
+        btnfirst.Enabled = btnprior.Enabled = btnnext.Enabled = btnlast.Enabled = btngo.Enabled = true;
         // Only one end is disabled at a time. When start is 0 and max <= 10, the next and last
         // buttons stay enabled here, and rcc disables them afterwards.
         if (start == 0)

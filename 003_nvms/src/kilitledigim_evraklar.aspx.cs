@@ -364,6 +364,7 @@ public partial class kilitledigim_evraklar :System.Web.UI.Page
         btnprior.Enabled = true;
         btnnext.Enabled = true;
         btnlast.Enabled = true;
+        btngo.Enabled = true;
 
         if (start == 0)
         {

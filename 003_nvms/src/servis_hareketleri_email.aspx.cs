@@ -220,6 +220,7 @@ public partial class servis_hareketleri_email : System.Web.UI.Page
 		btnprior.Enabled = true;
 		btnnext.Enabled = true;
 		btnlast.Enabled = true;
+		btngo.Enabled = true;
 
 		if (start == 0)
 		{

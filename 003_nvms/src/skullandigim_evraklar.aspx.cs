@@ -277,6 +277,7 @@ public partial class TasfiyeDisiEvraklar : System.Web.UI.Page, System.Web.Sessio
         btnprior.Enabled = true;
         btnnext.Enabled = true;
         btnlast.Enabled = true;
+        btngo.Enabled = true;
 
         // On the first page this returns before the next/last check, so those stay enabled here;
         // rcc disables them when the total fits one page.

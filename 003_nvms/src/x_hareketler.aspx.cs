@@ -363,6 +363,7 @@ public partial class x_hareketler : System.Web.UI.Page
         btnprior.Enabled = true;
         btnnext.Enabled = true;
         btnlast.Enabled = true;
+        btngo.Enabled = true;
         if (start == 0)
         {
             btnfirst.Enabled = false;

@@ -448,6 +448,7 @@ public partial class evrak_iptal : System.Web.UI.Page
         btnprior.Enabled = true;
         btnnext.Enabled = true;
         btnlast.Enabled = true;
+        btngo.Enabled = true;
 
         // When start is 0, the next/last check in the else branch is skipped. So a single page
         // still enables next and last here, and rcc disables them afterwards.

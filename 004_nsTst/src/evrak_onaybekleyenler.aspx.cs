@@ -247,6 +247,7 @@ public partial class evrak_onaybekleyenler : System.Web.UI.Page
         this.btnprior.Enabled = true;
         this.btnnext.Enabled = true;
         this.btnlast.Enabled = true;
+        this.btngo.Enabled = true;
         // On the first page only first and prior are off; next and last stay on here even when
         // everything fits in one page, which is why rcc disables them after this call.
         if (start == 0)

@@ -275,6 +275,7 @@ public partial class evrak_paylasim_liste : System.Web.UI.Page
         btnprior.Enabled = true;
         btnnext.Enabled = true;
         btnlast.Enabled = true;
+        btngo.Enabled = true;
         if (start == 0)
         {
             btnfirst.Enabled = false;

@@ -363,6 +363,7 @@ public partial class gelenevrak_havale_yeni : System.Web.UI.Page
         btnprior.Enabled = true;
         btnnext.Enabled = true;
         btnlast.Enabled = true;
+        btngo.Enabled = true;
 
         // At offset 0 the method returns early, so next and last stay enabled here; rcc turns them
         // off when max is 20 or less.

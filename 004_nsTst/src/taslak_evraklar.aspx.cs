@@ -204,6 +204,7 @@ public partial class taslak_evrak : System.Web.UI.Page
         btnprior.Enabled = true;
         btnnext.Enabled = true;
         btnlast.Enabled = true;
+        btngo.Enabled = true;
         // Only one end is disabled; with start 0 the next and last buttons stay enabled even when
         // max is 20 or less, which rcc handles.
         if (start == 0)

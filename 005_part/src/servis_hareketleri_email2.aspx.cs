@@ -267,6 +267,7 @@ public partial class servis_hareketleri_email2 : System.Web.UI.Page
         btnprior.Enabled = true;
         btnnext.Enabled = true;
         btnlast.Enabled = true;
+        btngo.Enabled = true;
         // On the first page, Next and Last stay enabled; rcc() turns them off separately for small
         // counts.
         if (start == 0)

@@ -183,6 +183,7 @@ public partial class servis_hareketleri_sms : System.Web.UI.Page
         btnprior.Enabled = true;
         btnnext.Enabled = true;
         btnlast.Enabled = true;
+        btngo.Enabled = true;
         // On the first page, Next and Last stay enabled whatever max is; rcc() turns them off
         // separately when max is 20 or less.
         if (start == 0) {

@@ -360,6 +360,7 @@ public partial class LoginLog : System.Web.UI.Page
     btnprior.Enabled = true;
     btnnext.Enabled = true;
     btnlast.Enabled = true;
+    btngo.Enabled = true;
 
     if (start == 0)
     {

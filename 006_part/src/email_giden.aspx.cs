@@ -204,6 +204,7 @@ public partial class email_giden : System.Web.UI.Page
         btnprior.Enabled = true;
         btnnext.Enabled = true;
         btnlast.Enabled = true;
+        btngo.Enabled = true;
 
         if (start == 0)
         {

@@ -205,7 +205,7 @@ public partial class evrak_havale_onayla : System.Web.UI.Page
     private void objstatus()
     {
         txtGo.Text = "";
-        btnfirst.Enabled = true; btnprior.Enabled = true; btnnext.Enabled = true; btnlast.Enabled = true;
+        btnfirst.Enabled = true; btnprior.Enabled = true; btnnext.Enabled = true; btnlast.Enabled = true; btngo.Enabled = true;
 
         if (start == 0)
         {

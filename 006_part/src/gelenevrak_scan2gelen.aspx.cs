@@ -298,6 +298,7 @@ public partial class gelenevrak_scan2gelen : System.Web.UI.Page
         btnprior.Enabled = true;
         btnnext.Enabled = true;
         btnlast.Enabled = true;
+        btngo.Enabled = true;
 
         // With start 0 only first/prior are turned off, so next/last stay on even if everything
         // fits on one page; rcc handles that case.

@@ -219,7 +219,7 @@ public partial class gelenevrak_yeni_gelen : System.Web.UI.Page
     {
         txtGo.Text = "";
         btnfirst.Enabled = true; btnprior.Enabled = true;
-        btnnext.Enabled = true; btnlast.Enabled = true;
+        btnnext.Enabled = true; btnlast.Enabled = true; btngo.Enabled = true;
         if (start == 0)
         {
             btnfirst.Enabled = false; btnprior.Enabled = false;

@@ -187,6 +187,7 @@ public class evrak_onaylanmis_giden : System.Web.UI.Page
         btnprior.Enabled = true;
         btnnext.Enabled = true;
         btnlast.Enabled = true;
+        btngo.Enabled = true;
         // The first and last checks are exclusive, so when start is 0 the next and last buttons
         // stay enabled whatever max is.
         if (start == 0)

@@ -220,6 +220,7 @@ public partial class evrak_onaylayacaklarim : System.Web.UI.Page
         btnprior.Enabled = true;
         btnnext.Enabled = true;
         btnlast.Enabled = true;
+        btngo.Enabled = true;
         // On a single page start is 0, so only first and prior are disabled here; rcc disables
         // next and last itself when max is 20 or less.
         if (start == 0)

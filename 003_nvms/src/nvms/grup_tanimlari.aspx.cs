@@ -330,6 +330,7 @@ namespace nvms
             btnprior.Enabled = true;
             btnnext.Enabled = true;
             btnlast.Enabled = true;
+            btngo.Enabled = true;
 
             if (start == 0)
             {

@@ -77,7 +77,7 @@ public class RecordsTests
         Assert.Contains("dolapklasor.aspx", s.Html);
         s.Get("dolapklasor.aspx");
         string sec = Uniq("S"), sub = Uniq("S"), sec2 = Uniq("S"), sec3 = Uniq("S");
-        Click(s, "btnana", ("txt1", sec), ("txt2", "Bölüm " + sec), ("txt2x", "10"));
+        Click(s, "btnana", ("txt1", sec), ("txt2", "Bölüm " + sec), ("txt2x", "10"), ("sak1", "on"));
         Assert.Contains("[" + sec + "] Bölüm " + sec, Msg(s));
         Click(s, "btnana", ("txt1", sec2), ("txt2", "Bölüm " + sec2), ("txt2x", "10"));
         Click(s, "btnana", ("txt1", sec3), ("txt2", "Bölüm " + sec3), ("txt2x", "10"));
@@ -94,7 +94,7 @@ public class RecordsTests
         Assert.Equal(sec, Site.Attr(s.Tag("txt1"), "value"));
         Click(s, "btnyeni", ("txt2", "Kapanan " + sec), ("drprecStatus", "1"));
         Assert.Contains("Güncelleme işlemi tamamlandı!", Msg(s));
-        Assert.Equal("Kapanan " + sec + ";0", Sql($"SELECT itemval || ';' || recStatus FROM Klasorler WHERE id = {secId};"));
+        Assert.Equal("Kapanan " + sec + ";0;1", Sql($"SELECT itemval || ';' || recStatus || ';' || sk_idari::int FROM Klasorler WHERE id = {secId};"));   // the retention tick stays
         s.Get("dolapklasor.aspx");
         Assert.Matches(@"Kapalı Klasörler \(\d+\)", Msg(s));
         Assert.Contains("Kapanan " + sec, Click(s, "Button1").Html);   // its button gives the closed folders' Excel list
@@ -297,6 +297,10 @@ public class RecordsTests
         Assert.Contains(name, Msg(s));
         Click(s, "btnRaporla", ("DropDownList2", "1"));
         Assert.Contains(code, Msg(s));
+        string u = User("TasfiyePlanlari.aspx");   // without the report right the list still opens
+        Sql($"UPDATE UserPerms SET idReport = false WHERE urid = (SELECT urid FROM Users WHERE username = '{u}');");
+        using (var o = new Site().SignIn(u, "p4ss"))
+            Assert.Contains(name, Msg(o.Get("TasfiyePlanlari.aspx")));
 
         s.Get("TasfiyePlanlariYeni.aspx");
         Click(s, "btnkaydet", ("drpBirim", "1"), ("TextBox1", " "));

@@ -216,6 +216,8 @@ public class SearchActionsTests
         Assert.Contains("ek_" + word + ".pdf", Msg(s));
         Click(s, "btnara", ("txtAranan", word), ("drpBirim", "-1"));
         Assert.Contains("Arama yapılacak birim seçiniz!", Msg(s));
+        Click(s, "btnara", ("txtAranan", word), ("drpBirim", "2"), ("txtbaslangic", "31.02.2024"));
+        Assert.Contains("Geçerli bir tarih giriniz", Msg(s));
         Click(s, "btnara", ("txtAranan", new string('x', 60)), ("drpBirim", "2"));
         Assert.Contains("3-50 karakter", Msg(s));
     }

@@ -316,6 +316,8 @@ public class WorkspaceTests
         var (id, name) = PickerTests.Pick(s.Get("msg_yeni.aspx"), "txtusers", "Sistem", "Sistem Yöneticisi");   // he writes to himself
         Click(s, "btnkaydet", ("idtxtusers", id + ";"), ("txtusers", name + " ; "), ("TextBox2", ""), ("TextBox3", ""));
         Assert.Contains("Tüm alanlara gerekli bilgi girişini yapınız!", Msg(s));
+        Click(s.Get("msg_yeni.aspx"), "btnkaydet", ("idtxtusers", ""), ("txtusers", ""), ("TextBox2", subject), ("TextBox3", "Gövde"));
+        Assert.Contains("Mesaj'ı göndereceğiniz kullanıcı belirtilniz", Msg(s));   // no recipient, nothing sent
         Click(s.Get("msg_yeni.aspx"), "btnkaydet", ("idtxtusers", id + ";"), ("txtusers", name + " ; "), ("TextBox2", subject), ("TextBox3", "Gövde " + subject));
         Assert.Contains("Mesaj gönderildi.", Msg(s));
 

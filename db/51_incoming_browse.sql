@@ -1,5 +1,5 @@
 -- Incoming documents: browse (live/archive), detail, preview, files, edit, forwarding (havale), the forwarding
--- inbox, approval, tracking and cancelling of forwardings, reply (issue 10).
+-- inbox, approval, tracking and cancelling of forwardings, reply.
 -- Forwarding model: geHavale is one forwarding (header): onay_tip_id 1 waits for its approver (OnayUsrID, or the
 -- deputy of the approver), 2 approved, 3 cancelled. geHavaleUsr are its receivers (HavaleUsr: havaleID is a user,
 -- else a unit): otp 0 waits for the header's approval, 2 active (in the receiver's inbox), 3 cancelled with the

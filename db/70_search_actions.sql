@@ -1,5 +1,5 @@
 -- Drafts, quick and detailed search, search in attachments, and the common document actions: share, lock,
--- e-mail, notes, related documents, copy, cancel, movement history, barcode labels (issue 12).
+-- e-mail, notes, related documents, copy, cancel, movement history, barcode labels.
 -- Document types (rc_type, gxType, eturu) as everywhere: 0 GelenEvrak, 1 a_GelenEvrak, 2 a_GidenEvrak, 3 GidenEvrak;
 -- drafts are files of rc_type 4. Movement log tables (HareketTabloId): 1 GidenEvrak, 2 GelenEvrak, 3 TaslakEvrak,
 -- 4 Users, 12 a_GidenEvrak, 13 a_GelenEvrak, 18 the movement log itself.

@@ -1,5 +1,5 @@
 -- Reports, analysis, public document lookup, application settings, background service logs, audit and
--- error logs, system record search (issue 14).
+-- error logs, system record search.
 -- Where a page's WHERE text names a date column with "BETWEEN 'first day' AND 'last day'" and fills both
 -- days with today, the column stands for the day (a subquery of the same name gives the date), so the last
 -- day is part of the range; the time is still shown. Pages: gelenevrak_rapor, LoginLog, x_hareketler,
@@ -14,7 +14,7 @@ CREATE OR REPLACE FUNCTION dbo.rsEturu(e smallint) RETURNS varchar LANGUAGE sql 
 CREATE OR REPLACE FUNCTION dbo.rsSube(s integer) RETURNS varchar LANGUAGE sql STABLE AS $$
   SELECT coalesce((SELECT t.name FROM dbo.dfTree t WHERE t.id = s), '')::varchar; $$;
 
--- ---------- J61 registers and daily summary ----------
+-- ---------- registers and daily summary ----------
 -- Incoming register (gelenevrak_rapor): the 12 columns under the page's titles.
 CREATE OR REPLACE FUNCTION dbo.sGelenEvrakRapor(SCondom varchar)
 RETURNS TABLE(EvrakKayitNo integer, KayitTarihi varchar, EvrakKayitSaati varchar, gEvrakNo varchar, Tarihi varchar, gYer varchar,
@@ -82,7 +82,7 @@ LANGUAGE sql STABLE AS $$
   ORDER BY x.s, x.ad;
 $$;
 
--- ---------- J62 analysis (edys_analiz.xml names these) ----------
+-- ---------- analysis (edys_analiz.xml names these) ----------
 -- Units the user registers for (the unit list of an analysis form).
 CREATE OR REPLACE FUNCTION dbo.anlzBirimler(urid integer)
 RETURNS TABLE(id integer, ad varchar) LANGUAGE sql STABLE AS $$
@@ -120,7 +120,7 @@ BEGIN
     WHERE %s ORDER BY a.kz, a.giEvrakID LIMIT 5000$q$, coalesce(nullif(trim(SQuery), ''), '1 = 1'));
 END $$;
 
--- ---------- J63 public document lookup (ebul, sdisi_evrak_onizle, prepareFile2, sdisi_evrak_indir) ----------
+-- ---------- public document lookup (ebul, sdisi_evrak_onizle, prepareFile2, sdisi_evrak_indir) ----------
 -- Every public search is kept in the search log (form 30, no user) with the caller's address.
 CREATE OR REPLACE FUNCTION dbo.sdisiLog(txt varchar, userIP varchar) RETURNS void LANGUAGE sql AS $$
   INSERT INTO dbo.arama_hareket (formid, usrid, SCondom, userIP) VALUES (30, -1, txt, left(coalesce(userIP, ''), 40)); $$;
@@ -227,7 +227,7 @@ BEGIN
     AND g.ebitti = 1 AND g.eiptal = 0 AND coalesce(g.dosyaAdiMD5, '') <> '';
 END $$;
 
--- ---------- J83 application settings ----------
+-- ---------- application settings ----------
 -- Database files as the settings page shows them: usage, file group, size, max size, growth, database caption.
 CREATE OR REPLACE FUNCTION dbo.getDatabaseInfo()
 RETURNS TABLE(usage varchar, filegroup varchar, size varchar, maxsize varchar, growth varchar, dbname varchar)
@@ -244,7 +244,7 @@ LANGUAGE sql STABLE AS $$
   ORDER BY x.o;
 $$;
 
--- ---------- J84 background service logs ----------
+-- ---------- background service logs ----------
 CREATE OR REPLACE FUNCTION dbo.sEdysBackup()
 RETURNS TABLE(rid integer, "Tarih" timestamp, logText varchar) LANGUAGE sql STABLE AS $$
   SELECT b.rid, b.insDate, b.logText FROM dbo.EdysBackup b ORDER BY b.insDate DESC, b.rid DESC LIMIT 500;
@@ -306,7 +306,7 @@ CREATE OR REPLACE FUNCTION dbo.uSmsEmail2Sms(master_id integer, recordID integer
 CREATE OR REPLACE FUNCTION dbo.uSmsEmail2Email(master_id integer, recordID integer) RETURNS integer LANGUAGE sql AS $$
   SELECT dbo.sifirlaSmsEmail2($1, $2, false); $$;
 
--- ---------- J85 audit and error logs ----------
+-- ---------- audit and error logs ----------
 -- Sign-ins (LoginLog; WHERE text over sb_ID, LoginDt, userID): [0] the user id (password reset link).
 CREATE OR REPLACE FUNCTION dbo.girisler(SCondom varchar)
 RETURNS TABLE(userID integer, userIP varchar, "İşlem Tarihi" varchar, userName varchar, "Şube" varchar, "Giriş Durumu" varchar,
@@ -425,7 +425,7 @@ CREATE OR REPLACE FUNCTION dbo.sExceptions2(rid integer)
 RETURNS TABLE(exMsg text, exDetail text) LANGUAGE sql STABLE AS $$
   SELECT coalesce(e.exMsg, ''), coalesce(e.exDetail, '') FROM dbo.Exceptions e WHERE e.rid = $1; $$;
 
--- ---------- J86 system record search (gxEvrakAraSys) ----------
+-- ---------- system record search (gxEvrakAraSys) ----------
 -- Day-month-year dates in the given text ('14.12.2026') are read as written.
 CREATE OR REPLACE FUNCTION dbo.sGelenEvrakSys(SCondom varchar, usrid integer DEFAULT NULL)
 RETURNS TABLE(geEvrakID integer, "Kayıt No" integer, "Kayıt Tarihi" varchar, "Evrak No" varchar, "Evrak Tarihi" varchar,

@@ -3,7 +3,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
 
-// Administration of settings (issue 7): branch settings and relations, external correspondents, destination groups,
+// Administration of settings: branch settings and relations, external correspondents, destination groups,
 // letter templates, forms, e-mail/SMS/fax/barcode settings, file extensions, through the running site.
 public class AdminSettingsTests
 {
@@ -79,7 +79,7 @@ public class AdminSettingsTests
         Assert.Equal("/timeout.aspx", s.Path);
     }
 
-    // J73: the branch settings page opens the branch's relations through its signed link, and they lead back.
+    // The branch settings page opens the branch's relations through its signed link, and they lead back.
     [Fact]
     public void BranchSettingsOpenTheBranchRelations()
     {
@@ -128,7 +128,7 @@ public class AdminSettingsTests
         Assert.Contains("Hedef şubede grup tanımlı !", Msg(s));
     }
 
-    // J74: "Yeni" on the external correspondent list opens the new-correspondent form.
+    // "Yeni" on the external correspondent list opens the new-correspondent form.
     [Fact]
     public void ExternalCorrespondentListOffersANewOne()
     {
@@ -178,7 +178,7 @@ public class AdminSettingsTests
         Assert.Contains("Kayıt tanımlı !", Msg(s));
     }
 
-    // J76: the letter template list offers "Yeni", which opens the new-template page.
+    // The letter template list offers "Yeni", which opens the new-template page.
     [Fact]
     public void LetterTemplateListOffersANewTemplate()
     {
@@ -208,7 +208,7 @@ public class AdminSettingsTests
         Assert.Contains(body, Msg(s));
     }
 
-    // J77: "Yeni" on the form list opens the new-form page.
+    // "Yeni" on the form list opens the new-form page.
     [Fact]
     public void FormListOffersANewForm()
     {
@@ -324,7 +324,7 @@ public class AdminSettingsTests
         Assert.Contains("Sistem kaydı silinemez !", Msg(s));
     }
 
-    // J82: "Yeni" on the file extension list opens the new-extension dialog (fileEx('') opens DosyaUzantilariYeni).
+    // "Yeni" on the file extension list opens the new-extension dialog (fileEx('') opens DosyaUzantilariYeni).
     [Fact]
     public void FileExtensionListNewButtonOpensTheNewExtensionDialog()
     {

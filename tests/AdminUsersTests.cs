@@ -1,7 +1,7 @@
 using System.Net;
 using System.Text.RegularExpressions;
 
-// Administration of users (issue 6): templates, groups, users, rights, units, branches, password reset,
+// Administration of users: templates, groups, users, rights, units, branches, password reset,
 // user types and titles, through the running site.
 public class AdminUsersTests
 {
@@ -255,7 +255,7 @@ public class AdminUsersTests
         Assert.Contains("Şablon adı giriniz", Msg(s));
     }
 
-    // J71: "Yeni" on the template list opens the new-template dialog (egrup('') there opens yetki_sablonlari_yeni).
+    // "Yeni" on the template list opens the new-template dialog (egrup('') there opens yetki_sablonlari_yeni).
     [Fact]
     public void TemplateListNewButtonOpensTheNewTemplateDialog()
     {
@@ -317,7 +317,7 @@ public class AdminUsersTests
         Assert.Matches("Test Kisi " + user + "[^<]*</td>(?:(?!</tr>).)*" + title, Msg(s));
     }
 
-    // J72: "Yeni" on the user type list opens the new-type dialog (usrtype('') opens kullanicitipleri_yeni).
+    // "Yeni" on the user type list opens the new-type dialog (usrtype('') opens kullanicitipleri_yeni).
     [Fact]
     public void UserTypeListNewButtonOpensTheNewTypeDialog()
     {

@@ -1,7 +1,7 @@
 using System.Net;
 using System.Text.RegularExpressions;
 
-// Incoming documents (issue 10): browse and view, edit, forward (havale), forwarding inbox, approve,
+// Incoming documents: browse and view, edit, forward (havale), forwarding inbox, approve,
 // track and cancel forwardings, send back, reply; through the running site.
 public class IncomingBrowseTests
 {
@@ -174,7 +174,7 @@ public class IncomingBrowseTests
         Assert.DoesNotContain(subject, WebUtility.HtmlDecode(s.Html));
     }
 
-    // J28: the menu names every mode of the forwarding inbox; "Bana Havale Edilenler" is the personal list, which holds a
+    // The menu names every mode of the forwarding inbox; "Bana Havale Edilenler" is the personal list, which holds a
     // document routed to the user.
     [Fact]
     public void MenuOffersEveryForwardingInbox()

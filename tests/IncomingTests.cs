@@ -5,7 +5,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
 
-// Incoming documents (issue 9): register a new document with attachments, scans, faxes, e-mails, documents
+// Incoming documents: register a new document with attachments, scans, faxes, e-mails, documents
 // sent inside the system, and the unit inbox, through the running site. What a device or an outside service
 // brings (a scan, a fax, a fetched mail, a letter another unit sent, a file-plan subject) is put where the
 // program expects it: a row in the database and a file, encrypted as stored files are, in the folder named
@@ -106,7 +106,7 @@ public class IncomingTests
 
     static string DocId(string no) => Sql($"SELECT max(geEvrakID) FROM GelenEvrak WHERE gEvrakNo = '{no}';");
 
-    // ---------- J19 register a new incoming document ----------
+    // ---------- register a new incoming document ----------
 
     [Fact]
     public void NewDocumentWithAttachmentIsRegisteredAndNumbered()
@@ -141,7 +141,7 @@ public class IncomingTests
         Assert.Contains(Sql($"SELECT pibar FROM GelenEvrak WHERE geEvrakID = {id};"), s.Html);
     }
 
-    // J19: the result page's group button opens the group list in a dialog; closing it lists the group made there, which
+    // The result page's group button opens the group list in a dialog; closing it lists the group made there, which
     // takes the follow-up.
     [Fact]
     public void ResultPageGroupButtonMakesAGroupForTheFollowUp()
@@ -202,7 +202,7 @@ public class IncomingTests
         }
     }
 
-    // ---------- J20 scanned documents ----------
+    // ---------- scanned documents ----------
 
     static (string id, string barcode) Scan()
     {
@@ -259,7 +259,7 @@ public class IncomingTests
         Assert.Equal("0", Sql($"SELECT drm FROM Scan2GelenEvrak WHERE recID = {scan};"));
     }
 
-    // ---------- J21 faxes ----------
+    // ---------- faxes ----------
 
     [Fact]
     public void FaxIsRegisteredAsIncomingDocument()
@@ -290,7 +290,7 @@ public class IncomingTests
         Assert.Contains("gelenevrak_detay.aspx?@=" + doc, s.Html);
     }
 
-    // ---------- J22 e-mails ----------
+    // ---------- e-mails ----------
 
     [Fact]
     public void EmailIsRegisteredWithItsFiles()
@@ -321,7 +321,7 @@ public class IncomingTests
         Assert.Contains("E-Posta Gelen Evrak Olarak Dönüştürülmüş.", Text(s));
     }
 
-    // ---------- J23 documents sent inside the system ----------
+    // ---------- documents sent inside the system ----------
 
     [Fact]
     public void DocumentFromAnotherUnitIsTakenInOnce()
@@ -348,7 +348,7 @@ public class IncomingTests
         Assert.Contains("Seçtiğiniz evrak işlem görmüş", Text(s));
     }
 
-    // ---------- J24 unit distribution inbox ----------
+    // ---------- unit distribution inbox ----------
 
     [Fact]
     public void DocumentDistributedToMyUnitIsConfirmedAsRead()

@@ -1,7 +1,7 @@
 using System.Net;
 using System.Text.RegularExpressions;
 
-// Outgoing documents and their approval (issue 11): compose, continue in preparation, approve one by one and
+// Outgoing documents and their approval: compose, continue in preparation, approve one by one and
 // in bulk, follow and take back, browse and view the letter PDF, reserve numbers, through the running site.
 public class OutgoingTests
 {
@@ -113,7 +113,7 @@ public class OutgoingTests
         Assert.Contains(subject, Text(s.Get("gidenevrak.aspx")));
     }
 
-    // J16: the letter editor's "Şablonlarım" dialog lists the user's templates; a pick (loadFile) brings a template saved on
+    // The letter editor's "Şablonlarım" dialog lists the user's templates; a pick (loadFile) brings a template saved on
     // gie_sablonlar_kisisel_yeni into the letter, whose PDF holds its text; the dialog saves the editor's text as a template.
     [Fact]
     public void PersonalTemplateIsPickedIntoTheLetterAndTheLetterSavedAsOne()
@@ -142,7 +142,7 @@ public class OutgoingTests
         Assert.Contains(second, Text(s.Get("gie_sablonlar_kisisel.aspx")));
     }
 
-    // J32: the menu opens a new outgoing letter.
+    // The menu opens a new outgoing letter.
     [Fact]
     public void MenuOpensANewOutgoingLetter()
     {

@@ -2,7 +2,7 @@ using System.Net;
 using System.Text.RegularExpressions;
 using Xunit.Abstractions;
 
-// Every menu page and every served file in web/ opens with its markup compiled (issue 3, item 7).
+// Every menu page and every served file in web/ opens with its markup compiled.
 public class PagesTests
 {
     readonly ITestOutputHelper output;

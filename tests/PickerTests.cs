@@ -3,7 +3,7 @@ using System.Text;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 
-// Pickers (issues 5, 18): the AutoComplete service answers a search as sPicker (web/js/common.js) asks it,
+// Pickers: the AutoComplete service answers a search as sPicker (web/js/common.js) asks it,
 // and the ids and texts a pick puts into a page's fields are what the page saves.
 public class PickerTests
 {
@@ -98,7 +98,7 @@ public class PickerTests
         Assert.Contains(">" + code + "<", s.Html);
     }
 
-    // J12: a task shared with the user picked in txtusers is in his shared tasks, not in another user's.
+    // A task shared with the user picked in txtusers is in his shared tasks, not in another user's.
     [Fact]
     public void TaskIsSharedWithThePickedUserOnly()
     {
@@ -114,7 +114,7 @@ public class PickerTests
             Assert.DoesNotContain(title, WebUtility.HtmlDecode(w.Get("gorevler.aspx?@=4").Html));
     }
 
-    // J15: an announcement for the user picked in txtusers reaches him only, one for a picked user group its members
+    // An announcement for the user picked in txtusers reaches him only, one for a picked user group its members
     // only; one for the branch picked in txtSube01 (its signed key) reaches the branch's users.
     [Fact]
     public void AnnouncementReachesThePickedUserGroupOrBranchOnly()

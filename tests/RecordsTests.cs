@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.Net;
 using System.Text.RegularExpressions;
 
-// Records management (issue 13): the file plan, a document's subjects, storage sections and a document's place,
+// Records management: the file plan, a document's subjects, storage sections and a document's place,
 // disposal plans, disposal runs and their approval, documents kept out of disposal; through the running site.
 public class RecordsTests
 {
@@ -68,7 +68,7 @@ public class RecordsTests
         return u;
     }
 
-    // ---------- J55 file plan ----------
+    // ---------- file plan ----------
 
     [Fact]
     public void SectionAndSubjectAreAddedEditedClosedAndMoved()
@@ -115,7 +115,7 @@ public class RecordsTests
         Assert.Equal(Sql($"SELECT id FROM Klasorler WHERE itemcode = '{sec3}';"), Sql($"SELECT parentId FROM Klasorler WHERE itemcode = '{sub}';"));
     }
 
-    // J55: the menu's file-plan report covers the whole plan: a first section and the subjects under it.
+    // The menu's file-plan report covers the whole plan: a first section and the subjects under it.
     [Fact]
     public void MenuFilePlanReportCoversTheWholePlan()
     {
@@ -157,7 +157,7 @@ public class RecordsTests
         Assert.StartsWith("%PDF", s.Html);
     }
 
-    // ---------- J56 a document's subjects ----------
+    // ---------- a document's subjects ----------
 
     [Fact]
     public void DocumentGetsAnotherSubjectAndLosesItWithAReason()
@@ -201,7 +201,7 @@ public class RecordsTests
         Assert.Contains("Konu " + code, Msg(s));
     }
 
-    // ---------- J57 storage sections and a document's place ----------
+    // ---------- storage sections and a document's place ----------
 
     [Fact]
     public void SectionIsMadeAndADocumentIsPutThereUntilTheQuotaIsFull()
@@ -230,7 +230,7 @@ public class RecordsTests
         Assert.Contains("KOTASI DOLMUŞ", Msg(s));
     }
 
-    // J57: "Yeni" on a document's storage page opens the section tree in a dialog; closing it reloads the page's tree
+    // "Yeni" on a document's storage page opens the section tree in a dialog; closing it reloads the page's tree
     // (btnreLoad), where the section made there is picked and saved.
     [Fact]
     public void SectionIsMadeFromTheDocumentsStoragePage()
@@ -259,7 +259,7 @@ public class RecordsTests
         Assert.Contains(Sql($"SELECT gEvrakKonusu FROM GelenEvrak WHERE geEvrakID = {id};"), Msg(s));
     }
 
-    // ---------- J58 disposal plans ----------
+    // ---------- disposal plans ----------
 
     // A new plan of branch 1 made on its page, with the subject added on the detail page: the plan list page.
     static Site Plan(Site s, string name, string subjectCode)
@@ -311,7 +311,7 @@ public class RecordsTests
         Assert.Equal("/timeout.aspx", s.Path);
     }
 
-    // ---------- J59 disposal runs and their approval ----------
+    // ---------- disposal runs and their approval ----------
 
     [Fact]
     public void RunIsPreviewedStartedApprovedByTheApproverAndLogged()
@@ -381,7 +381,7 @@ public class RecordsTests
         Assert.Equal("/timeout.aspx", s.Path);
     }
 
-    // ---------- J60 documents kept out of disposal ----------
+    // ---------- documents kept out of disposal ----------
 
     [Fact]
     public void DocumentIsKeptOutOfDisposalListedAndTakenBack()

@@ -4,7 +4,7 @@ using System.Net;
 using System.Text.RegularExpressions;
 
 // Reports, analysis, public document lookup, settings, background services, audit and error logs, system
-// record search (issue 14), through the running site.
+// record search, through the running site.
 public class ReportsSystemTests
 {
     static string Uniq(string p) => p + Guid.NewGuid().ToString("N")[..8];
@@ -71,7 +71,7 @@ public class ReportsSystemTests
         return (u, user);
     }
 
-    // ---------- J61 registers and daily summary ----------
+    // ---------- registers and daily summary ----------
     [Fact]
     public void IncomingRegisterReportAndDailySummaryShowTheNewDocument()
     {
@@ -112,7 +112,7 @@ public class ReportsSystemTests
         Assert.Contains("Birim seçiniz!", Text(s));
     }
 
-    // ---------- J62 analysis ----------
+    // ---------- analysis ----------
     // The criteria form of an analysis; the page's script posts its fields to evrak_analiz_sonuc.aspx.
     static Dictionary<string, string> Analysis(Site s, string name)
     {
@@ -146,7 +146,7 @@ public class ReportsSystemTests
         Assert.Contains("Doğrulama hatalı", Run(s, f));
     }
 
-    // ---------- J63 public document lookup ----------
+    // ---------- public document lookup ----------
     [Fact]
     public void VisitorFindsAnIncomingDocumentByBarcodeAndAccessNumber()
     {
@@ -174,7 +174,7 @@ public class ReportsSystemTests
         Assert.Contains("Dış Evrak Sorgulama", Text(s));
     }
 
-    // ---------- J83 settings, J86 system record search ----------
+    // ---------- settings, system record search ----------
     [Fact]
     public void SettingsShowTheDatabaseAndLeadToTheSystemSearch()
     {
@@ -194,7 +194,7 @@ public class ReportsSystemTests
         Assert.DoesNotContain(d.konu, Text(s));
     }
 
-    // ---------- J84 background services ----------
+    // ---------- background services ----------
     [Fact]
     public void ServicesAreStartedAndStoppedWithTheServiceCredentials()
     {
@@ -212,7 +212,7 @@ public class ReportsSystemTests
             Assert.Contains("lblStatus", s.Get(page).Html);
     }
 
-    // ---------- J85 audit and error logs ----------
+    // ---------- audit and error logs ----------
     [Fact]
     public void MovementsAreFoundInTheLog()
     {

@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.Net;
 using System.Text.RegularExpressions;
 
-// Drafts, quick and detailed search, search in attachments, and the document actions (issue 12): share, lock,
+// Drafts, quick and detailed search, search in attachments, and the document actions: share, lock,
 // e-mail, notes, related documents, copy, cancel, history, barcode labels; through the running site.
 public class SearchActionsTests
 {
@@ -60,7 +60,7 @@ public class SearchActionsTests
 
     static string UserId(string u) => Sql($"SELECT urid FROM Users WHERE username = '{u}';");
 
-    // ---------- J42 drafts ----------
+    // ---------- drafts ----------
 
     [Fact]
     public void DraftIsSavedListedAndItsHistoryShown()
@@ -87,7 +87,7 @@ public class SearchActionsTests
         Assert.Contains("Taslak evrak paylaşımı tamamlandı.", Msg(s));
         using (var o = new Site().SignIn(u, "p4ss"))
             Assert.Contains(acik, Msg(o.Get("taslak_evrak.aspx").Post("_", ("__EVENTTARGET", "drpListeTur"), ("__EVENTARGUMENT", ""), ("drpListeTur", "3"))));
-        // J53: the draft's history, all movement types
+        // The draft's history, all movement types
         s.Get(hist).Post("_", ("__EVENTTARGET", "drpHTuru"), ("__EVENTARGUMENT", ""), ("drpHTuru", "-1"));
         Assert.Contains("Taslak evrak kaydı", Msg(s));
     }
@@ -103,7 +103,7 @@ public class SearchActionsTests
         Assert.Contains(acik, Msg(s.Get("taslak_evrak.aspx")));
     }
 
-    // ---------- J43 quick find ----------
+    // ---------- quick find ----------
 
     [Fact]
     public void QuickFindOpensDetailAndSearch()
@@ -146,7 +146,7 @@ public class SearchActionsTests
         Assert.Contains(subject, Msg(s));
     }
 
-    // ---------- J44 detailed search, saved search forms ----------
+    // ---------- detailed search, saved search forms ----------
 
     [Fact]
     public void DetailedSearchFindsDocumentAndSavesTemplate()
@@ -167,7 +167,7 @@ public class SearchActionsTests
         Assert.Contains("Belirlediğiniz kriterlere uyan kayıt bulunamadı!", Msg(s));
     }
 
-    // J44/J53: the report buttons of the detailed search and of a document's history give what they are named.
+    // The report buttons of the detailed search and of a document's history give what they are named.
     [Fact]
     public void ReportButtonsGiveWhatTheyAreNamed()
     {
@@ -202,7 +202,7 @@ public class SearchActionsTests
         Assert.Contains("Bakanlık", Msg(s));
     }
 
-    // ---------- J45 search inside attachments ----------
+    // ---------- search inside attachments ----------
 
     [Fact]
     public void AttachmentSearchFindsIndexedWord()
@@ -222,7 +222,7 @@ public class SearchActionsTests
         Assert.Contains("3-50 karakter", Msg(s));
     }
 
-    // ---------- J46 share ----------
+    // ---------- share ----------
 
     [Fact]
     public void SharedDocumentReachesTheOtherUsersList()
@@ -248,7 +248,7 @@ public class SearchActionsTests
         Assert.DoesNotContain(subject, Msg(w.Get("evrak_paylasim_liste.aspx")));
     }
 
-    // ---------- J47 lock ----------
+    // ---------- lock ----------
 
     [Fact]
     public void LockedDocumentIsListedAndReleased()
@@ -277,7 +277,7 @@ public class SearchActionsTests
         Assert.StartsWith("/timeout.aspx?@=33", x.Get(detail).Url.PathAndQuery);
         s.Get("kilitledigim_evraklar.aspx");
         Assert.Contains(subject, Msg(s));
-        // J53: the lock is in the document's movement history
+        // The lock is in the document's movement history
         s.Get(hist);
         Assert.Contains("Evrak kilitlendi: inceleme", Msg(s));
         s.Get(lockPage);
@@ -305,7 +305,7 @@ public class SearchActionsTests
         Assert.Equal("/timeout.aspx", o.Get(detail).Path);
     }
 
-    // ---------- J48 e-mail ----------
+    // ---------- e-mail ----------
 
     [Fact]
     public void DocumentIsQueuedForMailAndListedInEarlierSends()
@@ -326,7 +326,7 @@ public class SearchActionsTests
         Assert.Contains(mail, Msg(s));
     }
 
-    // ---------- J49 notes ----------
+    // ---------- notes ----------
 
     [Fact]
     public void PrivateNoteIsShownToItsWriter()
@@ -342,7 +342,7 @@ public class SearchActionsTests
         Assert.Equal("/timeout.aspx", s.Path);
     }
 
-    // ---------- J50 related documents ----------
+    // ---------- related documents ----------
 
     [Fact]
     public void RelatedDocumentIsAddedAndListed()
@@ -365,7 +365,7 @@ public class SearchActionsTests
         Assert.Contains("Giden Evrak No: 7", Msg(s));
     }
 
-    // ---------- J51 copy into a new record ----------
+    // ---------- copy into a new record ----------
 
     [Fact]
     public void CopyPageOffersTheDocumentAndLinksToNewRecord()
@@ -383,7 +383,7 @@ public class SearchActionsTests
         Assert.Equal("/gidenevrak_yeni.aspx", s.Path);
     }
 
-    // ---------- J52 cancel ----------
+    // ---------- cancel ----------
 
     [Fact]
     public void CancelledDocumentIsListedAndCannotBeCancelledTwice()
@@ -405,7 +405,7 @@ public class SearchActionsTests
         Assert.Contains(subject, Msg(s));
     }
 
-    // J52: the undo button shows on a cancelled document only, and undoes the cancellation.
+    // The undo button shows on a cancelled document only, and undoes the cancellation.
     [Fact]
     public void CancellationIsUndoneFromTheCancelledDocumentOnly()
     {
@@ -418,7 +418,7 @@ public class SearchActionsTests
         Assert.Equal("0", Sql($"SELECT eiptal FROM GelenEvrak WHERE geEvrakID = {d.id};"));
     }
 
-    // ---------- J54 barcode labels ----------
+    // ---------- barcode labels ----------
 
     [Fact]
     public void BarcodeLabelIsPrintedAsPdf()

@@ -6,7 +6,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
 
-// Programs outside the browser (issue 15): the external client (word-processor add-in, scanner operator tool,
+// Programs outside the browser: the external client (word-processor add-in, scanner operator tool,
 // fax gateway, archive loader) and the signing applet reach the web services by SOAP over HTTP; each test sends
 // the request as that client would and reads the result where the program shows it.
 public class ServicesTests
@@ -116,7 +116,7 @@ public class ServicesTests
             ("_Compress", false)).Value);
     }
 
-    // ---------- J41 word-processor letter: external sign-in, number, letter ----------
+    // ---------- word-processor letter: external sign-in, number, letter ----------
 
     // The add-in signs in on ex_elogin.aspx and takes its password token from the landing page.
     static string AddinToken(Site s, string user = "admin", string pw = "admin123")
@@ -248,7 +248,7 @@ public class ServicesTests
             ("obj1x", Obj(1, pw, "admin", kno, gno, "Eski Firma", 1, "", "", -1, "")));
         int id = Code(r);
         Assert.True(id > 0, F(r, "returnText"));
-        // J25: the menu's incoming archive lists it; its detail page and preview open.
+        // The menu's incoming archive lists it; its detail page and preview open.
         using var s = Admin().Get("gelenevrak.aspx?@=2");
         s.Get(Regex.Match(Text(s), @"gelenevrak_detay_a\.aspx\?@=" + id + @"&[^']+").Value);
         Assert.Equal("/gelenevrak_detay_a.aspx", s.Path);
@@ -298,7 +298,7 @@ public class ServicesTests
         var x = Sig("getXLs2", ("_sig", new byte[] { 1, 2 }), ("_px2", "x"), ("_px4", "y"));
         Assert.Equal(-2, int.Parse(F(x, "RETURNID")));
         Assert.Equal("elogin.aspx", F(x, "RETURNMESSAGE"));
-        // J2: the card sign-in page carries the applet and its parameter only while signatures are on; a signature the
+        // The card sign-in page carries the applet and its parameter only while signatures are on; a signature the
         // signature helper cannot confirm is refused.
         var applet = new Site().Get("elogin_applet.aspx");
         Assert.Equal(on, applet.Html.Contains("<param name=\"p1\""));
@@ -310,7 +310,7 @@ public class ServicesTests
         Assert.Equal("/timeout.aspx", s.Path);
     }
 
-    // J2: a card holder signs in with his card: the signing client (a software key whose certificate carries the national
+    // A card holder signs in with his card: the signing client (a software key whose certificate carries the national
     // id as its subject serialNumber) signs the parameter of elogin_applet.aspx, getXLs2 has the signature helper check
     // it and answers the sign-in address, which the browser opens with the PIN and reaches the menu.
     [Fact]
@@ -356,7 +356,7 @@ public class ServicesTests
         Assert.Equal("/emenu.aspx", s.Path);
     }
 
-    // J37: the signer opens the signing page of his letter; the signing client (here: a software RSA key in place of
+    // The signer opens the signing page of his letter; the signing client (here: a software RSA key in place of
     // the card and applet) fetches the files with the page's token, signs them and sends the signatures back. The
     // signature helper checks each one: a card whose certificate names another national id is refused.
     [Fact]

@@ -1,4 +1,4 @@
-// Sign in, menu, home panel and sign out through the running site (issue 2).
+// Sign in, menu, home panel and sign out through the running site.
 public class StartTests
 {
     [Fact]

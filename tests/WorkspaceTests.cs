@@ -2,7 +2,7 @@ using System.Net;
 using System.Reflection;
 using System.Text.RegularExpressions;
 
-// Workspace and personal tools (issue 8): first sign-in and password recovery, profile, deputy, preferences and
+// Workspace and personal tools: first sign-in and password recovery, profile, deputy, preferences and
 // shortcuts, pin titles, favourites and document groups, follow-up, tasks, messages, announcements, personal
 // templates, editor images, problem reports; through the running site.
 // Steps other areas' tests already take (a new user, a registered incoming document, posting a form with its
@@ -243,7 +243,7 @@ public class WorkspaceTests
         Assert.Equal("", s.Tag("btnbitti"));
     }
 
-    // J10/J11: with the favourite (or follow-up) dialog open, its group button opens the group list in a dialog, whose
+    // With the favourite (or follow-up) dialog open, its group button opens the group list in a dialog, whose
     // "Yeni" makes a group; closing it posts the button, which lists the new group for the favourite.
     [Fact]
     public void GroupButtonOfTheFavouriteDialogMakesAGroup()
@@ -294,7 +294,7 @@ public class WorkspaceTests
         Assert.Contains("timeout.aspx", s.Url.ToString());
     }
 
-    // J12: the menu offers every task list (1-7); today's list holds a task due today, tomorrow's does not.
+    // The menu offers every task list (1-7); today's list holds a task due today, tomorrow's does not.
     [Fact]
     public void EveryTaskListIsInTheMenu()
     {
@@ -385,7 +385,7 @@ public class WorkspaceTests
         Assert.Contains("Saygılarımla " + name, Msg(s));
     }
 
-    // J16: "Yeni" on the personal template list opens the new-template page.
+    // "Yeni" on the personal template list opens the new-template page.
     [Fact]
     public void PersonalTemplateListOffersANewTemplate()
     {
@@ -432,7 +432,7 @@ public class WorkspaceTests
         }
     }
 
-    // J17: "Yeni" on the image list opens the upload page in a dialog; closing it presses the list's refresh button.
+    // "Yeni" on the image list opens the upload page in a dialog; closing it presses the list's refresh button.
     [Fact]
     public void ImageListNewButtonUploadsAndRefreshes()
     {

@@ -537,7 +537,7 @@ if (document.addEventListener) document.addEventListener('mousedown', function (
     if (e.target !== sitePin.img) dv.style.display = 'none';
 }, false);
 
-/* ---------- buttons that open a page before their own postback (issue 19) ---------- */
+/* ---------- buttons that open a page before their own postback ---------- */
 /* opens url in a dialog of the top window; when it is closed the button posts its page back (e.g. to reload a list) */
 function siteDlgThen(btn, title, w, h, url) {
     if (btn.siteGo) return true;
@@ -546,7 +546,7 @@ function siteDlgThen(btn, title, w, h, url) {
     return false;
 }
 
-/* ---------- actions joined to their pages (issue 19) ---------- */
+/* ---------- actions joined to their pages ---------- */
 /* a hidden field the code fills with an address (barprnCmd, Hidden1, windowHref1) opens it once, in the window
    named by nameId's field; where the browser blocks the window the page itself goes there */
 function siteOpenCmd(id, nameId) {

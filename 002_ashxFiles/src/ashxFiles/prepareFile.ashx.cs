@@ -263,7 +263,7 @@ namespace ashxFiles
                 return;
             }
             else 
-            {   //github # 23 eklenen word, excel .doc .xls, ..
+            {   //eklenen word, excel .doc .xls, ..
                 // Other types (Word, Excel and so on) go to a local converter process: the decoded
                 // copy is written under a GUID name to TmpDir2.
                 string wPath = StcCls.getWebConfigValue("TmpDir2");

@@ -56,7 +56,6 @@ public class Sms_Cnf : System.Web.UI.Page
             else
                 btnYeni.Visible = false;
 
-            btnYeni.Visible = pp2u.idIns;
             // Id -1 opens the edit dialog in new-record mode; the hash uses the same suffix as the
             // edit links so the edit page can check both.
             string xparam = "Sms_Cnf_edit.aspx?@=-1&@@=" + fscls.ixfx.Str2SHA("-1" + uinf.sesID + "Xi?1@0x");

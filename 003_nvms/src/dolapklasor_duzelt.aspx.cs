@@ -92,10 +92,10 @@ public partial class dolapklasor_duzelt : System.Web.UI.Page
             drprecStatus.SelectedValue = results[5].ToString();
             drpSkOrtami.SelectedValue = results[10].ToString();
             chkkilitli.Checked = Convert.ToBoolean(results[11]);
-            sak1.Checked = results[14] != null && results[14] != DBNull.Value && Convert.ToBoolean(results[14]);
-            sak2.Checked = results[15] != null && results[15] != DBNull.Value && Convert.ToBoolean(results[15]);
-            sak3.Checked = results[16] != null && results[16] != DBNull.Value && Convert.ToBoolean(results[16]);
-            sak4.Checked = results[17] != null && results[17] != DBNull.Value && Convert.ToBoolean(results[17]);
+            sak1.Checked = Convert.ToBoolean(results[14]);
+            sak2.Checked = Convert.ToBoolean(results[15]);
+            sak3.Checked = Convert.ToBoolean(results[16]);
+            sak4.Checked = Convert.ToBoolean(results[17]);
 
             if (results[12] == DBNull.Value || results[12] == null)
                 TextBox1.Text = "";

@@ -553,13 +553,6 @@ public partial class kilitledigim_evraklar_kayit : System.Web.UI.Page
                         }
 
                     }
-                    else if (grp!=-1 && grp!=Convert.ToInt32(dr[6]))
-                    {
-                        st3 += "</table></div>";
-                        grp = -1;
-                        continue;
-                        //burdaki continue önemli
-                    }
                     // grp holds the group id of the last written row so the next row can tell
                     // whether it starts, continues or ends a group.
                     grp = Convert.ToInt32(dr[6]);

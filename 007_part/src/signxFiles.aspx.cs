@@ -109,12 +109,11 @@ public class signxFiles : System.Web.UI.Page
                     }
                     // automatic signature
 
-                    TimeSpan tspan = DateTime.Now - Convert.ToDateTime(Session["LSIG"]);
                     string pwss = uinf.digiPIN;
                     // The stored PIN is reused only within the configured number of minutes since
                     // the last signature; past that, an empty PIN makes the user enter it again.
                     // Inside the window the timer is restarted.
-                    if (tspan.TotalMinutes > Convert.ToInt32(StcCls.getWebConfigValue("digiPwdTimeout")))
+                    if (pinExpired())
                     {
                         pwss = "";
                     }
@@ -146,11 +145,12 @@ public class signxFiles : System.Web.UI.Page
     protected void btnRefresh_Click(object sender, EventArgs e)
     {
         // Builds the signing page again; the stored PIN is passed only inside the reuse window.
-        string pwss = uinf.digiPIN;
-        if ((DateTime.Now - Convert.ToDateTime(Session["LSIG"])).TotalMinutes > Convert.ToInt32(StcCls.getWebConfigValue("digiPwdTimeout")))
-        {
-            pwss = "";
-        }
-        literalSign.Text = StcCls.prepareJarHtml_Document(Request.Url, uinf.UserID, etype, ids, pwss, Request.UserHostAddress);
+        literalSign.Text = StcCls.prepareJarHtml_Document(Request.Url, uinf.UserID, etype, ids, pinExpired() ? "" : uinf.digiPIN, Request.UserHostAddress);
+    }
+
+    /// <summary>True when more than digiPwdTimeout minutes have passed since the last signature.</summary>
+    private bool pinExpired()
+    {
+        return (DateTime.Now - Convert.ToDateTime(Session["LSIG"])).TotalMinutes > Convert.ToInt32(StcCls.getWebConfigValue("digiPwdTimeout"));
     }
 }

@@ -173,7 +173,7 @@ public partial class EvrakSaklamaBolumleri : System.Web.UI.Page
     }
     protected void btnana_Click(object sender, EventArgs e)
     {
-        if (!pp2u.idDel) return;
+        if (!pp2u.idIns) return;
 
         System.Int32 depID = -1, mastId = -1;
 

@@ -61,6 +61,7 @@ public partial class gie_sablonlar : System.Web.UI.Page
         {
             if (e.CommandName == "dlt")
             {
+                if (!pp2u.idDel) { formstatus.Value = "1"; lblerrr.Text = "Yetkiniz yetersiz !"; return; }
                 using (gdba dba = new gdba())
                 {
                     dba.NewParam("@rid", Convert.ToInt32(cmadrg));

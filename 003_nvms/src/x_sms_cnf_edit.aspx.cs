@@ -164,6 +164,13 @@ public partial class Sms_Cnf_edit : System.Web.UI.Page
 
     protected void btnKaydet_Click(object sender, EventArgs e)
     {
+        // A new record (mrid -1) needs the insert right, an existing one the edit right.
+        if ((mrid == -1 && !pp2u.idIns) || (mrid != -1 && !pp2u.idEdt))
+        {
+            formstatus.Value = "1";
+            lblerrr.Text = "Yetkiniz yetersiz !";
+            return;
+        }
         int tmpSubeId = -1;
         string sMsg = "";
         string smsupwd = "";

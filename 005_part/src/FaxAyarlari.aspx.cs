@@ -37,6 +37,11 @@ using System.Web.UI.WebControls;
         {
             if (e.CommandName == "sil")
             {
+                if (!pp2u.idDel)
+                {
+                    lblerr.Value = "Yetkiniz yok ";
+                    return;
+                }
                 object rid = e.CommandArgument;
                 if (rid != null)
                 {

@@ -296,6 +296,12 @@ public class Eml_Cnf_edit : global::System.Web.UI.Page, System.Web.SessionState.
     /// collected first and shown together.
     /// </summary>
     protected void btnKaydet_Click(object sender, EventArgs e) {
+        // A new record (mrid -1) needs the insert right, an existing one the edit right.
+        if ((mrid == -1 && !pp2u.idIns) || (mrid != -1 && !pp2u.idEdt)) {
+            formstatus.Value = "1";
+            lblerrr.Text = "Yetkiniz yetersiz !";
+            return;
+        }
         int branchId = -1;
         string errors = "";
         string password = "";

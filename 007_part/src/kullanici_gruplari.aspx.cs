@@ -45,6 +45,7 @@ public partial class kullanici_gruplari : System.Web.UI.Page
         {
             if (e.CommandName == "dlt")
             {
+                if (!pp2u.idDel) { this.formstatus.Value = "1"; this.lblerrr.Text = "Yetkiniz yetersiz !"; return; }
                 using (nsAlnovia.gdba mydba = new gdba())
                 {
                     mydba.NewParam("@rid", Convert.ToInt32(uid),"");

@@ -42,6 +42,8 @@ public partial class yetki_sablonlari : System.Web.UI.Page
         object ap = e.CommandArgument;
         if (ap != null && e.CommandName == "dlt")
         {
+            if (!pp2u.idDel) { formstatus.Value = "1"; lblerrr.Text = "Yetkiniz yetersiz !"; return; }
+
             using (nsAlnovia.gdba dba_ = new nsAlnovia.gdba())
             {
                 dba_.NewParam("@rid", Convert.ToInt32(ap));

@@ -58,7 +58,7 @@ public class PickerTests
         string units = Call(Http(s), "pvtSearch", new { searchText = "Bilgi", jprmt = 1, xpr = false, tobjy = "", tobjn = "" });
         Assert.Matches(@"rcins3\(this,3\);"">Bilgi İşlem", units);
         string users = Call(Http(s), "getUserList2", new { sText = "Sistem", listtype = 3, tobjy = "", insChkBox = false, tobjn = "" });
-        Assert.Matches(@"rcins4\(""1"",this,\d+,0,0\);'>Sistem Yöneticisi", users);
+        Assert.Matches(@"rcins4\(""1"",this,\d+,0,0\);'>Sistem Yöneticisi", WebUtility.HtmlDecode(users));
 
         using var anon = new HttpClient { BaseAddress = Site.Root };
         Assert.Equal("", Call(anon, "pvtSearch", new { searchText = "Bilgi", jprmt = 1, xpr = false, tobjy = "", tobjn = "" }));
@@ -120,7 +120,7 @@ public class PickerTests
     public void AnnouncementReachesThePickedUserGroupOrBranchOnly()
     {
         string t1 = "Duyuru " + Guid.NewGuid().ToString("N")[..8], t2 = "Duyuru " + Guid.NewGuid().ToString("N")[..8], t3 = "Duyuru " + Guid.NewGuid().ToString("N")[..8],
-            u = SearchActionsTests.User(), v = SearchActionsTests.User(), g = "Grup " + v;
+            u = SearchActionsTests.User(), v = SearchActionsTests.User(), g = "Grup <b>" + v + "</b>";   // the picker shows a name as typed
         Site.Sql($@"INSERT INTO UserGroups (groupName) VALUES ('{g}');
             INSERT INTO UserGroups2Sb (grpId, sbID) SELECT groupId, 1 FROM UserGroups WHERE groupName = '{g}';
             INSERT INTO User2UserGroups (grpId, usrId) SELECT x.groupId, u.urid FROM UserGroups x, Users u WHERE x.groupName = '{g}' AND u.username = '{v}';");

@@ -228,19 +228,29 @@ public class SearchActionsTests
     public void SharedDocumentReachesTheOtherUsersList()
     {
         string subject = Uniq("Paylaş ");
-        var d = Doc(subject);
+        var d = Doc(subject + " <i>ek</i>");
         string u = User("evrak_paylasim_liste.aspx"), v = User("evrak_paylasim_liste.aspx");
         using var s = Admin();
         s.Get(Link(Detail(s, d.bar), "evrak_paylas.aspx"));
         Assert.Equal("/evrak_paylas.aspx", s.Path);
+        Assert.Contains(subject + " &lt;i&gt;ek&lt;/i&gt;", s.Html);   // the subject is shown as typed
         Click(s, "btnkaydet", ("idtxtusers", ""), ("txtusers", ""));
         Assert.Contains("Değer belirtilmemiş!", Msg(s));
         var me = PickerTests.Pick(s, "txtusers", "Sistem", "Sistem Yöneticisi");
         Click(s, "btnkaydet", ("idtxtusers", me.id + ";"), ("txtusers", me.text + " ; "));
         Assert.Contains("Evrağı kendinizle paylaşamazsınız!", Msg(s));
         var (id, name) = PickerTests.Pick(s, "txtusers", u, u);
+        Sql($"UPDATE Users SET title = 'Memur <b>{u}</b>' WHERE username = '{u}';");
         Click(s, "btnkaydet", ("idtxtusers", id + ";"), ("txtusers", name + " ; "), ("txttarih", ""));
-        Assert.Contains("Deneme " + u, Msg(s));
+        Assert.Contains("Deneme " + u + ", Memur &lt;b&gt;" + u + "&lt;/b&gt;", s.Html);   // names and titles as typed
+        // shared with a user group: the group's name heads its members' rows, as typed
+        string x = User("evrak_paylasim_liste.aspx"), g = "Ar&Ge " + x;
+        Sql($@"INSERT INTO UserGroups (groupName) VALUES ('{g}');
+            INSERT INTO UserGroups2Sb (grpId, sbID) SELECT groupId, 1 FROM UserGroups WHERE groupName = '{g}';
+            INSERT INTO User2UserGroups (grpId, usrId) SELECT y.groupId, z.urid FROM UserGroups y, Users z WHERE y.groupName = '{g}' AND z.username = '{x}';");
+        (id, name) = PickerTests.Pick(s, "txtusers", g, g, tab: 1);
+        Click(s, "btnkaydet", ("idtxtusers", id + ";"), ("txtusers", name + " ; "), ("txttarih", ""));
+        Assert.Contains("<b>Ar&amp;Ge " + x + "</b>", s.Html);
         using var o = new Site().SignIn(u, "p4ss");
         o.Get("evrak_paylasim_liste.aspx");
         Assert.Contains(subject, Msg(o));

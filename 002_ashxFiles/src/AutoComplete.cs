@@ -543,7 +543,7 @@ public class AutoComplete : System.Web.Services.WebService {
                             if (tx.Rows[i][2] == System.DBNull.Value)
                             {
                                 r += String.Format("<tr><td><img alt=\"\" src=\"images/{3}.png\" style=\"border-width: 0px\" /></td><td><a href=\"{0}\">{1}</a><br>&nbsp;&nbsp;{2}</td></tr>",
-                                    dt, tx.Rows[i][0].ToString(), tx.Rows[i][1].ToString(), tx.Rows[i][5].ToString());
+                                    dt, HttpUtility.HtmlEncode(tx.Rows[i][0].ToString()), HttpUtility.HtmlEncode(tx.Rows[i][1].ToString()), tx.Rows[i][5].ToString());
                             }
                             else
                             {
@@ -561,8 +561,8 @@ public class AutoComplete : System.Web.Services.WebService {
                             string dt = "gelenevrak_detay.aspx?@=" + tx.Rows[i][3].ToString().ToString()
                                 + "&@@=" + ixfx.Str2SHA(tx.Rows[i][3].ToString().ToString() + uinf.sesID + "Ge@9_x01");
                             r += String.Format("<tr><td><img alt=\"\" src=\"images/{4}.png\" style=\"border-width: 0px\" /></td><td><a href=\"{0}\">{1}</a><br>&nbsp;&nbsp;{2}&nbsp;-&nbsp;{3}</td></tr>",
-                                    dt, tx.Rows[i][0].ToString(), Convert.ToDateTime(tx.Rows[i][2]).ToString("dd.MM.yy") + " (<b>" + tx.Rows[i][4].ToString() + "</b> Gün Geçti)",
-                                    tx.Rows[i][1].ToString(), tx.Rows[i][5].ToString());
+                                    dt, HttpUtility.HtmlEncode(tx.Rows[i][0].ToString()), Convert.ToDateTime(tx.Rows[i][2]).ToString("dd.MM.yy") + " (<b>" + tx.Rows[i][4].ToString() + "</b> Gün Geçti)",
+                                    HttpUtility.HtmlEncode(tx.Rows[i][1].ToString()), tx.Rows[i][5].ToString());
                         }
                     }
                     r = r + "</table>";
@@ -604,7 +604,7 @@ public class AutoComplete : System.Web.Services.WebService {
                     for (int i = 0; i < tx.Rows.Count; i++)
                     {
                         r += String.Format("<tr><td><img onclick=\"deleteStyle1({0});\" alt=\"\" src=\"images/i.png\" style=\"border-width: 0px\" /></td><td><img alt=\"\" src=\"images/s1.png\" style=\"border-width: 0px\" /></td><td><label class=\"lLink\" onclick=\"loadFile({1},{2});\">{3}</label></td></tr>",
-                            tx.Rows[i][0].ToString(), tx.Rows[i][0].ToString(), tx.Rows[i][2].ToString(), tx.Rows[i][1].ToString());
+                            tx.Rows[i][0].ToString(), tx.Rows[i][0].ToString(), tx.Rows[i][2].ToString(), HttpUtility.HtmlEncode(tx.Rows[i][1].ToString()));
                     }
                     r = r + "</table>";
                 }
@@ -848,37 +848,37 @@ public class AutoComplete : System.Web.Services.WebService {
                 {
                     if (jprmt == 0)
                     {
-                        result += "<span class=\"srow\" onclick=\"rcins2(" + dr[0].ToString() + ",this,1,3,0);\">[" + dr[1].ToString() + "] " + dr[2].ToString().Replace("'", "'") + "</span>";
+                        result += "<span class=\"srow\" onclick=\"rcins2(" + dr[0].ToString() + ",this,1,3,0);\">[" + HttpUtility.HtmlEncode(dr[1].ToString()) + "] " + HttpUtility.HtmlEncode(dr[2].ToString().Replace("'", "'")) + "</span>";
                     }
                     else
                     {
-                        result += "<span class=\"srow\" onclick=\"rcins2(" + dr[0].ToString() + ",this,1,2,0);\">[" + dr[1].ToString() + "] " + dr[2].ToString().Replace("'", "'") + "</span>";
+                        result += "<span class=\"srow\" onclick=\"rcins2(" + dr[0].ToString() + ",this,1,2,0);\">[" + HttpUtility.HtmlEncode(dr[1].ToString()) + "] " + HttpUtility.HtmlEncode(dr[2].ToString().Replace("'", "'")) + "</span>";
                     }
                 }
                 else
                 {
                     if (Convert.ToInt32(dr[5]) == 0)
                     {
-                        if (dr[3].ToString() != "" || dr[4].ToString() != "") tlt = string.Format("Saklama Süresi : {0} - Saklama Kodu : {1}", dr[3].ToString(), dr[4].ToString());
+                        if (dr[3].ToString() != "" || dr[4].ToString() != "") tlt = string.Format("Saklama Süresi : {0} - Saklama Kodu : {1}", HttpUtility.HtmlAttributeEncode(dr[3].ToString()), HttpUtility.HtmlAttributeEncode(dr[4].ToString()));
                         else tlt = "";
 
 
                         if (jprmt == 2)
                         {
-                            result += "<span title=\"" + tlt + "\"  class=\"srow\" onclick=\"rcins2(" + dr[0].ToString() + ",this,1,2,0);\">[" + dr[1].ToString() + "] " + dr[2].ToString().Replace("'", "'") + "</span>";
+                            result += "<span title=\"" + tlt + "\"  class=\"srow\" onclick=\"rcins2(" + dr[0].ToString() + ",this,1,2,0);\">[" + HttpUtility.HtmlEncode(dr[1].ToString()) + "] " + HttpUtility.HtmlEncode(dr[2].ToString().Replace("'", "'")) + "</span>";
                         }
                         else
                         {
-                            result += "<span title=\"" + tlt + "\"  class=\"srow\" onclick=\"rcins2(" + dr[0].ToString() + ",this,1,3,0);\">[" + dr[1].ToString() + "] " + dr[2].ToString().Replace("'", "'") + "</span>";
+                            result += "<span title=\"" + tlt + "\"  class=\"srow\" onclick=\"rcins2(" + dr[0].ToString() + ",this,1,3,0);\">[" + HttpUtility.HtmlEncode(dr[1].ToString()) + "] " + HttpUtility.HtmlEncode(dr[2].ToString().Replace("'", "'")) + "</span>";
                         }
                     }
                     else if (jprmt2 == "1")
                     {
-                        result += "<span onmousedown=\"rcins_grp3(event,this,'#" + dr[0].ToString() + "');\" title=\"" + tlt + "\"  class=\"srow2\" onclick=\"rcins2(" + dr[0].ToString() + ",this,3," + jprmt.ToString() + ",0);\">[" + dr[1].ToString() + "] " + dr[2].ToString().Replace("'", "'") + "</span>";
+                        result += "<span onmousedown=\"rcins_grp3(event,this,'#" + dr[0].ToString() + "');\" title=\"" + tlt + "\"  class=\"srow2\" onclick=\"rcins2(" + dr[0].ToString() + ",this,3," + jprmt.ToString() + ",0);\">[" + HttpUtility.HtmlEncode(dr[1].ToString()) + "] " + HttpUtility.HtmlEncode(dr[2].ToString().Replace("'", "'")) + "</span>";
                     }
                     else
                     {
-                        result += "<span title=\"" + tlt + "\"  class=\"srow2\" onclick=\"rcins2(" + dr[0].ToString() + ",this,3," + jprmt.ToString() + ",0);\">[" + dr[1].ToString() + "] " + dr[2].ToString().Replace("'", "'") + "</span>";
+                        result += "<span title=\"" + tlt + "\"  class=\"srow2\" onclick=\"rcins2(" + dr[0].ToString() + ",this,3," + jprmt.ToString() + ",0);\">[" + HttpUtility.HtmlEncode(dr[1].ToString()) + "] " + HttpUtility.HtmlEncode(dr[2].ToString().Replace("'", "'")) + "</span>";
                     }
                 }
             }
@@ -990,10 +990,10 @@ public class AutoComplete : System.Web.Services.WebService {
                     string tlt = "";
 
                     if (dr[3].ToString() != "" || dr[4].ToString() != "")
-                        tlt = string.Format("Saklama Süresi : {0} - Saklama Kodu : {1}", dr[3].ToString(), dr[4].ToString());
+                        tlt = string.Format("Saklama Süresi : {0} - Saklama Kodu : {1}", HttpUtility.HtmlAttributeEncode(dr[3].ToString()), HttpUtility.HtmlAttributeEncode(dr[4].ToString()));
                     else tlt = "";
 
-                        result += "<span title=\"" + tlt + "\" class=\"srow\" onclick=\"rcins2(" + dr[0].ToString() + ",this,1," + prmt.ToString() + ",0);\">[" + dr[1].ToString() + "] " + dr[2].ToString().Replace("'", "'") + "</span>";
+                        result += "<span title=\"" + tlt + "\" class=\"srow\" onclick=\"rcins2(" + dr[0].ToString() + ",this,1," + prmt.ToString() + ",0);\">[" + HttpUtility.HtmlEncode(dr[1].ToString()) + "] " + HttpUtility.HtmlEncode(dr[2].ToString().Replace("'", "'")) + "</span>";
                 }
 
                 tblRecordList.Dispose();
@@ -1059,7 +1059,7 @@ public class AutoComplete : System.Web.Services.WebService {
 
         foreach (DataRow dr in tblRecordList.Rows)
         {
-            result += "<span class=\"srow\" onclick='rcins5(\"+" + dr[0].ToString() + "\",this);'>" + dr[1].ToString() + "</span>";
+            result += "<span class=\"srow\" onclick='rcins5(\"+" + dr[0].ToString() + "\",this);'>" + HttpUtility.HtmlEncode(dr[1].ToString()) + "</span>";
         }
 
         tblRecordList.Dispose();
@@ -1239,25 +1239,25 @@ public class AutoComplete : System.Web.Services.WebService {
             {
                 if (Convert.ToBoolean(dr[2]))
                 {
-                    result += "<span class=\"srow\" onclick='rcins6(\"" + dr[0].ToString() + "\",this,0);'>(!) " + dr[1].ToString() + "</span>";
+                    result += "<span class=\"srow\" onclick='rcins6(\"" + dr[0].ToString() + "\",this,0);'>(!) " + HttpUtility.HtmlEncode(dr[1].ToString()) + "</span>";
                 }
                 else
                 {
-                    result += "<span class=\"srow\" onclick='rcins6(\"" + dr[0].ToString() + "\",this,0);'>" + dr[1].ToString() + "</span>";
+                    result += "<span class=\"srow\" onclick='rcins6(\"" + dr[0].ToString() + "\",this,0);'>" + HttpUtility.HtmlEncode(dr[1].ToString()) + "</span>";
                 }
             }
             else if (listtype == 2)
             {
-                    result += "<span class=\"srow\" onclick='rcins4q(\"" + dr[0].ToString() + "\",4," + convertbool2int(insChkBox) + ");'>" + dr[1].ToString() + "</span>";
+                    result += "<span class=\"srow\" onclick='rcins4q(\"" + dr[0].ToString() + "\",4," + convertbool2int(insChkBox) + ");'>" + HttpUtility.HtmlEncode(dr[1].ToString()) + "</span>";
 
             }
             else if (listtype == 7 || listtype == 77)
             {
-                result += "<span class=\"srow\" onclick='rcins4z(\"" + dr[0].ToString() + "\",3," + convertbool2int(insChkBox) + ");'>" + dr[1].ToString() + "</span>";
+                result += "<span class=\"srow\" onclick='rcins4z(\"" + dr[0].ToString() + "\",3," + convertbool2int(insChkBox) + ");'>" + HttpUtility.HtmlEncode(dr[1].ToString()) + "</span>";
             }
             else if (listtype == 9)
             {
-                result += "<span class=\"srow\" onmousedown='rcins4n(event,\"#" + dr[0].ToString() + "\",this);'>[" + dr[1].ToString() + "]</span>";
+                result += "<span class=\"srow\" onmousedown='rcins4n(event,\"#" + dr[0].ToString() + "\",this);'>[" + HttpUtility.HtmlEncode(dr[1].ToString()) + "]</span>";
             }
             else if (listtype == 3 || listtype == 4 || listtype == 5 || listtype == 6 || listtype == 8)
             {
@@ -1276,19 +1276,19 @@ public class AutoComplete : System.Web.Services.WebService {
 
                     if (dr[3].ToString() != "" && dr[7].ToString() != "")
                     {
-                        result += String.Format(r1Form, new object[]{r1_indx, dr[3].ToString(), "", r1_indx, dr[7].ToString(), "", pfx1 + dr[0].ToString(), txt1.Length, r1_indx, txt1, dr[6].ToString(), ix});
+                        result += String.Format(r1Form, new object[]{r1_indx, HttpUtility.HtmlAttributeEncode(dr[3].ToString()), "", r1_indx, HttpUtility.HtmlAttributeEncode(dr[7].ToString()), "", pfx1 + dr[0].ToString(), txt1.Length, r1_indx, HttpUtility.HtmlEncode(txt1), HttpUtility.HtmlEncode(dr[6].ToString()), ix});
                     }
                     else if (dr[3].ToString() != "")
                     {
-                        result += String.Format(r1Form, new object[] { r1_indx, dr[3].ToString(), "", r1_indx, "Adres Yok", "disabled=\"disabled\"", pfx1 + dr[0].ToString(), txt1.Length, r1_indx, txt1, dr[6].ToString(), ix });
+                        result += String.Format(r1Form, new object[] { r1_indx, HttpUtility.HtmlAttributeEncode(dr[3].ToString()), "", r1_indx, "Adres Yok", "disabled=\"disabled\"", pfx1 + dr[0].ToString(), txt1.Length, r1_indx, HttpUtility.HtmlEncode(txt1), HttpUtility.HtmlEncode(dr[6].ToString()), ix });
                     }
                     else if (dr[7].ToString() != "")
                     {
-                        result += String.Format(r1Form, new object[] { r1_indx, "GSM No Yok", "disabled=\"disabled\"", r1_indx, dr[7].ToString(), "", pfx1 + dr[0].ToString(), txt1.Length, r1_indx, txt1, dr[6].ToString(), ix });
+                        result += String.Format(r1Form, new object[] { r1_indx, "GSM No Yok", "disabled=\"disabled\"", r1_indx, HttpUtility.HtmlAttributeEncode(dr[7].ToString()), "", pfx1 + dr[0].ToString(), txt1.Length, r1_indx, HttpUtility.HtmlEncode(txt1), HttpUtility.HtmlEncode(dr[6].ToString()), ix });
                     }
                     else
                     {
-                        result += String.Format(r1Form, new object[] { r1_indx, "GSM No Yok", "disabled=\"disabled\"", r1_indx, "Adres Yok", "disabled=\"disabled\"", pfx1 + dr[0].ToString(), txt1.Length, r1_indx, txt1, dr[6].ToString(), ix });
+                        result += String.Format(r1Form, new object[] { r1_indx, "GSM No Yok", "disabled=\"disabled\"", r1_indx, "Adres Yok", "disabled=\"disabled\"", pfx1 + dr[0].ToString(), txt1.Length, r1_indx, HttpUtility.HtmlEncode(txt1), HttpUtility.HtmlEncode(dr[6].ToString()), ix });
                     }
 
 
@@ -1300,7 +1300,7 @@ public class AutoComplete : System.Web.Services.WebService {
                     if(dr[2].ToString().Trim() == "") txt1 = dr[1].ToString()  + " (" + dr[4].ToString().Trim() + ")"; else txt1 = dr[1].ToString()  + ", " + dr[2].ToString()  + " (" + dr[4].ToString() + ")";
                     if(Convert.ToBoolean(dr[5])) ix = "&nbsp;&nbsp;<b>#izinli</b>";
                     result += "<span class=\"srow0\" onclick='rcins4(\"" + dr[0].ToString() + "\",this," +                          
-                                                   txt1.Length.ToString() + ",0,0);'>" + txt1 + "<br />&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;<i>" + dr[6].ToString() + "</i>" + ix + "</span>";
+                                                   txt1.Length.ToString() + ",0,0);'>" + HttpUtility.HtmlEncode(txt1) + "<br />&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;<i>" + HttpUtility.HtmlEncode(dr[6].ToString()) + "</i>" + ix + "</span>";
                 }
             }
 
@@ -1340,7 +1340,7 @@ public class AutoComplete : System.Web.Services.WebService {
 
         foreach (DataRow dr in tblRecordList.Rows)
         {
-            result += "<span class=\"srow\" onclick='rcins13(this,\"" + ixfx.Str2MD5(uinf.sesID + dr[0].ToString()) + "_" + dr[0].ToString() + "\");'>" + dr[1].ToString() + "</span>";
+            result += "<span class=\"srow\" onclick='rcins13(this,\"" + ixfx.Str2MD5(uinf.sesID + dr[0].ToString()) + "_" + dr[0].ToString() + "\");'>" + HttpUtility.HtmlEncode(dr[1].ToString()) + "</span>";
         }
 
         return result;
@@ -1515,19 +1515,19 @@ public class AutoComplete : System.Web.Services.WebService {
         {
             if (jprmt == 8 || jprmt == 88)
             {
-                result += String.Format(r2, dr[2].ToString(), dr[0].ToString(), dr[1].ToString());
+                result += String.Format(r2, HttpUtility.HtmlAttributeEncode(dr[2].ToString()), dr[0].ToString(), HttpUtility.HtmlEncode(dr[1].ToString()));
             }
             else if (jprmt == 5)
             {
-                result += "<span class=\"srow\" onclick='rcins4x(\"" + dr[0].ToString() + "\",7);'>" + dr[1].ToString() + "</span>";
+                result += "<span class=\"srow\" onclick='rcins4x(\"" + dr[0].ToString() + "\",7);'>" + HttpUtility.HtmlEncode(dr[1].ToString()) + "</span>";
             }
             else if (jprmt == 7)
             {
-                result += "<span class=\"srow\" onmousedown=\"rcins_grp2(event,'#" + dr[0].ToString() + "',this,1,'1');\">" + dr[1].ToString() + "</span>";
+                result += "<span class=\"srow\" onmousedown=\"rcins_grp2(event,'#" + dr[0].ToString() + "',this,1,'1');\">" + HttpUtility.HtmlEncode(dr[1].ToString()) + "</span>";
             }
             else if (jprmt == 77)
             {
-                result += "<span class=\"srow\">" + dr[1].ToString() + "</span>";
+                result += "<span class=\"srow\">" + HttpUtility.HtmlEncode(dr[1].ToString()) + "</span>";
             }
             else
             {
@@ -1535,12 +1535,12 @@ public class AutoComplete : System.Web.Services.WebService {
                 {
                     if (searchText == "")
                     {
-                        result += String.Format(r1, dr[0].ToString(), dr[1].ToString());
+                        result += String.Format(r1, dr[0].ToString(), HttpUtility.HtmlEncode(dr[1].ToString()));
                     }
                     else
                     {
 
-                        result += String.Format(r3, dr[0].ToString(), dr[1].ToString());
+                        result += String.Format(r3, dr[0].ToString(), HttpUtility.HtmlEncode(dr[1].ToString()));
                     }
                 }
             }
@@ -1711,66 +1711,66 @@ public class AutoComplete : System.Web.Services.WebService {
             {
                 if (jprmt == 1 || jprmt == 5)
                 {
-                    result += "<span class=\"srow\" onclick=\"rcins('+" + dr[0].ToString() + "',this,1);\">" + dr[1].ToString() + "</span>";
+                    result += "<span class=\"srow\" onclick=\"rcins('+" + dr[0].ToString() + "',this,1);\">" + HttpUtility.HtmlEncode(dr[1].ToString()) + "</span>";
                 }
                 else if (jprmt == 2)
                 {
                     if (searchText == "")
                     {
-                        result += String.Format(r3, dr[0].ToString(), dr[1].ToString());
+                        result += String.Format(r3, dr[0].ToString(), HttpUtility.HtmlEncode(dr[1].ToString()));
                     }
                     else
                     {
                         if (dr[2].ToString() != "" && dr[3].ToString() != "")
                         {
-                            result += String.Format(r2, r1_indx, dr[2].ToString(), "", r1_indx, dr[3].ToString(), "", dr[0].ToString(), r1_indx, dr[4].ToString(), dr[1].ToString());
+                            result += String.Format(r2, r1_indx, HttpUtility.HtmlAttributeEncode(dr[2].ToString()), "", r1_indx, HttpUtility.HtmlAttributeEncode(dr[3].ToString()), "", dr[0].ToString(), r1_indx, HttpUtility.HtmlAttributeEncode(dr[4].ToString()), HttpUtility.HtmlEncode(dr[1].ToString()));
                         }
                         else if (dr[2].ToString() != "")
                         {
-                            result += String.Format(r2, r1_indx, dr[2].ToString(), "", r1_indx, "Adres Yok", "disabled=\"disabled\"", dr[0].ToString(), r1_indx, dr[4].ToString(), dr[1].ToString());
+                            result += String.Format(r2, r1_indx, HttpUtility.HtmlAttributeEncode(dr[2].ToString()), "", r1_indx, "Adres Yok", "disabled=\"disabled\"", dr[0].ToString(), r1_indx, HttpUtility.HtmlAttributeEncode(dr[4].ToString()), HttpUtility.HtmlEncode(dr[1].ToString()));
                         }
                         else if (dr[3].ToString() != "")
                         {
-                            result += String.Format(r2, r1_indx, "GSM No Yok", "disabled=\"disabled\"", r1_indx, dr[3].ToString(), "", dr[0].ToString(), r1_indx, dr[4].ToString(), dr[1].ToString());
+                            result += String.Format(r2, r1_indx, "GSM No Yok", "disabled=\"disabled\"", r1_indx, HttpUtility.HtmlAttributeEncode(dr[3].ToString()), "", dr[0].ToString(), r1_indx, HttpUtility.HtmlAttributeEncode(dr[4].ToString()), HttpUtility.HtmlEncode(dr[1].ToString()));
                         }
                         else
                         {
-                            result += String.Format(r2, r1_indx, "GSM No Yok", "disabled=\"disabled\"", r1_indx, "Adres Yok", "disabled=\"disabled\"", dr[0].ToString(), r1_indx, dr[4].ToString(), dr[1].ToString());
+                            result += String.Format(r2, r1_indx, "GSM No Yok", "disabled=\"disabled\"", r1_indx, "Adres Yok", "disabled=\"disabled\"", dr[0].ToString(), r1_indx, HttpUtility.HtmlAttributeEncode(dr[4].ToString()), HttpUtility.HtmlEncode(dr[1].ToString()));
                         }
                     }
                 }
                 else if (jprmt == 6)
                 {
-                    result += "<span class=\"srow\" onmousedown=\"rcins_grp(event,'#" + dr[0].ToString() + "',this,1,'" + ixfx.Str2SHA(dr[0].ToString() + uinf.sesID + "*2X?Px7") + "');\">" + dr[1].ToString() + "</span>";
+                    result += "<span class=\"srow\" onmousedown=\"rcins_grp(event,'#" + dr[0].ToString() + "',this,1,'" + ixfx.Str2SHA(dr[0].ToString() + uinf.sesID + "*2X?Px7") + "');\">" + HttpUtility.HtmlEncode(dr[1].ToString()) + "</span>";
                 }
                 else if (jprmt == 7)
                 {
                     if (dr[2].ToString() != "" && dr[3].ToString() != "")
                     {
-                        result += String.Format(r2, r1_indx, dr[2].ToString(), "", r1_indx, dr[3].ToString(), "", dr[0].ToString(), r1_indx, dr[4].ToString(), dr[1].ToString());
+                        result += String.Format(r2, r1_indx, HttpUtility.HtmlAttributeEncode(dr[2].ToString()), "", r1_indx, HttpUtility.HtmlAttributeEncode(dr[3].ToString()), "", dr[0].ToString(), r1_indx, HttpUtility.HtmlAttributeEncode(dr[4].ToString()), HttpUtility.HtmlEncode(dr[1].ToString()));
                     }
                     else if (dr[2].ToString() != "")
                     {
-                        result += String.Format(r2, r1_indx, dr[2].ToString(), "", r1_indx, "Adres Yok", "disabled=\"disabled\"", dr[0].ToString(), r1_indx, dr[4].ToString(), dr[1].ToString());
+                        result += String.Format(r2, r1_indx, HttpUtility.HtmlAttributeEncode(dr[2].ToString()), "", r1_indx, "Adres Yok", "disabled=\"disabled\"", dr[0].ToString(), r1_indx, HttpUtility.HtmlAttributeEncode(dr[4].ToString()), HttpUtility.HtmlEncode(dr[1].ToString()));
                     }
                     else if (dr[3].ToString() != "")
                     {
-                        result += String.Format(r2, r1_indx, "GSM No Yok", "disabled=\"disabled\"", r1_indx, dr[3].ToString(), "", dr[0].ToString(), r1_indx, dr[4].ToString(), dr[1].ToString());
+                        result += String.Format(r2, r1_indx, "GSM No Yok", "disabled=\"disabled\"", r1_indx, HttpUtility.HtmlAttributeEncode(dr[3].ToString()), "", dr[0].ToString(), r1_indx, HttpUtility.HtmlAttributeEncode(dr[4].ToString()), HttpUtility.HtmlEncode(dr[1].ToString()));
                     }
                     else
                     {
-                        result += String.Format(r2, r1_indx, "GSM No Yok", "disabled=\"disabled\"", r1_indx, "Adres Yok", "disabled=\"disabled\"", dr[0].ToString(), r1_indx, dr[4].ToString(), dr[1].ToString());
+                        result += String.Format(r2, r1_indx, "GSM No Yok", "disabled=\"disabled\"", r1_indx, "Adres Yok", "disabled=\"disabled\"", dr[0].ToString(), r1_indx, HttpUtility.HtmlAttributeEncode(dr[4].ToString()), HttpUtility.HtmlEncode(dr[1].ToString()));
                     }
                 }
                 else
                 {
                     if (dr[0] == System.DBNull.Value)
                     {
-                        result += "<span class=\"srow\" onclick=\"rcins('+0',this,1);\">" + dr[1].ToString() + "</span>";
+                        result += "<span class=\"srow\" onclick=\"rcins('+0',this,1);\">" + HttpUtility.HtmlEncode(dr[1].ToString()) + "</span>";
                     }
                     else
                     {
-                        result += "<span class=\"srow\" onclick=\"rcins('+" + dr[0].ToString() + "',this,1);\">" + dr[1].ToString() + "</span>";
+                        result += "<span class=\"srow\" onclick=\"rcins('+" + dr[0].ToString() + "',this,1);\">" + HttpUtility.HtmlEncode(dr[1].ToString()) + "</span>";
                     }
                 }
 
@@ -1779,23 +1779,23 @@ public class AutoComplete : System.Web.Services.WebService {
             {
                 if (searchText == "1" && jprmt == 7)
                 {
-                    result += "<span class=\"srow\" title=\"" + dr[4].ToString() + "\" onclick=\"rcins3(this," + dr[0].ToString() + ");\">" + dr[1].ToString() + "</span>";
+                    result += "<span class=\"srow\" title=\"" + HttpUtility.HtmlAttributeEncode(dr[4].ToString()) + "\" onclick=\"rcins3(this," + dr[0].ToString() + ");\">" + HttpUtility.HtmlEncode(dr[1].ToString()) + "</span>";
                 }
                 else
                 {
                     if (searchText == "" && jprmt == 2)
                     {
-                        result += String.Format(r1, dr[0].ToString(), dr[1].ToString());
+                        result += String.Format(r1, dr[0].ToString(), HttpUtility.HtmlEncode(dr[1].ToString()));
                     }
                     else
                     {
                         if (dr[0] == System.DBNull.Value)
                         {
-                            result += "<span class=\"srow\" onclick=\"rcins3(this,0);\">" + dr[1].ToString() + "</span>";
+                            result += "<span class=\"srow\" onclick=\"rcins3(this,0);\">" + HttpUtility.HtmlEncode(dr[1].ToString()) + "</span>";
                         }
                         else
                         {
-                            result += "<span class=\"srow\"  onclick=\"rcins3(this," + dr[0].ToString() + ");\">" + dr[1].ToString() + "</span>";
+                            result += "<span class=\"srow\"  onclick=\"rcins3(this," + dr[0].ToString() + ");\">" + HttpUtility.HtmlEncode(dr[1].ToString()) + "</span>";
                         }
 
                     }

@@ -186,9 +186,9 @@ public partial class evrak_paylas : System.Web.UI.Page
             if (o[4] != DBNull.Value && o[4].ToString() != "") { refno = o[4].ToString() + "-"; }
             if (exd.ReturnVal2 != DBNull.Value) { refno += exd.ReturnVal2.ToString(); }
             if (o[0] != DBNull.Value) { refno += "-" + o[0].ToString(); }
-            if (refno != string.Empty) { Label1.Text = refno; } else { Label1.Text = "---"; }
+            if (refno != string.Empty) { Label1.Text = HttpUtility.HtmlEncode(refno); } else { Label1.Text = "---"; }
             if (o[1] != DBNull.Value) { Label2.Text = Convert.ToDateTime(o[1]).ToString("dd.MM.yyyy"); } else { Label2.Text = "---"; }
-            Label3.Text = o[2].ToString();
+            Label3.Text = HttpUtility.HtmlEncode(o[2].ToString());
 
             dal.Dispose();
             #endregion
@@ -338,7 +338,7 @@ public partial class evrak_paylas : System.Web.UI.Page
                     {
                         #region "free user"
                         RTNvalue1 = dr[0].ToString() + ";" + ixfx.Str2SHA(dr[0].ToString() + uinf.sesID + ";HF0_1X");
-                        HTMLhtml += (string.Format(HTMLrow, dr[1].ToString(), dr[2].ToString(),
+                        HTMLhtml += (string.Format(HTMLrow, HttpUtility.HtmlEncode(dr[1].ToString()), HttpUtility.HtmlEncode(dr[2].ToString()),
                             dr[3].ToString(),
                             dr[4] == DBNull.Value ? "---" : Convert.ToDateTime(dr[4]).ToString("dd.MM.yyyy HH:mm"),
                             dr[5] == DBNull.Value ? "---" : Convert.ToDateTime(dr[5]).ToString("dd.MM.yyyy HH:mm"),
@@ -373,12 +373,12 @@ public partial class evrak_paylas : System.Web.UI.Page
                             }
                             else
                             {
-                                HTMLhtml += (string.Format(HTMLgroup, ol[0].ToString(), RTNvalue1));
+                                HTMLhtml += (string.Format(HTMLgroup, HttpUtility.HtmlEncode(ol[0].ToString()), RTNvalue1));
                             }
 
                             RTNvalue1 = dr[0].ToString() + ";" + ixfx.Str2SHA(dr[0].ToString() + uinf.sesID + ";HF0_1X");
 
-                            HTMLhtml += (string.Format(HTMLrow, dr[1].ToString(), dr[2].ToString(),
+                            HTMLhtml += (string.Format(HTMLrow, HttpUtility.HtmlEncode(dr[1].ToString()), HttpUtility.HtmlEncode(dr[2].ToString()),
                                 dr[3].ToString(),
                                 dr[4] == DBNull.Value ? "---" : Convert.ToDateTime(dr[4]).ToString("dd.MM.yyyy HH:mm"),
                                 dr[5] == DBNull.Value ? "---" : Convert.ToDateTime(dr[5]).ToString("dd.MM.yyyy HH:mm"),
@@ -394,7 +394,7 @@ public partial class evrak_paylas : System.Web.UI.Page
                         {
                             #region "different user"
                             RTNvalue1 = dr[0].ToString() + ";" + ixfx.Str2SHA(dr[0].ToString() + uinf.sesID + ";HF0_1X");
-                            HTMLhtml += (string.Format(HTMLrow, dr[1].ToString(), dr[2].ToString(),
+                            HTMLhtml += (string.Format(HTMLrow, HttpUtility.HtmlEncode(dr[1].ToString()), HttpUtility.HtmlEncode(dr[2].ToString()),
                                 dr[3].ToString(),
                                 dr[4] == DBNull.Value ? "---" : Convert.ToDateTime(dr[4]).ToString("dd.MM.yyyy HH:mm"),
                                 dr[5] == DBNull.Value ? "---" : Convert.ToDateTime(dr[5]).ToString("dd.MM.yyyy HH:mm"),

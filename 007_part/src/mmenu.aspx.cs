@@ -21,9 +21,9 @@ public partial class mmenu : System.Web.UI.Page
         if (!IsPostBack)
         {
             if (uinf.LastLoginDt != String.Empty)
-                lblinfx.Text = "<p style=\"font-family: Verdana, Arial, sans-serif; font-size: 11px; color: #CAC9C1;font-weight: normal;\"><b>Sn. " + uinf.NameSurname + " ( " + uinf.UserName + " )</b>, Sistemi en son ziyaretiniz <b>" + uinf.LastLoginDt + "</b>. Bugün <b>" + DateTime.Today.ToString("dd MMMM yyyy dddd") + "</b></p>";
+                lblinfx.Text = "<p style=\"font-family: Verdana, Arial, sans-serif; font-size: 11px; color: #CAC9C1;font-weight: normal;\"><b>Sn. " + HttpUtility.HtmlEncode(uinf.NameSurname) + " ( " + HttpUtility.HtmlEncode(uinf.UserName) + " )</b>, Sistemi en son ziyaretiniz <b>" + uinf.LastLoginDt + "</b>. Bugün <b>" + DateTime.Today.ToString("dd MMMM yyyy dddd") + "</b></p>";
             else
-                lblinfx.Text = "<p style=\"font-family: Verdana, Arial, sans-serif; font-size: 11px; color: #CAC9C1;font-weight: normal;\"><b>Sn. " + uinf.NameSurname + " ( " + uinf.UserName + " )</b>, Sisteme ilk girişiniz. Bugün <b>" + DateTime.Today.ToString("dd MMMM yyyy dddd") + "</b></p>";
+                lblinfx.Text = "<p style=\"font-family: Verdana, Arial, sans-serif; font-size: 11px; color: #CAC9C1;font-weight: normal;\"><b>Sn. " + HttpUtility.HtmlEncode(uinf.NameSurname) + " ( " + HttpUtility.HtmlEncode(uinf.UserName) + " )</b>, Sisteme ilk girişiniz. Bugün <b>" + DateTime.Today.ToString("dd MMMM yyyy dddd") + "</b></p>";
 
 
             nsTmpTbl.PagePermission2User pp2u = new nsUser.PgScrt().getPagePermissions("servisler.aspx", uinf.UserID, uinf.usrGropPermsId);
@@ -156,7 +156,7 @@ public partial class mmenu : System.Web.UI.Page
                         this.takipEvrak.Text = "<table cellpadding=\"3\" cellspacing=\"3\">";
                         for (int xy = 0; xy < takipD.Rows.Count; xy++)
                             this.takipEvrak.Text += String.Format("<tr><td <td style=\"cursor:pointer;\"><span id=\"evr{0}\" onclick=\"expandDetail(this,{1});\"><label id=\"evr{0}y\"><b>+</b></label>&nbsp;{2} ( {3} Evrak )&nbsp;</span><div id=\"evr{0}x\" style=\"padding:5px 5px 5px 20px; display:none;\"></div></td></tr>",
-                                xy, takipD.Rows[xy][0].ToString(), takipD.Rows[xy][1].ToString(), takipD.Rows[xy][2].ToString());
+                                xy, takipD.Rows[xy][0].ToString(), HttpUtility.HtmlEncode(takipD.Rows[xy][1].ToString()), takipD.Rows[xy][2].ToString());
                         this.takipEvrak.Text = this.takipEvrak.Text + "</table>";
                     }
                     else this.dvTakip.Visible = false;
@@ -171,7 +171,7 @@ public partial class mmenu : System.Web.UI.Page
                         this.takipEvrakx.Text = "<table cellpadding=\"3\" cellspacing=\"3\">";
                         for (int xy = 0; xy < xtakipD.Rows.Count; xy++)
                             this.takipEvrakx.Text += String.Format("<tr><td <td style=\"cursor:pointer;\"><span id=\"evrx{0}\" onclick=\"expandDetailx(this,{1});\"><label id=\"evrx{0}y\"><b>+</b></label>&nbsp;{2} ( {3} Evrak )&nbsp;</span><div id=\"evrx{0}x\" style=\"padding:5px 5px 5px 20px; display:none;\"></div></td></tr>",
-                                xy, xtakipD.Rows[xy][0].ToString(), xtakipD.Rows[xy][1].ToString(), xtakipD.Rows[xy][2].ToString());
+                                xy, xtakipD.Rows[xy][0].ToString(), HttpUtility.HtmlEncode(xtakipD.Rows[xy][1].ToString()), xtakipD.Rows[xy][2].ToString());
 
                         this.takipEvrakx.Text = this.takipEvrakx.Text + "</table>";
                     }

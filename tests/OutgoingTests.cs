@@ -276,6 +276,47 @@ public class OutgoingTests
         Assert.Equal("%PDF", System.Text.Encoding.ASCII.GetString(pdf, 0, 4));
     }
 
+    // A letter of a unit that is no registry (Bilgi İşlem, 3), approved by its writer from the letter editor, gets the
+    // registry's own record; that record's destination copy names the external addressee with his address (the body's
+    // @GIDECEGI_YER field), as the unit's own copy does.
+    [Fact]
+    public void UnitLetterApprovedInTheEditorGivesTheRegistryCopyTheAddress()
+    {
+        using var s = Admin();
+        string g = Uniq("Grup "), kurum = Uniq("Kurum "), adres = Uniq("Adres"), subject = Uniq("Birimden ");
+        Click(s.Get("sistemdisi_gruplar.aspx"), "btnyeni", ("DropDownList1", "1"), ("txt2", g));
+        s.Get("sistemdisi_yenibirim.aspx");
+        string gid = Regex.Match(WebUtility.HtmlDecode(Regex.Match(s.Html, @"<select\b[^>]*name=""DropDownList2""[\s\S]*?</select>").Value),
+            @"<option[^>]*value=""([^""]*)""[^>]*>" + Regex.Escape(g) + "<").Groups[1].Value;
+        Click(s, "btnkaydet", ("DropDownList1", "1"), ("DropDownList2", gid), ("drpGruplar", "-1"), ("TextBox1", kurum),
+            ("TextBox10", Uniq("kayitno")), ("TextBox7", adres));
+        // the destination picker's "Kurum Dışı" tab (pvtSearch 2) offers it; rcins7 puts its token "+-id" and "name {G}" in
+        string tok = Regex.Match(PickerTests.Call(s.Http, "pvtSearch", new { searchText = kurum, jprmt = 2, xpr = true, tobjy = "", tobjn = "" }),
+            @"rcins7\('([^']+)',this,\d+\);"" title=""[^""]*"">" + Regex.Escape(kurum) + "<").Groups[1].Value;
+        Assert.StartsWith("+-", tok);
+
+        string konu = Subject(s);
+        s.Get("gidenevrak_yeni.aspx");
+        Raise(s, "drpBirim", "", ("drpBirim", "3;0"));   // the writer's other unit, Bilgi İşlem: no registry
+        Click(s, "btnkaydetgonder", ("txtRecipients", kurum + " {G} ; "), ("idRecipients", tok + ";"), ("txtkonusu", "Genel Yazışmalar"),
+            ("idkonusu", konu), ("txtkonusu_ex", subject), ("drpBirim", "3;0"), ("drpOnayci", "1;0"), ("drpEStil", "-1"),
+            ("FCKeditor1", "<p>Metin " + subject + "</p>"));
+        Assert.Contains("Hazırlık Aşamasında", Text(s));
+        Click(s, "HyperLink3");
+        Assert.Equal("/gidenevrak_duzelt.aspx", s.Path);
+        Click(s, "btnkaydet", ("FCKeditor1", "<p>@GIDECEGI_YER</p><p>Metin " + subject + "</p>"), ("drpOnayci", "1;0"),
+            ("drpKayitTuru", "1"), ("drpEStil", "-1"));
+        Assert.Contains("Onaylandı", Text(s));
+
+        // the registry's record is in the registry unit's list (the list's default unit); its one destination copy
+        s.Get(Link(s.Get("gidenevrak.aspx"), "gidenevrak_detay.aspx", subject));
+        var copies = Regex.Matches(Text(s), @"gidenevrak_onizle\.aspx\?[^'""]*&@@@=1&[^'""]*").Select(m => m.Value).ToList();
+        Assert.Single(copies);
+        var pdf = Http(s).GetAsync(copies[0]).Result.Content.ReadAsByteArrayAsync().Result;
+        using (var doc = UglyToad.PdfPig.PdfDocument.Open(pdf))
+            Assert.Contains(adres, string.Join(" ", doc.GetPages().Select(p => p.Text)));
+    }
+
     [Fact]
     public void FormLetterIsSavedAndContinuedAsALetter()
     {

@@ -57,13 +57,12 @@ public class ppDynamicReport
         if (isPdf == false)
         {
             _Response.Clear();
-            // The body is written before the encoding is set. ASP.NET buffers output by default,
-            // so the encoding below still applies when the buffer is flushed.
-            _Response.Write(_startHtmlTags + _html + _endHtmlTags);
-
+            // The encoding is set before the body is written, since the writer encodes text as it
+            // is written.
             _Response.AppendHeader("Content-Type", "application/ms-excel");
             _Response.ContentEncoding = Encoding.GetEncoding("windows-1254");
             _Response.Charset = "windows-1254";
+            _Response.Write(_startHtmlTags + _html + _endHtmlTags);
             _Response.AppendHeader("Content-disposition", "attachment; filename=SorguSonucu.xls");
             // Response.End throws ThreadAbortException to stop the request; any catch block around
             // this call will see it.

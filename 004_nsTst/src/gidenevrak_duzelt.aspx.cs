@@ -1108,7 +1108,7 @@ public partial class gidenevrak_duzelt : System.Web.UI.Page
                             }
                             targetFileID = result.ReturnVal;
                             targetFileName = targetFileID.ToString() + fscls.ixfx.Str2SHA1(targetFileID.ToString() + "FILE_NAME_SALT") + ".ix";
-                            targetFileSize = creator.createHtmlFiles(false, targetFileName, target[1].ToString(), target[0].ToString(), Convert.ToDateTime(evrakBilgi[14]), evrakBilgi[18].ToString(), false, evrakBilgi[23].ToString(), "", digiText, null);
+                            targetFileSize = creator.createHtmlFiles(false, targetFileName, target[1].ToString(), target[3].ToString(), Convert.ToDateTime(evrakBilgi[14]), evrakBilgi[18].ToString(), false, evrakBilgi[23].ToString(), "", digiText, null);
                             db.ClearParams();
                             db.NewParam("@gisbID", Convert.ToInt32(target[0]), "");
                             db.NewParam("@edosyaAdiMD5", targetFileName, "");

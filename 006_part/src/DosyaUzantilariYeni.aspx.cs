@@ -192,8 +192,8 @@ public class DosyaUzantilariYeni : global::System.Web.UI.Page, System.Web.Sessio
             db.NewParam("@networkCnf", TextBox5.Text, "");
             db.NewParam("@otherHardware", TextBox6.Text, "");
             nsAlnovia.ExType result = db.ExcQuery("uFileExtensions", nsAlnovia.SQLReturnType.ReturnValue, 1);
-            // Setting formstatus to "1" marks the response as failed for the page. A database
-            // error and a return of -1 lead to the same message.
+            // Setting formstatus to "1" marks the response as failed for the page; a successful save
+            // clears it. A database error and a return of -1 lead to the same message.
             if (!result.NoError || result.ReturnVal == -1) {
                 formstatus.Value = "1";
                 lblerrr.Text = "İşlem başarısız";
@@ -206,6 +206,7 @@ public class DosyaUzantilariYeni : global::System.Web.UI.Page, System.Web.Sessio
             } else {
                 // After a save the new extension name becomes the key, so a later save in the same
                 // page session updates this record instead of inserting another.
+                formstatus.Value = "";
                 mrid = TextBox1.Text;
             }
         }

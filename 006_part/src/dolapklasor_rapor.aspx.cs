@@ -170,13 +170,13 @@ public partial class dolapklasor_rapor : System.Web.UI.Page, System.Web.SessionS
         if (isExcel)
         {
             Response.Clear();
-            Response.Write(_sb.ToString());
 
             Response.AppendHeader("Content-Type", "application/ms-excel");
             // windows-1254 keeps Turkish characters readable when Excel opens the HTML as an .xls
-            // file.
+            // file; it is set before the table is written, since the writer encodes text as it is written.
             Response.ContentEncoding = Encoding.GetEncoding("windows-1254");
             Response.Charset = "windows-1254";
+            Response.Write(_sb.ToString());
             Response.AppendHeader("Content-disposition", "attachment; filename=klasorler.xls");
             // Response.End stops the page so no page markup is appended to the file.
             Response.End();

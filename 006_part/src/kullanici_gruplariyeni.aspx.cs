@@ -258,6 +258,7 @@ public partial class kullanici_gruplariyeni : System.Web.UI.Page
                         // moves write to the database immediately.
                         mrid = ext.ReturnVal;
                         fid.Value = "1";
+                        formstatus.Value = "";
                     }
                 }
                 finally

@@ -140,13 +140,14 @@ public class TasfiyePlanlari_Rapor : System.Web.UI.Page, System.Web.SessionState
         }
         this._sb.Append("</table>");
         // Excel gets the HTML table itself with an .xls name; the windows-1254 encoding keeps the
-        // Turkish characters readable when the file is opened.
+        // Turkish characters readable when the file is opened. It is set before the table is
+        // written, since the writer encodes text as it is written.
         if (this.isExcel) {
             this.Response.Clear();
-            this.Response.Write(this._sb.ToString());
             this.Response.AppendHeader("Content-Type", "application/ms-excel");
             this.Response.ContentEncoding = System.Text.Encoding.GetEncoding("windows-1254");
             this.Response.Charset = "windows-1254";
+            this.Response.Write(this._sb.ToString());
             this.Response.AppendHeader("Content-disposition", "attachment; filename=tasfiye_detay.xls");
             this.Response.End();
         }

@@ -96,10 +96,10 @@ public partial class servis_hareketleri_tasfiye : System.Web.UI.Page
                             // both are Turkish code pages.
                             string Ridx2 = System.IO.File.ReadAllText(_repdir + reportPath, System.Text.Encoding.GetEncoding(28599));
                             Response.Clear();
-                            Response.Write(Ridx2);
                             Response.AppendHeader("Content-Type", "html/text");
                             Response.ContentEncoding = System.Text.Encoding.GetEncoding("windows-1254");
                             Response.Charset = "windows-1254";
+                            Response.Write(Ridx2);
                             Response.AppendHeader("Content-disposition", "attachment; filename=" + reportPath);
                             // Response.End stops the page so only the file contents reach the
                             // client.

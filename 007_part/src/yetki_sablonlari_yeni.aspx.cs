@@ -116,6 +116,7 @@ public partial class yetki_sablonlari_yeni : System.Web.UI.Page
                 else if (e_.ReturnVal == -3) { formstatus.Value = "1"; lblerrr.Text = "Yetki şablonu tanımlı!"; }
                 else
                 {
+                            formstatus.Value = "";
                             mrid = e_.ReturnVal;
                 }
                

@@ -10,6 +10,18 @@ public class AdminSettingsTests
     static string Uniq(string p) => p + Guid.NewGuid().ToString("N")[..8];
     static Site Admin() => new Site().SignIn("admin", "admin123");
 
+    // A user of branch 1 whose only rights are enter and detail on one page; signed in.
+    public static Site Limited(string page)
+    {
+        string u = Uniq("l");
+        Site.Sql($@"INSERT INTO Users (sb_ID, USRType, namesurname, title, username, userpassword, pwdChange)
+            VALUES (1, 2, 'Sınırlı {u}', 'Memur', '{u}', encode(sha256(convert_to('p4ss' || 'local-usrpass-1', 'UTF8')), 'hex'), false);
+            INSERT INTO Users2Department (u_rid, department_id) SELECT urid, 2 FROM Users WHERE username = '{u}';
+            INSERT INTO UserPerms (urid, PageName, idEnter, idDetail, idReport, idIns, idEdt, idDel, idSearch, idPageLog)
+            SELECT urid, '{page}', true, true, false, false, false, false, false, false FROM Users WHERE username = '{u}';");
+        return new Site().SignIn(u, "p4ss");
+    }
+
     // Posts the current form with a plain button (name=value) or an autopostback control (__EVENTTARGET).
     static Site Click(Site s, string button, params (string, string)[] values) => s.Post("_", values.Append((button, "x")).ToArray());
     static Site Raise(Site s, string target, params (string, string)[] values) =>
@@ -243,6 +255,14 @@ public class AdminSettingsTests
         Click(s, "btnKaydet", f.Append(("txtEmladress", "yanlış adres")).ToArray());
         Assert.Contains("E-Posta adresi geçersiz", Msg(s));
         Click(s, "btnKaydet", f.Append(("txtMaxRetry", "3")).ToArray());
+        using (var u = Limited("SmsEmailCnf.aspx"))     // enter and detail only: may look, may not save
+        {
+            u.Get("Eml_Cnf_edit.aspx?@=1&@@=" + Sha("1" + u.SessionId + ";i?1@0x"));
+            Click(u, "btnKaydet", f.Append(("txtMaxRetry", "5")).ToArray());
+            Assert.Contains("Yetkiniz yetersiz !", Msg(u));
+        }
+        s.Get(Link(Row(s.Get("SmsEmailCnf.aspx"), "Merkez Şube"), "Eml_Cnf_edit.aspx"));
+        Assert.Equal("4", Site.Attr(s.Tag("txtMaxRetry"), "value"));   // as admin last saved it
 
         s.Get(Link(Row(s.Get("SmsEmailCnf.aspx"), "Merkez Şube"), "Eml_Filter_edit.aspx"));
         string word = Uniq("kampanya ");
@@ -279,6 +299,13 @@ public class AdminSettingsTests
         var (id, name) = PickerTests.Pick(s, "txtusers", "Sistem", "Sistem Yöneticisi");
         s.Post("btnInsert", ("idtxtusers", id + ";"), ("txtusers", name + " ; "));
         Assert.Contains("Sistem Yöneticisi", Row(s, "Sistem Yöneticisi"));
+        using (var u = Limited("FaxAyarlari.aspx"))     // may open the page, may not delete
+        {
+            u.Get("FaxAyarlari.aspx");
+            Raise(u, Regex.Match(Row(u, "Sistem Yöneticisi"), @"__doPostBack\('([^']+)'").Groups[1].Value);
+            Assert.Equal("Yetkiniz yok ", Site.Attr(u.Tag("lblerr"), "value"));
+        }
+        Assert.Contains("Sistem Yöneticisi", Row(s.Get("FaxAyarlari.aspx"), "Sistem Yöneticisi"));
         Raise(s, Regex.Match(Row(s, "Sistem Yöneticisi"), @"__doPostBack\('([^']+)'").Groups[1].Value);
         Assert.Equal("Kayıt listeden silindi.", Site.Attr(s.Tag("lblerr"), "value"));
         Assert.DoesNotContain("Sistem Yöneticisi", s.Html);
@@ -313,6 +340,8 @@ public class AdminSettingsTests
         Click(s.Get("DosyaUzantilariYeni.aspx"), "btnkaydet", ("TextBox1", ext), ("TextBox2", "Belge"));
         Click(s.Get("DosyaUzantilariYeni.aspx"), "btnkaydet", ("TextBox1", ext));
         Assert.Contains("Uzantı adı tanımlı!", Msg(s));
+        Click(s, "btnkaydet", ("TextBox1", "z" + ext));   // a later save on the same page is no longer marked failed
+        Assert.True(string.IsNullOrEmpty(Site.Attr(s.Tag("formstatus"), "value")), s.Tag("formstatus"));
         s.Get("DosyaUzantilari.aspx");
         Assert.Contains(ext, Msg(s));
         string qs = Regex.Match(Msg(s), @"fileEx\('(\?@=" + ext + "[^']*)'").Groups[1].Value;

@@ -214,6 +214,15 @@ public class RecordsTests
         Assert.Contains(dolap, Msg(s));
         Click(s, "btnana", ("drpBirim", "2"), ("txt2", dolap), ("txt2x", "1"));
         Assert.Contains("Kayıt tanımlı!", Msg(s));
+        string ins = User("EvrakSaklamaBolumleri.aspx"), del = User("EvrakSaklamaBolumleri.aspx"), raf1 = Uniq("Raf "), raf2 = Uniq("Raf ");
+        Sql($"UPDATE UserPerms SET idDel = false WHERE urid = (SELECT urid FROM Users WHERE username = '{ins}');" +
+            $"UPDATE UserPerms SET idIns = false WHERE urid = (SELECT urid FROM Users WHERE username = '{del}');");
+        using (var o = new Site().SignIn(ins, "p4ss"))     // may add, may not delete: adds
+            Click(o.Get("EvrakSaklamaBolumleri.aspx"), "btnana", ("drpBirim", "2"), ("txt2", raf1), ("txt2x", "1"));
+        using (var o = new Site().SignIn(del, "p4ss"))     // may delete, may not add: refused
+            Click(o.Get("EvrakSaklamaBolumleri.aspx"), "btnana", ("drpBirim", "2"), ("txt2", raf2), ("txt2x", "1"));
+        Assert.Equal("1", Sql($"SELECT count(*) FROM SaklamaBolumleri WHERE itemval = '{raf1}';"));
+        Assert.Equal("0", Sql($"SELECT count(*) FROM SaklamaBolumleri WHERE itemval = '{raf2}';"));
 
         Detail(s, konu, out string id);
         s.Get(Link(s, "Evrak2Depo.aspx"));
@@ -295,8 +304,9 @@ public class RecordsTests
         string pid = Sql($"SELECT tasfiyeID FROM TasfiyePlanlari WHERE tasfiyeAciklama = '{name}';");
         s.Get("TasfiyePlanlari_Rapor.aspx?" + Regex.Match(Msg(s), @"tsfd3\('\?(@=" + pid + @"&[^']+)'").Groups[1].Value);
         Assert.Contains(name, Msg(s));
+        Sql($"UPDATE Klasorler SET itemval = 'Konu ' || chr(350) || chr(287) || chr(305) || ' {code}' WHERE itemcode = '{code}';");
         Click(s, "btnRaporla", ("DropDownList2", "1"));
-        Assert.Contains(code, Msg(s));
+        Assert.Contains("Konu Şğı " + code, Msg(s));   // the file says windows-1254, and so is its text
         string u = User("TasfiyePlanlari.aspx");   // without the report right the list still opens
         Sql($"UPDATE UserPerms SET idReport = false WHERE urid = (SELECT urid FROM Users WHERE username = '{u}');");
         using (var o = new Site().SignIn(u, "p4ss"))

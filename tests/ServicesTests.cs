@@ -429,7 +429,10 @@ public class ServicesTests
         Assert.Equal("-1", Soap("ScannerDlls.asmx", "http://tempuri.org/", "ScannerToGxEvrak", ("_flex", Pdf("scan")), ("_fleCopyx", null), ("gxGroup", g),
             ("_flname", "x"), ("_flexp", ""), ("_userName", "admin"), ("_adress", ip), ("px2", "forged")).Value);
         string ek = Sql($"SELECT ekID FROM gxDosyaEkleriTmp WHERE gxEvrakID = {g} AND dosyaAdi LIKE '%.tiff.gz';"), sid = s.SessionId;
-        s.Get($"prepareFile.ashx?@=1&@@={g}&@@@={ek}&@@@@={Sha("1" + g + ek + sid + "fl#*dl1g_")}");
+        // The upload group's list (as its dialog's close fills it) signs each file's link.
+        string own = Regex.Match(WebUtility.HtmlDecode(s.Get($"multifileTmp.aspx?@={g}&@@={Sha(g + sid + "1F?x")}&@@@=1").Post("_", ("Hidden1", "1")).Html),
+            $@"prepareFile\.ashx\?@=1&@@={g}&@@@={ek}&@@@@=\w+").Value;
+        s.Get(own);
         Assert.Equal("/DeepZoomPage.aspx", s.Path);
         Assert.Equal("2", Site.Attr(Regex.Match(s.Html, @"<input[^>]*id=""[^""]*width""[^>]*>").Value, "value"));
 
@@ -456,7 +459,8 @@ public class ServicesTests
         string ek = Sql($"SELECT ekID FROM gxDosyaEkleri WHERE gxEvrakID = {gid} AND rc_type = 3 AND dosyaAdi = 'klip.mp4';");
         using var a = Admin();
         string sid = a.SessionId;
-        a.Get($"prepareFile.ashx?@=3&@@={gid}&@@@={ek}&@@@@={Sha("3" + gid + ek + sid + "fl#*dl1g_")}");
+        a.Get(Regex.Match(WebUtility.HtmlDecode(a.Get($"gidenevrak_detay.aspx?@={gid}&@@={Sha(gid + sid + "Gi_9@0x1")}").Html),
+            $@"prepareFile\.ashx\?@=3&@@={gid}&@@@={ek}&@@@@=\w+").Value);
         string link = WebUtility.HtmlDecode(Regex.Match(a.Html, @"videoFile\.ashx\?[^""]*").Value);
         Assert.Equal(Convert.ToBase64String(video), Convert.ToBase64String(a.Get(link).Html.Select(c => (byte)c).ToArray()));
         Assert.Equal("Parametreler doğrulanamadı.", a.Get(link.Replace("@@=.mp4", "@@=.avi")).Html);

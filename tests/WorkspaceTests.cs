@@ -94,6 +94,7 @@ public class WorkspaceTests
             Click(s, "btnguncelle", ("TextBox1", "Profil " + user), ("TextBox2", "Şef"), ("TextBox3", "0312 444 55 66"), ("TextBox4", "05321234567"));
             Assert.Equal("Profil " + user, Value(s, "TextBox1"));
             Assert.Equal("0312 444 55 66", Value(s, "TextBox3"));
+            Click(s, "btnguncelle", ("TextBox1", "Profil <b>" + user + "</b>"), ("TextBox2", "Şef"));
 
             Click(s, "btnparola", ("txt1", ""), ("txt2", ""), ("txt3", ""));
             Assert.Contains("Parola bölümleri boş geçilemez!", Msg(s));
@@ -102,7 +103,8 @@ public class WorkspaceTests
             Click(s, "btnparola", ("txt1", Pwd), ("txt2", "Yeni12345"), ("txt3", "Yeni12345"));
             Assert.Contains("Parolanız değiştirildi!", Msg(s));
         }
-        SignIn(user, "Yeni12345").Dispose();
+        using (var m = SignIn(user, "Yeni12345"))   // the start panel greets him by his name as typed
+            Assert.Contains("Sn. Profil &lt;b&gt;" + user + "&lt;/b&gt; ( " + user + " )", m.Get("mmenu.aspx").Html);
     }
 
     [Fact]
@@ -238,6 +240,9 @@ public class WorkspaceTests
         Assert.Equal("/evrak_takip_paylasim_detay.aspx", s.Get(share).Path);
         Assert.Contains("cevap bekleniyor", Msg(s.Get(takip)));
         Assert.Matches(@"Kayıt sayısı: <strong>[1-9]", Msg(s.Get("evrak_takip_ettiklerim.aspx")));
+        // the start panel lists the followed document under its group's name, as typed
+        Click(s.Get("evrakGruplarimYeni.aspx" + edit), "btnkaydet", ("TextBox1", group + " <b>a</b>"));
+        Assert.Contains(group + " &lt;b&gt;a&lt;/b&gt; ( 1 Evrak )", s.Get("mmenu.aspx").Html);
         s.Get(takip);
         Click(s, "btnbitti");
         Assert.Equal("", s.Tag("btnbitti"));

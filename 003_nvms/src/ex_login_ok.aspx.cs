@@ -25,7 +25,7 @@ public partial class ex_login_ok : System.Web.UI.Page {
                 ul = Request.QueryString["@@"].ToString();
                 vkey = Request.QueryString["@@@"].ToString();
                 if (id == "" || ul == "" || vkey == "") { Response.Redirect("ex_logout.aspx"); }
-                if (fscls.ixfx.Str2SHA(id + ul + DateTime.Today.ToString("yy-MM-dd")) != vkey) { Response.Redirect("ex_logout.aspx"); }
+                if (fscls.ixfx.Str2SHA(id + ul + DateTime.Today.ToString("yy-MM-dd") + fscls.ixfx.lnk) != vkey) { Response.Redirect("ex_logout.aspx"); }
                 hf1.Value = id;
                 hf2.Value = ul;
                 uls.Value = System.DateTime.Today.Year.ToString();

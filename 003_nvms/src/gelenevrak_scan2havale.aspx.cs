@@ -197,7 +197,7 @@ public partial class gelenevrak_scan2havale : System.Web.UI.Page
                     // The preview link carries its own hash over the mode "5", the id twice and
                     // the session id, so the file handler can check it the same way this page
                     // checks "@@".
-                    String sDocpath = "prepareFile.ashx?@=5&@@=" + Scan2GelenId.ToString() + "&@@@=" + Scan2GelenId.ToString() + "&@@@@=" + ixfx.Str2SHA("5" + Scan2GelenId.ToString() + Scan2GelenId.ToString() + uinf.sesID + "fl#*dl1g_");
+                    String sDocpath = "prepareFile.ashx?@=5&@@=" + Scan2GelenId.ToString() + "&@@@=" + Scan2GelenId.ToString() + "&@@@@=" + ixfx.Str2SHA("5|" + Scan2GelenId.ToString() + "|" + Scan2GelenId.ToString() + "|" + uinf.sesID + "fl#*dl1g_" + fscls.ixfx.lnk);
                     btnOnizle.OnClientClick = "OpenPageGeEvrak('" + sDocpath + "'); return false;";
                 }
                 else Response.Redirect("timeout.aspx?@=8");

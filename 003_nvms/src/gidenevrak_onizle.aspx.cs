@@ -93,7 +93,7 @@ public partial class gidenevrak_onizle : System.Web.UI.Page
                 // Response.Redirect ends the request here, so a failed hash check never reaches
                 // the data access below. Without an attachment id, the signed text is the record
                 // id, then the session id, then the fixed suffix.
-                if (ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "e=O1_") != tmd5)
+                if (ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "e=O1_" + fscls.ixfx.lnk) != tmd5)
                 {
                     Response.Redirect("timeout.aspx?@=5");
                 }
@@ -103,7 +103,7 @@ public partial class gidenevrak_onizle : System.Web.UI.Page
                 // With an attachment id, that id goes between the session id and the suffix. A
                 // link signed for one attachment therefore does not verify for another attachment
                 // or for the letter itself.
-                if (ixfx.Str2SHA(mrid.ToString() + uinf.sesID + _showflID.ToString() + "e=O1_") != tmd5)
+                if (ixfx.Str2SHA(mrid.ToString() + uinf.sesID + _showflID.ToString() + "e=O1_" + fscls.ixfx.lnk) != tmd5)
                 {
                     Response.Redirect("timeout.aspx?@=5");
                 }

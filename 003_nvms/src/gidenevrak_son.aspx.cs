@@ -48,7 +48,7 @@ public partial class gidenevrak_son : System.Web.UI.Page
             if (ret == "1")
             {
                 Label2.Text = "Evrak Durumu: 'Onay Bekliyor'";
-                HyperLink4.OnClientClick = "javascript:OpenPageGiEvrak('gidenevrak_onizle.aspx?@=" + gikId + "&@@=" + ixfx.Str2SHA(gikId + uinf.sesID + "e=O1_") + "'); return false;";
+                HyperLink4.OnClientClick = "javascript:OpenPageGiEvrak('gidenevrak_onizle.aspx?@=" + gikId + "&@@=" + ixfx.Str2SHA(gikId + uinf.sesID + "e=O1_" + fscls.ixfx.lnk) + "'); return false;";
             }
             else if (ret == "5")
             {
@@ -67,12 +67,12 @@ public partial class gidenevrak_son : System.Web.UI.Page
 
                 HyperLink3.Visible = true;
                 Label2.Text = "Evrak Durumu: 'Hazırlık Aşamasında'";
-                HyperLink4.OnClientClick = "javascript:OpenPageGiEvrak('gidenevrak_onizle.aspx?@=" + gikId + "&@@=" + ixfx.Str2SHA(gikId + uinf.sesID + "e=O1_") + "'); return false;";
+                HyperLink4.OnClientClick = "javascript:OpenPageGiEvrak('gidenevrak_onizle.aspx?@=" + gikId + "&@@=" + ixfx.Str2SHA(gikId + uinf.sesID + "e=O1_" + fscls.ixfx.lnk) + "'); return false;";
             }
             else if (ret == "0")
             {
                 Label2.Text = "Evrak Durumu: 'Onaylandı'";
-                HyperLink4.OnClientClick = "javascript:OpenPageGiEvrak('gidenevrak_onizle.aspx?@=" + gikId + "&@@=" + ixfx.Str2SHA(gikId + uinf.sesID + gikgrid + "e=O1_") + "&@@@@@=" + gikgrid + "'); return false;";
+                HyperLink4.OnClientClick = "javascript:OpenPageGiEvrak('gidenevrak_onizle.aspx?@=" + gikId + "&@@=" + ixfx.Str2SHA(gikId + uinf.sesID + gikgrid + "e=O1_" + fscls.ixfx.lnk) + "&@@@@@=" + gikgrid + "'); return false;";
             }
             else
                 Label2.Text = "";

@@ -138,8 +138,8 @@ public partial class KullaniciTipleri : global::System.Web.UI.Page, System.Web.S
     }
     
     /// <summary>
-    /// Each data row gets an edit link signed with Str2SHA of its id, the session id and a fixed
-    /// suffix. The page that opens it has to check the same suffix.
+    /// Each data row gets an edit link signed with Str2SHA of its id, the session id, a fixed
+    /// suffix and the secret key ixfx.lnk. The page that opens it has to check the same suffix.
     /// </summary>
     protected void GridView1_RowDataBound(object sender, GridViewRowEventArgs e) {
         if (e.Row.RowType != DataControlRowType.DataRow) {
@@ -148,7 +148,7 @@ public partial class KullaniciTipleri : global::System.Web.UI.Page, System.Web.S
         object id = DataBinder.Eval(e.Row.DataItem, "ID");
         HtmlImage btnDetail = e.Row.Cells[0].FindControl("btndetail") as HtmlImage;
         if (id != null && btnDetail != null && pp2u.idEdt) {
-            btnDetail.Attributes.Add("onclick", "javascript:usrtype('?@=" + id.ToString() + "&@@=" + fscls.ixfx.Str2SHA(id.ToString() + uinf.sesID + ":+@r_M*x") + "')");
+            btnDetail.Attributes.Add("onclick", "javascript:usrtype('?@=" + id.ToString() + "&@@=" + fscls.ixfx.Str2SHA(id.ToString() + uinf.sesID + ":+@r_M*x" + fscls.ixfx.lnk) + "')");
             return;
         }
         // Without the edit right, or without an id, both the detail icon and the delete icon of

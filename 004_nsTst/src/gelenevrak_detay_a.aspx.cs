@@ -224,9 +224,9 @@ public partial class gelenevrak_detay_a : System.Web.UI.Page
                                              "','docstore',500,780); return false;";
 
 
-            frmonizle.Attributes["src"] = "gelenevrak_onizle.aspx?@@@@@@=6&@=" + mrid + "&@@=" + ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "Ge=o7+_a");
+            frmonizle.Attributes["src"] = "gelenevrak_onizle.aspx?@@@@@@=6&@=" + mrid + "&@@=" + ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "Ge=o7+" + fscls.ixfx.lnk + "_a");
 
-            btnPrintAll.OnClientClick = "javascript:OpenPageX('printAll.aspx?@=" + mrid + "&@@=1&@@@=" + ixfx.Str2SHA(mrid.ToString() + "1" + uinf.sesID + "Gx?9@0x1") + "','gxPrint',600,790); return false;";
+            btnPrintAll.OnClientClick = "javascript:OpenPageX('printAll.aspx?@=" + mrid + "&@@=1&@@@=" + ixfx.Str2SHA(mrid.ToString() + "1" + uinf.sesID + "Gx?9@0x1" + fscls.ixfx.lnk) + "','gxPrint',600,790); return false;";
 
             
             using (gdba dba = new gdba())

@@ -495,7 +495,7 @@ public partial class gelenevrak_havale_yeni : System.Web.UI.Page
             // The preview link carries a hash of the document id, the session id and a fixed salt,
             // which the preview page can check against the id.
             if (LinkButton1 != null)
-                LinkButton1.Attributes.Add("onclick", "javascript:OpenPageGeEvrak('gelenevrak_onizle.aspx?@=" + itId.ToString() + "&@@=" + ixfx.Str2SHA(itId.ToString() + uinf.sesID + "Ge=o7+") + "')");
+                LinkButton1.Attributes.Add("onclick", "javascript:OpenPageGeEvrak('gelenevrak_onizle.aspx?@=" + itId.ToString() + "&@@=" + ixfx.Str2SHA(itId.ToString() + uinf.sesID + "Ge=o7+" + fscls.ixfx.lnk) + "')");
 
             // Rows with no note hide the info icon; the note text is JavaScript-encoded before it
             // goes into the inline handler.

@@ -107,7 +107,7 @@ public partial class gidenevrak_detay_a : System.Web.UI.Page
             btnPaylas.OnClientClick = "javascript:eDialog('Evrak Paylaş',825, 520,'evrak_paylas.aspx?@=" + mrid + "&@@=" + fscls.ixfx.Str2SHA(mrid + uinf.sesID + "+_v*1@9") + "&@@@=2'); return false;";
 
             erType = objs[11].ToString();
-            frmonizle.Attributes["src"] = "gidenevrak_onizle.aspx?@@@@@@=7&@=" + mrid + "&@@=" + fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + erType + "e=O1_") + "&@@@@@=" + erType;
+            frmonizle.Attributes["src"] = "gidenevrak_onizle.aspx?@@@@@@=7&@=" + mrid + "&@@=" + fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + erType + "e=O1_" + fscls.ixfx.lnk) + "&@@@@@=" + erType;
 
             if (tbl_sbs != null && tbl_sbs.Rows.Count > 0)
             {
@@ -135,7 +135,7 @@ public partial class gidenevrak_detay_a : System.Web.UI.Page
 
                     if (gy[2] != System.DBNull.Value)
                     {
-                        lblgiyer.Text = lblgiyer.Text + str_adc + str_adc2 + string.Format(rinf, mrid.ToString(), fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + gy[0].ToString() + "e=O1_"), gy[0].ToString(), HttpUtility.HtmlEncode(gy[1].ToString()));
+                        lblgiyer.Text = lblgiyer.Text + str_adc + str_adc2 + string.Format(rinf, mrid.ToString(), fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + gy[0].ToString() + "e=O1_" + fscls.ixfx.lnk), gy[0].ToString(), HttpUtility.HtmlEncode(gy[1].ToString()));
                     }
                     else
                     {

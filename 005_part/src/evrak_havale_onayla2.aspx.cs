@@ -159,7 +159,7 @@ public partial class evrak_havale_onayla2 : System.Web.UI.Page
 
                 // The preview link is signed the same way as incoming links, with the preview
                 // page's suffix, so the preview page can check it.
-                string pageurl = "gelenevrak_onizle.aspx?@=" + geEvrakID.ToString() + "&@@=" + fscls.ixfx.Str2SHA(geEvrakID.ToString() + uinf.sesID + "Ge=o7+");
+                string pageurl = "gelenevrak_onizle.aspx?@=" + geEvrakID.ToString() + "&@@=" + fscls.ixfx.Str2SHA(geEvrakID.ToString() + uinf.sesID + "Ge=o7+" + fscls.ixfx.lnk);
                 btnOnizle.OnClientClick = "OpenPageGeEvrak('" + pageurl + "'); return false;";
 
 

@@ -89,9 +89,9 @@ public class gidenevrak_detay_ozl : System.Web.UI.Page, System.Web.SessionState.
 		}
 		
 		// The preview handler needs its own hash built over type 8, document id, gisbID and
-		// session, in that order.
+		// session, "|"-separated, in that order.
 		frmonizle.Attributes["src"] = "prepareFile.ashx?@=8&@@=" + evrakID.ToString() + "&@@@=" + gisbID.ToString() + "&@@@@="
-			+ fscls.ixfx.Str2SHA("8" + evrakID.ToString() + gisbID.ToString() + uinf.sesID + "fl#*dl1g_");
+			+ fscls.ixfx.Str2SHA("8|" + evrakID.ToString() + "|" + gisbID.ToString() + "|" + uinf.sesID + "fl#*dl1g_" + fscls.ixfx.lnk);
 	}
 	
 	public gidenevrak_detay_ozl() {

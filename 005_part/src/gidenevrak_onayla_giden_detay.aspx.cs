@@ -498,8 +498,8 @@ public class evrak_onayla_giden_detay : System.Web.UI.Page
             btnOnayBlg.OnClientClick = "javascript:WOnayHareket('" + mrid.ToString() + "&@@=" + fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "c?Q8") + "'); return false;";
             btnbaglievr.OnClientClick = "javascript:OpenPageX('evrak_iliskili_evraklar.aspx?@=" + mrid.ToString() + "&@@=3&@@@=" + fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "g*E,7?") + "','iliskilievr',600,700); return false;";
 
-            frmonizle.Attributes["src"] = "gidenevrak_onizle.aspx?@=" + mrid.ToString() + "&@@=" + fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "e=O1_");
-            btnOnizle.OnClientClick = "OpenPageGiEvrak('gidenevrak_onizle.aspx?@=" + mrid.ToString() + "&@@=" + fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "e=O1_") + "'); return false;";
+            frmonizle.Attributes["src"] = "gidenevrak_onizle.aspx?@=" + mrid.ToString() + "&@@=" + fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "e=O1_" + fscls.ixfx.lnk);
+            btnOnizle.OnClientClick = "OpenPageGiEvrak('gidenevrak_onizle.aspx?@=" + mrid.ToString() + "&@@=" + fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + "e=O1_" + fscls.ixfx.lnk) + "'); return false;";
 
             dba.Dispose();
 

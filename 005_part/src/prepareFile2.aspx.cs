@@ -53,8 +53,8 @@ public partial class prepareFile2 : System.Web.UI.Page
         if (String.IsNullOrEmpty(answerToLockQueryString)) { Response.Write("Parametre geçersiz değer içeriyor."); return; }
         if (b64X == String.Empty) { Response.Write("Parametre geçersiz değer içeriyor."); return; }
 
-        String[] testLock = { accTp.ToString(), gxEvrakID.ToString(), ekID.ToString(), Session.SessionID, "fl#*dl1g_", answerToLockQueryString };
-        if (fscls.ixfx.Str2SHA(string.Join("", testLock)) != b64X) { Response.Write("Parametreler doğrulanamadı."); return; }
+        String[] testLock = { accTp.ToString(), gxEvrakID.ToString(), ekID.ToString(), Session.SessionID, "fl#*dl1g_" + fscls.ixfx.lnk, answerToLockQueryString };
+        if (fscls.ixfx.Str2SHA(string.Join("|", testLock)) != b64X) { Response.Write("Parametreler doğrulanamadı."); return; }
         // ==== params ====
         object[] val = new object[4];
         
@@ -99,7 +99,7 @@ public partial class prepareFile2 : System.Web.UI.Page
         {
             bool genv = Convert.ToBoolean(val[2]);
 
-            if (genv) { Response.Redirect("sdisi_evrak_onizle.aspx?" + "@" + "=" + val[3].ToString() + "&" + "@@" + "=" + ixfx.Str2SHA(val[3].ToString() + Session.SessionID + "Ge=o7+" + answerToLockQueryString) + "&" + "@@@" + "=" + "1" + "&" + "@@@@" + "=" + answerToLockQueryString); return; }
+            if (genv) { Response.Redirect("sdisi_evrak_onizle.aspx?" + "@" + "=" + val[3].ToString() + "&" + "@@" + "=" + ixfx.Str2SHA(val[3].ToString() + Session.SessionID + "Ge=o7+" + fscls.ixfx.lnk + answerToLockQueryString) + "&" + "@@@" + "=" + "1" + "&" + "@@@@" + "=" + answerToLockQueryString); return; }
             else { Response.Write("Beklenmeyen değer! Giden evrak beklenmiyordu !"); return; }
         }
         

@@ -71,14 +71,14 @@ public partial class evrak_analiz : System.Web.UI.Page
                 }//koşulsuz buradan geçecektir ...
 
                 // The value is "id;hash", where hash is Str2SHA of id + session ID + the fixed
-                // suffix. The change handler recomputes the hash, so the suffix must stay the same
+                // suffix + ixfx.lnk. The change handler recomputes the hash, so the suffix must stay the same
                 // in both places.
                 if (_uTypeOk)
-                    drpAnalizler.Items.Add(new System.Web.UI.WebControls.ListItem(_Analiz.Attribute("tanim").Value, _Analiz.Attribute("analizId").Value + ";" + (_Analiz.Attribute("analizId").Value + uinf.sesID + "d_R0x?").Str2SHA()));
+                    drpAnalizler.Items.Add(new System.Web.UI.WebControls.ListItem(_Analiz.Attribute("tanim").Value, _Analiz.Attribute("analizId").Value + ";" + (_Analiz.Attribute("analizId").Value + uinf.sesID + "d_R0x?" + fscls.ixfx.lnk).Str2SHA()));
             }
             // The placeholder carries id -1 with a valid hash, so choosing it passes the check and
             // stops at the aID > 0 test.
-            drpAnalizler.Items.Insert(0, new System.Web.UI.WebControls.ListItem("Analiz seçiniz", "-1;" + ("-1" + uinf.sesID + "d_R0x?").Str2SHA()));
+            drpAnalizler.Items.Insert(0, new System.Web.UI.WebControls.ListItem("Analiz seçiniz", "-1;" + ("-1" + uinf.sesID + "d_R0x?" + fscls.ixfx.lnk).Str2SHA()));
         }
     }
 
@@ -102,37 +102,37 @@ public partial class evrak_analiz : System.Web.UI.Page
         // neither the default nor the separator.
         if (defoprt != "" && short.TryParse(defoprt, out sdefoprt) && sdefoprt >= 0 && sdefoprt <= 9)//<-----opDef
         {
-            shtml += String.Format(DrpOptions[sdefoprt], (Convert.ToString(sdefoprt) + uinf.sesID + "d_R0x?").Str2SHA()) + String.Format(drpOpText, ("-1" + uinf.sesID + "d_R0x?").Str2SHA());
+            shtml += String.Format(DrpOptions[sdefoprt], (Convert.ToString(sdefoprt) + uinf.sesID + "d_R0x?" + fscls.ixfx.lnk).Str2SHA()) + String.Format(drpOpText, ("-1" + uinf.sesID + "d_R0x?" + fscls.ixfx.lnk).Str2SHA());
         }
 
         // Numeric and date fields get operators 1 to 6; "Arasında" is left to the '+' branch
         // below.
         if (alanTipi == "int" || alanTipi == "float" || alanTipi == "date")
         {
-            shtml = shtml + String.Format(DrpOptions[1], ("1" + uinf.sesID + "d_R0x?").Str2SHA())
-                    + String.Format(DrpOptions[2], ("2" + uinf.sesID + "d_R0x?").Str2SHA()) + String.Format(DrpOptions[3], ("3" + uinf.sesID + "d_R0x?").Str2SHA()) + String.Format(DrpOptions[4], ("4" + uinf.sesID + "d_R0x?").Str2SHA())
-                    + String.Format(DrpOptions[5], ("5" + uinf.sesID + "d_R0x?").Str2SHA()) + String.Format(DrpOptions[6], ("6" + uinf.sesID + "d_R0x?").Str2SHA());            
+            shtml = shtml + String.Format(DrpOptions[1], ("1" + uinf.sesID + "d_R0x?" + fscls.ixfx.lnk).Str2SHA())
+                    + String.Format(DrpOptions[2], ("2" + uinf.sesID + "d_R0x?" + fscls.ixfx.lnk).Str2SHA()) + String.Format(DrpOptions[3], ("3" + uinf.sesID + "d_R0x?" + fscls.ixfx.lnk).Str2SHA()) + String.Format(DrpOptions[4], ("4" + uinf.sesID + "d_R0x?" + fscls.ixfx.lnk).Str2SHA())
+                    + String.Format(DrpOptions[5], ("5" + uinf.sesID + "d_R0x?" + fscls.ixfx.lnk).Str2SHA()) + String.Format(DrpOptions[6], ("6" + uinf.sesID + "d_R0x?" + fscls.ixfx.lnk).Str2SHA());            
         }
         else if (alanTipi == "bool")
         {
-            shtml = shtml + String.Format(DrpOptions[1], ("1" + uinf.sesID + "d_R0x?").Str2SHA())
-                    + String.Format(DrpOptions[2], ("2" + uinf.sesID + "d_R0x?").Str2SHA());
+            shtml = shtml + String.Format(DrpOptions[1], ("1" + uinf.sesID + "d_R0x?" + fscls.ixfx.lnk).Str2SHA())
+                    + String.Format(DrpOptions[2], ("2" + uinf.sesID + "d_R0x?" + fscls.ixfx.lnk).Str2SHA());
         }
         else if (alanTipi == "string")
         {
-            shtml = shtml + String.Format(DrpOptions[1], ("1" + uinf.sesID + "d_R0x?").Str2SHA()) + String.Format(DrpOptions[2], ("2" + uinf.sesID + "d_R0x?").Str2SHA())
-                    + String.Format(DrpOptions[7], ("7" + uinf.sesID + "d_R0x?").Str2SHA()) + String.Format(DrpOptions[8], ("8" + uinf.sesID + "d_R0x?").Str2SHA()) + String.Format(DrpOptions[9], ("9" + uinf.sesID + "d_R0x?").Str2SHA());
+            shtml = shtml + String.Format(DrpOptions[1], ("1" + uinf.sesID + "d_R0x?" + fscls.ixfx.lnk).Str2SHA()) + String.Format(DrpOptions[2], ("2" + uinf.sesID + "d_R0x?" + fscls.ixfx.lnk).Str2SHA())
+                    + String.Format(DrpOptions[7], ("7" + uinf.sesID + "d_R0x?" + fscls.ixfx.lnk).Str2SHA()) + String.Format(DrpOptions[8], ("8" + uinf.sesID + "d_R0x?" + fscls.ixfx.lnk).Str2SHA()) + String.Format(DrpOptions[9], ("9" + uinf.sesID + "d_R0x?" + fscls.ixfx.lnk).Str2SHA());
         }
         else {
             // Unknown field types fall back to "Eşit" alone.
-            shtml += String.Format(DrpOptions[1], ("1" + uinf.sesID + "d_R0x?").Str2SHA());
+            shtml += String.Format(DrpOptions[1], ("1" + uinf.sesID + "d_R0x?" + fscls.ixfx.lnk).Str2SHA());
         }
 
         // A leading '+' marks a range field with two inputs. The '+' is dropped from the select
         // name, so "+tarih" gives "drpopr_tarih". An empty nesneID throws here.
         if (nesneID[0] == '+')
         {
-            shtml += String.Format(DrpOptions[0], ("0" + uinf.sesID + "d_R0x?").Str2SHA());
+            shtml += String.Format(DrpOptions[0], ("0" + uinf.sesID + "d_R0x?" + fscls.ixfx.lnk).Str2SHA());
             shtml = "<select name=\"drpopr_" + nesneID.Substring(1) + "\" id=\"drpopr_" + nesneID.Substring(1) + "\">" + shtml + "</select>";
         }
         else
@@ -170,7 +170,7 @@ public partial class evrak_analiz : System.Web.UI.Page
         // Each of the hashes on this page uses its own suffix: d_R0x? for option values, q?0n_X9
         // for procedure data, q70W-b? for result columns and a_0N?x9 for the field list. A hash
         // from one kind therefore does not match another.
-        if (drpSelValArr[1] != (drpSelValArr[0] + uinf.sesID + "d_R0x?").Str2SHA())
+        if (drpSelValArr[1] != (drpSelValArr[0] + uinf.sesID + "d_R0x?" + fscls.ixfx.lnk).Str2SHA())
         {
             lblerr.Text = "Doğrulama başarısız! [e-anlz-2]";
             return;
@@ -203,7 +203,7 @@ public partial class evrak_analiz : System.Web.UI.Page
             // change can be detected.
             _hdn3_.Value = analizList[0].SelectSingleNode("analiz[@analizId=" + aID + "]/procName").InnerText + ";" + analizList[0].SelectSingleNode("analiz[@analizId=" + aID + "]/procType").InnerText
                             + ";" + analizList[0].SelectSingleNode("analiz[@analizId=" + aID + "]/paramType").InnerText;
-            _hdn4_.Value = (_hdn3_.Value + uinf.sesID + "q?0n_X9").Str2SHA();
+            _hdn4_.Value = (_hdn3_.Value + uinf.sesID + "q?0n_X9" + fscls.ixfx.lnk).Str2SHA();
 
             lblInfo.Text = analizList[0].SelectSingleNode("analiz[@analizId=" + aID + "]/analizAciklama").InnerText;
 
@@ -215,7 +215,7 @@ public partial class evrak_analiz : System.Web.UI.Page
                 // "[ad,Adı];[tarih,Tarih];".
                 _hdn5_.Value = _hdn5_.Value + "[" + alan.Attributes["gercek"].Value + "," + alan.Attributes["gorunen"].Value + "];";
             }
-            _hdn6_.Value = (_hdn5_.Value + uinf.sesID + "q70W-b?").Str2SHA();
+            _hdn6_.Value = (_hdn5_.Value + uinf.sesID + "q70W-b?" + fscls.ixfx.lnk).Str2SHA();
 
             tmpList = analizList[0].SelectNodes("analiz[@analizId=" + aID + "]/sorgulanabilirAlanlar/salan");
             foreach (XmlNode salan in tmpList)
@@ -275,7 +275,7 @@ public partial class evrak_analiz : System.Web.UI.Page
 
                         // _bDoldur is reused here to hold the option HTML. Each option value
                         // follows the same "value;hash" rule as the analysis list.
-                        if (_dDefText != "") _bDoldur = "<option value=\"-1;" + ("-1" + uinf.sesID + "d_R0x?").Str2SHA() + "\">" + _dDefText + "</option>";
+                        if (_dDefText != "") _bDoldur = "<option value=\"-1;" + ("-1" + uinf.sesID + "d_R0x?" + fscls.ixfx.lnk).Str2SHA() + "\">" + _dDefText + "</option>";
                         using (gdba tmpdbs = new gdba())
                         {
                             DataTable _dtDoldur = new DataTable();
@@ -288,7 +288,7 @@ public partial class evrak_analiz : System.Web.UI.Page
                             {
                                 foreach (DataRow dr in _dtDoldur.Rows)
                                 {
-                                    _bDoldur = _bDoldur + "<option value=\"" + dr[_dddVal] + ";" + (dr[_dddVal].ToString() + uinf.sesID + "d_R0x?").Str2SHA() + "\">" + dr[_dddText] + "</option>";
+                                    _bDoldur = _bDoldur + "<option value=\"" + dr[_dddVal] + ";" + (dr[_dddVal].ToString() + uinf.sesID + "d_R0x?" + fscls.ixfx.lnk).Str2SHA() + "\">" + dr[_dddText] + "</option>";
                                 }
                                 _dtDoldur.Dispose();
                             }
@@ -381,7 +381,7 @@ public partial class evrak_analiz : System.Web.UI.Page
                 
             }//foreach ilk//
             // The hash is computed after the loop so that it covers the complete field list.
-            _hdn2_.Value = (_hdn1_.Value + uinf.sesID + "a_0N?x9").Str2SHA();
+            _hdn2_.Value = (_hdn1_.Value + uinf.sesID + "a_0N?x9" + fscls.ixfx.lnk).Str2SHA();
 
             dvAnalizHtm.InnerHtml += "</table><br /><input id=\"Submit1\" class=\"prbtn\" type=\"submit\" value=\"Analiz Hazırla\" />";
         }//if //xml doc//

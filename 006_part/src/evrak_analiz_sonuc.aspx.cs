@@ -55,19 +55,19 @@ public partial class evrak_analiz_sonuc : System.Web.UI.Page
             if ((!string.IsNullOrEmpty(s1)) && (!string.IsNullOrEmpty(s1x)) && (!string.IsNullOrEmpty(s2)) &&
                 (!string.IsNullOrEmpty(s2x)) && (!string.IsNullOrEmpty(s3)) && (!string.IsNullOrEmpty(s3x)))
             {
-                if (fscls.ixfx.Str2SHA(s1 + uinf.sesID + "a_0N?x9") != s1x)
+                if (fscls.ixfx.Str2SHA(s1 + uinf.sesID + "a_0N?x9" + fscls.ixfx.lnk) != s1x)
                 {
                     ltrx.Text = "Doğrulama hatalı";
                     return;
                 }
 
-                if (fscls.ixfx.Str2SHA(s2 + uinf.sesID + "q?0n_X9") != s2x)
+                if (fscls.ixfx.Str2SHA(s2 + uinf.sesID + "q?0n_X9" + fscls.ixfx.lnk) != s2x)
                 {
                     ltrx.Text = "Doğrulama hatalı";
                     return;
                 }
 
-                if (fscls.ixfx.Str2SHA(s3 + uinf.sesID + "q70W-b?") != s3x)
+                if (fscls.ixfx.Str2SHA(s3 + uinf.sesID + "q70W-b?" + fscls.ixfx.lnk) != s3x)
                 {
                     ltrx.Text = "Doğrulama hatalı";
                     return;
@@ -883,7 +883,7 @@ public partial class evrak_analiz_sonuc : System.Web.UI.Page
                     isCorrect = false;
                 }
 
-                if (elements[1] != fscls.ixfx.Str2SHA(elements[0] + uinf.sesID + "d_R0x?"))
+                if (elements[1] != fscls.ixfx.Str2SHA(elements[0] + uinf.sesID + "d_R0x?" + fscls.ixfx.lnk))
                 {
                     isCorrect = false;
                 }

@@ -349,7 +349,7 @@ public partial class evrak_gelen2gelen : System.Web.UI.Page
 
     protected void btnEvrakDetay_Click(object sender, EventArgs e)
     {
-        string sqs = "gelenevrak_onizle.aspx?@=" + (-tmpID) + "&@@=" + ixfx.Str2SHA((-tmpID).ToString() + uinf.sesID + Convert.ToString(gisbID) + "Ge=o7+");
+        string sqs = "gelenevrak_onizle.aspx?@=" + (-tmpID) + "&@@=" + ixfx.Str2SHA((-tmpID).ToString() + uinf.sesID + Convert.ToString(gisbID) + "Ge=o7+" + fscls.ixfx.lnk);
         sqs += "&@@@@@=" + gisbID;
 
         frmonizle.Visible = true;

@@ -835,7 +835,7 @@ public partial class evrakara_giden : System.Web.UI.Page {
                     img.Attributes.Add("onclick", "javascript:OpenPageGiEvrak('gidenevrak_detay.aspx?@=" + evrakID.ToString() + "&@@=" + fscls.ixfx.Str2SHA(evrakID.ToString() + uinf.sesID + "Gi_9@0x1") + "')");
                 if (subeid != null && imgImg != null)
                     imgImg.Attributes.Add("onclick", "javascript:OpenPageGiEvrak('gidenevrak_onizle.aspx?@=" + evrakID.ToString() +
-                        "&@@=" + fscls.ixfx.Str2SHA(evrakID.ToString() + uinf.sesID + subeid.ToString() + "e=O1_") + "&@@@=1&@@@@@=" + subeid.ToString() + "')");
+                        "&@@=" + fscls.ixfx.Str2SHA(evrakID.ToString() + uinf.sesID + subeid.ToString() + "e=O1_" + fscls.ixfx.lnk) + "&@@@=1&@@@@@=" + subeid.ToString() + "')");
             }
             else
             {
@@ -843,7 +843,7 @@ public partial class evrakara_giden : System.Web.UI.Page {
                     img.Attributes.Add("onclick", "javascript:OpenPageGiEvrak('gidenevrak_detay_a.aspx?@=" + evrakID.ToString() + "&@@=" + fscls.ixfx.Str2SHA(evrakID.ToString() + uinf.sesID + "Gi_9@0x1_a") + "')");
                 if (subeid != null && imgImg != null)
                     imgImg.Attributes.Add("onclick", "javascript:OpenPageGiEvrak('gidenevrak_onizle.aspx?@@@@@@=7&@=" + evrakID.ToString() +
-                        "&@@=" + fscls.ixfx.Str2SHA(evrakID.ToString() + uinf.sesID + subeid.ToString() + "e=O1_") + "&@@@=1&@@@@@=" + subeid.ToString() + "')");
+                        "&@@=" + fscls.ixfx.Str2SHA(evrakID.ToString() + uinf.sesID + subeid.ToString() + "e=O1_" + fscls.ixfx.lnk) + "&@@@=1&@@@@@=" + subeid.ToString() + "')");
             }
         }
     }

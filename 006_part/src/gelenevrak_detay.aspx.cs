@@ -331,7 +331,7 @@ public partial class gelenevrak_detay : System.Web.UI.Page
             }
             btnTakip.OnClientClick = "javascript:eDialog('Takip Ettiğim Evraklar Bölümüne Ekle',455,450, 'evrak_takip_yapilan.aspx?@=" + mrid + "&@@=" + ixfx.Str2SHA(mrid + uinf.sesID + "p1C=") + "'); return false;";
             btnPaylas.OnClientClick = "javascript:eDialog('Evrak Paylaş',825, 520,'evrak_paylas.aspx?@=" + mrid + "&@@=" + ixfx.Str2SHA(mrid + uinf.sesID + "Q*U1_3") + "&@@@=0'); return false;";
-            lnkOnizle.OnClientClick = "javascript:OpenPageX('gelenevrak_onizle.aspx?@=" + mrid + "&@@=" + ixfx.Str2SHA(mrid + uinf.sesID + "Ge=o7+") + "','geOnizle',600,790); return false;";
+            lnkOnizle.OnClientClick = "javascript:OpenPageX('gelenevrak_onizle.aspx?@=" + mrid + "&@@=" + ixfx.Str2SHA(mrid + uinf.sesID + "Ge=o7+" + fscls.ixfx.lnk) + "','geOnizle',600,790); return false;";
             btnbaglievr.OnClientClick = "javascript:OpenPageX('evrak_iliskili_evraklar.aspx?@=" + mrid + "&@@=0&@@@=" + ixfx.Str2SHA(mrid + uinf.sesID + "G?r=7*") + "','iliskilievr',600,700); return false;";
             btnbaglikls.OnClientClick = "javascript:OpenPageX('Evrak2Klasor.aspx?@=" + mrid + "&@@=0&@@@=" + ixfx.Str2SHA(mrid + uinf.sesID + "G?r=7*+") + "','baglievr',500,780); return false;";
             btnsaklamakonumu.OnClientClick = "javascript:OpenPageX('Evrak2Depo.aspx?@=" + mrid + "&@@=0&@@@=" + ixfx.Str2SHA(mrid + uinf.sesID + "?G?r=7*+") + "','docstore',500,780); return false;";
@@ -342,7 +342,7 @@ public partial class gelenevrak_detay : System.Web.UI.Page
 
             // The preview frame uses the same URL and token as lnkOnizle, so both open the same
             // view.
-            frmonizle.Attributes["src"] = "gelenevrak_onizle.aspx?@=" + mrid + "&@@=" + ixfx.Str2SHA(mrid + uinf.sesID + "Ge=o7+");
+            frmonizle.Attributes["src"] = "gelenevrak_onizle.aspx?@=" + mrid + "&@@=" + ixfx.Str2SHA(mrid + uinf.sesID + "Ge=o7+" + fscls.ixfx.lnk);
 
             if (dt != null && dt.Rows.Count > 0)
             {

@@ -49,7 +49,7 @@ public partial class sdisi_evrak_onizle : System.Web.UI.Page
                 if (krksnumStr == "1")
                 {
                     //gelen evrak
-                    if (ixfx.Str2SHA(recid.ToString() + Session.SessionID + "Ge=o7+" + protoSHA) != pibar)
+                    if (ixfx.Str2SHA(recid.ToString() + Session.SessionID + "Ge=o7+" + fscls.ixfx.lnk + protoSHA) != pibar)
                     { Response.Write("Doğrulama hatalı!"); return; }
 
                     #region yetki kontrol
@@ -206,7 +206,7 @@ public partial class sdisi_evrak_onizle : System.Web.UI.Page
                 }
                 else if (krksnumStr == "2")
                 {
-                    if (ixfx.Str2SHA(recid.ToString() + Session.SessionID + "e=O1_") != pibar)
+                    if (ixfx.Str2SHA(recid.ToString() + Session.SessionID + "e=O1_" + fscls.ixfx.lnk) != pibar)
                     { Response.Write("Doğrulama hatalı!"); return; }
 
                     Response.Write("Sistem dışı kayıt bul giden evrak ek dosya gösterme işlemi TANIMSIZ");
@@ -293,7 +293,7 @@ public partial class sdisi_evrak_onizle : System.Web.UI.Page
     private string ppareFileScript2(short svtp, int mrid, int drid, string usrssID, string sdkersno = "")
     {
         string s;
-        s = "javascript:previewFl('prepareFile2.aspx?@=" + svtp.ToString() + "&@@=" + mrid.ToString() + "&@@@=" + drid.ToString() + "&@@@@=" + ixfx.Str2SHA(svtp.ToString() + mrid.ToString() + drid.ToString() + usrssID + "fl#*dl1g_" + sdkersno) + "&@@@@@=" + sdkersno + "');";
+        s = "javascript:previewFl('prepareFile2.aspx?@=" + svtp.ToString() + "&@@=" + mrid.ToString() + "&@@@=" + drid.ToString() + "&@@@@=" + ixfx.Str2SHA(string.Join("|", svtp, mrid, drid, usrssID, "fl#*dl1g_" + fscls.ixfx.lnk, sdkersno)) + "&@@@@@=" + sdkersno + "');";
         return s;
     }
 

@@ -38,7 +38,7 @@ public partial class ex_elogin : System.Web.UI.Page
                 ixfx.w2e + DateTime.Today.ToString("yy-MM-dd")));
 
             sonuc = ixfx.Str2SHA(username + snumx + 
-                DateTime.Today.ToString("yy-MM-dd"));
+                DateTime.Today.ToString("yy-MM-dd") + ixfx.lnk);
         }
         catch
         {

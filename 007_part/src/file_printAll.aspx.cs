@@ -45,7 +45,7 @@ public class printAll : System.Web.UI.Page
             catch { }
             // @ = evrakId
             // @@ = doctype
-            if (ixfx.Str2SHA((evrakId.ToString() + edocType.ToString() + uinf.sesID + "Gx?9@0x1")) != sha)
+            if (ixfx.Str2SHA((evrakId.ToString() + edocType.ToString() + uinf.sesID + "Gx?9@0x1" + fscls.ixfx.lnk)) != sha)
             {
                 Response.Redirect("timeout.aspx?@=5"); // unathorized user
             }

@@ -115,10 +115,10 @@ public class gelenevrak_onizle : System.Web.UI.Page
          if (_gisbID == 0)
          {
             // The signature is a SHA string built from the document id, the session id, a fixed
-            // salt and the "_a" suffix. A link is therefore valid only for the session it was made
+            // salt, the secret key ixfx.lnk and the "_a" suffix. A link is therefore valid only for the session it was made
             // for and for the view type it names. Changing the order of these parts breaks every
             // link built elsewhere.
-            if (fscls.ixfx.Str2SHA(_gxID.ToString() + _user_inf.sesID + "Ge=o7+" + _a) != _paramStr)
+            if (fscls.ixfx.Str2SHA(_gxID.ToString() + _user_inf.sesID + "Ge=o7+" + fscls.ixfx.lnk + _a) != _paramStr)
             {
                Response.Redirect("timeout.aspx?@=5");
             }
@@ -128,7 +128,7 @@ public class gelenevrak_onizle : System.Web.UI.Page
             // When a gidenevrak_part row id is given, it is hashed between the session id and the
             // salt. This ties the link to that row as well, so an altered "@@@@@" value fails the
             // check.
-            if (fscls.ixfx.Str2SHA(_gxID.ToString() + _user_inf.sesID + _gisbID.ToString() + "Ge=o7+" + _a) != _paramStr)
+            if (fscls.ixfx.Str2SHA(_gxID.ToString() + _user_inf.sesID + _gisbID.ToString() + "Ge=o7+" + fscls.ixfx.lnk + _a) != _paramStr)
             {
                Response.Redirect("timeout.aspx?@=5");
             }

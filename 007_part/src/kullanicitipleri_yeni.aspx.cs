@@ -54,9 +54,9 @@ public partial class KullaniciTipleriYeni : System.Web.UI.Page
                 {
                     Response.Redirect("timeout.aspx?@=7");
                 }
-                // The hash must equal the one built from the id, the session id and this page's
-                // suffix, or the request is rejected.
-                if (fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + ":+@r_M*x") != kyt)
+                // The hash must equal the one built from the id, the session id, this page's
+                // suffix and ixfx.lnk, or the request is rejected.
+                if (fscls.ixfx.Str2SHA(mrid.ToString() + uinf.sesID + ":+@r_M*x" + fscls.ixfx.lnk) != kyt)
                 {
                     Response.Redirect("timeout.aspx?@=5"); return;
                 }
@@ -129,6 +129,7 @@ public partial class KullaniciTipleriYeni : System.Web.UI.Page
             }
             else
             {
+                formstatus.Value = "";
                 mrid = ert.ReturnVal;
             }
             #endregion

@@ -23,7 +23,7 @@ namespace ashxFiles
     {
         /// <summary>
         /// Query keys: "@" record type, "@@" document id, "@@@" attachment id, "@@@@" hash of the
-        /// three with the session id, "ex" optional mode; "ex"=1 skips every conversion and sends
+        /// three, "|"-separated, with the session id and the secret key ixfx.lnk, "ex" optional mode; "ex"=1 skips every conversion and sends
         /// decoded bytes as stored.
         /// </summary>
         public void ProcessRequest(HttpContext context)
@@ -75,7 +75,7 @@ namespace ashxFiles
                 return;
             }
             //Gelen parametreleri doğrulama
-            if (ixfx.Str2SHA(recordType.ToString() + gxEvrakID.ToString() + ekID.ToString() + usrInf.sesID + "fl#*dl1g_") != sSHAKey)
+            if (ixfx.Str2SHA(recordType.ToString() + "|" + gxEvrakID.ToString() + "|" + ekID.ToString() + "|" + usrInf.sesID + "fl#*dl1g_" + fscls.ixfx.lnk) != sSHAKey)
             {
                 context.Response.Write("Parametreler doğrulanamadı.");
                 return;
@@ -165,11 +165,11 @@ namespace ashxFiles
             if ((objFileInfo[2] != DBNull.Value) && (objFileInfo[3] != DBNull.Value))
             {
                 // A main letter (both columns non-null) opens the incoming or outgoing preview
-                // instead; each page is signed with its own salt and the session id.
+                // instead; each page is signed with its own salt, ixfx.lnk and the session id.
                 if (Convert.ToBoolean(objFileInfo[2]))
-                    context.Response.Redirect("gelenevrak_onizle.aspx?@=" + objFileInfo[3].ToString() + "&@@=" + ixfx.Str2SHA(objFileInfo[3].ToString() + usrInf.sesID + "Ge=o7+")+"&@@@=1");
+                    context.Response.Redirect("gelenevrak_onizle.aspx?@=" + objFileInfo[3].ToString() + "&@@=" + ixfx.Str2SHA(objFileInfo[3].ToString() + usrInf.sesID + "Ge=o7+" + fscls.ixfx.lnk)+"&@@@=1");
                 else
-                    context.Response.Redirect("gidenevrak_onizle.aspx?@=" + objFileInfo[3].ToString() + "&@@=" + ixfx.Str2SHA(objFileInfo[3].ToString() + usrInf.sesID + "e=O1_")+"&@@@=1");
+                    context.Response.Redirect("gidenevrak_onizle.aspx?@=" + objFileInfo[3].ToString() + "&@@=" + ixfx.Str2SHA(objFileInfo[3].ToString() + usrInf.sesID + "e=O1_" + fscls.ixfx.lnk)+"&@@@=1");
                 return;
             }
 

@@ -43,6 +43,18 @@ namespace fscls
             return sb.ToString();
         }
 
+        /// <summary>
+        /// Oturuma bağlı bağlantı özetlerine eklenen gizli anahtar: uygulama her başladığında rastgele üretilir, kaynakta
+        /// yer almaz. Oturumlar (InProc) uygulamayla birlikte bittiğinden, bu özetler de yalnız o süreçte geçerlidir.
+        /// </summary>
+        public static readonly string lnk = newKey();
+        static string newKey()
+        {
+            byte[] b = new byte[32];
+            using (RandomNumberGenerator r = RandomNumberGenerator.Create()) r.GetBytes(b);
+            return toHex(b);
+        }
+
         /// <summary>SHA-256, UTF-8, küçük harf hex (64 karakter).</summary>
         public static string Str2SHA(this string s)
         {

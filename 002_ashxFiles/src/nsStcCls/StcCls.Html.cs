@@ -178,11 +178,11 @@ namespace nsStcCls
         /// <summary>
         /// prepareFile.ashx ile ek dosyayı açan istemci betiği (sayfa betiğindeki previewFl(url) açar; sdisi_evrak_onizle'deki
         /// ppareFileScript2 ile aynı biçim). Özet prepareFile'daki kontrolle aynıdır:
-        /// Str2SHA(tip + evrakID + ekID + sesID + "fl#*dl1g_"). İndirme için "ashx?" yerine "ashx?ex=1&" konur.
+        /// Str2SHA(tip + "|" + evrakID + "|" + ekID + "|" + sesID + "fl#*dl1g_" + ixfx.lnk). İndirme için "ashx?" yerine "ashx?ex=1&" konur.
         /// </summary>
         public static string ppareFileScript(int recordType, int gxEvrakID, int ekID, string sesID)
         {
-            string h = ixfx.Str2SHA(recordType.ToString() + gxEvrakID.ToString() + ekID.ToString() + sesID + "fl#*dl1g_");
+            string h = ixfx.Str2SHA(recordType.ToString() + "|" + gxEvrakID.ToString() + "|" + ekID.ToString() + "|" + sesID + "fl#*dl1g_" + fscls.ixfx.lnk);
             return "javascript:previewFl('prepareFile.ashx?@=" + recordType.ToString() + "&@@=" + gxEvrakID.ToString() + "&@@@=" + ekID.ToString()
                 + "&@@@@=" + h + "');";
         }

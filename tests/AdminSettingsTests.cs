@@ -10,18 +10,6 @@ public class AdminSettingsTests
     static string Uniq(string p) => p + Guid.NewGuid().ToString("N")[..8];
     static Site Admin() => new Site().SignIn("admin", "admin123");
 
-    // A user of branch 1 whose only rights are enter and detail on one page; signed in.
-    public static Site Limited(string page)
-    {
-        string u = Uniq("l");
-        Site.Sql($@"INSERT INTO Users (sb_ID, USRType, namesurname, title, username, userpassword, pwdChange)
-            VALUES (1, 2, 'Sınırlı {u}', 'Memur', '{u}', encode(sha256(convert_to('p4ss' || 'local-usrpass-1', 'UTF8')), 'hex'), false);
-            INSERT INTO Users2Department (u_rid, department_id) SELECT urid, 2 FROM Users WHERE username = '{u}';
-            INSERT INTO UserPerms (urid, PageName, idEnter, idDetail, idReport, idIns, idEdt, idDel, idSearch, idPageLog)
-            SELECT urid, '{page}', true, true, false, false, false, false, false, false FROM Users WHERE username = '{u}';");
-        return new Site().SignIn(u, "p4ss");
-    }
-
     // Posts the current form with a plain button (name=value) or an autopostback control (__EVENTTARGET).
     static Site Click(Site s, string button, params (string, string)[] values) => s.Post("_", values.Append((button, "x")).ToArray());
     static Site Raise(Site s, string target, params (string, string)[] values) =>
@@ -255,7 +243,7 @@ public class AdminSettingsTests
         Click(s, "btnKaydet", f.Append(("txtEmladress", "yanlış adres")).ToArray());
         Assert.Contains("E-Posta adresi geçersiz", Msg(s));
         Click(s, "btnKaydet", f.Append(("txtMaxRetry", "3")).ToArray());
-        using (var u = Limited("SmsEmailCnf.aspx"))     // enter and detail only: may look, may not save
+        using (var u = new Site().SignIn(SearchActionsTests.User("SmsEmailCnf.aspx"), "p4ss"))     // no edit right: may look, may not save
         {
             u.Get("Eml_Cnf_edit.aspx?@=1&@@=" + Sha("1" + u.SessionId + ";i?1@0x"));
             Click(u, "btnKaydet", f.Append(("txtMaxRetry", "5")).ToArray());
@@ -299,7 +287,7 @@ public class AdminSettingsTests
         var (id, name) = PickerTests.Pick(s, "txtusers", "Sistem", "Sistem Yöneticisi");
         s.Post("btnInsert", ("idtxtusers", id + ";"), ("txtusers", name + " ; "));
         Assert.Contains("Sistem Yöneticisi", Row(s, "Sistem Yöneticisi"));
-        using (var u = Limited("FaxAyarlari.aspx"))     // may open the page, may not delete
+        using (var u = new Site().SignIn(SearchActionsTests.User("FaxAyarlari.aspx"), "p4ss"))     // no delete right: may open the page, may not delete
         {
             u.Get("FaxAyarlari.aspx");
             Raise(u, Regex.Match(Row(u, "Sistem Yöneticisi"), @"__doPostBack\('([^']+)'").Groups[1].Value);

@@ -264,7 +264,7 @@ public class AdminUsersTests
         string tname = Uniq("Sablon ");
         Click(s.Get("yetki_sablonlari_yeni.aspx"), "btnkaydet", ("TextBox1", tname), ("TextBox2", "yeni"));
         Assert.Contains(tname, s.Get("yetki_sablonlari.aspx").Html);
-        using (var u = AdminSettingsTests.Limited("yetki_sablonlari.aspx"))     // may open the list, may not delete
+        using (var u = new Site().SignIn(SearchActionsTests.User("yetki_sablonlari.aspx"), "p4ss"))     // no delete right: may open the list, may not delete
         {
             string row = Regex.Matches(Msg(u.Get("yetki_sablonlari.aspx")), @"<tr[\s\S]*?</tr>").Select(m => m.Value).Single(r => r.Contains(tname));
             Raise(u, Regex.Match(row, @"__doPostBack\('([^']+)'").Groups[1].Value, "");
